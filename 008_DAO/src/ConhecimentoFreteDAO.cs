@@ -383,5 +383,9 @@ namespace DAO
         
         }
 
-    }
+    
+        public void Dispose()
+        {
+        }
+}
 }

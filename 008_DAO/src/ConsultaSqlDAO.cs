@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using POJOS;
@@ -159,5 +160,37 @@ namespace DAO
             return model;
 
         }
-    }
+    
+        public ConsultaSql InserirRegistro(ConsultaSql model)
+        {
+            return InserirRegistro(model, null);
+        }
+
+        public IEnumerable<ConsultaSql> TodosRegistros(string cWHERE)
+        {
+            using (SqlCommand command = _connection.CreateCommand())
+            {
+                command.CommandType = CommandType.Text;
+                command.CommandText = sSqlPadrao + cWHERE;
+
+                using (SqlDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        yield return new ConsultaSql
+                        {
+                            consulta_sql_id = dr.GetInt32(0),
+                            consulta_sql_nome = (!dr.IsDBNull(1) ? dr.GetString(1) : ""),
+                            consulta_sql_texto = (!dr.IsDBNull(2) ? dr.GetString(2) : ""),
+                            consulta_sql_tipo = (!dr.IsDBNull(3) ? dr.GetString(3) : "")
+                        };
+                    }
+                }
+            }
+        }
+
+        public void Dispose()
+        {
+        }
+}
 }

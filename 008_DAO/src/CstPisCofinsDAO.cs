@@ -360,6 +360,16 @@ namespace DAO
             return iCST;
         }
         #endregion
-    }
+    
+        public CstPisCofins InserirRegistro(CstPisCofins model)
+        {
+            return InserirRegistro(model, null);
+        }
+
+        public void AtualizarRegistro(CstPisCofins model)
+        {
+            AtualizarRegistro(model, null);
+        }
+}
 
 }

@@ -224,6 +224,16 @@ namespace DAO
 
 
         #endregion
-    }
+    
+        public Departamento InserirRegistro(Departamento model)
+        {
+            return InserirRegistro(model, null);
+        }
+
+        public void AtualizarRegistro(Departamento model)
+        {
+            AtualizarRegistro(model, null);
+        }
+}
 
 }

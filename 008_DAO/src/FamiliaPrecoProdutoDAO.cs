@@ -32,7 +32,7 @@ namespace DAO
             }
             catch (Exception ex)
             {
-                DB.MsgErroException.GeraMsgException("Metodo : FamiliaPrecoProdutoDAO.InsereRegistro" + "\n Erro :" + ex.Message);
+                MsgErroException.GeraMsgException("Metodo : FamiliaPrecoProdutoDAO.InsereRegistro" + "\n Erro :" + ex.Message);
                 throw ex;
             }
 
@@ -57,7 +57,7 @@ namespace DAO
             }
             catch (Exception ex)
             {
-                DB.MsgErroException.GeraMsgException("Metodo : FamiliaPrecoProdutoDAO.InsereRegistro" + "\n Erro :" + ex.Message);
+                MsgErroException.GeraMsgException("Metodo : FamiliaPrecoProdutoDAO.InsereRegistro" + "\n Erro :" + ex.Message);
                 throw ex;
             }
             
@@ -83,7 +83,7 @@ namespace DAO
             }
             catch (Exception ex)
             {
-                DB.MsgErroException.GeraMsgException("Metodo : FamiliaPrecoProdutoDAO.InsereRegistro" + "\n Erro :" + ex.Message);
+                MsgErroException.GeraMsgException("Metodo : FamiliaPrecoProdutoDAO.InsereRegistro" + "\n Erro :" + ex.Message);
                 throw ex;
             }
            
@@ -211,5 +211,9 @@ namespace DAO
             }
         }
 
-    }
+    
+        public void Dispose()
+        {
+        }
+}
 }

@@ -73,7 +73,7 @@ namespace DAO
             }
             catch (Exception ex)
             {
-                DB.MsgErroException.GeraMsgException("Metodo : FarmaciaPopularDAO.InsereRegistro" + "\n Erro :" + ex.Message);
+                MsgErroException.GeraMsgException("Metodo : FarmaciaPopularDAO.InsereRegistro" + "\n Erro :" + ex.Message);
                 throw ex;
             }
 
@@ -111,7 +111,7 @@ namespace DAO
             }
             catch (Exception ex)
             {
-                DB.MsgErroException.GeraMsgException("Metodo : FarmaciaPopularDAO.AtualizarRegistro" + "\n Erro :" + ex.Message);
+                MsgErroException.GeraMsgException("Metodo : FarmaciaPopularDAO.AtualizarRegistro" + "\n Erro :" + ex.Message);
                 throw ex;
             }
           

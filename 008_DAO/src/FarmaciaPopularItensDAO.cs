@@ -62,7 +62,7 @@ namespace DAO
             }
             catch (Exception ex)
             {
-                DB.MsgErroException.GeraMsgException("Metodo : FarmaciaPopularItensDAO.InsereRegistro" + "\n Erro :" + ex.Message);
+                MsgErroException.GeraMsgException("Metodo : FarmaciaPopularItensDAO.InsereRegistro" + "\n Erro :" + ex.Message);
                 throw ex;
             }
 
@@ -98,7 +98,7 @@ namespace DAO
             }
             catch (Exception ex)
             {
-                DB.MsgErroException.GeraMsgException("Metodo : FarmaciaPopularItensDAO.AtualizarRegistro" + "\n Erro :" + ex.Message);
+                MsgErroException.GeraMsgException("Metodo : FarmaciaPopularItensDAO.AtualizarRegistro" + "\n Erro :" + ex.Message);
                 throw ex;
             }
 

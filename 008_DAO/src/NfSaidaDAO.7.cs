@@ -113,7 +113,7 @@ namespace DAO
                             is_total_base = reader.IsDBNull(82) ? 0 : reader.GetDecimal(82),
                             is_total_valor = reader.IsDBNull(83) ? 0 : reader.GetDecimal(83),
                             cashback_aplicado = reader.IsDBNull(84) ? false : reader.GetBoolean(84),
-                            cashback_valor_total = reader.IsDBNull(85) ? 0 : (decimal?)reader.GetDecimal(85),
+                            cashback_valor_total = reader.IsDBNull(85) ? 0 : reader.GetDecimal(85),
                             cashback_regra_id = reader.IsDBNull(86) ? (int?)0 : (int?)reader.GetInt32(86),
                             ind_compra_gov = reader.IsDBNull(87) ? false : reader.GetBoolean(87),
                             compra_gov_predutor = reader.IsDBNull(88) ? 0 : reader.GetDecimal(88),

@@ -5,7 +5,7 @@ using System.Data.SqlClient;
 
 namespace DAO
 {
-    public class NfSaidaDAO
+    public partial class NfSaidaDAO
     {
         private SqlConnection _connection;
 

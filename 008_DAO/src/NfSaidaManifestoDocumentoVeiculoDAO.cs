@@ -1,4 +1,3 @@
-using DAO.DB.interfaces;
 using POJOS;
 using System;
 using System.Collections.Generic;

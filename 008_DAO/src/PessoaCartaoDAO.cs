@@ -34,7 +34,7 @@ namespace DAO
             }
             catch (Exception ex)
             {
-                DB.MsgErroException.GeraMsgException("Metodo : PessoaCartaoDAO.InsereRegistro\n Erro :" +
+                MsgErroException.GeraMsgException("Metodo : PessoaCartaoDAO.InsereRegistro\n Erro :" +
                       ex.Message.ToString());
 
                 throw ex;
@@ -59,7 +59,7 @@ namespace DAO
             }
             catch (Exception ex)
             {
-                DB.MsgErroException.GeraMsgException("Metodo : PessoaCartaoDAO.AtualizarRegistro\n Erro :" +
+                MsgErroException.GeraMsgException("Metodo : PessoaCartaoDAO.AtualizarRegistro\n Erro :" +
                       ex.Message.ToString());
 
                 throw ex;

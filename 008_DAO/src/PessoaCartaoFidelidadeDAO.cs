@@ -43,7 +43,7 @@ namespace DAO
             }
             catch (Exception ex)
             {
-                DB.MsgErroException.GeraMsgException("Metodo : BalancoDAO.InsereRegistro\n Erro :" +
+                MsgErroException.GeraMsgException("Metodo : BalancoDAO.InsereRegistro\n Erro :" +
                       ex.Message.ToString());
 
                 throw ex;
@@ -76,7 +76,7 @@ namespace DAO
             }
             catch (Exception ex)
             {
-                DB.MsgErroException.GeraMsgException("Metodo : BalancoDAO.AtualizarRegistro\n Erro :" +
+                MsgErroException.GeraMsgException("Metodo : BalancoDAO.AtualizarRegistro\n Erro :" +
                       ex.Message.ToString());
 
                 throw ex;

@@ -286,5 +286,19 @@ namespace DAO
         }
 
         #endregion
-    }
+    
+        public PlanoContaContabil InserirRegistro(PlanoContaContabil model)
+        {
+            return InserirRegistro(model, null);
+        }
+
+        public void AtualizarRegistro(PlanoContaContabil model)
+        {
+            AtualizarRegistro(model, null);
+        }
+
+        public void Dispose()
+        {
+        }
+}
 }

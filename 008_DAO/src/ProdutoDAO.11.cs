@@ -9,9 +9,8 @@ using MySql.Data.MySqlClient;
 
 namespace DAO
 {
-	public class ProdutoDAO
+	public partial class ProdutoDAO
 	{
-		private SqlConnection _connection;
 
 		/// <summary>
 		/// Runs without a transaction and marks every active product for the point-of-sale load in

@@ -1,5 +1,5 @@
 using DB;
-using MERCADAPP;
+using POSControle;
 using POJOS;
 using System;
 using System.Collections.Generic;

@@ -184,5 +184,9 @@ namespace DAO
 
             }
         }
-    }
+    
+        public void Dispose()
+        {
+        }
+}
 }

@@ -1,5 +1,4 @@
 using DB;
-using DB.Global;
 using POJOS;
 using System;
 using System.Collections.Generic;

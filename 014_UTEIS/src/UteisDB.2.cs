@@ -1,7 +1,4 @@
 using FirebirdSql.Data.FirebirdClient;
-using ModuleExcel;
-using ModuleFirebird;
-using ModuleSQL;
 using POJOS;
 using System;
 using System.Data.SqlClient;
@@ -11,7 +8,6 @@ using System.Security.Cryptography;
 using System.ServiceProcess;
 using System.Transactions;
 using System.Windows.Forms;
-using Valid;
 namespace UTEIS
 {
     public partial class UteisDB

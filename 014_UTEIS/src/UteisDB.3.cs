@@ -9,7 +9,7 @@ using DB;
 
 namespace UTEIS
 {
-    public class UteisDB
+    public partial class UteisDB
     {
         private static string LogCriarCampos = Application.StartupPath + @"\LogErrosCriarCampos.txt";
         private static string LogUpateInsertCampos = Application.StartupPath + @"\LogErrosUpdateInsertCampos.txt";

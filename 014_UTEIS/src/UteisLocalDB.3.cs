@@ -1,16 +1,12 @@
 using DAO;
 using DB;
 using POJOS;
-using POJOS.DataAcess;
-using POJOS.Shared;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Text;
 using System.Windows.Forms;
-using static POJOS.ExceptionControlado;
-using UTEIS.SOLRITIXService;
 
 namespace UTEIS
 {

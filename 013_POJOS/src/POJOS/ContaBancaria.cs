@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace POJOS
+{
+    public class ContaBancaria
+    {
+        #region Atributos
+        public string agencia { get; set; }
+        public string conta_bancaria_id { get; set; }
+        public string numero_conta { get; set; }
+        public decimal valor_multa { get; set; }
+        #endregion
+    }
+}

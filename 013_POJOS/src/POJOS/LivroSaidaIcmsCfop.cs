@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+
+namespace POJOS
+{
+    public class LivroSaidaIcmsCfop
+    {
+        #region Atributos
+        public decimal base_calc_icms { get; set; }
+        public string cfop { get; set; }
+        public decimal valor_contabil { get; set; }
+        public decimal valor_icms { get; set; }
+        public decimal valor_isentas_nao_tributadas { get; set; }
+        public decimal valor_isentas_outras { get; set; }
+        #endregion
+    }
+}

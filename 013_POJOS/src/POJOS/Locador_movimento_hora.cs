@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+namespace POJOS
+{
+    public class Locador_movimento_hora
+    {
+        #region Atributos
+        public DateTime data_venda { get; set; }
+        public int locador_movimento_hora_id { get; set; }
+        public int locador_venda_hora_id { get; set; }
+        public decimal quantidade { get; set; }
+        public decimal quantidade_usada { get; set; }
+        #endregion
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+namespace POJOS
+{
+    public class Setor
+    {
+        #region Atributos
+        public DateTime data_ultima_alteracao { get; set; }
+        public string nome_setor { get; set; }
+        public int setor_id { get; set; }
+        public int usuario_alteracao_id { get; set; }
+        public int usuario_cadastro_id { get; set; }
+        #endregion
+    }
+}

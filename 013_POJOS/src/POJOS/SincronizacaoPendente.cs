@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace POJOS
+{
+    public class SincronizacaoPendente
+    {
+        #region Atributos
+        public string chave { get; set; }
+        public string nome_tabela { get; set; }
+        public string operacao { get; set; }
+        public long seq { get; set; }
+        #endregion
+    }
+}
