@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UTEIS;
+using BackupMonitoramentoService.Services;
 
 /// <summary>
 /// Uploads one backup file to blob storage and reports the result to the monitoring endpoint.
@@ -26,7 +27,7 @@ public class BackupNuvemService
             throw new Exception("containerName não informado.");
         if (string.IsNullOrWhiteSpace(arquivoPhpMonitoramento))
             throw new Exception("arquivoPhpMonitoramento não informado.");
-        _blobService = new BlobService(storageAccountName, storageAccountKey);
+        _blobService = new BlobService(storageAccountName, storageAccountKey, containerName);
         _containerName = containerName;
         _arquivoPhpMonitoramento = arquivoPhpMonitoramento;
 
@@ -64,7 +65,7 @@ public class BackupNuvemService
             // ===============================
             // 1) Upload do backup para o Azure
             // ===============================
-            blobName = _blobService.UploadBackup(caminhoArquivo, _containerName, pastaBlob, nomeBanco);
+            blobName = _blobService.EnviarArquivo(caminhoArquivo, pastaBlob, nomeBanco, 3, 3000);
 
             // ======================================
             // 2) Montando link / identificação salva

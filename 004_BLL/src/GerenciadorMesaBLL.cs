@@ -87,7 +87,7 @@ namespace BLL
                 using (SqlConnection conn = new DB.ConexaoSql().Open())
                 {
                     ProdutoDAO dao = new ProdutoDAO(conn);
-                    data = dao.LocalizarRegistro(ProdutoId, "produto_id", null, UteisEmpresa.IdEmpresa);
+                    data = dao.LocalizarRegistro(ProdutoId, "produto_id", null, UteisEmpresa.IdEmpresa, false);
                 }
             }
             catch (Exception erro)
@@ -802,7 +802,7 @@ namespace BLL
                     using (SqlConnection conn = new DB.ConexaoSql().Open())
                     {
                         DAO.AuditoriaDAO dao = new DAO.AuditoriaDAO(conn);
-                        rm = dao.InserirRegistro(rm);
+                        rm = dao.InserirRegistro(rm, null);
                     }
                 }
             }

@@ -60,7 +60,7 @@ namespace BLL
                     retorno = rmNfSaidaManifestoDocumentoDAO.ExcluirRegistro(model);
                     // This audit uses the user id stored on the model, unlike the other deletes,
                     // which use the logged-in user id.
-                    AuditoriaDAO.InsereRegistro(model.usuario_alteracao_id, UteisForms.DataServidor(), "Manifesto Eletrônico de Documentos", "Excluir o registro : " + model.nf_saida_manifesto_documento_id.ToString() + "  Nº nota : " + model.nMDF.ToString(), NomeForm, "2", UteisEmpresa.IdEmpresa);
+                    AuditoriaDAO.InsereRegistro(model.usuario_alteracao_id, UteisForms.DataServidor(), "Manifesto Eletrônico de Documentos", "Excluir o registro : " + model.nf_saida_manifesto_documento_id.ToString() + "  Nº nota : " + model.nMDF.ToString(), NomeForm, "2", UteisEmpresa.IdEmpresa, null);
                     MessageBox.Show("Registro : " + model.nf_saida_manifesto_documento_id.ToString() + " Nº nota : " + model.nMDF.ToString() + " excluído com sucesso!", "Atenção", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }
@@ -109,7 +109,7 @@ namespace BLL
             return retorno;
         }
 
-        public Boolean SalvaNota(NfSaidaManifestoDocumento model, NfSaidaManifestoDocumentoCte modelCte, NfSaidaManifestoDocumentoPercurso modelPercurso, string _acao, string _acaoCte, string _acaoPercurso, string NomeForm, string Situacao, NfSaidaManifestoDocumentoCarregamento modelCarregamento, string _acaoCarregamento, NfSaidaManifestoDocumentoDescarregamento modelDescarregamento, string _acaoDescarregamento, NfSaidaManifestoDocumentoMotorista modelMotorista, string _acaoMotorista, NfSaidaManifestoDocumentoVeiculo modelVeiculo, string _acaoVeiculo, NfSaidaManifestoDocumentoContratante modelContratante, string _acaoContratante, POJOS.NfSaidaManifestoDocumentoPagamento modelPagamento, string _acaoPagamento, POJOS.NfSaidaManifestoDocumentoPagamentoFaturas modelPagamentoFatura, string _acaoPagamentoFatura, POJOS.NfSaidaManifestoDocumentoPagamentoBancos modelPagamentoBanco, string _acaoPagamentoBanco)
+        public Boolean SalvaNota(NfSaidaManifestoDocumento model, NfSaidaManifestoDocumentoCte modelCte, NfSaidaManifestoDocumentoPercurso modelPercurso, string _acao, string _acaoCte, string _acaoPercurso, string NomeForm, string Situacao, NfSaidaManifestoDocumentoCarregamento modelCarregamento, string _acaoCarregamento, NfSaidaManifestoDocumentoDescarregamento modelDescarregamento, string _acaoDescarregamento, NfSaidaManifestoDocumentoMotorista modelMotorista, string _acaoMotorista, NfSaidaManifestoDocumentoVeiculo modelVeiculo, string _acaoVeiculo, NfSaidaManifestoDocumentoContratante modelContratante, string _acaoContratante, NfSaidaManifestoDocumentoPagamento modelPagamento, string _acaoPagamento, NfSaidaManifestoDocumentoPagamentoFaturas modelPagamentoFatura, string _acaoPagamentoFatura, NfSaidaManifestoDocumentoPagamentoBancos modelPagamentoBanco, string _acaoPagamentoBanco)
         {
             Boolean retorno = true;
 
@@ -714,7 +714,7 @@ namespace BLL
 
                 // This audit call takes no transaction, so its row is written apart from the
                 // manifest transaction.
-                AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Manifesto Eletrônico de Documentos", "Inseriu o registro : " + model.nf_saida_manifesto_documento_id.ToString() + " Nº Nota : " + model.nMDF.ToString(), NomeForm, "1", UteisEmpresa.IdEmpresa);
+                AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Manifesto Eletrônico de Documentos", "Inseriu o registro : " + model.nf_saida_manifesto_documento_id.ToString() + " Nº Nota : " + model.nMDF.ToString(), NomeForm, "1", UteisEmpresa.IdEmpresa, null);
 
                 // The new header id is also kept on the instance, so it stays available after this
                 // call returns.
@@ -753,7 +753,7 @@ namespace BLL
 
                     // The audit row is written after the commit, so an audit failure throws
                     // without undoing the header update already committed.
-                    AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Manifesto Eletrônico de Documentos", "Inseriu o registro : " + model.nf_saida_manifesto_documento_id.ToString() + " Nº Nota : " + model.nMDF.ToString(), NomeForm, "1", UteisEmpresa.IdEmpresa);
+                    AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Manifesto Eletrônico de Documentos", "Inseriu o registro : " + model.nf_saida_manifesto_documento_id.ToString() + " Nº Nota : " + model.nMDF.ToString(), NomeForm, "1", UteisEmpresa.IdEmpresa, null);
 
                 }
             }
@@ -1021,7 +1021,7 @@ namespace BLL
                 {
                     NfSaidaManifestoDocumentoMotoristaDAO rm = new NfSaidaManifestoDocumentoMotoristaDAO(conn);
                     retorno = rm.ExcluirRegistro(model);
-                    AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Manifesto Documento - Motorista", "Excluir o registro : " + model.nf_saida_manifesto_documento_motorista_id.ToString() + " codigo motorista : " + model.motorista_id.ToString(), NomeForm, "2", UteisEmpresa.IdEmpresa);
+                    AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Manifesto Documento - Motorista", "Excluir o registro : " + model.nf_saida_manifesto_documento_motorista_id.ToString() + " codigo motorista : " + model.motorista_id.ToString(), NomeForm, "2", UteisEmpresa.IdEmpresa, null);
                     MessageBox.Show("Registro : " + model.nf_saida_manifesto_documento_motorista_id.ToString() + "  codigo motorista: " + model.motorista_id.ToString() + " excluído com sucesso!", "Atenção", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }
@@ -1054,7 +1054,7 @@ namespace BLL
                 {
                     NfSaidaManifestoDocumentoVeiculoDAO rm = new NfSaidaManifestoDocumentoVeiculoDAO(conn);
                     retorno = rm.ExcluirRegistro(model);
-                    AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Manifesto Documento - Veículo", "Excluir o registro : " + model.nf_saida_manifesto_documento_veiculo_id.ToString() + " codigo Veículo : " + model.veiculo_id.ToString(), NomeForm, "2", UteisEmpresa.IdEmpresa);
+                    AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Manifesto Documento - Veículo", "Excluir o registro : " + model.nf_saida_manifesto_documento_veiculo_id.ToString() + " codigo Veículo : " + model.veiculo_id.ToString(), NomeForm, "2", UteisEmpresa.IdEmpresa, null);
                     MessageBox.Show("Registro : " + model.nf_saida_manifesto_documento_veiculo_id.ToString() + "  codigo Veículo: " + model.veiculo_id.ToString() + " excluído com sucesso!", "Atenção", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }
@@ -1087,7 +1087,7 @@ namespace BLL
                 {
                     NfSaidaManifestoDocumentoDescarregamentoDAO rm = new NfSaidaManifestoDocumentoDescarregamentoDAO(conn);
                     retorno = rm.ExcluirRegistro(model);
-                    AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Manifesto Documento - Carregamento", "Excluir o registro : " + model.nf_saida_manifesto_documento_descarregamento_id.ToString()+ " codigo IBGE : " + model.cMunDescarga, NomeForm, "2", UteisEmpresa.IdEmpresa);
+                    AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Manifesto Documento - Carregamento", "Excluir o registro : " + model.nf_saida_manifesto_documento_descarregamento_id.ToString()+ " codigo IBGE : " + model.cMunDescarga, NomeForm, "2", UteisEmpresa.IdEmpresa, null);
                     MessageBox.Show("Registro : " + model.nf_saida_manifesto_documento_descarregamento_id.ToString() + "  codigo IBGE: " + model.cMunDescarga + " excluído com sucesso!", "Atenção", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }
@@ -1146,7 +1146,7 @@ namespace BLL
                 {
                     NfSaidaManifestoDocumentoCarregamentoDAO rm = new NfSaidaManifestoDocumentoCarregamentoDAO(conn);
                     retorno = rm.ExcluirRegistro(model);
-                    AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Manifesto Documento - Carregamento", "Excluir o registro : " + model.nf_saida_manifesto_documento_carregamento_id.ToString() + " codigo IBGE : " + model.cMunCarrega, NomeForm, "2", UteisEmpresa.IdEmpresa);
+                    AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Manifesto Documento - Carregamento", "Excluir o registro : " + model.nf_saida_manifesto_documento_carregamento_id.ToString() + " codigo IBGE : " + model.cMunCarrega, NomeForm, "2", UteisEmpresa.IdEmpresa, null);
                     MessageBox.Show("Registro : " + model.nf_saida_manifesto_documento_carregamento_id.ToString() + "  codigo IBGE: " + model.cMunCarrega + " excluído com sucesso!", "Atenção", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }
@@ -1178,7 +1178,7 @@ namespace BLL
                 {
                     NfSaidaManifestoDocumentoContratanteDAO rm = new NfSaidaManifestoDocumentoContratanteDAO(conn);
                     retorno = rm.ExcluirRegistro(model);
-                    AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Manifesto Documento - Carregamento", "Excluir o registro : " + model.nf_saida_manifesto_documento_contratante_id.ToString() + " Codigo : " + model.contratante_id.ToString(), NomeForm, "2", UteisEmpresa.IdEmpresa);
+                    AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Manifesto Documento - Carregamento", "Excluir o registro : " + model.nf_saida_manifesto_documento_contratante_id.ToString() + " Codigo : " + model.contratante_id.ToString(), NomeForm, "2", UteisEmpresa.IdEmpresa, null);
                     MessageBox.Show("Registro : " + model.nf_saida_manifesto_documento_contratante_id.ToString() + "  codigo : " + model.contratante_id.ToString() + " excluído com sucesso!", "Atenção", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }
@@ -1210,7 +1210,7 @@ namespace BLL
                 {
                     NfSaidaManifestoDocumentoPercursoDAO rm = new NfSaidaManifestoDocumentoPercursoDAO(conn);
                     retorno = rm.ExcluirRegistro(model);
-                    AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Manifesto Documento - Percurso", "Excluir o registro : " + model.nf_saida_manifesto_documento_percurso_id.ToString() + " UF : " + model.UFPer, NomeForm, "2", UteisEmpresa.IdEmpresa);
+                    AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Manifesto Documento - Percurso", "Excluir o registro : " + model.nf_saida_manifesto_documento_percurso_id.ToString() + " UF : " + model.UFPer, NomeForm, "2", UteisEmpresa.IdEmpresa, null);
                     MessageBox.Show("Registro : " + model.nf_saida_manifesto_documento_percurso_id.ToString() + "  UF : " + model.UFPer + " excluído com sucesso!", "Atenção", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }
@@ -1243,7 +1243,7 @@ namespace BLL
                 {
                     NfSaidaManifestoDocumentoCteDAO rm = new NfSaidaManifestoDocumentoCteDAO(conn);
                     retorno = rm.ExcluirRegistro(model);
-                    AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Manifesto Documento - CTe", "Excluir o registro : " + model.nf_saida_manifesto_documento_cte_id.ToString() + " CTe : " + model.chCTe, NomeForm, "2", UteisEmpresa.IdEmpresa);
+                    AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Manifesto Documento - CTe", "Excluir o registro : " + model.nf_saida_manifesto_documento_cte_id.ToString() + " CTe : " + model.chCTe, NomeForm, "2", UteisEmpresa.IdEmpresa, null);
                     MessageBox.Show("Registro : " + model.nf_saida_manifesto_documento_cte_id.ToString() + "  CTe : " + model.chCTe + " excluído com sucesso!", "Atenção", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }

@@ -42,7 +42,7 @@ namespace BLL
                         DAO.AuditoriaDAO.InsereRegistro(POJOS.ConfigRetaguarda.IdUsuario,
                         UteisForms.DataServidor(), "Plano de Contas", "Excluir o registro : " +
                         model.plano_conta_id + " com descrição : " + model.descricao_conta, NomeForm, "2",
-                        UteisEmpresa.IdEmpresa);
+                        UteisEmpresa.IdEmpresa, null);
                         System.Windows.Forms.MessageBox.Show("Registro : " + model.plano_conta_id + " com descrição : " + model.descricao_conta + " excluído com sucesso!", "Atenção", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     }
                 }
@@ -125,7 +125,7 @@ namespace BLL
                         DAO.AuditoriaDAO.InsereRegistro(POJOS.ConfigRetaguarda.IdUsuario,
                         UteisForms.DataServidor(), "Pano de Contas", "Alterou o registro : " +
                         model.plano_conta_id + " com descrição : " + model.descricao_conta, NomeForm, "1",
-                        UteisEmpresa.IdEmpresa);
+                        UteisEmpresa.IdEmpresa, null);
                         System.Windows.Forms.MessageBox.Show("Registro : " + model.plano_conta_id + " com descrição : " + model.descricao_conta + " alterado com sucesso!", "Atenção", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 
                         salvou = true;
@@ -144,7 +144,7 @@ namespace BLL
                         DAO.AuditoriaDAO.InsereRegistro(POJOS.ConfigRetaguarda.IdUsuario,
                         UteisForms.DataServidor(), "Pano de Contas", "Inseriu o registro : " +
                         model.plano_conta_id + " com descrição : " + model.descricao_conta, NomeForm, "0",
-                        UteisEmpresa.IdEmpresa);
+                        UteisEmpresa.IdEmpresa, null);
                         System.Windows.Forms.MessageBox.Show("Registro : " + model.plano_conta_id + " com descrição : " + model.descricao_conta + " inserido com sucesso!", "Atenção", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 
                         salvou = true;
@@ -244,7 +244,7 @@ namespace BLL
                 DB.ConexaoSql conexao = new DB.ConexaoSql();
                 using (SqlConnection conn = conexao.Open())
                 {
-                    List<POJOS.PlanoConta> Lplanoconta = new DAO.PlanoContaDAO(conn).TodosRegistros(strOrdberna);
+                    List<POJOS.PlanoConta> Lplanoconta = new List<POJOS.PlanoConta>(new DAO.PlanoContaDAO(conn).TodosRegistros(strOrdberna));
 
                     foreach (POJOS.PlanoConta Planoconta in Lplanoconta)
                     {

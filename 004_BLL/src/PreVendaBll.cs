@@ -40,7 +40,7 @@ namespace BLL
                     PreVendaDAO objDAO = new PreVendaDAO(SqlCon);
                     retorno = objDAO.ExcluirRegistro(model);
                     AuditoriaDAO.InsereRegistro(IdSupervisor, UteisForms.DataServidor(), "Pré-Venda",
-                          "Excluir o registro : " + model.pre_venda_id.ToString(), NomeForm, "2", UteisEmpresa.IdEmpresa);
+                          "Excluir o registro : " + model.pre_venda_id.ToString(), NomeForm, "2", UteisEmpresa.IdEmpresa, null);
                     MessageBox.Show("Registro : " + model.pre_venda_id.ToString() + " excluído com sucesso!", "Atenção",
                           MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
@@ -114,7 +114,7 @@ namespace BLL
                     PreVendaDAO objDAO = new PreVendaDAO(SqlCon);
                     retorno = objDAO.ExcluirRegistro(model);
                     AuditoriaDAO.InsereRegistro(POJOS.ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Pré-Venda",
-                          "Excluir o registro : " + model.pre_venda_id.ToString(), NomeForm, "2", UteisEmpresa.IdEmpresa);
+                          "Excluir o registro : " + model.pre_venda_id.ToString(), NomeForm, "2", UteisEmpresa.IdEmpresa, null);
                     MessageBox.Show("Registro : " + model.pre_venda_id.ToString() + " excluído com sucesso!", "Atenção",
                           MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
@@ -336,14 +336,14 @@ namespace BLL
                     // This audit call takes no transaction, so it runs apart from tran and stays
                     // recorded even when the pre-sale save is rolled back.
                     AuditoriaDAO.InsereRegistro(POJOS.ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Pré-Venda",
-                     "Inseriu o registro : " + model.pre_venda_id.ToString(), NomeForm, "1", UteisEmpresa.IdEmpresa);
+                     "Inseriu o registro : " + model.pre_venda_id.ToString(), NomeForm, "1", UteisEmpresa.IdEmpresa, null);
                     pre_venda_id = model.pre_venda_id;
                 }
                 else
                 {
                     rmPreVendaDAO.AtualizarRegistro(model, tran);
                     AuditoriaDAO.InsereRegistro(POJOS.ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Pré-Venda",
-                     "Atualizou o registro : " + model.pre_venda_id.ToString(), NomeForm, "1", UteisEmpresa.IdEmpresa);
+                     "Atualizou o registro : " + model.pre_venda_id.ToString(), NomeForm, "1", UteisEmpresa.IdEmpresa, null);
                 }
             }
             catch (Exception erro)
@@ -500,7 +500,7 @@ namespace BLL
             try
             {
 
-                TabelaPreco rm = null;
+                POJOS.TabelaPreco rm = null;
                 DB.ConexaoSql conn = new DB.ConexaoSql();
                 using (SqlConnection SqlConn = conn.Open())
                 {
@@ -523,7 +523,7 @@ namespace BLL
             decimal retorno = 0;
             try
             {
-                TabelaPreco rm = null;
+                POJOS.TabelaPreco rm = null;
                 DB.ConexaoSql conn = new DB.ConexaoSql();
                 using (SqlConnection SqlConn = conn.Open())
                 {
@@ -663,7 +663,7 @@ namespace BLL
                     tran.Commit();
                     //gravando auditoria.
                     AuditoriaDAO.InsereRegistro(IdSupervisor, UteisForms.DataServidor(), "Pré-Venda", "Excluir o registro : " + model.pre_venda_id.ToString() + " produto : " + model.produto_id.ToString() + " - " + model.NomeProduto.ToString(),
-                        NomeForm, "2", UteisEmpresa.IdEmpresa);
+                        NomeForm, "2", UteisEmpresa.IdEmpresa, null);
                     MessageBox.Show("Item excluído com sucesso! ", "Atenção!",
                             MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
@@ -1034,7 +1034,7 @@ namespace BLL
                 using (SqlConnection SqlConn = new DB.ConexaoSql().Open())
                 {
                     PreVendaPagamentoDAO rmDAO = new PreVendaPagamentoDAO(SqlConn);
-                    System.Collections.ArrayList todosRetorno = rmDAO.TodosRegistros(" WHERE E.pre_venda_id  = " + IdPreVenda.ToString(), null);
+                    System.Collections.ArrayList todosRetorno = new System.Collections.ArrayList(new List<PreVendaPagamento>(rmDAO.TodosRegistros(" WHERE E.pre_venda_id  = " + IdPreVenda.ToString(), null)));
                     foreach (PreVendaPagamento rm in todosRetorno)
                     {
                         if (rm != null)

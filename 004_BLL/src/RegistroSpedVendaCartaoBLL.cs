@@ -40,7 +40,7 @@ namespace BLL
                     // returns; the caller learns the real outcome only from the returned flag.
                     retorno = new RegistroSpedVendaCartaoDAO(cn).ExcluirRegistro(model);
 
-                    AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Registro_1600", "Excluir o registro : " + model.registro_1600_id.ToString() + " com data : " + model.data_movimento.ToString(), NomeForm, "2", UteisEmpresa.IdEmpresa);
+                    AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Registro_1600", "Excluir o registro : " + model.registro_1600_id.ToString() + " com data : " + model.data_movimento.ToString(), NomeForm, "2", UteisEmpresa.IdEmpresa, null);
 
                     System.Windows.Forms.MessageBox.Show("Registro : " + model.registro_1600_id.ToString() + " com descrição : " + model.data_movimento.ToString() + " excluído com sucesso!", "Atenção", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
@@ -106,7 +106,7 @@ namespace BLL
                         reg.AtualizarRegistro(model);
                         // The audit type "1" marks an update, "0" an insert and "2" a delete,
                         // matching the codes passed in the other branches.
-                        AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Cargo", "Alterou o registro : " + model.registro_1600_id.ToString() + " com descrição : " + model.data_movimento.ToString(), NomeForm, "1", UteisEmpresa.IdEmpresa);
+                        AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Cargo", "Alterou o registro : " + model.registro_1600_id.ToString() + " com descrição : " + model.data_movimento.ToString(), NomeForm, "1", UteisEmpresa.IdEmpresa, null);
                         System.Windows.Forms.MessageBox.Show("Registro : " + model.registro_1600_id.ToString() + " com descrição : " + model.data_movimento.ToString() + " alterado com sucesso!", "Atenção", MessageBoxButtons.OK, MessageBoxIcon.Information);
                         retorno = true;
                     }
@@ -116,8 +116,8 @@ namespace BLL
 
                         // After the insert the audit text and message read registro_1600_id from
                         // the model, so they show whatever id the model holds at that point.
-                        reg.InserirRegistro(model);
-                        AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Cargo", "Inseriu o registro : " + model.registro_1600_id.ToString() + " com descrição : " + model.data_movimento.ToString(), NomeForm, "0", UteisEmpresa.IdEmpresa);
+                        reg.InserirRegistro(model, null);
+                        AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Cargo", "Inseriu o registro : " + model.registro_1600_id.ToString() + " com descrição : " + model.data_movimento.ToString(), NomeForm, "0", UteisEmpresa.IdEmpresa, null);
                         System.Windows.Forms.MessageBox.Show("Registro : " + model.registro_1600_id.ToString() + " com descrição : " + model.data_movimento.ToString() + " inserido com sucesso!", "Atenção", MessageBoxButtons.OK, MessageBoxIcon.Information);
                         retorno = true;
                     }

@@ -304,5 +304,59 @@ namespace DAO
             return model;
 
         }
+    
+
+        /// <summary>
+        /// Dashboard reports: each runs the SQL built by AppDashBll and reads its columns by position.
+        /// </summary>
+        public IEnumerable<AppDashReceitaDespesa> RelReceitasDespesasAppDash(string Sql)
+        {
+            foreach (SqlDataReader reader in LerAppDash(Sql))
+                yield return new AppDashReceitaDespesa { mes = Convert.ToString(reader[0]), ano = Convert.ToString(reader[1]), vendas = ValorAppDash(reader, 2), cmv = ValorAppDash(reader, 3), devolucoes = ValorAppDash(reader, 4), despesas = ValorAppDash(reader, 5) };
+        }
+
+        public IEnumerable<AppDashReceitaDespesa> RelVendasComprasAppDash(string Sql)
+        {
+            foreach (SqlDataReader reader in LerAppDash(Sql))
+                yield return new AppDashReceitaDespesa { mes = Convert.ToString(reader[0]), ano = Convert.ToString(reader[1]), vendas = ValorAppDash(reader, 2), compras = ValorAppDash(reader, 3) };
+        }
+
+        public IEnumerable<RelLucroLiquido> RelVendasLucroLiquidoAnualAppDash(string Sql)
+        {
+            foreach (SqlDataReader reader in LerAppDash(Sql))
+                yield return new RelLucroLiquido { mes = Convert.ToString(reader[0]), ano = Convert.ToString(reader[1]), total_venda = ValorAppDash(reader, 2), total_custo = ValorAppDash(reader, 3), total_custo2 = ValorAppDash(reader, 4) };
+        }
+
+        public IEnumerable<RelVendasFormaPagamentoData> RelVendasFormaPagamentoMensal(string Sql)
+        {
+            foreach (SqlDataReader reader in LerAppDash(Sql))
+                yield return new RelVendasFormaPagamentoData { mes = Convert.ToString(reader[0]), ano = Convert.ToString(reader[1]), nome_forma_pagamento = Convert.ToString(reader[2]), valor = ValorAppDash(reader, 3) };
+        }
+
+        public IEnumerable<CurvaABC> RelCurvaABCProdutoTop10(string Sql)
+        {
+            foreach (SqlDataReader reader in LerAppDash(Sql))
+                yield return new CurvaABC { ean = Convert.ToString(reader[0]), nome = Convert.ToString(reader[1]), quantidade = ValorAppDash(reader, 2), total_venda = ValorAppDash(reader, 3) };
+        }
+
+        private IEnumerable<SqlDataReader> LerAppDash(string Sql)
+        {
+            using (SqlCommand command = _connection.CreateCommand())
+            {
+                command.CommandType = System.Data.CommandType.Text;
+                command.CommandTimeout = ConfiguracaoSistema.timeout_consulta;
+                command.CommandText = Sql;
+                using (SqlDataReader reader = command.ExecuteReader())
+                {
+                    while (reader.Read())
+                        yield return reader;
+                }
+            }
+        }
+
+        private static decimal ValorAppDash(SqlDataReader reader, int i)
+        {
+            return reader.IsDBNull(i) ? 0 : Convert.ToDecimal(reader.GetValue(i));
+        }
     }
 }

@@ -887,5 +887,95 @@ namespace DAO
             }
         }
         #endregion
+
+        #region RelatoriosWhatsApp
+        // Consultas montadas pelo CatalogoConsultasService (agente WhatsApp).
+        public IEnumerable<NfSaida> RelVendasNotasFiscais(string Sql)
+        {
+            using (var command = _connection.CreateCommand())
+            {
+                command.CommandType = CommandType.Text;
+                command.CommandText = Sql;
+
+                using (var reader = command.ExecuteReader())
+
+                    while (reader.Read())
+
+                        yield return new NfSaida
+                        {
+                            numero_nota = !reader.IsDBNull(0) ? reader.GetInt32(0) : 0,
+                            serie = !reader.IsDBNull(1) ? reader.GetString(1) : "",
+                            data_emissao = reader.IsDBNull(2) ? (DateTime?)null : reader.GetDateTime(2),
+                            nome_pessoa = !reader.IsDBNull(3) ? reader.GetString(3) : "",
+                            cpfcnpj = !reader.IsDBNull(4) ? reader.GetString(4) : "",
+                            valor_nf = !reader.IsDBNull(5) ? reader.GetDecimal(5) : 0,
+                            base_icms = !reader.IsDBNull(6) ? reader.GetDecimal(6) : 0,
+                            valor_icms = !reader.IsDBNull(7) ? reader.GetDecimal(7) : 0,
+                            terminal_id = !reader.IsDBNull(8) ? reader.GetInt32(8) : 0,
+                            nome_natureza = !reader.IsDBNull(9) ? reader.GetString(9) : "",
+                            modelo = !reader.IsDBNull(10) ? reader.GetString(10) : "",
+                            valor_produtos = !reader.IsDBNull(11) ? reader.GetDecimal(11) : 0,
+                            valor_desconto = !reader.IsDBNull(12) ? reader.GetDecimal(12) : 0,
+                            valor_despesas = !reader.IsDBNull(13) ? reader.GetDecimal(13) : 0,
+                            natureza_operacao_id = !reader.IsDBNull(14) ? reader.GetInt32(14) : 0,
+                            ie = !reader.IsDBNull(15) ? reader.GetString(15) : "",
+                            data_cadastro = reader.IsDBNull(16) ? (DateTime?)null : reader.GetDateTime(16)
+                        };
+            }
+        }
+
+        public IEnumerable<RelVendasProduto> RelVendasProduto(string Sql)
+        {
+            using (var command = _connection.CreateCommand())
+            {
+                command.CommandType = CommandType.Text;
+                command.CommandText = Sql;
+
+                using (var reader = command.ExecuteReader())
+
+                    while (reader.Read())
+
+                        yield return new RelVendasProduto
+                        {
+                            produto_id = !reader.IsDBNull(0) ? reader.GetInt32(0) : 0,
+                            nome_produto = !reader.IsDBNull(1) ? reader.GetString(1) : "",
+                            quantidade = !reader.IsDBNull(2) ? reader.GetDecimal(2) : 0,
+                            valor_media = !reader.IsDBNull(3) ? reader.GetDecimal(3) : 0,
+                            aliquota_icms = !reader.IsDBNull(4) ? reader.GetDecimal(4) : 0,
+                            aliquota_pis = !reader.IsDBNull(5) ? reader.GetDecimal(5) : 0,
+                            aliquota_cofins = !reader.IsDBNull(6) ? reader.GetDecimal(6) : 0,
+                            custo_fornecedor = !reader.IsDBNull(11) ? reader.GetDecimal(11) : 0,
+                            valor_custo = !reader.IsDBNull(12) ? reader.GetDecimal(12) : 0,
+                            total = !reader.IsDBNull(14) ? reader.GetDecimal(14) : 0
+                        };
+            }
+        }
+
+        public IEnumerable<CurvaABC> RelCurvaABC(string Sql)
+        {
+            using (var command = _connection.CreateCommand())
+            {
+                command.CommandType = CommandType.Text;
+                command.CommandText = Sql;
+
+                using (var reader = command.ExecuteReader())
+
+                    while (reader.Read())
+
+                        yield return new CurvaABC
+                        {
+                            produto_id = !reader.IsDBNull(0) ? reader.GetInt32(0) : 0,
+                            ean = !reader.IsDBNull(1) ? reader.GetString(1) : "",
+                            nome = !reader.IsDBNull(2) ? reader.GetString(2) : "",
+                            quantidade = !reader.IsDBNull(3) ? reader.GetDecimal(3) : 0,
+                            unidade = !reader.IsDBNull(4) ? reader.GetString(4) : "",
+                            total_venda = !reader.IsDBNull(5) ? reader.GetDecimal(5) : 0,
+                            estoque_atual = !reader.IsDBNull(6) ? reader.GetDecimal(6) : 0,
+                            percentual = !reader.IsDBNull(7) ? reader.GetDecimal(7) : 0,
+                            total_custo = !reader.IsDBNull(8) ? reader.GetDecimal(8) : 0
+                        };
+            }
+        }
+        #endregion
     }
 }

@@ -2,6 +2,7 @@ using DAO;
 using DB;
 using POJOS;
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
@@ -371,7 +372,7 @@ namespace UTEIS
             strWhere += " ORDER BY P.produto_id ";
 
             ProdutoDAO prodDAO = new ProdutoDAO(connServer);
-            List<Produto> lProdutos = prodDAO.TodosRegistros(strWhere);
+            List<Produto> lProdutos = prodDAO.TodosRegistros(strWhere).Cast<Produto>().ToList();
 
             foreach (Produto l in lProdutos)
             {
@@ -400,7 +401,7 @@ namespace UTEIS
                 }
 
                 PessoaDAO pessoaDAO = new PessoaDAO(connServer);
-                List<Object> lPessoas = pessoaDAO.TodosRegistros(strWhere, false);
+                List<Object> lPessoas = pessoaDAO.TodosRegistros(strWhere, false).Cast<Object>().ToList();
 
                 foreach (Pessoa l in lPessoas)
                 {
@@ -491,7 +492,7 @@ namespace UTEIS
                             else
                                 strWhere = " WHERE caixa_abertura_fechamento_id = " + idCaixaAberturaFechamento;
 
-                            List<CaixaAberturaFechamento> lCaixa = caixaAberturaFechamentoDAO_local.TodosRegistros(strWhere);
+                            List<CaixaAberturaFechamento> lCaixa = caixaAberturaFechamentoDAO_local.TodosRegistros(strWhere).ToList();
 
                             //pesquisa registros
                             foreach (CaixaAberturaFechamento l in lCaixa)
@@ -634,7 +635,7 @@ namespace UTEIS
                             // Only finished sales ('F') not synced and older than 90 seconds, so
                             // that a sale still being written locally is not picked up; ascending
                             // id keeps the sending order stable.
-                            List<NfSaida> lNFSaida = nfSaidaDAO_local.TodosRegistrosVendasLocalDB(" WHERE  NS.data_cadastro < DATEADD(SECOND, -90, GETDATE()) AND SINCRONIZADO = 'N' AND status_nf_saida = 'F' ORDER BY NS.nf_saida_id");
+                            List<NfSaida> lNFSaida = nfSaidaDAO_local.TodosRegistrosVendasLocalDB(" WHERE  NS.data_cadastro < DATEADD(SECOND, -90, GETDATE()) AND SINCRONIZADO = 'N' AND status_nf_saida = 'F' ORDER BY NS.nf_saida_id").ToList();
 
                             foreach (NfSaida l in lNFSaida)
                             {

@@ -231,7 +231,7 @@ namespace UTEIS
                                 // The item is re-pointed to the server's note id before insert.
                                 // Local and server ids for the same note can differ.
                                 itL.nf_saida_id = nfSaidaIdServ;
-                                int novoId = itemDAOServer.InserirRegistro(itL, tranServer);
+                                var novoId = itemDAOServer.InserirRegistro(itL, tranServer);
 
                                 // baixa de estoque do item inserido
                                 UteisProdutos.BaixaEstoqueItemNFSaida(novoId, nLocal.modelo, nLocal.terminal_id.ToString(),

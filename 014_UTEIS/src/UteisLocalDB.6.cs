@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Windows.Forms;
@@ -237,7 +238,7 @@ namespace UTEIS
                 {
                     // The filter is built by concatenating the company id and the product id, both
                     // integers, into the WHERE text.
-                    IList<POJOS.ProdutoKit> ProdKit = new DAO.ProdutoKitDAO(cn).TodosRegistros(string.Format(" WHERE pc.empresa_id= " + UteisEmpresa.IdEmpresa.ToString() + " and pk.produto_id=" + produtoId));
+                    IList<POJOS.ProdutoKit> ProdKit = new DAO.ProdutoKitDAO(cn).TodosRegistros(string.Format(" WHERE pc.empresa_id= " + UteisEmpresa.IdEmpresa.ToString() + " and pk.produto_id=" + produtoId)).ToList();
 
                     foreach (POJOS.ProdutoKit p in ProdKit)
                     {

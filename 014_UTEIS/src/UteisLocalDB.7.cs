@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Net.Http;
@@ -952,7 +953,7 @@ namespace UTEIS
                     using (System.Data.SqlClient.SqlConnection conn = new DB.ConexaoSql().Open())
                     {
                         NfSaidaItensDAO DAO = new NfSaidaItensDAO(conn);
-                        List<POJOS.NfSaidaItens> lNfSaidaItens = DAO.TodosRegistros(idNota, null);
+                        List<POJOS.NfSaidaItens> lNfSaidaItens = DAO.TodosRegistros(idNota, null).ToList();
                         foreach (POJOS.NfSaidaItens item in lNfSaidaItens)
                         {
                             if (item.consolida_estoque == "N")

@@ -1,6 +1,7 @@
 using DAO;
 using POJOS;
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Windows.Forms;
@@ -140,7 +141,7 @@ namespace UTEIS
                     // The item rows are read from the local database by the local invoice id; the
                     // id is an Int32, so concatenating it into the WHERE clause cannot inject
                     // text.
-                    List<POJOS.NfSaidaItens> registros = rm.TodosRegistros(" WHERE NS.nf_saida_id  = " + idNFsaida);
+                    List<POJOS.NfSaidaItens> registros = rm.TodosRegistros(" WHERE NS.nf_saida_id  = " + idNFsaida).ToList();
                     foreach (POJOS.NfSaidaItens rmNfSaidaItens in registros)
                     {
                         // Each item is re-pointed at the invoice id the server assigned before it
@@ -193,7 +194,7 @@ namespace UTEIS
 
                     // Only SPED records not yet marked as synchronized are sent, so a repeated
                     // call for the same invoice skips records already confirmed.
-                    List<POJOS.RegistroSped> registros = rm.TodosRegistros(" WHERE sincronizado = 'N' AND id_nota  = " + idNFsaida);
+                    List<POJOS.RegistroSped> registros = rm.TodosRegistros(" WHERE sincronizado = 'N' AND id_nota  = " + idNFsaida).ToList();
                     foreach (POJOS.RegistroSped rmNfSaidaItens in registros)
                     {
                         // The record is re-keyed to the server invoice id, as with the items.
@@ -277,7 +278,7 @@ namespace UTEIS
                     int contador_reg_NfSaidaItens = 0;
                     qte_Tabelas++;
 
-                    List<POJOS.NfSaidaItens> registros = rm.RecuperaItens(NumeroNota, serie, modelo, EmpresaId);
+                    List<POJOS.NfSaidaItens> registros = rm.RecuperaItens(NumeroNota, serie, modelo, EmpresaId).ToList();
                     foreach (POJOS.NfSaidaItens rmNfSaidaItens in registros)
                     {
                         rmNfSaidaItens.nf_saida_id = idNFsaidaServidor;

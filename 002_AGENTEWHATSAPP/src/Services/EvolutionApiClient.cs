@@ -86,5 +86,31 @@ namespace AGENTEWHATSAPP.Services
                 }
             }
         }
+
+        /// <summary>
+        /// Envia um documento (PDF, imagem...) em base64 por /message/sendMedia. Retorna null em caso de sucesso, ou a mensagem de erro.
+        /// </summary>
+        public async Task<string> EnviarDocumentoAsync(string instancia, string numero, byte[] bytes, string mime, string nomeArquivo, string legenda)
+        {
+            string tipo = (mime ?? "").StartsWith("image/") ? "image" : "document";
+            object midia = new { mediatype = tipo, mimetype = mime, fileName = nomeArquivo, caption = legenda, media = Convert.ToBase64String(bytes) };
+            object body = _versao == "1" ? (object)new { number = numero, mediaMessage = midia }
+                : new { number = numero, mediatype = tipo, mimetype = mime, fileName = nomeArquivo, caption = legenda, media = Convert.ToBase64String(bytes) };
+            try
+            {
+                using (var request = new HttpRequestMessage(HttpMethod.Post, _baseUrl + "/message/sendMedia/" + Uri.EscapeDataString(instancia)))
+                {
+                    request.Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
+                    request.Headers.Add("apikey", _apiKey);
+                    var response = await _httpClient.SendAsync(request).ConfigureAwait(false);
+                    if (response.IsSuccessStatusCode) return null;
+                    return "Evolution HTTP " + (int)response.StatusCode + ": " + await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                }
+            }
+            catch (Exception ex)
+            {
+                return "Falha ao enviar documento via Evolution: " + ex.Message;
+            }
+        }
     }
 }

@@ -60,6 +60,7 @@ namespace BackupMonitoramentoService.Models
         public string BlobName { get; set; }
     }
 
+#if DADOSBACKUP_MODELS // second copy of the global DadosBackup (BackupNuvemService.cs): built once
     /// <summary>
     /// Same JSON shape as the global DadosBackup in the Azure service. Both must change together,
     /// or the endpoint gets different fields depending on which type is serialized.
@@ -75,4 +76,5 @@ namespace BackupMonitoramentoService.Models
         public string status { get; set; }
         public string mensagem_erro { get; set; }
     }
+#endif
 }

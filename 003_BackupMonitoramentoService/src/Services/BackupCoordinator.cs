@@ -37,16 +37,7 @@ namespace BackupMonitoramentoService.Services
             {
                 LogHelper.Info($"ExecutarRotina ... Iniciado" );
                 var configGeral = _configRepository.ObterConfiguracaoGeral();
-                var storageAccountName = "armazenamentobackup";
-                var storageAccountKey = "<STORAGE_ACCOUNT_KEY>";
-                var azureConfig = new AzureStorageConfig
-                {
-                    StorageAccountName = storageAccountName,
-                    StorageAccountKey = storageAccountKey,
-                    Ativo = true,
-                    ContainerName = "backups",
-                    EndpointMonitoramento = "https://monitoramento.example/api/atualizar_backup_clientes"
-                };
+                var azureConfig = _configRepository.ObterAzureStorage();
                 var bancos = _configRepository.ListarBancosAtivos();
 
                 LogHelper.Info($"Contexto: PastaRaizBackup={configGeral.PastaRaizBackup} | TentativasUpload={configGeral.TentativasUploadAzure} | IntervaloRetryMs={configGeral.IntervaloRetryMs}");
@@ -119,7 +110,7 @@ namespace BackupMonitoramentoService.Services
                         blobName);
                 }
 
-                link = $"https://armazenamentobackup.blob.core.windows.net/{azure.ContainerName}/{blobName}";
+                link = $"https://{azure.StorageAccountName}.blob.core.windows.net/{azure.ContainerName}/{blobName}";
 
                 NotificarEndpoint(
                     azure,

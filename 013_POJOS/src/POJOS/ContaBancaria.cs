@@ -7,7 +7,9 @@ namespace POJOS
     {
         #region Atributos
         public string agencia { get; set; }
-        public string conta_bancaria_id { get; set; }
+        public int conta_bancaria_id { get; set; }
+        public int empresa_id { get; set; }
+        public string listar_fluxocaixa { get; set; }
         public string numero_conta { get; set; }
         public decimal valor_multa { get; set; }
         #endregion

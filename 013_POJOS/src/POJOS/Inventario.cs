@@ -11,7 +11,7 @@ namespace POJOS
         public int empresa_id { get; set; }
         public int inventario_id { get; set; }
         public string nome_inventario { get; set; }
-        public string produto_id { get; set; }
+        public int produto_id { get; set; }
         public int usuario_alteracao_id { get; set; }
         public int usuario_cadastro_id { get; set; }
         #endregion

@@ -10,7 +10,7 @@ namespace POJOS
         public int pre_venda_id { get; set; }
         public int pre_venda_item_id { get; set; }
         public int produto_grade_id { get; set; }
-        public int quantidade { get; set; }
+        public decimal quantidade { get; set; }
         #endregion
     }
 }

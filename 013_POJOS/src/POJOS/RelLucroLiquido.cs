@@ -12,7 +12,7 @@ namespace POJOS
         public string mes_ano { get; set; }
         public decimal quantidade { get; set; }
         public decimal total_custo { get; set; }
-        public string total_custo2 { get; set; }
+        public decimal total_custo2 { get; set; }
         public decimal total_venda { get; set; }
         #endregion
     }

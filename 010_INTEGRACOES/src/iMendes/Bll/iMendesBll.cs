@@ -5,6 +5,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.Linq;
 using System.Windows.Forms;
 using UTEIS;
 
@@ -228,7 +229,7 @@ namespace INTEGRACOES.iMendes.Bll
 
             try
             {
-                string csql = @"select  P.ean_principal, P.nome_produto   
+                string csql = @"select  P.ean_principal, P.nome_produto, P.imendes_codigo   
                                 from produto (nolock) p
                                 INNER JOIN produto_custo (NOLOCK) pc on p.produto_id = pc.produto_id";
 
@@ -299,7 +300,7 @@ namespace INTEGRACOES.iMendes.Bll
             {
                 using (SqlConnection conn = new ConexaoSql().Open())
                 {
-                    new ProdutoDAO(conn).AtualizaStatusEnvioImendes(ean, CodImendes, null);
+                    new ProdutoDAO(conn).AtualizaCodigoImendes(ean, CodImendes, null);
                 }
             }
             catch (Exception ex)

@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using BLL;
+using DB;
+using POJOS;
+using UTEIS;
+using Xunit;
+
+namespace BackEnd.Tests
+{
+    /// <summary>004_BLL jobs against the SQL Server stand-in, database erp_bll; each test seeds its own rows.</summary>
+    public class BllTests
+    {
+        static SqlConnection Abrir()
+        {
+            ConexaoSql.ConnectionStringOverride = TestDb.Texto("erp_bll").Replace("Pooling=True;", ""); // Connect Timeout is read as the 6th part
+            SqlConnection cn = new ConexaoSql().Open();
+            ConexaoSql.SetarConexao = "1";
+            ConexaoSql.DesativarAutoIncrementoPM = false;
+            ConfigRetaguarda.IdLogin = 1;
+            ConfigRetaguarda.ModoServico = true;
+            new UteisEmpresa(cn).LocalizarDados(1);
+            return cn;
+        }
+
+        static int Num(SqlConnection cn, string sql)
+        {
+            using (var cmd = new SqlCommand(sql, cn)) return Convert.ToInt32(cmd.ExecuteScalar());
+        }
+
+        static decimal Dec(SqlConnection cn, string sql)
+        {
+            using (var cmd = new SqlCommand(sql, cn)) return Convert.ToDecimal(cmd.ExecuteScalar());
+        }
+
+        static int NovoProduto(SqlConnection cn, string nome, decimal preco)
+        {
+            int id = Num(cn, "INSERT INTO produto (nome_produto, ean_principal, grupo_id, inativo, produto_uso, peso) VALUES ('" + nome + "', '789" + nome.Length + "', 0, 'N', 'N', 0.5); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            TestDb.Executar(cn, "INSERT INTO produto_custo (produto_id, empresa_id, preco_venda) VALUES (" + id + ", 1, " + preco.ToString(System.Globalization.CultureInfo.InvariantCulture) + ")");
+            return id;
+        }
+
+        [Fact]
+        public void LocalEstoque_Gera_Estoque_De_Todos_Os_Produtos()
+        {
+            using (var cn = Abrir())
+            {
+                int prod = NovoProduto(cn, "PARAFUSO", 1);
+                int local = Num(cn, "INSERT INTO local_estoque (nome, empresa_id) VALUES ('DEPOSITO', 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+                new LocalEstoqueBll().gerarLocalEstoqueProdutos(local);
+                Assert.Equal(Num(cn, "SELECT COUNT(*) FROM produto"), Num(cn, "SELECT COUNT(*) FROM produto_estoque WHERE local_estoqueid = " + local));
+                new LocalEstoqueBll().atualizarProdutos(prod, local);
+                Assert.Equal(1, Num(cn, "SELECT COUNT(*) FROM produto_estoque WHERE local_estoqueid = " + local + " AND produto_id = " + prod));
+            }
+        }
+
+        [Fact]
+        public void Inventario_Contagem_Soma_Itens_E_Valor()
+        {
+            using (var cn = Abrir())
+            {
+                int prod = NovoProduto(cn, "ARRUELA", 2);
+                int inv = Num(cn, "INSERT INTO inventario (nome_inventario, data_inventario, empresa_id) VALUES ('ANUAL', GETDATE(), 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+                var bll = new InventarioBll();
+                Assert.True(bll.SalvarRegistroProduto(new InventarioProduto { inventario_id = inv, produto_id = prod, quantidade = 10, preco_custo = 2.5m }, "incluir", "FrmInventario"));
+                Assert.True(bll.SalvarRegistroProduto(new InventarioProduto { inventario_id = inv, produto_id = NovoProduto(cn, "PORCA", 1), quantidade = 4, preco_custo = 1m }, "incluir", "FrmInventario"));
+                Assert.Equal(2, bll.TotalItens(inv));
+                Assert.Equal(29m, bll.TotalInevntario(inv));
+            }
+        }
+
+        [Fact]
+        public void Dashboard_Usuarios_E_Top10_Clientes()
+        {
+            using (var cn = Abrir())
+            {
+                TestDb.Executar(cn, "DELETE FROM login WHERE nome_login = 'DASH'; INSERT INTO login (pessoa_id, nome_login, senha, administrador, supervisor, inativo) VALUES (1, 'DASH', '" + Criptografia.CriptografaTexto("s3nh@") + "', 'N', 'S', 'S')");
+                Informativo.modulo_dashboard = null;
+                AppDashUsuario u = new AppDashBll().ListaLogin().Single(x => x.usuario == "DASH");
+                Assert.Equal("s3nh@", u.senha);
+                Assert.Equal(1, u.bloqueado);
+                Assert.Equal(1, u.admin);
+                Assert.Equal("0", u.modulo_ativado);
+                Assert.Equal("11222333000181", u.cnpj);
+
+                TestDb.Executar(cn, "DELETE FROM nf_saida WHERE pessoa_id IN (SELECT pessoa_id FROM pessoa WHERE nome_pessoa = 'CLIENTE TOP'); DELETE FROM pessoa WHERE nome_pessoa = 'CLIENTE TOP'");
+                int cli = Num(cn, "INSERT INTO pessoa (nome_pessoa, tipo_cliente, inativo, empresa_id) VALUES ('CLIENTE TOP', 'S', 'N', 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+                TestDb.Executar(cn, "IF NOT EXISTS (SELECT 1 FROM natureza_operacao WHERE natureza_operacao_id = 13) BEGIN SET IDENTITY_INSERT natureza_operacao ON; INSERT INTO natureza_operacao (natureza_operacao_id, tipo) VALUES (13, 'S'); SET IDENTITY_INSERT natureza_operacao OFF; END");
+                TestDb.Executar(cn, "INSERT INTO nf_saida (pessoa_id, empresa_id, natureza_operacao_id, status_nf_saida, status_sefaz, data_saida, valor_nf) VALUES (" + cli + ", 1, 13, 'F', 100, DATEADD(DAY, -1, GETDATE()), 70), (" + cli + ", 1, 13, 'F', 100, DATEADD(DAY, -2, GETDATE()), 30.5), (" + cli + ", 1, 13, 'F', 101, DATEADD(DAY, -1, GETDATE()), 999)");
+                AppDashGruposTop10 top = new AppDashBll().ListaClientesTOP10Valor().Single(x => x.grupo == "CLIENTE TOP");
+                Assert.Equal(100.5m, top.valor);
+            }
+        }
+
+        [Fact]
+        public void MercaFacil_Operadores_Do_PDV()
+        {
+            using (var cn = Abrir())
+            {
+                int p = Num(cn, "INSERT INTO pessoa (nome_pessoa, inativo, empresa_id) VALUES ('OPERADORA', 'N', 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+                TestDb.Executar(cn, "INSERT INTO pessoa_documento (pessoa_id, cpfcnpj) VALUES (" + p + ", '52998224725'); INSERT INTO pessoa_informacao (pessoa_id) VALUES (" + p + "); " +
+                    "INSERT INTO login (pessoa_id, nome_login, inativo, clube_desconto_sincronizado) VALUES (" + p + ", 'MARIA', 'N', 'N')");
+                var op = new MercaFacilBLL().ListaOperadoresPDV(1, true).Single(o => o.Name == "MARIA");
+                Assert.Equal(p.ToString(), op.Id);
+                Assert.Equal("52998224725", op.DocumentNo);
+            }
+        }
+
+        [Fact]
+        public void Sped_1600_Localiza_Registro()
+        {
+            using (var cn = Abrir())
+            {
+                int id = Num(cn, "INSERT INTO registro_1600 (empresa_id, fornecedor_id, valor_debito, valor_credito, data_movimento) VALUES (1, 1, 150.25, 0, '2026-11-30'); SELECT CAST(SCOPE_IDENTITY() AS int)");
+                RegistroSpedVendaCartao r = new RegistroSpedVendaCartaoBLL().LocalizarRegistro(id.ToString());
+                Assert.Equal(150.25m, r.valor_debito);
+                Assert.Null(new RegistroSpedVendaCartaoBLL().LocalizarRegistro("x"));
+            }
+        }
+
+        [Fact]
+        public void EscPos_Bytes_Da_Comanda()
+        {
+            var p = new EscPosBuilder().Init().SetLineWidth(20);
+            p.AddLine(new EscPosLine("MESA 5", EscAlign.Center, EscFontSize.Large, EscFontStyle.Bold));
+            p.AddColumnsRelative(new List<string> { "Cod", "Qte", "Total" }, new List<EscAlign> { EscAlign.Left, EscAlign.Right, EscAlign.Right }, new List<int> { 1, 1, 2 }, p.LineWidth);
+            p.Cut(false);
+            byte[] b = p.Build();
+            string arq = Path.GetTempFileName();
+            RawPrinter.Send(arq, b);
+            RawPrinter.Send(arq, b);
+            Assert.Equal(2 * b.Length, File.ReadAllBytes(arq).Length);
+            Assert.Equal(new byte[] { 0x1B, 0x40 }, b.Take(2));
+            Assert.Equal(new byte[] { 0x1D, 0x56, 0 }, b.Skip(b.Length - 3));
+            string texto = System.Text.Encoding.ASCII.GetString(b);
+            Assert.Contains("\x1B" + "a\x01\x1D!\x11\x1B" + "E\x01MESA 5\n", texto);
+            Assert.Contains("Cod    Qte     Total\n", texto);
+        }
+    }
+}

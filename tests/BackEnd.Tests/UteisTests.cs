@@ -1,0 +1,190 @@
+using System;
+using System.Configuration;
+using System.Data.SqlClient;
+using System.Linq;
+using System.Reflection;
+using DB;
+using POJOS;
+using UTEIS;
+using Xunit;
+
+namespace BackEnd.Tests
+{
+    /// <summary>014_UTEIS against the SQL Server stand-in: server "a" = erp_uteis, local PDV "b" = erp_uteis_local.</summary>
+    public class UteisTests
+    {
+        /// <summary>Points connection strings "a" and "b" at this class's databases and selects the server ("1").</summary>
+        static SqlConnection Servidor()
+        {
+            foreach (var (nome, banco) in new[] { ("a", "erp_uteis"), ("b", "erp_uteis_local") })
+            {
+                var cs = ConfigurationManager.ConnectionStrings[nome];
+                foreach (var f in typeof(ConfigurationElement).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(bool) && f.Name.ToLower().Contains("readonly")))
+                    f.SetValue(cs, false);
+                cs.ConnectionString = TestDb.Texto(banco).Replace("Pooling=True;", ""); // ConexaoSql reads Connect Timeout as the 6th part
+            }
+            ConexaoSql.ConnectionStringOverride = null;
+            ConexaoSql.SetarConexao = "1";
+            UteisEmpresa.IdEmpresa = 1;
+            return new ConexaoSql().Open();
+        }
+
+        [Fact]
+        public void Empresa_Config_E_Permissoes_Do_Servidor()
+        {
+            using (var cn = Servidor())
+            {
+                TestDb.Executar(cn, "DELETE FROM config WHERE parametro IN ('tipo_emissao_nfe','ctributaria_habilitar','PrevisaoEntrega'); " +
+                    "INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('tipo_emissao_nfe','9',1),('ctributaria_habilitar','S',1),('PrevisaoEntrega','7',1)");
+                UteisForms.ConfiguracoesSistema();
+                Assert.Equal("9", ConfiguracaoSistema.TipoEmissaoNFe);
+                Assert.Equal("S", ConfiguracaoSistema.ctributaria_habilitar);
+                Assert.Equal(7, ConfiguracaoSistema.PrevisaoEntrega);
+
+                new UteisEmpresa(cn).LocalizarDados(1);
+                Assert.Equal("11222333000181", UteisEmpresa.Cnpj);
+                Assert.Equal("SAO PAULO", UteisEmpresa.Cidade);
+                Assert.Equal("EMPRESA PADRAO LTDA", UteisEmpresa.DadosEmpresa[6]);
+                Assert.True(Math.Abs((UteisForms.DataServidor() - DateTime.Now).TotalMinutes) < 5);
+
+                TestDb.Executar(cn, "DELETE FROM login WHERE login_id = 77; DELETE FROM permissoes WHERE login_id = 77; SET IDENTITY_INSERT login ON; " +
+                    "INSERT INTO login (login_id, pessoa_id, nome_login, administrador, inativo) VALUES (77, 1, 'CAIXA', 'N', 'N'); SET IDENTITY_INSERT login OFF; " +
+                    "INSERT INTO permissoes (login_id, nome_forma, insere, deleta, modulo) VALUES (77, 'FrmInventario', 'S', 'N', 'R')");
+                Assert.True(UteisForms.Permissoes("I", "FrmInventario", 77, "R"));
+                Assert.False(UteisForms.Permissoes("D", "FrmInventario", 77, "R"));
+                Assert.True(UteisForms.Permissoes("D", "FrmInventario", 1, "R"));
+            }
+        }
+
+        [Fact]
+        public void Chaves_Cifradas_Voltam_E_Documentos_Validados()
+        {
+            string enc = UteisForms.Cifrar("sk-ant-123");
+            Assert.NotEqual(enc, UteisForms.Cifrar("sk-ant-123"));
+            Assert.Equal("sk-ant-123", UteisForms.Decifrar(enc));
+            Assert.Equal("chave", UteisForms.Desencripta(UteisForms.Encripta("chave")));
+            Assert.ThrowsAny<Exception>(() => UteisForms.Desencripta(enc));
+            Assert.True(UteisForms.validaCnpj("11.222.333/0001-81"));
+            Assert.False(UteisForms.validaCnpj("11222333000182"));
+            Assert.True(UteisForms.validaCpf("529.982.247-25"));
+            Assert.False(UteisForms.validaCpf("111.111.111-11"));
+            Assert.True(UteisNfe.ValidaEAN("7891000315507"));
+            Assert.False(UteisNfe.ValidaEAN("7891000315508"));
+            Assert.Equal(new[] { "PIZZA GRANDE", "CALABRESA" }, UteisForms.QuebraAutomaticaDeLinha(12, "PIZZA GRANDE CALABRESA").ToArray());
+        }
+
+        /// <summary>Seeds product 501 (stock 10 at location 1) and sale 501 with one unposted item of 3 units, CFOP 5102.</summary>
+        static void SemearVenda(SqlConnection cn)
+        {
+            TestDb.Executar(cn, "DELETE FROM nf_saida_itens WHERE nf_saida_id = 501; DELETE FROM nf_saida WHERE nf_saida_id = 501; DELETE FROM produto WHERE produto_id = 501; " +
+                "DELETE FROM produto_estoque WHERE produto_id = 501; DELETE FROM movimenta_estoque WHERE produto_id = 501; DELETE FROM unidade_medida WHERE unidade_medida_id = 501; " +
+                "SET IDENTITY_INSERT unidade_medida ON; INSERT INTO unidade_medida (unidade_medida_id, sigla_saida) VALUES (501, 'UN'); SET IDENTITY_INSERT unidade_medida OFF; " +
+                "SET IDENTITY_INSERT produto ON; INSERT INTO produto (produto_id, nome_produto, produto_uso) VALUES (501, 'ARROZ 5KG', 'N'); SET IDENTITY_INSERT produto OFF; " +
+                "INSERT INTO produto_estoque (produto_id, local_estoqueid, quantidade) VALUES (501, 1, 10); " +
+                "SET IDENTITY_INSERT nf_saida ON; INSERT INTO nf_saida (nf_saida_id, empresa_id, modelo, serie, numero_nota, data_saida, status_nf_saida) VALUES (501, 1, '65', '1', 501, GETDATE(), 'F'); SET IDENTITY_INSERT nf_saida OFF; " +
+                "INSERT INTO nf_saida_itens (nf_saida_id, produto_id, unidademedida_id, quantidade, preco_venda, cfop, local_estoque_id, consolida_estoque, quantidade_anterior) VALUES (501, 501, 501, 3, 20, '5102', 1, 'N', 0)");
+        }
+
+        static decimal Escalar(SqlConnection cn, string sql) { using (var cmd = new SqlCommand(sql, cn)) return Convert.ToDecimal(cmd.ExecuteScalar()); }
+
+        [Fact]
+        public void Baixa_De_Estoque_Da_Venda()
+        {
+            using (var cn = Servidor())
+            {
+                SemearVenda(cn);
+                var tran = cn.BeginTransaction();
+                Assert.True(UteisProdutos.BaixaEstoqueNFSaida(501, "65", "1", new UteisEstoque(cn), tran, 1, 1));
+                tran.Commit();
+                Assert.Equal(7m, Escalar(cn, "SELECT quantidade FROM produto_estoque WHERE produto_id = 501 AND local_estoqueid = 1"));
+                Assert.Equal(1m, Escalar(cn, "SELECT COUNT(*) FROM nf_saida_itens WHERE nf_saida_id = 501 AND consolida_estoque = 'S'"));
+                Assert.Equal(1m, Escalar(cn, "SELECT COUNT(*) FROM movimenta_estoque WHERE produto_id = 501 AND nf_saida_id = 501 AND quantidade = 3"));
+            }
+        }
+
+        [Fact]
+        public void Reprocessamento_Refaz_O_Saldo_Pelas_Notas()
+        {
+            using (var cn = Servidor())
+            {
+                SemearVenda(cn);
+                TestDb.Executar(cn, "UPDATE nf_saida_itens SET consolida_estoque = 'S' WHERE nf_saida_id = 501; UPDATE produto_estoque SET quantidade = 99 WHERE produto_id = 501");
+                ConfiguracaoSistema.IdLocalEstoqueSaida = 1;
+                Assert.True(UteisReprocessa.ReprocessaEstoque(501, DateTime.Today.AddDays(-2).ToShortDateString()));
+                Assert.Equal(-3m, Escalar(cn, "SELECT quantidade FROM produto_estoque WHERE produto_id = 501 AND local_estoqueid = 1"));
+            }
+        }
+
+        [Fact]
+        public void Cest_Pelo_Ncm_Completo_Ou_Pela_Posicao()
+        {
+            using (var cn = Servidor())
+            {
+                TestDb.Executar(cn, "DELETE FROM cest WHERE ncm IN ('21069090', '2201'); INSERT INTO cest (cest, ncm, data_vigencia_inicial) VALUES ('1700100', '21069090', '2016-01-01'), ('0300700', '2201', '2016-01-01')");
+                Assert.Equal("1700100", UteisProdutos.VerificarCEST("21069090"));
+                Assert.Equal("0300700", UteisProdutos.VerificarCEST("22011000"));
+                Assert.Equal("", UteisProdutos.VerificarCEST("98765432"));
+                Assert.True(new UteisProdutos(cn).duplicidade("ncm", "cest", "2201"));
+                Assert.Throws<ArgumentException>(() => new UteisProdutos(cn).duplicidade("ncm;drop", "cest", "x"));
+            }
+        }
+
+        [Fact]
+        public void Permissoes_Do_Modelo_Para_Grupo_E_Usuarios()
+        {
+            using (var cn = Servidor())
+            {
+                TestDb.Executar(cn, "DELETE FROM grupo_usuario WHERE grupo_usuario_id = 901; SET IDENTITY_INSERT grupo_usuario ON; INSERT INTO grupo_usuario (grupo_usuario_id, tipo_sistema) VALUES (901, 1); SET IDENTITY_INSERT grupo_usuario OFF; " +
+                    "DELETE FROM grupo_usuario_permissao; DELETE FROM menu_permissao WHERE login_id = 1");
+                UteisDB.ExecutaComandoSQl("IF OBJECT_ID('permissao_modelo_temp') IS NOT NULL DROP TABLE permissao_modelo_temp");
+                UteisDB.ExecutaComandoSQl(UteisDB.ScripitPermissaoModelo(1));
+                UteisDB.ExecutaComandoSQl(UteisDB.ScripitPermissaoModelo(2));
+                var lista = UteisDB.ListaPermissaoModeloTemp("R");
+                var guia = lista.Single(g => g.nome == "FrmGuia");
+                Assert.Equal(901, guia.grupo_usuario_id);
+                UteisDB.InsereGrupoPermissao(guia);
+                Login admin = UteisDB.ListaUsuarios().Cast<Login>().Single(l => l.login_id == 1);
+                UteisDB.InserePermissaoUsuario(guia, admin.login_id);
+                Assert.Equal(1m, Escalar(cn, "SELECT COUNT(*) FROM grupo_usuario_permissao WHERE grupo_usuario_id = 901 AND nome = 'FrmGuia' AND insere = 'S'"));
+                Assert.Equal(1m, Escalar(cn, "SELECT COUNT(*) FROM menu_permissao WHERE login_id = 1 AND modulo = 'R' AND nome_form = 'FrmGuia' AND nome = 'Guia'"));
+                var tran = cn.BeginTransaction();
+                UteisDB.ExecutaComandoSQl_Transacao("DELETE FROM menu_permissao WHERE login_id = 1", cn, tran);
+                tran.Rollback();
+                Assert.Equal(1m, Escalar(cn, "SELECT COUNT(*) FROM menu_permissao WHERE login_id = 1"));
+            }
+        }
+
+        [Fact]
+        public void Pdv_Carga_Incremental_E_Envio_De_Vendas()
+        {
+            using (var cn = Servidor())
+            {
+                // download: the server's config rows replace the local ones
+                TestDb.Executar(cn, "DELETE FROM config WHERE parametro = 'aviso_sangria'; INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('aviso_sangria', '150', 1)");
+                Assert.True(UteisLocalDB.AtualizarTabelasLocais("", new System.Collections.ArrayList { "CONFIG" }));
+                using (var local = TestDb.Abrir("erp_uteis_local"))
+                    Assert.Equal(150m, Escalar(local, "SELECT valorparametro FROM config WHERE parametro = 'aviso_sangria'"));
+
+                // incremental: a queued change is applied and the terminal's pointer moves to its seq
+                Servidor();
+                TestDb.Executar(cn, "DELETE FROM terminal WHERE nome_estacao = '" + Environment.MachineName + "'; INSERT INTO terminal (nome_estacao, empresa_id) VALUES ('" + Environment.MachineName + "', 1); " +
+                    "UPDATE config SET valorparametro = '300' WHERE parametro = 'aviso_sangria'; INSERT INTO sincronizacao_pendente (nome_tabela, chave, operacao, data) VALUES ('config', 'aviso_sangria', 'U', GETDATE())");
+                Assert.True(UteisLocalDB.AplicarSincronizacaoIncremental());
+                using (var local = TestDb.Abrir("erp_uteis_local"))
+                    Assert.Equal(300m, Escalar(local, "SELECT valorparametro FROM config WHERE parametro = 'aviso_sangria'"));
+                Assert.Equal(Escalar(cn, "SELECT MAX(seq) FROM sincronizacao_pendente"), Escalar(cn, "SELECT ultimo_seq_sincronizado FROM carga_status_terminal C JOIN terminal T ON T.terminal_id = C.terminal_id WHERE T.nome_estacao = '" + Environment.MachineName + "'"));
+
+                // upload: a closed local sale older than 90 s goes to the server and is marked synchronized
+                TestDb.Executar(cn, "DELETE FROM nf_saida WHERE numero_nota = 9001");
+                using (var local = TestDb.Abrir("erp_uteis_local"))
+                    TestDb.Executar(local, "DELETE FROM nf_saida WHERE numero_nota = 9001; INSERT INTO nf_saida (empresa_id, modelo, serie, numero_nota, data_saida, data_cadastro, status_nf_saida, sincronizado) " +
+                        "VALUES (1, '65', '1', 9001, GETDATE(), DATEADD(MINUTE, -5, GETDATE()), 'F', 'N')");
+                Servidor();
+                Assert.True(UteisLocalDB.EnviarVendasServidor());
+                Assert.Equal(1m, Escalar(cn, "SELECT COUNT(*) FROM nf_saida WHERE numero_nota = 9001 AND modelo = '65'"));
+                using (var local = TestDb.Abrir("erp_uteis_local"))
+                    Assert.Equal(0m, Escalar(local, "SELECT COUNT(*) FROM nf_saida WHERE numero_nota = 9001 AND sincronizado = 'N'"));
+            }
+        }
+    }
+}
