@@ -15,12 +15,15 @@ if [ ${#need[@]} -gt 0 ]; then
 fi
 export MONO_IOMAP=all
 dotnet build BackEnd.sln -nologo -v:q
+# A fresh private PostgreSQL cluster for each run, so every database starts from the schema.
+export SQLSTANDIN_PGDATA=$(mktemp -d /tmp/backend-test-pg.XXXXXX)
 started=()
-stop_all() { for s in "${started[@]}"; do bash "$s" || true; done; }
+stop_all() { for s in "${started[@]}"; do bash "$s" || true; done; rm -rf "$SQLSTANDIN_PGDATA"; }
 trap stop_all EXIT
 for s in stubs/*/start.sh; do
   [ -f "$s" ] || continue
   bash "$s"
   started+=("$(dirname "$s")/stop.sh")
 done
-dotnet test tests/BackEnd.Tests/BackEnd.Tests.csproj --no-build -nologo
+# The WinForms parts (migration tool, print preview) need a display: Xvfb gives one.
+xvfb-run -a dotnet test tests/BackEnd.Tests/BackEnd.Tests.csproj --no-build -nologo

@@ -12,7 +12,7 @@ SELECT 1, 'devstoreaccount1', 'Eby8vdM02xNOcqFlqUwJPLlmEtlCDXJ1OUzFT50uSRZ6IFsuF
        'backups', 'http://127.0.0.1:18083/atualizar_backup_clientes'
 WHERE NOT EXISTS (SELECT 1 FROM backup_configuracao);
 INSERT INTO backup_empresa (cnpj, nome_banco, servidor, usuario, senha, pasta_local, compactar_zip, dias_retencao, ativo, empresa_id, intervalo_minutos)
-SELECT '11.222.333/0001-81', b.nome, '127.0.0.1,1433', 'sa', 'teste', '/tmp/backupmonitoramento/Backups', b.zip, 7, 1, 1, 1
+SELECT '11222333000181', b.nome, '127.0.0.1,1433', 'sa', 'teste', '/tmp/backupmonitoramento/Backups', b.zip, 7, 1, 1, 1
 FROM (VALUES ('erp_backup_central', 1), ('erp_backup_exemplo', 0)) AS b(nome, zip)
 WHERE NOT EXISTS (SELECT 1 FROM backup_empresa);
 SQL

@@ -46,7 +46,7 @@ namespace BLL
                         dao.AtualizarRegistro(model, Rateio, tran);
                     else
                         dao.InserirRegistro(model, Rateio, tran);
-                    AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), model.receber_pagar == "P" ? "Contas a Pagar" : "Contas a Receber", (_acao == "alterar" ? "Alterou" : "Inseriu") + " o registro : " + model.conta_pagar_receber_id + " documento : " + model.numero_documento, NomeForm, _acao == "alterar" ? "1" : "0", UteisEmpresa.IdEmpresa, tran);
+                    new AuditoriaDAO(cn).InsereRegistroTransacao(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), model.receber_pagar == "P" ? "Contas a Pagar" : "Contas a Receber", (_acao == "alterar" ? "Alterou" : "Inseriu") + " o registro : " + model.conta_pagar_receber_id + " documento : " + model.numero_documento, NomeForm, _acao == "alterar" ? "1" : "0", UteisEmpresa.IdEmpresa, tran);
                     tran.Commit();
                 }
             }

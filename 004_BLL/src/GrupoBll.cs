@@ -39,7 +39,7 @@ namespace BLL
                         dao.AtualizarRegistro(model, tran);
                     else
                         dao.InserirRegistro(model, tran);
-                    AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Grupo", (_acao == "alterar" ? "Alterou" : "Inseriu") + " o registro : " + model.grupo_id + " com descrição : " + model.nome_grupo, NomeForm, _acao == "alterar" ? "1" : "0", UteisEmpresa.IdEmpresa, tran);
+                    new AuditoriaDAO(cn).InsereRegistroTransacao(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Grupo", (_acao == "alterar" ? "Alterou" : "Inseriu") + " o registro : " + model.grupo_id + " com descrição : " + model.nome_grupo, NomeForm, _acao == "alterar" ? "1" : "0", UteisEmpresa.IdEmpresa, tran);
                     tran.Commit();
                 }
             }

@@ -54,7 +54,7 @@ namespace BLL
                         else
                             daoNutricional.InserirRegistro(TabelaNutricional, tran);
                     }
-                    AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Produto", (_acao == "alterar" ? "Alterou" : "Inseriu") + " o registro : " + model.produto_id + " com descrição : " + model.nome_produto, NomeForm, _acao == "alterar" ? "1" : "0", UteisEmpresa.IdEmpresa, tran);
+                    new AuditoriaDAO(cn).InsereRegistroTransacao(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Produto", (_acao == "alterar" ? "Alterou" : "Inseriu") + " o registro : " + model.produto_id + " com descrição : " + model.nome_produto, NomeForm, _acao == "alterar" ? "1" : "0", UteisEmpresa.IdEmpresa, tran);
                     tran.Commit();
                 }
             }

@@ -1,6 +1,8 @@
 -- 099_dados_iniciais.sql: rows a fresh installation needs before any program starts:
--- company 1 (with its city and state, which EmpresaDAO joins), the config rows the code reads
--- or updates in place for that company, and user login 1 with its person.
+-- company 1 (with its city and state, which EmpresaDAO joins) and its stock location 1, user
+-- login 1 with its person, and company 1's config rows: the parameters the code reads or updates
+-- in place by name, and the settings UteisForms.ConfiguracoesSistema loads into the static members
+-- of ConfiguracaoSistema (parameter name = member name, case and '_' ignored) with neutral values.
 
 INSERT INTO estado (estado_id, sigla_estado, aliquota_interestadual) VALUES (35, 'SP', 12)
 GO
@@ -12,6 +14,12 @@ INSERT INTO empresa (empresa_id, nome_empresa, razao_social, cnpj, ie, logradour
 VALUES (1, 'EMPRESA PADRAO', 'EMPRESA PADRAO LTDA', '11222333000181', '111222333444', 'RUA PRINCIPAL', '100', 'CENTRO', '01001000', '3550308', 'contato@empresa.local', '1130000000', '4.00', '2', '30000', 'S', 0, 1, 'N', 1, '1', 'N', 1)
 GO
 SET IDENTITY_INSERT empresa OFF
+GO
+SET IDENTITY_INSERT local_estoque ON
+GO
+INSERT INTO local_estoque (local_estoque_id, nome, empresa_id, usuario_cadastro_id) VALUES (1, 'LOJA', 1, 1)
+GO
+SET IDENTITY_INSERT local_estoque OFF
 GO
 SET IDENTITY_INSERT pessoa ON
 GO
@@ -36,4 +44,18 @@ INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('data_hora_ul
 INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('data_hora_ultimo_backup_nuvem', '', 1);
 INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('secret_key_mercafacil', '', 1);
 INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('token_mercafacil', '', 1);
+INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('tipo_emissao_nfe', '1', 1);
+INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('tipo_empresa', '0', 1);
+INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('id_local_estoque_saida', '1', 1);
+INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('id_local_estoque_orcamento', '1', 1);
+INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('locais_estoque_adicionais_saida', '', 1);
+INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('qtde_notas_carga_rapida', '50', 1);
+INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('produto_uso_movimentar_estoque', 'N', 1);
+INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('carga_produto_ativos_off', 'N', 1);
+INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('valor_couvert', '0', 1);
+INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('cardapio_id_pizza_pequena', '0', 1);
+INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('cardapio_id_pizza_media', '0', 1);
+INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('cardapio_id_pizza_grande', '0', 1);
+INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('ctributaria_habilitar', 'N', 1);
+INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('timeout_ctributaria', '30', 1);
 GO

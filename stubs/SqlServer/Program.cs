@@ -104,7 +104,8 @@ CREATE SCHEMA IF NOT EXISTS sys;
 CREATE OR REPLACE VIEW sys.tables AS SELECT c.relname::citext AS name, c.oid::int AS object_id FROM pg_class c WHERE c.relkind IN ('r','p') AND c.relnamespace = 'public'::regnamespace AND c.relname <> '_tsql_proc';
 CREATE OR REPLACE VIEW sys.columns AS SELECT a.attname::citext AS name, a.attrelid::int AS object_id FROM pg_attribute a JOIN pg_class c ON c.oid = a.attrelid WHERE c.relnamespace = 'public'::regnamespace AND a.attnum > 0 AND NOT a.attisdropped;
 CREATE OR REPLACE VIEW sys.databases AS SELECT d.oid::int AS database_id, d.datname::citext AS name FROM pg_database d;
-CREATE OR REPLACE VIEW sys.master_files AS SELECT d.oid::int AS database_id, (pg_database_size(d.oid) / 8192)::int AS size, d.datname::citext AS name FROM pg_database d;
+CREATE OR REPLACE VIEW sys.master_files AS SELECT d.oid::int AS database_id, (pg_database_size(d.oid) / 8192)::int AS size, d.datname::citext AS name,
+  (current_setting('data_directory') || '/base/' || d.oid)::citext AS physical_name, 'ROWS'::citext AS type_desc FROM pg_database d;
 CREATE SCHEMA IF NOT EXISTS tsql_information_schema;
 CREATE OR REPLACE VIEW tsql_information_schema.columns AS SELECT current_database()::citext AS table_catalog, 'dbo'::citext AS table_schema, c.relname::citext AS table_name,
   a.attname::citext AS column_name, a.attnum::int AS ordinal_position, pg_get_expr(d.adbin, d.adrelid)::citext AS column_default,

@@ -42,15 +42,22 @@ namespace SqlServerStandIn
                 {
                     w = new TdsWriter();
                     if ((rd.Status & 0x18) != 0 && Pg != null) Reset();
-                    switch (rd.Type)
+                    try
                     {
-                        case 0x12: PreLogin(); break;
-                        case 0x10: Login(m); break;
-                        case 0x01: { int h = BitConverter.ToInt32(m, 0); Batch(Encoding.Unicode.GetString(m, h, m.Length - h), new Dictionary<string, Var>(StringComparer.OrdinalIgnoreCase), false); break; }
-                        case 0x03: Rpc(m); break;
-                        case 0x0E: Tm(m); break;
-                        case 0x06: w.Done(0xFD, 0x20, 0, 0); break;
-                        default: continue;
+                        switch (rd.Type)
+                        {
+                            case 0x12: PreLogin(); break;
+                            case 0x10: Login(m); break;
+                            case 0x01: { int h = BitConverter.ToInt32(m, 0); Batch(Encoding.Unicode.GetString(m, h, m.Length - h), new Dictionary<string, Var>(StringComparer.OrdinalIgnoreCase), false); break; }
+                            case 0x03: Rpc(m); break;
+                            case 0x0E: Tm(m); break;
+                            case 0x06: w.Done(0xFD, 0x20, 0, 0); break;
+                            default: continue;
+                        }
+                    }
+                    catch (Exception e) when (!(e is IOException))
+                    {
+                        w = new TdsWriter(); ErrorOut(e); w.Done(0xFD, 2, 0, 0);
                     }
                     TdsWriter.Send(s, 4, w.Ms.ToArray(), packetSize);
                 }

@@ -14,7 +14,9 @@ RUN=${SQLSTANDIN_RUN:-/tmp/sqlstandin}
 EXE=${SQLSTANDIN_EXE:-$HERE/bin/Debug/net48/SqlServer.exe}
 export SQLSTANDIN_PG="Host=127.0.0.1;Port=$PGPORT;Username=postgres;Max Auto Prepare=0"
 aspg() { if [ "$(id -u)" = 0 ]; then su postgres -s /bin/bash -c "$1"; else bash -c "$1"; fi; }
-mkdir -p "$RUN"; : > "$RUN/sqlserver.log"
+mkdir -p "$RUN"
+if [ -f "$RUN/sqlserver.pid" ] && kill -0 "$(cat "$RUN/sqlserver.pid")" 2> /dev/null; then echo "SQL Server stand-in already running (pid $(cat "$RUN/sqlserver.pid"))"; exit 0; fi
+: > "$RUN/sqlserver.log"
 if [ ! -f "$PGDATA/PG_VERSION" ]; then
   mkdir -p "$PGDATA"; [ "$(id -u)" = 0 ] && chown postgres "$PGDATA"
   aspg "$PGBIN/initdb -D '$PGDATA' -A trust -U postgres -E UTF8 --locale=C.UTF-8" > "$RUN/initdb.log"
@@ -24,9 +26,8 @@ if ! aspg "$PGBIN/pg_ctl -D '$PGDATA' status" > /dev/null 2>&1; then
 fi
 for db in ${SQLSTANDIN_DATABASES-erp_teste}; do
   [ "$SQLSTANDIN_RESET" = 1 ] && aspg "$PGBIN/psql -h 127.0.0.1 -p $PGPORT -U postgres -qc 'DROP DATABASE IF EXISTS \"${db,,}\" WITH (FORCE)'" > /dev/null
-  mono "$EXE" --create "$db" >> "$RUN/sqlserver.log" 2>&1
+  mono "$EXE" --create "$db" >> "$RUN/sqlserver.log" 2>&1 || { echo "SQL Server stand-in could not create $db; see $RUN/sqlserver.log" >&2; exit 1; }
 done
-if [ -f "$RUN/sqlserver.pid" ] && kill -0 "$(cat "$RUN/sqlserver.pid")" 2> /dev/null; then exit 0; fi
 nohup mono "$EXE" --port "$PORT" >> "$RUN/sqlserver.log" 2>&1 < /dev/null &
 echo $! > "$RUN/sqlserver.pid"
 for i in $(seq 1 120); do

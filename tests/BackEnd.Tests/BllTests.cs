@@ -100,6 +100,7 @@ namespace BackEnd.Tests
         {
             using (var cn = Abrir())
             {
+                TestDb.Executar(cn, "DELETE FROM login WHERE nome_login = 'MARIA'");
                 int p = Num(cn, "INSERT INTO pessoa (nome_pessoa, inativo, empresa_id) VALUES ('OPERADORA', 'N', 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
                 TestDb.Executar(cn, "INSERT INTO pessoa_documento (pessoa_id, cpfcnpj) VALUES (" + p + ", '52998224725'); INSERT INTO pessoa_informacao (pessoa_id) VALUES (" + p + "); " +
                     "INSERT INTO login (pessoa_id, nome_login, inativo, clube_desconto_sincronizado) VALUES (" + p + ", 'MARIA', 'N', 'N')");
@@ -138,6 +139,69 @@ namespace BackEnd.Tests
             string texto = System.Text.Encoding.ASCII.GetString(b);
             Assert.Contains("\x1B" + "a\x01\x1D!\x11\x1B" + "E\x01MESA 5\n", texto);
             Assert.Contains("Cod    Qte     Total\n", texto);
+        }
+        [Fact]
+        public void PreVenda_Com_Reserva_De_Estoque()
+        {
+            using (var cn = Abrir())
+            {
+                int prod = NovoProduto(cn, "CIMENTO", 30);
+                int local = Num(cn, "INSERT INTO local_estoque (nome, empresa_id) VALUES ('ORCAMENTO', 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+                TestDb.Executar(cn, "INSERT INTO produto_estoque (produto_id, local_estoqueid, quantidade, quantidade_reservada) VALUES (" + prod + ", " + local + ", 10, 0)");
+                ConfiguracaoSistema.IdLocalEstoqueOrcamento = local.ToString();
+                ConfiguracaoSistema.produto_uso_movimentar_estoque = "S";
+                var cab = new PreVenda { pessoa_id = 1, empresa_id = 1, status_pre_venda = "A", data_emissao = DateTime.Today };
+                var item = new PreVendaItem { produto_id = prod, NomeProduto = "CIMENTO", quantidade = 3, preco_venda = 30, total_item = 90, reservar_estoque = "S", local_estoque_id = local };
+                var bll = new PreVendaBll();
+                Assert.True(bll.SalvaNota(cab, item, "Incluir", "Incluir", "FrmPreVenda", "N", 0, null));
+                Assert.True(cab.pre_venda_id > 0);
+                Assert.Equal(cab.pre_venda_id, PreVendaBll.pre_venda_id);
+                Assert.Equal(3m, Dec(cn, "SELECT quantidade_reservada FROM produto_estoque WHERE produto_id = " + prod));
+                Assert.Equal(3m, bll.RetornaQuantidadeLancada(prod));
+                Assert.Equal(1.5m, bll.RetornaPeso(cab.pre_venda_id));
+                Assert.Equal("A", bll.LocalizarRegistro(cab.pre_venda_id.ToString()).status_pre_venda);
+                Assert.True(bll.atualiza_nf_saida_id(cab.pre_venda_id, 0, DateTime.Today, null));
+                Assert.Equal(0m, bll.RetornaQuantidadeLancada(prod));
+            }
+        }
+
+        [Fact]
+        public void Migracao_Salva_Pessoa_Grupo_Produto_E_Conta()
+        {
+            using (var cn = Abrir())
+            {
+                string nome = "GRUPO " + Guid.NewGuid().ToString("N").Substring(0, 8);
+                Assert.True(new GrupoBll().SalvarRegistro(new Grupo { nome_grupo = nome, empresa_id = 1, exiber_cardapio = "N" }, "Incluir", null, "FrmGrupo"));
+                Assert.False(new GrupoBll().SalvarRegistro(new Grupo { nome_grupo = nome, empresa_id = 1, exiber_cardapio = "N" }, "Incluir", null, "FrmGrupo"));
+
+                var conta = new ContaPagarReceber { tipo = "CP", receber_pagar = "P", pessoa_id = 1, empresa_id = 1, numero_documento = "NF-77", valor_documento = 250, valor = 250, data_vencimento = DateTime.Today, conciliado = "N", cheque_devolvido = "N", sincronizado = "S" };
+                Assert.True(new ContaPagarReceberBll().SalvarRegistro(conta, new DAO.ContaPagarReceberRateio { IdCentroCusto = 0, Percentual = 100 }, "incluir", null, "FrmContasReceberDetalhe", false));
+                Assert.Equal(250m, Dec(cn, "SELECT MAX(valor_documento) FROM conta_pagar_receber WHERE numero_documento = 'NF-77' AND pessoa_id = 1"));
+
+                string msg = "";
+                var pro = new Produto { nome_produto = "PRODUTO MIGRADO", ean_principal = "7891000100103", inativo = "N", produto_uso = "N", ProdutoCusto = new ProdutoCusto { preco_venda = 9.9m }, ProdutoMedicamento = new ProdutoMedicamento() };
+                Assert.True(new ProdutoBll().SalvarRegistro(pro, "novo", null, "FrmProduto", false, false, "", false, new ProdutoTabelaNutricional { unidade_porcao = "-1" }, ref msg), msg);
+                Assert.Equal(9.9m, Dec(cn, "SELECT preco_venda FROM produto_custo WHERE empresa_id = 1 AND produto_id = " + pro.produto_id));
+                Assert.Equal(1, Num(cn, "SELECT COUNT(*) FROM produto_tabela_nutricional WHERE produto_id = " + pro.produto_id));
+
+                var pessoa = new Pessoa { nome_pessoa = "FORNECEDOR MIGRADO", tipo_fornecedor = "S", inativo = "N", empresa_id = 1,
+                    DocumentoPessoa = new PessoaDocumento { cpfCnpj = "11222333000181" }, EnderecoPessoa = new PessoaEndereco(), ContatoPessoa = new PessoaContato(), InformacaoPessoa = new PessoaInformacao(), VendaPessoa = new PessoaVenda() };
+                Assert.True(new PessoaBll().SalvarRegistro(pessoa, "incluir", null, "FrmCliente", false, ref msg), msg);
+                Assert.True(new PessoaBll().PessoaExiste(pessoa.pessoa_id.ToString()));
+                Assert.True(new PessoaBll().AtualizaTipoPessoa("C", pessoa.pessoa_id.ToString()));
+                Assert.Equal("S", Convert.ToString(new SqlCommand("SELECT tipo_cliente FROM pessoa WHERE pessoa_id = " + pessoa.pessoa_id, cn).ExecuteScalar()));
+            }
+        }
+
+        [Fact]
+        public void Migracao_Recusa_Documento_Invalido_E_Produto_Sem_Nome()
+        {
+            string msg = "";
+            var pessoa = new Pessoa { nome_pessoa = "X", DocumentoPessoa = new PessoaDocumento { cpfCnpj = "123.456.789-00" } };
+            Assert.False(new PessoaBll().SalvarRegistro(pessoa, "incluir", null, "FrmCliente", false, ref msg));
+            Assert.Contains("CPF/CNPJ inválido", msg);
+            Assert.False(new ProdutoBll().SalvarRegistro(new Produto { nome_produto = " " }, "novo", null, "FrmProduto", false, false, "", false, null, ref msg));
+            Assert.Equal("Nome do produto não informado.", msg);
         }
     }
 }

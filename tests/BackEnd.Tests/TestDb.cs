@@ -10,7 +10,7 @@ namespace BackEnd.Tests
     public static class TestDb
     {
         public static string Texto(string banco) =>
-            "Data Source=127.0.0.1,1433;Initial Catalog=" + banco + ";User ID=sa;Password=teste;Persist Security Info=True;Pooling=True;Connect Timeout=15";
+            "Data Source=127.0.0.1,1433;Initial Catalog=" + banco + ";User ID=sa;Password=teste;Persist Security Info=True;Connect Timeout=15;Pooling=True";
 
         public static SqlConnection Abrir(string banco)
         {

@@ -85,6 +85,8 @@ namespace BackEnd.Tests
                 "INSERT INTO nf_saida_itens (nf_saida_id, produto_id, unidademedida_id, quantidade, preco_venda, cfop, local_estoque_id, consolida_estoque, quantidade_anterior) VALUES (501, 501, 501, 3, 20, '5102', 1, 'N', 0)");
         }
 
+        static SqlConnection Local() { var cn = new SqlConnection(TestDb.Texto("erp_uteis_local")); cn.Open(); return cn; }
+
         static decimal Escalar(SqlConnection cn, string sql) { using (var cmd = new SqlCommand(sql, cn)) return Convert.ToDecimal(cmd.ExecuteScalar()); }
 
         [Fact]
@@ -159,10 +161,11 @@ namespace BackEnd.Tests
         {
             using (var cn = Servidor())
             {
-                // download: the server's config rows replace the local ones
+                // download into a fresh PDV database: the server's config rows are copied
                 TestDb.Executar(cn, "DELETE FROM config WHERE parametro = 'aviso_sangria'; INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('aviso_sangria', '150', 1)");
+                using (var local = Local()) TestDb.Executar(local, "DELETE FROM config");
                 Assert.True(UteisLocalDB.AtualizarTabelasLocais("", new System.Collections.ArrayList { "CONFIG" }));
-                using (var local = TestDb.Abrir("erp_uteis_local"))
+                using (var local = Local())
                     Assert.Equal(150m, Escalar(local, "SELECT valorparametro FROM config WHERE parametro = 'aviso_sangria'"));
 
                 // incremental: a queued change is applied and the terminal's pointer moves to its seq
@@ -170,19 +173,19 @@ namespace BackEnd.Tests
                 TestDb.Executar(cn, "DELETE FROM terminal WHERE nome_estacao = '" + Environment.MachineName + "'; INSERT INTO terminal (nome_estacao, empresa_id) VALUES ('" + Environment.MachineName + "', 1); " +
                     "UPDATE config SET valorparametro = '300' WHERE parametro = 'aviso_sangria'; INSERT INTO sincronizacao_pendente (nome_tabela, chave, operacao, data) VALUES ('config', 'aviso_sangria', 'U', GETDATE())");
                 Assert.True(UteisLocalDB.AplicarSincronizacaoIncremental());
-                using (var local = TestDb.Abrir("erp_uteis_local"))
+                using (var local = Local())
                     Assert.Equal(300m, Escalar(local, "SELECT valorparametro FROM config WHERE parametro = 'aviso_sangria'"));
                 Assert.Equal(Escalar(cn, "SELECT MAX(seq) FROM sincronizacao_pendente"), Escalar(cn, "SELECT ultimo_seq_sincronizado FROM carga_status_terminal C JOIN terminal T ON T.terminal_id = C.terminal_id WHERE T.nome_estacao = '" + Environment.MachineName + "'"));
 
                 // upload: a closed local sale older than 90 s goes to the server and is marked synchronized
                 TestDb.Executar(cn, "DELETE FROM nf_saida WHERE numero_nota = 9001");
-                using (var local = TestDb.Abrir("erp_uteis_local"))
+                using (var local = Local())
                     TestDb.Executar(local, "DELETE FROM nf_saida WHERE numero_nota = 9001; INSERT INTO nf_saida (empresa_id, modelo, serie, numero_nota, data_saida, data_cadastro, status_nf_saida, sincronizado) " +
                         "VALUES (1, '65', '1', 9001, GETDATE(), DATEADD(MINUTE, -5, GETDATE()), 'F', 'N')");
                 Servidor();
                 Assert.True(UteisLocalDB.EnviarVendasServidor());
                 Assert.Equal(1m, Escalar(cn, "SELECT COUNT(*) FROM nf_saida WHERE numero_nota = 9001 AND modelo = '65'"));
-                using (var local = TestDb.Abrir("erp_uteis_local"))
+                using (var local = Local())
                     Assert.Equal(0m, Escalar(local, "SELECT COUNT(*) FROM nf_saida WHERE numero_nota = 9001 AND sincronizado = 'N'"));
             }
         }

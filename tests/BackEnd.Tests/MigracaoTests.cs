@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using DB;
+using MIGRACAO2;
+using Npgsql;
+using Xunit;
+
+namespace BackEnd.Tests
+{
+    /// <summary>Migration from a PostgreSQL source through the main form's own methods (needs a display: test.sh runs under Xvfb).</summary>
+    public class MigracaoTests
+    {
+        static void CriarOrigem()
+        {
+            using (var pg = new NpgsqlConnection("Host=127.0.0.1;Port=5433;Database=postgres;Username=postgres"))
+            {
+                pg.Open();
+                new NpgsqlCommand("DROP DATABASE IF EXISTS origem_mig_teste WITH (FORCE)", pg).ExecuteNonQuery();
+                new NpgsqlCommand("CREATE DATABASE origem_mig_teste", pg).ExecuteNonQuery();
+            }
+            using (var pg = new NpgsqlConnection(ConnectionPostGres.GetConectionString()))
+            {
+                pg.Open();
+                new NpgsqlCommand(@"CREATE TABLE grupos (codgrupo int, descricao varchar(60));
+                    INSERT INTO grupos VALUES (501, 'BEBIDAS MIG'), (502, 'LIMPEZA MIG');
+                    CREATE TABLE clientes (codcliente varchar(10), nome varchar(60), empresa varchar(60), endereco varchar(60), numero varchar(10),
+                        bairro varchar(40), codcidade varchar(10), uf varchar(2), cep varchar(10), tel_comercial varchar(20), pai varchar(60),
+                        mae varchar(60), cpfcnpj varchar(20), ie varchar(20), limcliente varchar(10));
+                    INSERT INTO clientes VALUES ('701', 'ANA MIGRADA', 'ANA LTDA', 'RUA A', '10', 'CENTRO', '3550308', 'SP', '01001-000', '1133334444', '', '', '529.982.247-25', '', '150'),
+                                                ('702', 'BRUNO MIGRADO', 'BRUNO ME', 'RUA B', '', 'VILA', '3550308', 'SP', '01002-000', '', '', '', '', '', '')", pg).ExecuteNonQuery();
+            }
+        }
+
+        [Fact]
+        public void Migra_Grupos_E_Clientes_De_Uma_Origem_PostgreSQL()
+        {
+            CriarOrigem();
+            new ConfiguracoesMIGRACAO
+            {
+                NomeProgramaCliente = "PROGRAMA PG", BancoOrigem = "PostGres", NomeBancoOrigem = "origem_mig_teste",
+                ConsultaSQLGrupos = "select codgrupo, descricao from grupos",
+                ConsultaSQLClientes = "select * from clientes order by codcliente", EnviarParaBalanca = "N"
+            }.Salvar();
+
+            using (var cn = TestDb.Abrir("erp_migracao_teste"))
+            {
+                var form = new FrmTelaPrincipal();
+                var tipo = typeof(FrmTelaPrincipal);
+                tipo.GetField("_cbProgramas", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, "PROGRAMA PG");
+                // Closes any message box the steps open, as a user pressing OK would.
+                var fechar = new Timer { Interval = 200 };
+                fechar.Tick += (s, e) => { foreach (Form f in Application.OpenForms) if (f != form) { f.Close(); break; } };
+                fechar.Start();
+                tipo.GetMethod("migrarGrupos", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+                tipo.GetMethod("migrarClientes", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { "C" });
+                fechar.Stop();
+
+                using (var cmd = new System.Data.SqlClient.SqlCommand("SELECT nome_grupo FROM grupo WHERE grupo_id = 502", cn))
+                    Assert.Equal("LIMPEZA MIG", cmd.ExecuteScalar());
+                using (var cmd = new System.Data.SqlClient.SqlCommand("SELECT COUNT(*) FROM pessoa WHERE nome_pessoa IN ('ANA MIGRADA', 'BRUNO MIGRADO')", cn))
+                    Assert.Equal(2, (int)cmd.ExecuteScalar());
+                Assert.True(File.Exists(Path.Combine(Application.StartupPath, "LogMigracao.txt")) || File.Exists(Application.StartupPath + "\\LogMigracao.txt"));
+                form.Dispose();
+            }
+        }
+    }
+}
