@@ -18,6 +18,8 @@ bin=$dir/bin/Debug/net48
 [ -f "$bin/$exe" ] || dotnet build BackEnd.sln -nologo -v:q
 if [ ! -f "$bin/$exe" ]; then echo "$exe does not build yet (see README, Build)" >&2; exit 1; fi
 for s in "${stubs[@]}"; do [ -f "stubs/$s/start.sh" ] && bash "stubs/$s/start.sh"; done
+# The program's sample rows (databases, companies, settings), where it ships them.
+[ -f "$dir/exemplo.sh" ] && bash "$dir/exemplo.sh"
 cd "$bin"
 case "$prog" in
   backup)   exec mono-service -d:"$PWD" -l:/tmp/backupmonitoramento.lock --no-daemon "$exe" "$@" ;;

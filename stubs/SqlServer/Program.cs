@@ -119,6 +119,7 @@ CREATE OR REPLACE VIEW tsql_information_schema.tables AS SELECT current_database
   (CASE c.relkind WHEN 'v' THEN 'VIEW' ELSE 'BASE TABLE' END)::citext AS table_type FROM pg_class c
   WHERE c.relnamespace = 'public'::regnamespace AND c.relkind IN ('r', 'v', 'p') AND c.relname <> '_tsql_proc';
 CREATE OR REPLACE FUNCTION columnproperty(regclass, text, text) RETURNS int LANGUAGE sql STABLE AS $$SELECT CASE WHEN lower($3) = 'isidentity' THEN (SELECT CASE WHEN attidentity <> '' THEN 1 ELSE 0 END FROM pg_attribute WHERE attrelid = $1 AND attname = lower($2)) WHEN lower($3) = 'allowsnull' THEN (SELECT CASE WHEN attnotnull THEN 0 ELSE 1 END FROM pg_attribute WHERE attrelid = $1 AND attname = lower($2)) END$$;
+CREATE OR REPLACE FUNCTION round(float8, int) RETURNS float8 LANGUAGE sql IMMUTABLE AS 'SELECT round($1::numeric, $2)::float8';
 CREATE OR REPLACE FUNCTION db_name(int) RETURNS citext LANGUAGE sql STABLE AS 'SELECT datname::citext FROM pg_database WHERE oid = $1';
 CREATE OR REPLACE FUNCTION year(timestamp) RETURNS int LANGUAGE sql IMMUTABLE AS 'SELECT extract(year from $1)::int';
 CREATE OR REPLACE FUNCTION month(timestamp) RETURNS int LANGUAGE sql IMMUTABLE AS 'SELECT extract(month from $1)::int';

@@ -265,6 +265,20 @@ namespace SqlServerStandIn
                 var lim = new List<Tok> { new Tok(K.Word, "LIMIT") }; lim.AddRange(n);
                 t.InsertRange(j, lim); i--; return;
             }
+            if (k.Is("ORDER") && i + 1 < t.Count && t[i + 1].Is("BY"))
+            {
+                // SQL Server sorts NULLs first ascending, last descending
+                int d = 0, j = i + 2;
+                for (; j < t.Count; j++)
+                {
+                    if (t[j].IsSym("(")) d++;
+                    else if (t[j].IsSym(")")) { if (d == 0) break; d--; }
+                    else if (d == 0 && (t[j].Is("LIMIT") || t[j].Is("OFFSET") || t[j].Is("FETCH") || t[j].Is("UNION") || t[j].Is("EXCEPT") || t[j].Is("INTERSECT") || t[j].Is("FOR") || t[j].IsSym(";"))) break;
+                    else if (d == 0 && t[j].IsSym(",")) { t.InsertRange(j, Nulls(t[j - 1])); j += 2; }
+                }
+                if (j > i + 2) t.InsertRange(j, Nulls(t[j - 1]));
+                i++; return;
+            }
             if ((k.Is("OUTER") || k.Is("CROSS")) && i + 1 < t.Count && t[i + 1].Is("APPLY"))
             {
                 bool outer = k.Is("OUTER");
@@ -351,6 +365,7 @@ namespace SqlServerStandIn
             }
         }
 
+        static List<Tok> Nulls(Tok last) => W("NULLS", last.Is("DESC") ? "LAST" : "FIRST");
         static bool IsTextCast(IList<Tok> t, int i) => i + 1 < t.Count && (t[i].Is("CAST") || t[i].Is("CONVERT")) && CastIsText(t, i + 1);
         static bool IsTextCastEnd(IList<Tok> t, int i)
         {

@@ -65,7 +65,7 @@ namespace SqlServerStandIn
             catch (IOException) { }
             catch (SocketException) { }
             catch (Exception e) { Program.Log("session: " + e); }
-            finally { try { Pg?.Dispose(); } catch { } s.Dispose(); }
+            finally { try { if (inTran) Sql("ROLLBACK"); } catch { } try { Pg?.Dispose(); } catch { } s.Dispose(); }
         }
 
         void PreLogin()
@@ -201,7 +201,7 @@ namespace SqlServerStandIn
                 w.U8(0x79); w.I32(0);
                 foreach (var v in vars.Values.Where(x => x.Out && x.Tds != null).OrderBy(x => x.Ord))
                 {
-                    w.U8(0xAC); w.U16(v.Ord + (toks == null ? 2 : 0)); w.BVarChar(v.Name); w.U8(1); w.I32(0); w.U16(0);
+                    w.U8(0xAC); w.U16(v.Ord); w.BVarChar(v.Name); w.U8(1); w.I32(0); w.U16(0);
                     v.Tds.Write(w); v.Tds.WriteValue(w, v.V);
                 }
                 w.Done(0xFE, failed ? 2 : 0, 0, 0);
@@ -379,6 +379,7 @@ namespace SqlServerStandIn
                 }
             }
             bool isQuery = t[0].Is("SELECT") || t[0].Is("WITH") || t[0].Is("VALUES");
+            if (t[0].Is("DROP") || t[0].Is("CREATE") || t[0].Is("ALTER")) DdlDone();
             var rs = Exec(Rewriter.Join(t), vars, true);
             long n = rs.affected;
             if (idCol != null)
@@ -414,7 +415,6 @@ namespace SqlServerStandIn
             string name = st[i].S; if (name.Equals("dbo", StringComparison.OrdinalIgnoreCase)) name = st[i += 2].S;
             i++;
             int asAt = i; for (int d = 0; asAt < st.Count; asAt++) { if (st[asAt].IsSym("(")) d++; else if (st[asAt].IsSym(")")) d--; else if (d == 0 && st[asAt].Is("AS")) break; }
-            var prm = st.GetRange(i, asAt - i).Where(x => !(x.IsSym("(") && x == st[i]) ).ToList();
             Query("INSERT INTO _tsql_proc (name, params, body) VALUES (@n, @p, @b) ON CONFLICT (name) DO UPDATE SET params = EXCLUDED.params, body = EXCLUDED.body", null,
                 ("n", name.ToLowerInvariant()), ("p", Rewriter.Join(st.GetRange(i, asAt - i))), ("b", Rewriter.Join(st.Skip(asAt + 1).ToList())));
             Done(-1);

@@ -203,5 +203,30 @@ namespace BackEnd.Tests
             Assert.False(new ProdutoBll().SalvarRegistro(new Produto { nome_produto = " " }, "novo", null, "FrmProduto", false, false, "", false, null, ref msg));
             Assert.Equal("Nome do produto não informado.", msg);
         }
+        [Fact]
+        public void Mesa_Abre_Lanca_E_Imprime_Conta_EscPos()
+        {
+            using (var cn = Abrir())
+            {
+                int prod = NovoProduto(cn, "PIZZA", 40);
+                string mesa = "M" + (Environment.TickCount % 100000);
+                ConfiguracaoSistema.valor_couvert = "0";
+                var bll = new GerenciadorMesaBLL();
+                var itens = new List<CardapioItens> { new CardapioItens { cardapio_id = prod, nome_cardapio = "PIZZA GRANDE", origem = "mesa", quantidade = 2, preco_venda = 40, observacao = "sem cebola", vendedor_id = 1, pizza_mista = "N" } };
+                int conta = bll.SalvarRegistro("", mesa, "1", "", itens, "2", 1, "M", 0);
+                Assert.True(conta > 0);
+                itens[0].quantidade = 1; itens[0].observacao = "";
+                bll.SalvarRegistro(conta.ToString(), mesa, "1", "", itens, "2", 1, "M", 0);
+                Assert.Equal(120m, bll.LocalizarRegistroContaMesa(conta.ToString(), 1, "N").subtotal);
+
+                ConfigFrenteCaixa.ImpressoraPadrao = Path.GetTempFileName();
+                new GerenciadorMesaBLL().ImprimeContaESCPOS(conta, mesa, "N", 1, false, 0);
+                string cupom = System.Text.Encoding.GetEncoding(28591).GetString(File.ReadAllBytes(ConfigFrenteCaixa.ImpressoraPadrao));
+                Assert.StartsWith("\x1B@", cupom);
+                Assert.Contains("MESA.......: " + mesa, cupom);
+                Assert.Contains("PIZZA", cupom);
+                Assert.EndsWith("\x1DV\0", cupom);
+            }
+        }
     }
 }

@@ -7,6 +7,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using AGENTEWHATSAPP.Models;
+using AGENTEWHATSAPP.Providers;
 using AGENTEWHATSAPP.Services;
 using Xunit;
 
@@ -41,22 +42,26 @@ namespace BackEnd.Tests
             return nf;
         }
 
+        private static void SemearContas(SqlConnection cn)
+        {
+            TestDb.Executar(cn, "DELETE FROM conta_pagar_receber");
+            int pessoa = Id(cn, "INSERT INTO pessoa (nome_pessoa) VALUES ('Fornecedor Alfa')", "pessoa");
+            int tipo = Id(cn, "INSERT INTO tipo_documento (nome_tipo_documento) VALUES ('BOLETO')", "tipo_documento");
+            int conta = Id(cn, "INSERT INTO conta_bancaria (numero_conta, empresa_id) VALUES ('1234-5', 1)", "conta_bancaria");
+            int plano = Id(cn, "INSERT INTO plano_conta (descricao_conta) VALUES ('DESPESAS GERAIS')", "plano_conta");
+            string cols = "INSERT INTO conta_pagar_receber (numero_documento, tipo, situacao, empresa_id, pessoa_id, tipo_documento_id, conta_bancaria_id, plano_conta_id, data_emissao, data_vencimento, valor, valor_pago) VALUES ";
+            string ids = pessoa + ", " + tipo + ", " + conta + ", " + plano;
+            TestDb.Executar(cn, cols + "('NF-881', 'CP', 'A', 1, " + ids + ", '2024-03-01', '2024-03-15', 1234.50, 0)");
+            TestDb.Executar(cn, cols + "('NF-882', 'CP', 'A', 1, " + ids + ", '2024-03-01', '2024-03-20', 65.25, 0)");
+            TestDb.Executar(cn, cols + "('NF-999', 'CR', 'A', 1, " + ids + ", '2024-03-01', '2024-03-20', 777.77, 0)");
+        }
+
         [Fact]
         public void ContasAPagarEmPdf_TrazOsTitulosDoPeriodo()
         {
             using (var cn = TestDb.Abrir("erp_rel_contas"))
             {
-                TestDb.Executar(cn, "DELETE FROM conta_pagar_receber");
-                int pessoa = Id(cn, "INSERT INTO pessoa (nome_pessoa) VALUES ('Fornecedor Alfa')", "pessoa");
-                int tipo = Id(cn, "INSERT INTO tipo_documento (nome_tipo_documento) VALUES ('BOLETO')", "tipo_documento");
-                int conta = Id(cn, "INSERT INTO conta_bancaria (numero_conta, empresa_id) VALUES ('1234-5', 1)", "conta_bancaria");
-                int plano = Id(cn, "INSERT INTO plano_conta (descricao_conta) VALUES ('DESPESAS GERAIS')", "plano_conta");
-                string cols = "INSERT INTO conta_pagar_receber (numero_documento, tipo, situacao, empresa_id, pessoa_id, tipo_documento_id, conta_bancaria_id, plano_conta_id, data_emissao, data_vencimento, valor, valor_pago) VALUES ";
-                string ids = pessoa + ", " + tipo + ", " + conta + ", " + plano;
-                TestDb.Executar(cn, cols + "('NF-881', 'CP', 'A', 1, " + ids + ", '2024-03-01', '2024-03-15', 1234.50, 0)");
-                TestDb.Executar(cn, cols + "('NF-882', 'CP', 'A', 1, " + ids + ", '2024-03-01', '2024-03-20', 65.25, 0)");
-                TestDb.Executar(cn, cols + "('NF-999', 'CR', 'A', 1, " + ids + ", '2024-03-01', '2024-03-20', 777.77, 0)");
-
+                SemearContas(cn);
                 RespostaAgente r = new CatalogoConsultasService().Executar(Comando("contas_pagar"), 1, cn);
 
                 Assert.True(r.TemPdf);
@@ -66,6 +71,26 @@ namespace BackEnd.Tests
                 foreach (string v in new[] { "(Fornecedor Alfa)", "(NF-881)", "(NF-882)", "(15/03/2024)", "(1.234,50)", "(65,25)", "(1.299,75)", "(Contas a Pagar)" })
                     Assert.Contains(v, t);
                 Assert.DoesNotContain("NF-999", t);
+            }
+        }
+
+        [Fact]
+        public void Conversar_RespondePelaFerramentaConsultarErp()
+        {
+            var cfg = new WhatsAppConfig { IAProvider = "claude", IAModelo = "modelo-teste", IAApiKey = "chave-teste", IABaseUrl = "http://127.0.0.1:18081" };
+            using (var cn = TestDb.Abrir("erp_rel_contas"))
+            {
+                SemearContas(cn);
+                var chamadas = new List<IAResposta>();
+                RespostaAgente r = new ConversaToolService(cfg, IAProviderFactory.Criar(cfg), 1024, null)
+                    .Conversar("Quero o relatório de contas_pagar de 01/03/2024 a 31/03/2024", null, null, 1, cn, chamadas.Add);
+
+                Assert.Equal(2, chamadas.Count);
+                Assert.Equal("consultar_erp", chamadas[0].tool_calls[0].Nome);
+                Assert.Contains("contas-a-pagar-2024-03.pdf", r.Texto);
+                AnexoResposta pdf = Assert.Single(r.Anexos);
+                Assert.Equal("application/pdf", pdf.Mime);
+                Assert.Contains("(Fornecedor Alfa)", TextoPdf(pdf.Bytes));
             }
         }
 

@@ -168,6 +168,18 @@ namespace BackEnd.Tests
                 using (var local = Local())
                     Assert.Equal(150m, Escalar(local, "SELECT valorparametro FROM config WHERE parametro = 'aviso_sangria'"));
 
+                // upload: a closed local sale older than 90 s goes to the server and is marked synchronized
+                TestDb.Executar(cn, "DELETE FROM nf_saida WHERE numero_nota = 9001");
+                using (var local = Local())
+                    TestDb.Executar(local, "DELETE FROM nf_saida WHERE nf_saida_id = 9001; DELETE FROM nf_saida_xml WHERE nf_saida_id = 9001; DELETE FROM natureza_operacao WHERE natureza_operacao_id = 1; DELETE FROM pessoa_endereco WHERE pessoa_id = 1; " +
+                        "SET IDENTITY_INSERT natureza_operacao ON; INSERT INTO natureza_operacao (natureza_operacao_id) VALUES (1); SET IDENTITY_INSERT natureza_operacao OFF; INSERT INTO pessoa_endereco (pessoa_id) VALUES (1); " +
+                        "SET IDENTITY_INSERT nf_saida ON; INSERT INTO nf_saida (nf_saida_id, empresa_id, pessoa_id, natureza_operacao_id, modelo, serie, numero_nota, data_saida, data_cadastro, status_nf_saida, sincronizado) " +
+                        "VALUES (9001, 1, 1, 1, '65', '1', 9001, GETDATE(), DATEADD(MINUTE, -5, GETDATE()), 'F', 'N'); SET IDENTITY_INSERT nf_saida OFF; INSERT INTO nf_saida_xml (nf_saida_id, empresa_id) VALUES (9001, 1)");
+                Servidor();
+                Assert.True(UteisLocalDB.EnviarVendasServidor());
+                Assert.Equal(1m, Escalar(cn, "SELECT COUNT(*) FROM nf_saida WHERE numero_nota = 9001 AND modelo = '65'"));
+                using (var local = Local())
+                    Assert.Equal(0m, Escalar(local, "SELECT COUNT(*) FROM nf_saida WHERE numero_nota = 9001 AND sincronizado = 'N'"));
                 // incremental: a queued change is applied and the terminal's pointer moves to its seq
                 Servidor();
                 TestDb.Executar(cn, "DELETE FROM terminal WHERE nome_estacao = '" + Environment.MachineName + "'; INSERT INTO terminal (nome_estacao, empresa_id) VALUES ('" + Environment.MachineName + "', 1); " +
@@ -177,16 +189,6 @@ namespace BackEnd.Tests
                     Assert.Equal(300m, Escalar(local, "SELECT valorparametro FROM config WHERE parametro = 'aviso_sangria'"));
                 Assert.Equal(Escalar(cn, "SELECT MAX(seq) FROM sincronizacao_pendente"), Escalar(cn, "SELECT ultimo_seq_sincronizado FROM carga_status_terminal C JOIN terminal T ON T.terminal_id = C.terminal_id WHERE T.nome_estacao = '" + Environment.MachineName + "'"));
 
-                // upload: a closed local sale older than 90 s goes to the server and is marked synchronized
-                TestDb.Executar(cn, "DELETE FROM nf_saida WHERE numero_nota = 9001");
-                using (var local = Local())
-                    TestDb.Executar(local, "DELETE FROM nf_saida WHERE numero_nota = 9001; INSERT INTO nf_saida (empresa_id, modelo, serie, numero_nota, data_saida, data_cadastro, status_nf_saida, sincronizado) " +
-                        "VALUES (1, '65', '1', 9001, GETDATE(), DATEADD(MINUTE, -5, GETDATE()), 'F', 'N')");
-                Servidor();
-                Assert.True(UteisLocalDB.EnviarVendasServidor());
-                Assert.Equal(1m, Escalar(cn, "SELECT COUNT(*) FROM nf_saida WHERE numero_nota = 9001 AND modelo = '65'"));
-                using (var local = Local())
-                    Assert.Equal(0m, Escalar(local, "SELECT COUNT(*) FROM nf_saida WHERE numero_nota = 9001 AND sincronizado = 'N'"));
             }
         }
     }
