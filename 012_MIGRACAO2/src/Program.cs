@@ -9,6 +9,8 @@ namespace MIGRACAO2
         static void Main()
         {
             Application.EnableVisualStyles();
+            // The ERP database is "a"; SqlServerDao switches to "b" (the SQL Server source) per query.
+            DB.ConexaoSql.SetarConexao = "1";
             Application.Run(new FrmTelaPrincipal());
         }
     }

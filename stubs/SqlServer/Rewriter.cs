@@ -265,6 +265,27 @@ namespace SqlServerStandIn
                 var lim = new List<Tok> { new Tok(K.Word, "LIMIT") }; lim.AddRange(n);
                 t.InsertRange(j, lim); i--; return;
             }
+            if (k.Is("SELECT"))
+            {
+                // select-list "alias = expr" items become "expr AS alias"
+                int d = 0, start = i + 1;
+                for (int j = i + 1; j <= t.Count; j++)
+                {
+                    bool end = j == t.Count || (d == 0 && (t[j].IsSym(")") || t[j].IsSym(";") || t[j].Is("FROM") || t[j].Is("INTO") || t[j].Is("WHERE") || t[j].Is("UNION")));
+                    if (end || (d == 0 && t[j].IsSym(",")))
+                    {
+                        if (j - start > 2 && t[start].Kind == K.Word && t[start + 1].IsSym("="))
+                        {
+                            var alias = t[start]; t.RemoveRange(start, 2); j -= 2;
+                            t.Insert(j, new Tok(K.Word, "AS")); t.Insert(j + 1, alias); j += 2;
+                        }
+                        if (end) break;
+                        start = j + 1; continue;
+                    }
+                    if (t[j].IsSym("(")) d++; else if (t[j].IsSym(")")) d--;
+                }
+                return;
+            }
             if (k.Is("ORDER") && i + 1 < t.Count && t[i + 1].Is("BY"))
             {
                 // SQL Server sorts NULLs first ascending, last descending

@@ -144,7 +144,7 @@ namespace SqlServerStandIn
             while (r.BaseStream.Position < m.Length)
             {
                 int n = r.ReadByte(); if (n == 0xFF || n == 0xFE) break;
-                var v = new Var { Name = Encoding.Unicode.GetString(r.ReadBytes(n * 2)), Ord = ps.Count };
+                var v = new Var { Name = Encoding.Unicode.GetString(r.ReadBytes(n * 2)).Trim(), Ord = ps.Count };
                 byte st = r.ReadByte(); v.Out = (st & 1) != 0;
                 v.Tds = TdsType.Read(r); v.V = v.Tds.ReadValue(r); v.T = PgTypeOf(v.Tds);
                 if (v.V is bool b) v.V = (short)(b ? 1 : 0); else if (v.V is byte by) v.V = (short)by;

@@ -22,7 +22,7 @@ if [ ! -f "$PGDATA/PG_VERSION" ]; then
   aspg "$PGBIN/initdb -D '$PGDATA' -A trust -U postgres -E UTF8 --locale=C.UTF-8" > "$RUN/initdb.log"
 fi
 if ! aspg "$PGBIN/pg_ctl -D '$PGDATA' status" > /dev/null 2>&1; then
-  aspg "$PGBIN/pg_ctl -D '$PGDATA' -l '$PGDATA/server.log' -w -t 60 -o '-h 127.0.0.1 -p $PGPORT -k /tmp' start" > /dev/null
+  aspg "$PGBIN/pg_ctl -D '$PGDATA' -l '$PGDATA/server.log' -w -t 60 -o '-h 127.0.0.1 -p $PGPORT -k /tmp -c max_connections=300' start" > /dev/null
 fi
 for db in ${SQLSTANDIN_DATABASES-erp_teste}; do
   [ "$SQLSTANDIN_RESET" = 1 ] && aspg "$PGBIN/psql -h 127.0.0.1 -p $PGPORT -U postgres -qc 'DROP DATABASE IF EXISTS \"${db,,}\" WITH (FORCE)'" > /dev/null

@@ -14,9 +14,9 @@ namespace BackEnd.Tests
     /// <summary>004_BLL jobs against the SQL Server stand-in, database erp_bll; each test seeds its own rows.</summary>
     public class BllTests
     {
-        static SqlConnection Abrir()
+        static SqlConnection Abrir(string banco = "erp_bll")
         {
-            ConexaoSql.ConnectionStringOverride = TestDb.Texto("erp_bll").Replace("Pooling=True;", ""); // Connect Timeout is read as the 6th part
+            ConexaoSql.ConnectionStringOverride = TestDb.Texto(banco).Replace("Pooling=True;", ""); // Connect Timeout is read as the 6th part
             SqlConnection cn = new ConexaoSql().Open();
             ConexaoSql.SetarConexao = "1";
             ConexaoSql.DesativarAutoIncrementoPM = false;
@@ -38,8 +38,20 @@ namespace BackEnd.Tests
 
         static int NovoProduto(SqlConnection cn, string nome, decimal preco)
         {
-            int id = Num(cn, "INSERT INTO produto (nome_produto, ean_principal, grupo_id, inativo, produto_uso, peso) VALUES ('" + nome + "', '789" + nome.Length + "', 0, 'N', 'N', 0.5); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            TestDb.Executar(cn, "IF NOT EXISTS (SELECT 1 FROM unidade_medida WHERE unidade_medida_id = 1) BEGIN SET IDENTITY_INSERT unidade_medida ON; INSERT INTO unidade_medida (unidade_medida_id, nome_unidade_medida, sigla_saida) VALUES (1, 'UNIDADE', 'UN'); SET IDENTITY_INSERT unidade_medida OFF; END");
+            int id = Num(cn, "INSERT INTO produto (nome_produto, ean_principal, grupo_id, unidade_medida_id, inativo, produto_uso, peso) VALUES ('" + nome + "', '789" + nome.Length + "', 0, 1, 'N', 'N', 0.5); SELECT CAST(SCOPE_IDENTITY() AS int)");
             TestDb.Executar(cn, "INSERT INTO produto_custo (produto_id, empresa_id, preco_venda) VALUES (" + id + ", 1, " + preco.ToString(System.Globalization.CultureInfo.InvariantCulture) + ")");
+            return id;
+        }
+
+        /// <summary>A customer with every row PessoaDAO.LocalizarRegistro joins.</summary>
+        static int NovoCliente(SqlConnection cn, string nome)
+        {
+            int id = Num(cn, "INSERT INTO pessoa (nome_pessoa, tipo_cliente, inativo, empresa_id) VALUES ('" + nome + "', 'S', 'N', 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            TestDb.Executar(cn, "IF NOT EXISTS (SELECT 1 FROM pais WHERE pais_id = 1058) BEGIN SET IDENTITY_INSERT pais ON; INSERT INTO pais (pais_id, nome_pais) VALUES (1058, 'BRASIL'); SET IDENTITY_INSERT pais OFF; END");
+            TestDb.Executar(cn, "INSERT INTO pessoa_endereco (pessoa_id, logradouro, numero, bairro, codibge, codigo_pais) VALUES (" + id + ", 'RUA A', '1', 'CENTRO', '3550308', 1058); " +
+                "INSERT INTO pessoa_documento (pessoa_id, cpfcnpj) VALUES (" + id + ", ''); INSERT INTO pessoa_contato (pessoa_id) VALUES (" + id + "); " +
+                "INSERT INTO pessoa_informacao (pessoa_id) VALUES (" + id + "); INSERT INTO pessoa_venda (pessoa_id) VALUES (" + id + ")");
             return id;
         }
 
@@ -213,10 +225,11 @@ namespace BackEnd.Tests
                 ConfiguracaoSistema.valor_couvert = "0";
                 var bll = new GerenciadorMesaBLL();
                 var itens = new List<CardapioItens> { new CardapioItens { cardapio_id = prod, nome_cardapio = "PIZZA GRANDE", origem = "mesa", quantidade = 2, preco_venda = 40, observacao = "sem cebola", vendedor_id = 1, pizza_mista = "N" } };
-                int conta = bll.SalvarRegistro("", mesa, "1", "", itens, "2", 1, "M", 0);
+                int cli = NovoCliente(cn, "CLIENTE MESA");
+                int conta = bll.SalvarRegistro("", mesa, "1", "", itens, "2", cli, "M", 0);
                 Assert.True(conta > 0);
                 itens[0].quantidade = 1; itens[0].observacao = "";
-                bll.SalvarRegistro(conta.ToString(), mesa, "1", "", itens, "2", 1, "M", 0);
+                bll.SalvarRegistro(conta.ToString(), mesa, "1", "", itens, "2", cli, "M", 0);
                 Assert.Equal(120m, bll.LocalizarRegistroContaMesa(conta.ToString(), 1, "N").subtotal);
 
                 ConfigFrenteCaixa.ImpressoraPadrao = Path.GetTempFileName();
@@ -226,6 +239,49 @@ namespace BackEnd.Tests
                 Assert.Contains("MESA.......: " + mesa, cupom);
                 Assert.Contains("PIZZA", cupom);
                 Assert.EndsWith("\x1DV\0", cupom);
+            }
+        }
+        [Fact]
+        public void Manifesto_Mdfe_Salva_Cabecalho_E_Filhos_Numerados()
+        {
+            using (var cn = Abrir())
+            {
+                UteisEmpresa.numero_inicial_cte = 500;
+                string serie = (Environment.TickCount % 900 + 100).ToString();
+                var bll = new NfSaidaManifestoDocumentoBll();
+                Func<NfSaidaManifestoDocumento> novo = () =>
+                {
+                    var m = new NfSaidaManifestoDocumento { serie = serie, modelo = "58", empresa_id = 1, UFIni = "SP", UFFim = "RJ", dhEmi = DateTime.Now, qCarga = 10, vCarga = 1000, encerrado = "N", tpEmit = 2, cUnid = "01" };
+                    Assert.True(bll.SalvaNota(m, new NfSaidaManifestoDocumentoCte { chCTe = "35261211222333000181570010000000011000000010" }, new NfSaidaManifestoDocumentoPercurso { UFPer = "MG" }, "incluir", "incluir", "incluir", "FrmMDFe", "",
+                        new NfSaidaManifestoDocumentoCarregamento { cMunCarrega = "3550308", xMunCarrega = "SAO PAULO" }, "incluir", new NfSaidaManifestoDocumentoDescarregamento { cMunDescarga = "" }, "incluir",
+                        new NfSaidaManifestoDocumentoMotorista(), "incluir", new NfSaidaManifestoDocumentoVeiculo(), "incluir", new NfSaidaManifestoDocumentoContratante(), "incluir",
+                        new NfSaidaManifestoDocumentoPagamento(), "incluir", new NfSaidaManifestoDocumentoPagamentoFaturas(), "incluir", new NfSaidaManifestoDocumentoPagamentoBancos { codBanco = "" }, "incluir"));
+                    return m;
+                };
+                NfSaidaManifestoDocumento m1 = novo(), m2 = novo();
+                Assert.Equal(500, bll.LocalizarRegistro(m1.nf_saida_manifesto_documento_id.ToString()).nMDF);
+                Assert.Equal(501, m2.nMDF);
+                Assert.Equal("MG", bll.LocalizarRegistroPercurso(m1.nf_saida_manifesto_documento_id.ToString()).UFPer);
+                Assert.Equal("3550308", bll.LocalizarRegistroCarregamento(m1.nf_saida_manifesto_documento_id.ToString()).cMunCarrega);
+                Assert.Null(bll.LocalizarRegistroDescarregamento(m1.nf_saida_manifesto_documento_id.ToString()));
+            }
+        }
+
+        [Fact]
+        public void Reimpressao_Fechamento_Turno_Dados_E_Saldo()
+        {
+            using (var cn = Abrir())
+            {
+                int cx = Num(cn, "INSERT INTO caixa_abertura_fechamento (terminal_id, empresa_id, data_movimento) VALUES (3, 1, '2026-12-01'); SELECT CAST(SCOPE_IDENTITY() AS int)");
+                int turno = Num(cn, "INSERT INTO caixa_turnos (caixa_abertura_fechamento_id, operador_id, turno, hora_abertura) VALUES (" + cx + ", 1, 2, '08:00:00'); SELECT CAST(SCOPE_IDENTITY() AS int)");
+                TestDb.Executar(cn, "INSERT INTO caixa_movimento (caixa_turnos_id, tipo_movimento, valor_movimento, forma_pagamento_id) VALUES (" + turno + ", '0', 80, 1), (" + turno + ", '3', -30, 1)");
+                var bll = new ReimprimeFechamentoTurnoBll();
+                CaixaAberturaFechamento c = bll.CarregaDadosCaixa(turno);
+                Assert.Equal(3, c.IdTerminal);
+                Assert.Equal(2, c.Turno);
+                Assert.Equal("ADMINISTRADOR", c.Operador);
+                Assert.Equal(new TimeSpan(8, 0, 0), c.HoraAbertura);
+                Assert.Equal(50m, bll.SaldoCaixa(turno));
             }
         }
     }

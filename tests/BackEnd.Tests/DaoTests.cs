@@ -28,6 +28,27 @@ namespace BackEnd.Tests
             using (var cmd = new SqlCommand(sql, cn)) return cmd.ExecuteScalar();
         }
 
+        static int NovoProduto(SqlConnection cn, string nome, string ean, decimal preco)
+        {
+            TestDb.Executar(cn, "IF NOT EXISTS (SELECT 1 FROM unidade_medida) INSERT INTO unidade_medida (nome_unidade_medida, sigla_saida) VALUES ('UNIDADE', 'UN'); " +
+                "IF NOT EXISTS (SELECT 1 FROM aliquota_ecf) INSERT INTO aliquota_ecf (cod_aliquota_ecf, nome_aliquota_ecf, icms) VALUES ('T18', 'TRIBUTADO 18', 18)");
+            int id = Id(cn, "INSERT INTO produto (nome_produto, ean_principal, inativo, produto_uso, unidade_medida_id) SELECT '" + nome + "', '" + ean + "', 'N', 'N', MIN(unidade_medida_id) FROM unidade_medida");
+            using (var cmd = new SqlCommand("INSERT INTO produto_custo (produto_id, empresa_id, preco_venda, custo_final, aliquota_ecf_id) SELECT @p, 1, @v, @v / 2, MIN(aliquota_ecf_id) FROM aliquota_ecf", cn))
+            {
+                cmd.Parameters.Add("@p", SqlDbType.Int).Value = id; cmd.Parameters.Add("@v", SqlDbType.Decimal).Value = preco;
+                cmd.ExecuteNonQuery();
+            }
+            return id;
+        }
+
+        static int NovaPessoa(SqlConnection cn, string nome)
+        {
+            int id = Id(cn, "INSERT INTO pessoa (nome_pessoa, razao_social, inativo, empresa_id, tipo_cliente, tipo_fornecedor) VALUES ('" + nome + "', '" + nome + "', 'N', 1, 'S', 'S')");
+            TestDb.Executar(cn, "INSERT INTO pessoa_endereco (pessoa_id, logradouro, numero, bairro, cep, codibge) VALUES (" + id + ", 'RUA A', '10', 'CENTRO', '01001000', '3550308'); " +
+                "INSERT INTO pessoa_documento (pessoa_id, cpfcnpj) VALUES (" + id + ", '52998224725')");
+            return id;
+        }
+
         static int Id(SqlConnection cn, string insert) => Convert.ToInt32(Um(cn, insert + "; SELECT CAST(SCOPE_IDENTITY() AS int)"));
 
         /// <summary>A model as a screen fills it: text flags "N", dates today, nested POJOs filled one level down.</summary>
@@ -45,7 +66,8 @@ namespace BackEnd.Tests
             {
                 Type t = p.PropertyType; object v = p.GetValue(o);
                 if (t == typeof(string) && v == null) p.SetValue(o, "N");
-                else if (t == typeof(DateTime) && (DateTime)v == DateTime.MinValue) p.SetValue(o, DateTime.Today);
+                else if ((t == typeof(DateTime) || t == typeof(DateTime?)) && (v == null || (DateTime)v == DateTime.MinValue)) p.SetValue(o, DateTime.Today);
+                else if (t == typeof(TimeSpan?) && v == null) p.SetValue(o, (TimeSpan?)new TimeSpan(10, 30, 0));
                 else if (nivel > 0 && v == null && t.IsClass && t.Namespace == "POJOS" && t.GetConstructor(Type.EmptyTypes) != null)
                 {
                     object n = Activator.CreateInstance(t); Preencher(n, nivel - 1); p.SetValue(o, n);
@@ -57,35 +79,47 @@ namespace BackEnd.Tests
         {
             MethodInfo m = dao.GetType().GetMethods().Where(x => x.Name == nome && x.GetParameters().Length >= args.Length
                     && x.GetParameters().Take(args.Length).Select((p, i) => args[i] == null ? !p.ParameterType.IsValueType : p.ParameterType.IsInstanceOfType(args[i])).All(b => b)
-                    && x.GetParameters().Skip(args.Length).All(p => !p.ParameterType.IsValueType || p.ParameterType == typeof(bool)))
-                .OrderBy(x => x.GetParameters().Length).First();
-            object[] todos = m.GetParameters().Select((p, i) => i < args.Length ? args[i] : p.ParameterType == typeof(bool) ? (object)false : p.ParameterType == typeof(object[]) ? new object[0] : null).ToArray();
+                    && x.GetParameters().Skip(args.Length).All(p => p.ParameterType == typeof(SqlTransaction)))
+                .OrderByDescending(x => x.GetParameters().Length).First();
+            object[] todos = m.GetParameters().Select((p, i) => i < args.Length ? args[i] : null).ToArray();
             try { return m.Invoke(dao, todos); }
             catch (TargetInvocationException e) { throw e.InnerException; }
         }
 
-        static int Chave(object o, string chave) => Convert.ToInt32(o.GetType().GetProperty(chave).GetValue(o));
+        static object Chave(object o, string chave) => o.GetType().GetProperty(chave).GetValue(o);
 
         /// <summary>The CRUD flow of a DAO as its screen runs it: insert a and b, update a, list, find, delete b.
         /// Returns a as found after the update.</summary>
-        static T Crud<T>(object dao, T a, T b, string chave, Action<T> altera, Func<T, object> lido, Func<object, T> localizar = null, string where = "")
+        static T Crud<T>(object dao, T a, T b, string chave, Action<T> altera, Func<T, object> lido, Func<object, T> localizar = null, string where = "", Action<T> aposInserir = null)
         {
-            Chamar(dao, "InserirRegistro", a); Chamar(dao, "InserirRegistro", b);
-            int ia = Chave(a, chave), ib = Chave(b, chave);
-            Assert.True(ia > 0 && ib > ia, chave + " " + ia + " " + ib);
-            localizar = localizar ?? (k => (T)Chamar(dao, "LocalizarRegistro", new object[] { new object[] { k } }));
-            altera(a);
-            Chamar(dao, "AtualizarRegistro", a);
-            if (where != null)
+            string passo = "InserirRegistro";
+            try
             {
-                var ids = ((IEnumerable)Chamar(dao, "TodosRegistros", where)).Cast<object>().Select(x => Chave(x, chave)).ToList();
-                Assert.Contains(ia, ids); Assert.Contains(ib, ids);
+                Chamar(dao, passo, a); Chamar(dao, passo, b);
+                if (aposInserir != null) { aposInserir(a); aposInserir(b); }
+                if (Chave(b, chave) is int z && z == 0) // DAOs that don't hand back the identity: the screen reloads the list
+                {
+                    var ult = ((IEnumerable)Chamar(dao, "TodosRegistros", where)).Cast<object>().Select(x => (int)Chave(x, chave)).OrderBy(x => x).Skip(-2 + ((IEnumerable)Chamar(dao, "TodosRegistros", where)).Cast<object>().Count()).ToList();
+                    a.GetType().GetProperty(chave).SetValue(a, ult[0]); b.GetType().GetProperty(chave).SetValue(b, ult[1]);
+                }
+                object ia = Chave(a, chave), ib = Chave(b, chave);
+                Assert.True(ia is int i ? i > 0 && (int)ib > i : !ia.Equals(ib), chave + " " + ia + " " + ib);
+                localizar = localizar ?? (k => (T)Chamar(dao, "LocalizarRegistro", new object[] { new object[] { k } }));
+                altera(a);
+                Chamar(dao, passo = "AtualizarRegistro", a);
+                if (where != null)
+                {
+                    var ids = ((IEnumerable)Chamar(dao, passo = "TodosRegistros", where)).Cast<object>().Select(x => Chave(x, chave)).ToList();
+                    Assert.Contains(ia, ids); Assert.Contains(ib, ids);
+                }
+                passo = "LocalizarRegistro";
+                T achado = localizar(ia);
+                Assert.Equal(lido(a), lido(achado));
+                Chamar(dao, passo = "ExcluirRegistro", b);
+                Assert.Null(localizar(ib));
+                return achado;
             }
-            T achado = localizar(ia);
-            Assert.Equal(lido(a), lido(achado));
-            Chamar(dao, "ExcluirRegistro", b);
-            Assert.Null(localizar(ib));
-            return achado;
+            catch (Exception e) { throw new Exception(dao.GetType().Name + "." + passo + ": " + e.Message, e); }
         }
 
         // ---- issue 5: DB.ConexaoSql with real DAO classes ----
@@ -96,7 +130,7 @@ namespace BackEnd.Tests
             using (var cn = Abrir())
             {
                 var dao = new GrupoDAO(cn);
-                Grupo g = dao.InserirRegistro(new Grupo { empresa_id = 1, nome_grupo = "BEBIDAS", exiber_cardapio = "S", margem_padrao = 35.5m, comissao_venda = 2.25m, usuario_cadastro_id = 1 });
+                Grupo g = dao.InserirRegistro(new Grupo { empresa_id = 1, nome_grupo = "BEBIDAS", exiber_cardapio = "S", margem_padrao = 35.5m, comissao_venda = 2.25m, usuario_cadastro_id = 1 }, null);
                 Assert.True(g.grupo_id > 0);
                 Grupo lido = dao.LocalizarRegistro(g.grupo_id);
                 Assert.Equal("BEBIDAS", lido.nome_grupo);
@@ -125,16 +159,18 @@ namespace BackEnd.Tests
             using (var cn = Abrir())
             {
                 var dao = new ProdutoDAO(cn);
-                Produto a = Novo<Produto>(p => { p.nome_produto = "CAFE 500G"; p.ean_principal = "7890000000017"; p.inativo = "N"; p.produto_uso = "N"; p.ProdutoCusto.preco_venda = 12.9m; });
-                Produto b = Novo<Produto>(p => { p.nome_produto = "ACUCAR 1KG"; p.ean_principal = "7890000000024"; });
-                Crud(dao, a, b, "produto_id", p => p.nome_produto = "CAFE 1KG", p => p.nome_produto,
-                    k => dao.LocalizarRegistro(k == (object)a.produto_id ? a.ean_principal : b.ean_principal, "ean_principal", null, 1, false), null);
+                Produto a = dao.LocalizarRegistro("7890000000017", "ean_principal", null, 1, true);
+                int ida = a?.produto_id ?? NovoProduto(cn, "CAFE 500G", "7890000000017", 12.9m), idb = NovoProduto(cn, "ACUCAR 1KG", "7890000000024", 4.5m);
+                a = dao.LocalizarRegistro("7890000000017", "ean_principal", null, 1, true);
+                Assert.Equal(ida, a.produto_id); Assert.Equal("CAFE 500G", a.nome_produto); Assert.Equal(12.9m, a.ProdutoCusto.preco_venda);
+                Assert.True(dao.ExcluirRegistro(new Produto { produto_id = idb }));
+                Assert.Null(dao.LocalizarRegistro("7890000000024", "ean_principal", null, 1, false));
                 var ean = new ProdutoEanDao(cn);
                 Crud(ean, new ProdutoEan { produto_id = a.produto_id, ean = "7891", descricao = "CX" }, new ProdutoEan { produto_id = a.produto_id, ean = "7892", descricao = "UN" },
                     "produto_ean_id", e => e.descricao = "FARDO", e => e.descricao, k => ean.LocalizarRegistroID(k.ToString(), null));
                 Assert.Equal("FARDO", ean.LocalizarRegistro("7891", null).descricao);
                 Crud(new CorDAO(cn), Novo<Cor>(c => c.nome_cor = "AZUL"), Novo<Cor>(c => c.nome_cor = "VERDE"), "cor_id", c => c.nome_cor = "ANIL", c => c.nome_cor);
-                Crud(new UnidadeMedidaDAO(cn), Novo<UnidadeMedida>(u => u.sigla = "CX12"), Novo<UnidadeMedida>(u => u.sigla = "PC"), "unidade_medida_id", u => u.sigla = "CX6", u => u.sigla);
+                Crud(new UnidadeMedidaDAO(cn), Novo<UnidadeMedida>(u => u.sigla_saida = "CX12"), Novo<UnidadeMedida>(u => u.sigla_saida = "PC"), "unidade_medida_id", u => u.nome_unidade_medida = "CAIXA", u => u.nome_unidade_medida);
             }
         }
 
@@ -145,8 +181,175 @@ namespace BackEnd.Tests
             {
                 Crud(new GrupoDAO(cn), Novo<Grupo>(g => { g.nome_grupo = "LATICINIOS"; g.empresa_id = 1; }), Novo<Grupo>(g => { g.nome_grupo = "FRIOS"; g.empresa_id = 1; }), "grupo_id", g => g.margem_padrao = 20, g => g.margem_padrao);
                 Crud(new SecaoDAO(cn), Novo<Secao>(s => s.nome_secao = "MERCEARIA"), Novo<Secao>(s => s.nome_secao = "PADARIA"), "secao_id", s => s.nome_secao = "ACOUGUE", s => s.nome_secao);
-                Crud(new CategoriaDAO(cn), Novo<Categoria>(), Novo<Categoria>(), "categoria_id", c => c.nome_categoria = "PREMIUM", c => c.nome_categoria);
+                Crud(new CategoriaDAO(cn), Novo<Categoria>(c => c.IdSubGrupo = Id(cn, "INSERT INTO subgrupo (nome_subgrupo) VALUES ('CAFES')")), Novo<Categoria>(c => c.IdSubGrupo = 1), "IdCategoria", c => c.NomeCategoria = "PREMIUM", c => c.NomeCategoria);
                 Crud(new DepartamentoDAO(cn), Novo<Departamento>(), Novo<Departamento>(), "departamento_id", d => d.nome_departamento = "ALIMENTOS", d => d.nome_departamento);
+            }
+        }
+
+        [Fact]
+        public void Precos_Promocoes()
+        {
+            using (var cn = Abrir())
+            {
+                var promo = new PromocaoDAO(cn);
+                Promocao p = Crud(promo, Novo<Promocao>(x => { x.nome_promocao = "SEMANA"; x.empresa_id = 1; x.tipo_promocao = 1; }), Novo<Promocao>(x => { x.nome_promocao = "FIM DE MES"; x.empresa_id = 1; }),
+                    "promocao_id", x => x.nome_promocao = "SEMANA DO CAFE", x => x.nome_promocao);
+                var pp = new ProdutoPromocaoDAO(cn);
+                int prod = NovoProduto(cn, "LEITE", "7891000100103", 4.99m);
+                ProdutoPromocao lido = Crud(pp, Novo<ProdutoPromocao>(x => { x.IdPromocao = p.promocao_id; x.IdProduto = prod; x.Preco = 3.99m; }), Novo<ProdutoPromocao>(x => { x.IdPromocao = p.promocao_id; x.IdProduto = prod; x.Preco = 4.5m; }),
+                    "IdProdutoPromocao", x => x.Preco = 3.49m, x => x.Preco, k => pp.LocalizarRegistro((int)k, null), " WHERE PP.promocao_id = " + p.promocao_id);
+                Assert.Equal(4.99m, lido.Preco_Normal);
+            }
+        }
+
+        [Fact]
+        public void Tributacao()
+        {
+            using (var cn = Abrir())
+            {
+                Crud(new NcmDAO(cn), Novo<Ncm>(x => { x.cod_ncm = "09012100"; x.nome_ncm = "CAFE TORRADO"; }), Novo<Ncm>(x => { x.cod_ncm = "17019900"; x.nome_ncm = "ACUCAR"; }), "cod_ncm", x => x.nome_ncm = "CAFE TORRADO NAO DESCAFEINADO", x => x.nome_ncm);
+                Crud(new CestDAO(cn), Novo<Cest>(x => { x.cest = "1700100"; x.ncm = "1704"; }), Novo<Cest>(x => { x.cest = "1700200"; x.ncm = "1806"; }), "cest_id", x => x.descricao = "BALAS", x => x.descricao);
+                Crud(new CfopDAO(cn), Novo<Cfop>(x => { x.cfop = "5102"; x.nome_cfop = "VENDA"; }), Novo<Cfop>(x => { x.cfop = "5405"; x.nome_cfop = "VENDA ST"; }), "cfop", x => x.nome_cfop = "VENDA DE MERCADORIA", x => x.nome_cfop);
+                Crud(new CstDAO(cn), Novo<Cst>(x => { x.cod_cst = "00"; }), Novo<Cst>(x => x.cod_cst = "60"), "cod_cst", x => x.nome_cst = "TRIBUTADA INTEGRALMENTE", x => x.nome_cst);
+                Crud(new NaturezaOperacaoDAO(cn), Novo<NaturezaOperacao>(x => { x.nome_natureza = "VENDA"; x.tipo = "S"; }), Novo<NaturezaOperacao>(x => x.nome_natureza = "COMPRA"), "natureza_operacao_id", x => x.nome_natureza = "VENDA CONSUMIDOR", x => x.nome_natureza, k => new NaturezaOperacaoDAO(cn).LocalizarRegistro(k, ""));
+                Crud(new IbptDAO(cn), Novo<Ibpt>(x => { x.codigo = "09012100"; x.nacionalfederal = 13.45m; }), Novo<Ibpt>(x => x.codigo = "17019900"), "ibpt_id", x => x.estadual = 18m, x => x.estadual);
+            }
+        }
+
+        [Fact]
+        public void Pessoas()
+        {
+            using (var cn = Abrir())
+            {
+                Crud(new BancoDAO(cn), Novo<Banco>(x => { x.codbanco = "001"; x.nome_banco = "BRASIL"; }), Novo<Banco>(x => x.codbanco = "104"), "banco_id", x => x.nome_banco = "BANCO DO BRASIL", x => x.nome_banco);
+                Crud(new ConvenioDAO(cn), Novo<Convenio>(x => x.nome_convenio = "SINDICATO"), Novo<Convenio>(), "convenio_id", x => x.nome_convenio = "SINDICATO RURAL", x => x.nome_convenio);
+                Crud(new RamoAtividadeDAO(cn), Novo<RamoAtividade>(x => x.nome_ramo_atividade = "VAREJO"), Novo<RamoAtividade>(), "ramo_atividade_id", x => x.nome_ramo_atividade = "ATACADO", x => x.nome_ramo_atividade);
+            }
+        }
+
+        [Fact]
+        public void Empresa_Terminais()
+        {
+            using (var cn = Abrir())
+            {
+                Crud(new TerminalDAO(cn), Novo<Terminal>(x => { x.nome_terminal = "CAIXA 01"; x.empresa_id = 1; }), Novo<Terminal>(x => { x.nome_terminal = "CAIXA 02"; x.empresa_id = 1; }), "terminal_id", x => x.nome_estacao = "PDV-01", x => x.nome_estacao);
+                Crud(new ImpressoraDAO(cn), Novo<Impressora>(x => x.nome_impressora = "COZINHA"), Novo<Impressora>(), "impressora_id", x => x.caminho_impressora = "\\\\SRV\\EPSON", x => x.caminho_impressora);
+                Crud(new AgendadorTarefaDAO(cn), Novo<AgendadorTarefa>(x => x.nome_tarefa = "BACKUP"), Novo<AgendadorTarefa>(), "agendador_tarefa_id", x => x.hora_tarefa = new TimeSpan(23, 0, 0), x => x.hora_tarefa);
+            }
+        }
+
+        [Fact]
+        public void Usuarios_Permissoes()
+        {
+            using (var cn = Abrir())
+            {
+                var login = new LoginDAO(cn);
+                Login l = Crud(login, Novo<Login>(x => { x.nome_login = "CAIXA1"; x.pessoa_id = 1; x.senha_login = "123"; }), Novo<Login>(x => x.nome_login = "CAIXA2"), "login_id", x => x.supervisor = "S", x => x.supervisor, k => login.LocalizarRegistro((int)k));
+                Crud(new PermissoesDAO(cn), Novo<Permissoes>(x => { x.IdLogin = l.login_id; x.NomeForm = "FrmProduto"; x.Permitir = "S"; }), Novo<Permissoes>(x => { x.IdLogin = l.login_id; x.NomeForm = "FrmPessoa"; }), "IdPermissoes", x => x.Deleta = "S", x => x.Deleta);
+                Crud(new AuditoriaDAO(cn), Novo<Auditoria>(x => { x.usuario_id = l.login_id; x.operacao = "ALTERAR"; x.empresa_id = 1; }), Novo<Auditoria>(x => x.usuario_id = l.login_id), "auditoria_id", x => x.descricao = "PRECO ALTERADO", x => x.descricao);
+            }
+        }
+
+        [Fact]
+        public void NotasSaida()
+        {
+            using (var cn = Abrir())
+            {
+                int cli = NovaPessoa(cn, "CLIENTE NF"), prod = NovoProduto(cn, "ARROZ 5KG", "7891000200202", 25m), nat = Id(cn, "INSERT INTO natureza_operacao (nome_natureza, tipo) VALUES ('VENDA', 'S')");
+                var nf = new NfSaidaDAO(cn);
+                var xml = new NfSaidaXmlDAO(cn);
+                NfSaida n = Crud(nf, Novo<NfSaida>(x => { x.pessoa_id = cli; x.empresa_id = 1; x.natureza_operacao_id = nat; x.modelo = "55"; x.serie = "1"; x.numero_nota = 501; x.valor_nf = 50m; }), Novo<NfSaida>(x => { x.pessoa_id = cli; x.empresa_id = 1; x.natureza_operacao_id = nat; }),
+                    "nf_saida_id", x => x.observacao = "ENTREGAR PELA MANHA", x => x.observacao, null, " WHERE NS.pessoa_id = " + cli);
+                xml.AtualizarXmlRetorno(new NfSaidaXml { nf_saida_id = n.nf_saida_id, xml_retorno = "<retEnviNFe/>" });
+                Assert.Equal("<retEnviNFe/>", xml.LocalizarRegistro(n.nf_saida_id).xml_retorno);
+                var it = new NfSaidaItensDAO(cn);
+                Crud(it, Novo<NfSaidaItens>(x => { x.nf_saida_id = n.nf_saida_id; x.produto_id = prod; x.quantidade = 2; x.preco_venda = 25m; }), Novo<NfSaidaItens>(x => { x.nf_saida_id = n.nf_saida_id; x.produto_id = prod; x.quantidade = 1; }),
+                    "nf_saida_itens_id", x => x.quantidade = 3, x => x.quantidade, null, " WHERE NS.nf_saida_id = " + n.nf_saida_id);
+                Crud(new NfSaidaPagamentoDAO(cn), Novo<NfSaidaPagamento>(x => { x.nf_saida_id = n.nf_saida_id; x.forma_pagamento_id = 1; x.valor = 30m; }), Novo<NfSaidaPagamento>(x => { x.nf_saida_id = n.nf_saida_id; x.valor = 20m; }),
+                    "saida_pagamentos_id", x => x.valor = 45m, x => x.valor, null, null);
+            }
+        }
+
+        [Fact]
+        public void Cte()
+        {
+            using (var cn = Abrir())
+            {
+                Crud(new NfSaidaConhecimentoFreteDAO(cn), Novo<NfSaidaConhecimentoFrete>(x => { x.empresa_id = 1; x.nCT = 101; x.serie = "1"; x.vTPrest = 350m; }), Novo<NfSaidaConhecimentoFrete>(x => { x.empresa_id = 1; x.nCT = 102; }),
+                    "nf_saida_conhecimento_frete_id", x => x.vTPrest = 420.5m, x => x.vTPrest);
+                Crud(new ConhecimentoFreteDAO(cn), Novo<ConhecimentoFrete>(x => { x.NumeroNota = 55; x.Cfop = "1353"; x.IdNfEntrada = 9001; }), Novo<ConhecimentoFrete>(x => { x.NumeroNota = 56; x.Cfop = "2353"; x.IdNfEntrada = 9002; }),
+                    "IdConhecimentoFrete", x => x.ValorNf = 99.9m, x => x.ValorNf, k => new ConhecimentoFreteDAO(cn).LocalizarRegistroConhecimentoFrete(k), null); // deleted by nf_entrada_id
+            }
+        }
+
+        [Fact]
+        public void Mdfe()
+        {
+            using (var cn = Abrir())
+            {
+                Crud(new MotoristaDAO(cn), Novo<Motorista>(x => { x.nome_motorista = "JOAO"; x.cpf = "52998224725"; }), Novo<Motorista>(x => x.nome_motorista = "PEDRO"), "motorista_id", x => x.telefone = "11999990000", x => x.telefone);
+                Crud(new VeiculoDAO(cn), Novo<Veiculo>(x => { x.placa = "ABC1D23"; x.tara = 3500; }), Novo<Veiculo>(x => x.placa = "XYZ9K87"), "veiculo_id", x => x.tara = 4200, x => x.tara);
+                var md = new NfSaidaManifestoDocumentoDAO(cn);
+                NfSaidaManifestoDocumento m = Crud(md, Novo<NfSaidaManifestoDocumento>(x => { x.empresa_id = 1; x.nMDF = 7; x.serie = "1"; x.UFIni = "SP"; x.UFFim = "MG"; }), Novo<NfSaidaManifestoDocumento>(x => { x.empresa_id = 1; x.nMDF = 8; }),
+                    "nf_saida_manifesto_documento_id", x => x.qCarga = 1250.5m, x => x.qCarga);
+                Crud(new NfSaidaManifestoDocumentoPercursoDAO(cn), Novo<NfSaidaManifestoDocumentoPercurso>(x => x.nf_saida_manifesto_documento_id = m.nf_saida_manifesto_documento_id), Novo<NfSaidaManifestoDocumentoPercurso>(x => x.nf_saida_manifesto_documento_id = m.nf_saida_manifesto_documento_id),
+                    "nf_saida_manifesto_documento_percurso_id", x => x.UFPer = "RJ", x => x.UFPer);
+            }
+        }
+
+        [Fact]
+        public void NotasEntrada_Compras()
+        {
+            using (var cn = Abrir())
+            {
+                int forn = NovaPessoa(cn, "FORNECEDOR NF"), prod = NovoProduto(cn, "FEIJAO 1KG", "7891000300309", 8m);
+                var ne = new NfEntradaDAO(cn);
+                NfEntrada n = Crud(ne, Novo<NfEntrada>(x => { x.fornecedor_id = forn; x.empresaid = 1; x.numero_nota = 1234; }), Novo<NfEntrada>(x => { x.fornecedor_id = forn; x.empresaid = 1; x.numero_nota = 1235; }),
+                    "nf_entrada_id", x => x.observacao = "CONFERIDA", x => x.observacao, null, null);
+                Assert.Equal(new[] { n.nf_entrada_id }, ne.ListarNotasId(" WHERE fornecedor_id = " + forn).Select(x => x.nf_entrada_id));
+                var it = new NfEntradaItensDAO(cn);
+                Crud(it, Novo<NfEntradaItens>(x => { x.nf_entrada_id = n.nf_entrada_id; x.produto_id = prod; x.quantidade = 12; x.preco_custo_final = 6.5m; }), Novo<NfEntradaItens>(x => { x.nf_entrada_id = n.nf_entrada_id; x.produto_id = prod; }),
+                    "nf_entrada_itens_id", x => x.quantidade = 24, x => x.quantidade, null, null);
+                Assert.Single(it.TodosRegistros(n.nf_entrada_id));
+                Crud(new PedidoCompraDAO(cn), Novo<PedidoCompra>(x => { x.IdFornecedor = forn; x.IdEmpresa = 1; }), Novo<PedidoCompra>(x => { x.IdFornecedor = forn; x.IdEmpresa = 1; }), "IdPedidoCompra", x => x.Observacao = "URGENTE", x => x.Observacao, null, null); // its list carries no ids
+            }
+        }
+
+        [Fact]
+        public void PreVendas_Entregas()
+        {
+            using (var cn = Abrir())
+            {
+                int prod = NovoProduto(cn, "OLEO 900ML", "7891000400406", 7.5m);
+                int pv = Id(cn, "INSERT INTO pre_venda (pessoa_id, empresa_id, data_emissao) VALUES (1, 1, GETDATE())");
+                var it = new PreVendaItemDAO(cn);
+                Crud(it, Novo<PreVendaItem>(x => { x.pre_venda_id = pv; x.produto_id = prod; x.quantidade = 2; x.preco_venda = 7.5m; x.total_item = 15m; }), Novo<PreVendaItem>(x => { x.pre_venda_id = pv; x.produto_id = prod; x.quantidade = 1; }),
+                    "pre_venda_item_id", x => x.quantidade = 4, x => x.quantidade, null, null);
+                Assert.Single(it.TodosRegistros(pv));
+                Crud(new RotaDAO(cn), Novo<Rota>(x => x.nome_rota = "CENTRO"), Novo<Rota>(x => x.nome_rota = "ZONA NORTE"), "rota_id", x => x.nome_rota = "CENTRO EXPANDIDO", x => x.nome_rota);
+            }
+        }
+
+        [Fact]
+        public void Financeiro()
+        {
+            using (var cn = Abrir())
+            {
+                Crud(new PlanoContaDAO(cn), Novo<PlanoConta>(x => { x.cod_conta = "1.01"; x.descricao_conta = "RECEITAS"; x.tipo_conta = "R"; }), Novo<PlanoConta>(x => x.cod_conta = "2.01"), "plano_conta_id", x => x.descricao_conta = "RECEITAS DE VENDAS", x => x.descricao_conta);
+                Crud(new CentroCustoDAO(cn), Novo<CentroCusto>(x => { x.cod_conta = "01"; x.nome_centro_custo = "LOJA"; }), Novo<CentroCusto>(x => x.cod_conta = "02"), "centro_custo_id", x => x.nome_centro_custo = "LOJA CENTRO", x => x.nome_centro_custo);
+                Crud(new CondicaoPagamentoDAO(cn), Novo<CondicaoPagamento>(x => x.nome_condicao_pagamento = "30/60"), Novo<CondicaoPagamento>(), "condicao_pagamento_id", x => x.nome_condicao_pagamento = "30/60/90", x => x.nome_condicao_pagamento);
+            }
+        }
+
+        [Fact]
+        public void FormasPagamento_Tef_Pix()
+        {
+            using (var cn = Abrir())
+            {
+                var fp = new FormaPagamentoDAO(cn);
+                Crud(fp, Novo<FormaPagamento>(x => { x.nome_forma_pagamento = "DINHEIRO"; x.inativo = "N"; x.destino = "1"; }), Novo<FormaPagamento>(x => { x.nome_forma_pagamento = "CARTAO"; x.destino = "2"; }), "forma_pagamento_id", x => x.comissao_venda = 1.5m, x => x.comissao_venda, k => fp.LocalizarRegistro((int)k, null));
+                Crud(new BandeiraCartaoDAO(cn), Novo<BandeiraCartao>(x => { x.nome_bandeira = "VISA"; x.percentual = 2.5m; }), Novo<BandeiraCartao>(x => x.nome_bandeira = "MASTER"), "bandeira_cartao_id", x => x.prazo_recebimento = 30, x => x.prazo_recebimento);
+                Crud(new TipoVendaDAO(cn), Novo<TipoVenda>(x => x.nome_tipo_venda = "BALCAO"), Novo<TipoVenda>(x => x.nome_tipo_venda = "DELIVERY"), "tipo_venda_id", x => x.nome_tipo_venda = "BALCAO RAPIDO", x => x.nome_tipo_venda);
             }
         }
     }

@@ -11,18 +11,28 @@ using Xunit;
 namespace BackEnd.Tests
 {
     /// <summary>014_UTEIS against the SQL Server stand-in: server "a" = erp_uteis, local PDV "b" = erp_uteis_local.</summary>
-    public class UteisTests
+    public class UteisTests : IDisposable
     {
-        /// <summary>Points connection strings "a" and "b" at this class's databases and selects the server ("1").</summary>
-        static SqlConnection Servidor()
+        static readonly string[] Originais = { ConfigurationManager.ConnectionStrings["a"].ConnectionString, ConfigurationManager.ConnectionStrings["b"].ConnectionString };
+
+        static void Conexoes(string a, string b)
         {
-            foreach (var (nome, banco) in new[] { ("a", "erp_uteis"), ("b", "erp_uteis_local") })
+            foreach (var (nome, texto) in new[] { ("a", a), ("b", b) })
             {
                 var cs = ConfigurationManager.ConnectionStrings[nome];
                 foreach (var f in typeof(ConfigurationElement).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(bool) && f.Name.ToLower().Contains("readonly")))
                     f.SetValue(cs, false);
-                cs.ConnectionString = TestDb.Texto(banco).Replace("Pooling=True;", ""); // ConexaoSql reads Connect Timeout as the 6th part
+                cs.ConnectionString = texto;
             }
+        }
+
+        public void Dispose() { Conexoes(Originais[0], Originais[1]); ConexaoSql.SetarConexao = null; }
+
+        /// <summary>Points connection strings "a" and "b" at this class's databases and selects the server ("1").</summary>
+        static SqlConnection Servidor()
+        {
+            // ConexaoSql reads Connect Timeout as the 6th part of the text
+            Conexoes(TestDb.Texto("erp_uteis").Replace("Pooling=True;", ""), TestDb.Texto("erp_uteis_local").Replace("Pooling=True;", ""));
             ConexaoSql.ConnectionStringOverride = null;
             ConexaoSql.SetarConexao = "1";
             UteisEmpresa.IdEmpresa = 1;
@@ -81,7 +91,7 @@ namespace BackEnd.Tests
                 "SET IDENTITY_INSERT unidade_medida ON; INSERT INTO unidade_medida (unidade_medida_id, sigla_saida) VALUES (501, 'UN'); SET IDENTITY_INSERT unidade_medida OFF; " +
                 "SET IDENTITY_INSERT produto ON; INSERT INTO produto (produto_id, nome_produto, produto_uso) VALUES (501, 'ARROZ 5KG', 'N'); SET IDENTITY_INSERT produto OFF; " +
                 "INSERT INTO produto_estoque (produto_id, local_estoqueid, quantidade) VALUES (501, 1, 10); " +
-                "SET IDENTITY_INSERT nf_saida ON; INSERT INTO nf_saida (nf_saida_id, empresa_id, modelo, serie, numero_nota, data_saida, status_nf_saida) VALUES (501, 1, '65', '1', 501, GETDATE(), 'F'); SET IDENTITY_INSERT nf_saida OFF; " +
+                "SET IDENTITY_INSERT nf_saida ON; INSERT INTO nf_saida (nf_saida_id, empresa_id, modelo, serie, numero_nota, data_saida, status_nf_saida) VALUES (501, 1, '65', '1', 501, CAST(GETDATE() AS DATE), 'F'); SET IDENTITY_INSERT nf_saida OFF; " +
                 "INSERT INTO nf_saida_itens (nf_saida_id, produto_id, unidademedida_id, quantidade, preco_venda, cfop, local_estoque_id, consolida_estoque, quantidade_anterior) VALUES (501, 501, 501, 3, 20, '5102', 1, 'N', 0)");
         }
 
@@ -100,7 +110,7 @@ namespace BackEnd.Tests
                 tran.Commit();
                 Assert.Equal(7m, Escalar(cn, "SELECT quantidade FROM produto_estoque WHERE produto_id = 501 AND local_estoqueid = 1"));
                 Assert.Equal(1m, Escalar(cn, "SELECT COUNT(*) FROM nf_saida_itens WHERE nf_saida_id = 501 AND consolida_estoque = 'S'"));
-                Assert.Equal(1m, Escalar(cn, "SELECT COUNT(*) FROM movimenta_estoque WHERE produto_id = 501 AND nf_saida_id = 501 AND quantidade = 3"));
+                Assert.Equal(1m, Escalar(cn, "SELECT COUNT(*) FROM movimenta_estoque WHERE produto_id = 501 AND nf_saida_id = 501 AND quantidade = -3"));
             }
         }
 
@@ -110,10 +120,15 @@ namespace BackEnd.Tests
             using (var cn = Servidor())
             {
                 SemearVenda(cn);
-                TestDb.Executar(cn, "UPDATE nf_saida_itens SET consolida_estoque = 'S' WHERE nf_saida_id = 501; UPDATE produto_estoque SET quantidade = 99 WHERE produto_id = 501");
+                // last count (yesterday): 10 units; the posted sale of 3 today is replayed after it, whatever the stored balance says
+                TestDb.Executar(cn, "UPDATE nf_saida_itens SET consolida_estoque = 'S' WHERE nf_saida_id = 501; UPDATE produto_estoque SET quantidade = 99 WHERE produto_id = 501; " +
+                    "DELETE FROM balanco_produto WHERE balanco_id = 501; DELETE FROM balanco WHERE balanco_id = 501; SET IDENTITY_INSERT balanco ON; " +
+                    "INSERT INTO balanco (balanco_id, data_balanco, empresa_id, local_estoque_id) VALUES (501, DATEADD(DAY, -1, CAST(GETDATE() AS DATE)), 1, 1); SET IDENTITY_INSERT balanco OFF; " +
+                    "INSERT INTO balanco_produto (balanco_id, produto_id, quantidade, preco_custo) VALUES (501, 501, 10, 12)");
                 ConfiguracaoSistema.IdLocalEstoqueSaida = 1;
-                Assert.True(UteisReprocessa.ReprocessaEstoque(501, DateTime.Today.AddDays(-2).ToShortDateString()));
-                Assert.Equal(-3m, Escalar(cn, "SELECT quantidade FROM produto_estoque WHERE produto_id = 501 AND local_estoqueid = 1"));
+                Assert.True(UteisReprocessa.ReprocessaEstoque(501, DateTime.Today.AddDays(-1).ToShortDateString()));
+                Assert.Equal(7m, Escalar(cn, "SELECT quantidade FROM produto_estoque WHERE produto_id = 501 AND local_estoqueid = 1"));
+                Assert.Equal(2m, Escalar(cn, "SELECT COUNT(*) FROM movimenta_estoque WHERE produto_id = 501"));
             }
         }
 
@@ -171,15 +186,25 @@ namespace BackEnd.Tests
                 // upload: a closed local sale older than 90 s goes to the server and is marked synchronized
                 TestDb.Executar(cn, "DELETE FROM nf_saida WHERE numero_nota = 9001");
                 using (var local = Local())
-                    TestDb.Executar(local, "DELETE FROM nf_saida WHERE nf_saida_id = 9001; DELETE FROM nf_saida_xml WHERE nf_saida_id = 9001; DELETE FROM natureza_operacao WHERE natureza_operacao_id = 1; DELETE FROM pessoa_endereco WHERE pessoa_id = 1; " +
-                        "SET IDENTITY_INSERT natureza_operacao ON; INSERT INTO natureza_operacao (natureza_operacao_id) VALUES (1); SET IDENTITY_INSERT natureza_operacao OFF; INSERT INTO pessoa_endereco (pessoa_id) VALUES (1); " +
-                        "SET IDENTITY_INSERT nf_saida ON; INSERT INTO nf_saida (nf_saida_id, empresa_id, pessoa_id, natureza_operacao_id, modelo, serie, numero_nota, data_saida, data_cadastro, status_nf_saida, sincronizado) " +
-                        "VALUES (9001, 1, 1, 1, '65', '1', 9001, GETDATE(), DATEADD(MINUTE, -5, GETDATE()), 'F', 'N'); SET IDENTITY_INSERT nf_saida OFF; INSERT INTO nf_saida_xml (nf_saida_id, empresa_id) VALUES (9001, 1)");
+                    TestDb.Executar(local, "DELETE FROM nf_saida WHERE numero_nota = 9001; DELETE FROM nf_saida_xml WHERE nf_saida_id = 9001; DELETE FROM natureza_operacao WHERE natureza_operacao_id = 1; DELETE FROM pessoa_endereco WHERE pessoa_id = 1; " +
+                        "SET IDENTITY_INSERT natureza_operacao ON; INSERT INTO natureza_operacao (natureza_operacao_id) VALUES (1); SET IDENTITY_INSERT natureza_operacao OFF; INSERT INTO pessoa_endereco (pessoa_id, codibge) VALUES (1, '3550308'); " +
+                        "SET IDENTITY_INSERT nf_saida ON; INSERT INTO nf_saida (nf_saida_id, empresa_id, pessoa_id, natureza_operacao_id, modelo, serie, numero_nota, chavenfe, data_saida, data_cadastro, status_nf_saida, sincronizado) " +
+                        "VALUES (9001, 1, 1, 1, '65', '1', 9001, '', GETDATE(), DATEADD(MINUTE, -5, GETDATE()), 'F', 'N'); SET IDENTITY_INSERT nf_saida OFF; INSERT INTO nf_saida_xml (nf_saida_id, empresa_id) VALUES (9001, 1)");
                 Servidor();
                 Assert.True(UteisLocalDB.EnviarVendasServidor());
                 Assert.Equal(1m, Escalar(cn, "SELECT COUNT(*) FROM nf_saida WHERE numero_nota = 9001 AND modelo = '65'"));
                 using (var local = Local())
                     Assert.Equal(0m, Escalar(local, "SELECT COUNT(*) FROM nf_saida WHERE numero_nota = 9001 AND sincronizado = 'N'"));
+                // closing upload: a closed local cash session goes to the server and is marked synchronized
+                decimal caixasServidor = Escalar(cn, "SELECT COUNT(*) FROM caixa_abertura_fechamento");
+                using (var local = Local())
+                    TestDb.Executar(local, "DELETE FROM caixa_abertura_fechamento WHERE caixa_abertura_fechamento_id = 9001; SET IDENTITY_INSERT caixa_abertura_fechamento ON; " +
+                        "INSERT INTO caixa_abertura_fechamento (caixa_abertura_fechamento_id, empresa_id, terminal_id, data_movimento, data_fechamento, sincronizado) VALUES (9001, 1, 1, GETDATE(), GETDATE(), 'N'); SET IDENTITY_INSERT caixa_abertura_fechamento OFF");
+                Servidor();
+                Assert.True(UteisLocalDB.EnviarFechamentoServidor(0, 9001));
+                Assert.Equal(caixasServidor + 1, Escalar(cn, "SELECT COUNT(*) FROM caixa_abertura_fechamento"));
+                using (var local = Local())
+                    Assert.Equal(0m, Escalar(local, "SELECT COUNT(*) FROM caixa_abertura_fechamento WHERE caixa_abertura_fechamento_id = 9001 AND sincronizado = 'N'"));
                 // incremental: a queued change is applied and the terminal's pointer moves to its seq
                 Servidor();
                 TestDb.Executar(cn, "DELETE FROM terminal WHERE nome_estacao = '" + Environment.MachineName + "'; INSERT INTO terminal (nome_estacao, empresa_id) VALUES ('" + Environment.MachineName + "', 1); " +
@@ -190,6 +215,31 @@ namespace BackEnd.Tests
                 Assert.Equal(Escalar(cn, "SELECT MAX(seq) FROM sincronizacao_pendente"), Escalar(cn, "SELECT ultimo_seq_sincronizado FROM carga_status_terminal C JOIN terminal T ON T.terminal_id = C.terminal_id WHERE T.nome_estacao = '" + Environment.MachineName + "'"));
 
             }
+        }
+
+        /// <summary>Jobs the CUPS queue "Fechamento" (file printer) has received so far.</summary>
+        static int TrabalhosImpressora()
+        {
+            var p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("lpstat", "-W all -o Fechamento") { RedirectStandardOutput = true, UseShellExecute = false });
+            string saida = p.StandardOutput.ReadToEnd(); p.WaitForExit();
+            return saida.Split('\n').Count(l => l.StartsWith("Fechamento-"));
+        }
+
+        [Fact]
+        public void Fechamento_De_Turno_Vai_Para_A_Impressora()
+        {
+            // needs an X display (xvfb-run) for the grids and a CUPS queue "Fechamento" with a file device
+            using (var cn = Servidor()) new UteisEmpresa(cn).LocalizarDados(1);
+            var formas = new System.Windows.Forms.DataGridView { AllowUserToAddRows = false };
+            foreach (var c in new[] { "forma", "vendas", "recebimentos", "total" }) formas.Columns.Add(c, c);
+            formas.Rows.Add("DINHEIRO", 100m, 20m, 120m);
+            var caixa = new System.Windows.Forms.DataGridView { AllowUserToAddRows = false };
+            caixa.Columns.Add("historico", "historico"); caixa.Columns.Add("valor", "valor");
+            caixa.Rows.Add("VENDAS A VISTA", 100m); caixa.Rows.Add("DEVOLUCAO DE VENDA", -10m);
+            int antes = TrabalhosImpressora();
+            ImprimeFechamentoTurno.ImprimeFechamento("Fechamento", "1", DateTime.Today.ToShortDateString(), "08:00", "1", "ADMIN", "1", "MANHA", DateTime.Today.ToShortDateString(), "14:00",
+                caixa, formas, null, null, 90, 120, 0, 0, 0, 0, null, new System.Data.DataTable(), null, null, null, null);
+            Assert.Equal(antes + 1, TrabalhosImpressora());
         }
     }
 }

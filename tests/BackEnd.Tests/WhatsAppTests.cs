@@ -167,6 +167,15 @@ namespace BackEnd.Tests
             finally { conector.Parar(); }
         }
 
+        [Fact]
+        public void Interpretador_Recusa_Consulta_Fora_Do_Catalogo_E_Completa_Parametros()
+        {
+            var it = new InterpretadorPerguntaService(null, 0);
+            Assert.Equal("nao_entendi", it.ValidarParaFerramenta(new ComandoConsulta { consulta = "drop_table" }, "x").consulta);
+            ComandoConsulta c = it.ValidarParaFerramenta(new ComandoConsulta { consulta = " Faturamento " }, "de 05/11/2026 a 2026-11-09");
+            Assert.Equal(("faturamento", "2026-11-05", "2026-11-09", (int?)10), (c.consulta, c.parametros.data_inicial, c.parametros.data_final, c.parametros.top_n));
+        }
+
         [Theory]
         [InlineData("claude")]
         [InlineData("openai")]
