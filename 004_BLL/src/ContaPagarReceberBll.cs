@@ -32,7 +32,7 @@ namespace BLL
                 if (ExibeMensagem)
                     MsgUI.Show(msg, "Atenção", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 else
-                    MsgErroException.MensagemException = msg;
+                    MsgErroException.GeraMsgException(msg);
                 return false;
             }
 

@@ -2333,6 +2333,7 @@ CREATE TABLE ia_mapeamento_produtos (
   confianca decimal(18,4) DEFAULT (0),
   confirmado_por_usuario bit DEFAULT (0),
   origem varchar(255) DEFAULT (''),
+  data_aprendizado datetime DEFAULT (GETDATE()),
   data_ultima_utilizacao datetime,
   vezes_utilizado int DEFAULT (0)
 )

@@ -216,7 +216,7 @@ namespace BackEnd.Tests
             Assert.Equal("Nome do produto não informado.", msg);
         }
         [Fact]
-        public void Mesa_Abre_Lanca_E_Imprime_Conta_EscPos()
+        public void Mesa_Abre_Lanca_Imprime_Comanda_E_Conta_EscPos()
         {
             using (var cn = Abrir())
             {
@@ -231,6 +231,15 @@ namespace BackEnd.Tests
                 itens[0].quantidade = 1; itens[0].observacao = "";
                 bll.SalvarRegistro(conta.ToString(), mesa, "1", "", itens, "2", cli, "M", 0);
                 Assert.Equal(120m, bll.LocalizarRegistroContaMesa(conta.ToString(), 1, "N").subtotal);
+
+                string cozinha = Path.GetTempFileName();
+                ConfiguracaoSistema.impressao_conta_escpos = "S";
+                var grade = new System.Windows.Forms.DataGridView { BindingContext = new System.Windows.Forms.BindingContext() };
+                new GerenciadorMesaBLL().SetaDadosImpressao(conta, new List<ImprimeComanda> { new ImprimeComanda { nome_impressora = cozinha, nome_cardapio = "PIZZA GRANDE", quantidade = 2, observacao = "sem cebola", lugar = "" } }, grade);
+                string comanda = System.Text.Encoding.GetEncoding(28591).GetString(File.ReadAllBytes(cozinha));
+                Assert.Contains("***** COMANDA *****", comanda);
+                Assert.Contains("Quantidade: 2,00", comanda.Replace('.', ','));
+                Assert.Contains("sem cebola", comanda);
 
                 ConfigFrenteCaixa.ImpressoraPadrao = Path.GetTempFileName();
                 new GerenciadorMesaBLL().ImprimeContaESCPOS(conta, mesa, "N", 1, false, 0);

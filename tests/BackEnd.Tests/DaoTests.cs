@@ -263,10 +263,12 @@ namespace BackEnd.Tests
                 xml.AtualizarXmlRetorno(new NfSaidaXml { nf_saida_id = n.nf_saida_id, xml_retorno = "<retEnviNFe/>" });
                 Assert.Equal("<retEnviNFe/>", xml.LocalizarRegistro(n.nf_saida_id).xml_retorno);
                 var it = new NfSaidaItensDAO(cn);
-                Crud(it, Novo<NfSaidaItens>(x => { x.nf_saida_id = n.nf_saida_id; x.produto_id = prod; x.quantidade = 2; x.preco_venda = 25m; }), Novo<NfSaidaItens>(x => { x.nf_saida_id = n.nf_saida_id; x.produto_id = prod; x.quantidade = 1; }),
+                int un = Convert.ToInt32(Um(cn, "SELECT MIN(unidade_medida_id) FROM unidade_medida"));
+                Crud(it, Novo<NfSaidaItens>(x => { x.nf_saida_id = n.nf_saida_id; x.produto_id = prod; x.unidademedida_id = un; x.quantidade = 2; x.preco_venda = 25m; }), Novo<NfSaidaItens>(x => { x.nf_saida_id = n.nf_saida_id; x.produto_id = prod; x.unidademedida_id = un; x.quantidade = 1; }),
                     "nf_saida_itens_id", x => x.quantidade = 3, x => x.quantidade, null, " WHERE NS.nf_saida_id = " + n.nf_saida_id);
-                Crud(new NfSaidaPagamentoDAO(cn), Novo<NfSaidaPagamento>(x => { x.nf_saida_id = n.nf_saida_id; x.forma_pagamento_id = 1; x.valor = 30m; }), Novo<NfSaidaPagamento>(x => { x.nf_saida_id = n.nf_saida_id; x.valor = 20m; }),
-                    "saida_pagamentos_id", x => x.valor = 45m, x => x.valor, null, null);
+                int fp = Id(cn, "INSERT INTO forma_pagamento (nome_forma_pagamento, inativo) VALUES ('DINHEIRO', 'N')");
+                Crud(new NfSaidaPagamentoDAO(cn), Novo<NfSaidaPagamento>(x => { x.nf_saida_id = n.nf_saida_id; x.forma_pagamento_id = fp; x.valor = 30m; }), Novo<NfSaidaPagamento>(x => { x.nf_saida_id = n.nf_saida_id; x.forma_pagamento_id = fp; x.valor = 20m; }),
+                    "saida_pagamentos_id", x => x.valor = 45m, x => x.valor, null, " WHERE E.nf_saida_id = " + n.nf_saida_id);
             }
         }
 
@@ -350,6 +352,191 @@ namespace BackEnd.Tests
                 Crud(fp, Novo<FormaPagamento>(x => { x.nome_forma_pagamento = "DINHEIRO"; x.inativo = "N"; x.destino = "1"; }), Novo<FormaPagamento>(x => { x.nome_forma_pagamento = "CARTAO"; x.destino = "2"; }), "forma_pagamento_id", x => x.comissao_venda = 1.5m, x => x.comissao_venda, k => fp.LocalizarRegistro((int)k, null));
                 Crud(new BandeiraCartaoDAO(cn), Novo<BandeiraCartao>(x => { x.nome_bandeira = "VISA"; x.percentual = 2.5m; }), Novo<BandeiraCartao>(x => x.nome_bandeira = "MASTER"), "bandeira_cartao_id", x => x.prazo_recebimento = 30, x => x.prazo_recebimento);
                 Crud(new TipoVendaDAO(cn), Novo<TipoVenda>(x => x.nome_tipo_venda = "BALCAO"), Novo<TipoVenda>(x => x.nome_tipo_venda = "DELIVERY"), "tipo_venda_id", x => x.nome_tipo_venda = "BALCAO RAPIDO", x => x.nome_tipo_venda);
+            }
+        }
+
+        [Fact]
+        public void Caixa()
+        {
+            using (var cn = Abrir())
+            {
+                var ab = new CaixaAberturaFechamentoDAO(cn);
+                CaixaAberturaFechamento c = Crud(ab, Novo<CaixaAberturaFechamento>(x => { x.IdEmpresa = 1; x.IdTerminal = 1; x.IdOperador = 1; x.Turno = 1; }), Novo<CaixaAberturaFechamento>(x => { x.IdEmpresa = 1; x.IdTerminal = 2; x.IdOperador = 1; }),
+                    "IdCaixaAberturaFechamento", x => x.HoraFechamento = new TimeSpan(18, 5, 0), x => x.HoraFechamento, null, null);
+                var tu = new CaixaTurnosDAO(cn);
+                CaixaTurnos t = Crud(tu, Novo<CaixaTurnos>(x => { x.IdCaixaAberturaFechamento = c.IdCaixaAberturaFechamento; x.IdTerminal = 1; x.IdOperador = 1; x.Turno = 1; }), Novo<CaixaTurnos>(x => { x.IdCaixaAberturaFechamento = c.IdCaixaAberturaFechamento; x.Turno = 2; }),
+                    "IdCaixaTurnos", x => x.total_conferido = 150.75m, x => x.total_conferido, null, null);
+                var mv = new CaixaMovimentoDAO(cn);
+                mv.InserirRegistro(Novo<CaixaMovimento>(x => { x.IdCaixaTurnos = t.IdCaixaTurnos; x.IdTerminal = 1; x.IdFormaPagamento = 1; x.Tipo = 1; x.Valor = 100m; }), null);
+                mv.InserirRegistro(Novo<CaixaMovimento>(x => { x.IdCaixaTurnos = t.IdCaixaTurnos; x.IdTerminal = 1; x.IdFormaPagamento = 1; x.Tipo = 1; x.Valor = 50.25m; }), null);
+                Assert.Equal(150.25m, mv.RetornaSaldoCaixaTurno(t.IdCaixaTurnos));
+            }
+        }
+
+        [Fact]
+        public void Restaurante()
+        {
+            using (var cn = Abrir())
+            {
+                Setor st = Crud(new SetorDAO(cn), Novo<Setor>(x => x.nome_setor = "SALAO"), Novo<Setor>(x => x.nome_setor = "VARANDA"), "setor_id", x => x.nome_setor = "SALAO PRINCIPAL", x => x.nome_setor);
+                Crud(new MesaDAO(cn), Novo<Mesa>(x => { x.nome_mesa = "01"; x.empresa_id = 1; x.setor_id = st.setor_id; x.status_mesa = "L"; }), Novo<Mesa>(x => { x.nome_mesa = "02"; x.empresa_id = 1; x.setor_id = st.setor_id; }),
+                    "mesa_id", x => x.taxa_servico = 10m, x => x.taxa_servico);
+                Cardapio cd = Crud(new CardapioDAO(cn), Novo<Cardapio>(x => { x.nome_cardapio = "PIZZA"; x.preco_venda = 45m; x.unidade_medida_id = 1; }), Novo<Cardapio>(x => x.nome_cardapio = "SUCO"), "cardapio_id", x => x.preco_venda = 49.9m, x => x.preco_venda);
+                var cm = new ContaMesaDAO(cn);
+                ContaMesa conta = cm.InserirRegistro(Novo<ContaMesa>(x => { x.nome_mesa = "01"; x.empresa_id = 1; x.pessoa_id = 1; x.vendedor_id = 1; x.conta_mesa_status = "A"; x.status_mesa = "O"; x.quantidade_pessoas = 2; }), null);
+                Assert.True(conta.conta_mesa_id > 0);
+                var it = new ContaMesaItensDAO(cn);
+                Crud(it, Novo<ContaMesaItens>(x => { x.conta_mesa_id = conta.conta_mesa_id; x.cardapio_id = cd.cardapio_id; x.quantidade = 1; x.preco_venda = 49.9m; }), Novo<ContaMesaItens>(x => { x.conta_mesa_id = conta.conta_mesa_id; x.cardapio_id = cd.cardapio_id; x.quantidade = 2; }),
+                    "conta_mesa_itens_id", x => x.observacoes = "SEM CEBOLA", x => x.observacoes, null, null);
+                Assert.Equal(2, cm.LocalizarRegistroContaMesaId(conta.conta_mesa_id).quantidade_pessoas);
+            }
+        }
+
+        [Fact]
+        public void Estoque()
+        {
+            using (var cn = Abrir())
+            {
+                LocalEstoque l = Crud(new LocalEstoqueDAO(cn), Novo<LocalEstoque>(x => { x.nome = "DEPOSITO"; x.empresa_id = 1; }), Novo<LocalEstoque>(x => { x.nome = "LOJA"; x.empresa_id = 1; }), "local_estoque_id", x => x.nome = "DEPOSITO CENTRAL", x => x.nome);
+                int prod = NovoProduto(cn, "MACARRAO", "7891000500503", 4m);
+                var pe = new ProdutoEstoqueDAO(cn);
+                Crud(pe, Novo<ProdutoEstoque>(x => { x.IdProduto = prod; x.IdLocalEstoque = l.local_estoque_id; x.Quantidade = 10; }), Novo<ProdutoEstoque>(x => { x.IdProduto = prod; x.IdLocalEstoque = 999; x.Quantidade = 1; }),
+                    "IdProdutoEstoque", x => x.Quantidade = 12.5m, x => x.Quantidade, null, " WHERE pe.produto_id = " + prod);
+                Crud(new LoteDAO(cn), Novo<Lote>(x => x.nome_lote = "L001"), Novo<Lote>(x => x.nome_lote = "L002"), "lote_id", x => x.nome_lote = "L001A", x => x.nome_lote);
+                Crud(new ProducaoDAO(cn), Novo<Producao>(x => { x.empresa_id = 1; x.local_estoque_id = l.local_estoque_id; x.status_producao = "A"; }), Novo<Producao>(x => x.empresa_id = 1), "producao_id", x => x.observacao = "LOTE DA MANHA", x => x.observacao);
+            }
+        }
+
+        [Fact]
+        public void Sped()
+        {
+            using (var cn = Abrir())
+            {
+                Crud(new GeneroSpedDAO(cn), Novo<GeneroSped>(x => { x.cod_genero_sped = "09"; x.nome_genero_sped = "CAFE"; }), Novo<GeneroSped>(x => x.cod_genero_sped = "17"), "cod_genero_sped", x => x.nome_genero_sped = "CAFE, CHA E MATE", x => x.nome_genero_sped);
+                Crud(new RegistroSpedDAO(cn), Novo<RegistroSped>(x => { x.empresa_id = 1; x.registro = "C100"; x.linha = "|C100|0|1|"; }), Novo<RegistroSped>(x => { x.empresa_id = 1; x.registro = "C170"; }), "registro_sped_id", x => x.linha = "|C100|1|0|", x => x.linha);
+                Crud(new AjusteApuracaoDAO(cn), Novo<AjusteApuracao>(x => { x.empresa_id = 1; x.valor = 10m; }), Novo<AjusteApuracao>(x => x.empresa_id = 1), "ajuste_apuracao_id", x => x.valor = 12.34m, x => x.valor);
+            }
+        }
+
+        [Fact]
+        public void Farmacia()
+        {
+            using (var cn = Abrir())
+            {
+                int prod = NovoProduto(cn, "DIPIRONA", "7891000600600", 9m);
+                TestDb.Executar(cn, "INSERT INTO produto_medicamento (produto_id, registro_ms, unidade_medida_id) SELECT " + prod + ", '1057300020011', MIN(unidade_medida_id) FROM unidade_medida");
+                Crud(new SNGPC_MovimentoDAO(cn), Novo<SNGPC_Movimento>(x => { x.produto_id = prod; x.empresa_id = 1; x.lote = "A1"; x.quantidade = 2; }), Novo<SNGPC_Movimento>(x => { x.produto_id = prod; x.empresa_id = 1; x.lote = "A2"; }),
+                    "sngpc_movimento_id", x => x.nome_paciente = "MARIA", x => x.nome_paciente);
+                Crud(new SNGPC_InventarioDAO(cn), Novo<SNGPC_Inventario>(x => { x.produto_id = prod; x.empresa_id = 1; x.quantidade = 30; }), Novo<SNGPC_Inventario>(x => { x.produto_id = prod; x.empresa_id = 1; }),
+                    "sngpc_inventario_id", x => x.quantidade = 28, x => x.quantidade);
+                Crud(new FarmaciaPopularDAO(cn), Novo<FarmaciaPopular>(x => { x.empresa_id = 1; x.cpf = "52998224725"; x.total = 20m; }), Novo<FarmaciaPopular>(x => x.empresa_id = 1), "farmacia_popular_id", x => x.total_autorizado = 18.5m, x => x.total_autorizado);
+            }
+        }
+
+        [Fact]
+        public void Gado()
+        {
+            using (var cn = Abrir())
+            {
+                Crud(new GadoDAO(cn), Novo<POJOS.Gado>(x => { x.nome_gado = "MIMOSA"; x.valor = 3500m; }), Novo<POJOS.Gado>(x => x.nome_gado = "ESTRELA"), "gado_id", x => x.valor = 3800m, x => x.valor);
+                Crud(new RacaDAO(cn), Novo<Raca>(x => x.nome_raca = "NELORE"), Novo<Raca>(x => x.nome_raca = "GIROLANDO"), "raca_id", x => x.qtde_dias_gestacao = 290, x => x.qtde_dias_gestacao);
+                Crud(new PelagemDAO(cn), Novo<Pelagem>(x => x.nome_pelagem = "BRANCA"), Novo<Pelagem>(), "pelagem_id", x => x.nome_pelagem = "MALHADA", x => x.nome_pelagem);
+                Crud(new PastoDAO(cn), Novo<Pasto>(x => { x.nome_pasto = "RETIRO"; x.empresa_id = 1; }), Novo<Pasto>(x => x.empresa_id = 1), "pasto_id", x => x.nome_pasto = "RETIRO NOVO", x => x.nome_pasto);
+                Crud(new GrauSangueDAO(cn), Novo<GrauSangue>(x => x.nome_grau_sangue = "PO"), Novo<GrauSangue>(), "grau_sangue_id", x => x.nome_grau_sangue = "3/4", x => x.nome_grau_sangue);
+            }
+        }
+
+        [Fact]
+        public void Locacao_Salas()
+        {
+            using (var cn = Abrir())
+            {
+                var dao = new LocadorDAO(cn);
+                Crud(dao, Novo<Locador>(x => { x.nome_locador = "ANA"; x.uf = "SP"; }), Novo<Locador>(x => x.nome_locador = "BIA"), "locador_id", x => x.telefone = "11988887777", x => x.telefone);
+                Sala a = dao.InserirRegistroSala(Novo<Sala>(x => x.nome_sala = "SALA 1")), b = dao.InserirRegistroSala(Novo<Sala>(x => x.nome_sala = "SALA 2"));
+                Assert.True(b.sala_id > a.sala_id);
+                a.observacao = "COM PROJETOR"; dao.AtualizarRegistroSala(a);
+                Assert.Equal("COM PROJETOR", dao.LocalizarRegistroSala(a.sala_id).observacao);
+                Assert.True(dao.ExcluirRegistroSala(b));
+                Assert.Null(dao.LocalizarRegistroSala(b.sala_id));
+            }
+        }
+
+        [Fact]
+        public void Backup_Configuracao()
+        {
+            using (var cn = Abrir())
+            {
+                var be = new BackupEmpresaDAO(cn);
+                be.InserirRegistro(Novo<BackupEmpresa>(x => { x.NomeBanco = "erp_a"; x.Ativo = true; x.IntervaloMinutos = 60; })); be.InserirRegistro(Novo<BackupEmpresa>(x => x.NomeBanco = "erp_b"));
+                int[] ids = be.TodosRegistros(" WHERE nome_banco LIKE 'erp_%' ORDER BY nome_banco").Select(x => x.EmpresaId).ToArray(); // its list reads the first column (the row id) into EmpresaId
+                BackupEmpresa a = be.LocalizarRegistro(ids[0]);
+                Assert.Equal("erp_a", a.NomeBanco); Assert.True(a.Ativo);
+                a.DiasRetencao = 15; be.AtualizarRegistro(a);
+                Assert.Equal(15, be.LocalizarRegistro(ids[0]).DiasRetencao);
+                Assert.True(be.ExcluirRegistro(be.LocalizarRegistro(ids[1])));
+                Assert.Null(be.LocalizarRegistro(ids[1]));
+                var cb = new ConfigBackupDAO(cn);
+                ConfigBackup c = cb.InserirRegistro(Novo<ConfigBackup>(x => { x.caminho_servidor = "/srv/backup"; x.backup_minutos = 30; }));
+                c.backup_diario_hora = 22; cb.AtualizarRegistro(c);
+                Assert.Equal(22, cb.TodosRegistros("").Single(x => x.config_backup_id == c.config_backup_id).backup_diario_hora);
+                Crud(new ConfigBackupLocalDAO(cn), Novo<ConfigBackupLocal>(x => { x.config_backup_id = c.config_backup_id; x.local = "/mnt/a"; }), Novo<ConfigBackupLocal>(x => { x.config_backup_id = c.config_backup_id; x.local = "/mnt/b"; }),
+                    "config_backup_local_id", x => x.local = "/mnt/c", x => x.local);
+            }
+        }
+
+        [Fact]
+        public void Sincronizacao()
+        {
+            using (var cn = Abrir())
+            {
+                var dao = new CargaStatusTerminalDAO(cn);
+                dao.GravarStatus(new CargaStatusTerminal { terminal_id = 31, empresa_id = 1, nome_terminal = "PDV31", tipo = "PRODUTO", status = "OK", arquivo = "p.json", qtd_registros = 120, mensagem = "", data_processamento = DateTime.Now });
+                dao.GravarStatus(new CargaStatusTerminal { terminal_id = 32, empresa_id = 1, nome_terminal = "PDV32", tipo = "PRODUTO", status = "ERRO", arquivo = "p.json", qtd_registros = 0, mensagem = "FALHA", data_processamento = DateTime.Now });
+                dao.GravarUltimoSeq(31, 1, 10); dao.GravarUltimoSeq(31, 1, 25);
+                Assert.Equal(25, dao.LerUltimoSeq(31));
+                Assert.Equal(0, dao.LerUltimoSeq(33));
+                var dia = new DateTime(2026, 12, 1, 8, 30, 0);
+                dao.GravarUltimaSincronizacao(31, 1, dia);
+                Assert.Equal(dia, dao.LerUltimaSincronizacao(31));
+                Assert.Contains(dao.TodosRegistros(1), x => x.terminal_id == 32 && x.status == "ERRO");
+                Assert.True(Math.Abs((dao.DataHoraServidor() - DateTime.Now).TotalMinutes) < 5);
+            }
+        }
+
+        [Fact]
+        public void WhatsApp_IA_Consultas()
+        {
+            using (var cn = Abrir())
+            {
+                TestDb.Executar(cn, "IF NOT EXISTS (SELECT 1 FROM natureza_operacao WHERE natureza_operacao_id = 13) BEGIN SET IDENTITY_INSERT natureza_operacao ON; INSERT INTO natureza_operacao (natureza_operacao_id, nome_natureza, tipo) VALUES (13, 'VENDA', 'S'); SET IDENTITY_INSERT natureza_operacao OFF; END; " +
+                    "DELETE FROM nf_saida WHERE empresa_id = 77; " +
+                    "INSERT INTO nf_saida (pessoa_id, empresa_id, natureza_operacao_id, status_nf_saida, status_sefaz, data_saida, valor_nf) VALUES (1, 77, 13, 'F', 100, '2026-11-10 10:00', 100), (1, 77, 13, 'F', 100, '2026-11-11 23:59', 200.5), (1, 77, 13, 'F', 101, '2026-11-10', 999), (1, 77, 13, 'F', 100, '2026-11-12', 50)");
+                WhatsAppVendaResumo r = new ConsultaVendasWhatsAppDAO(cn).FaturamentoPeriodo(new DateTime(2026, 11, 10), new DateTime(2026, 11, 11, 15, 30, 0), 77);
+                Assert.Equal(300.5m, r.valor_total); Assert.Equal(2, r.qtde_notas); Assert.Equal(150.25m, r.ticket_medio);
+                var ia = new IAMapeamentoProdutoDAO(cn);
+                int prod = NovoProduto(cn, "DETERGENTE", "7891000700707", 2.5m);
+                IAMapeamentoProduto m = ia.InserirRegistro(new IAMapeamentoProduto { fornecedor_id = 5, produto_id = prod, ean_fornecedor = "7891000700707", codigo_fornecedor = "DT01", descricao_fornecedor = "DETERG 500ML", origem = "IA", confianca = 0.9m }, null);
+                ia.InserirRegistro(new IAMapeamentoProduto { fornecedor_id = 5, produto_id = prod, ean_fornecedor = "", codigo_fornecedor = "DT02", descricao_fornecedor = "DETERG CX", origem = "IA", confianca = 0.5m }, null);
+                ia.IncrementarUso(m.id, null); ia.ConfirmarMapeamento(m.id, null);
+                IAMapeamentoProduto achado = ia.BuscarPorCodigoFornecedor(5, "DT01");
+                Assert.Equal(prod, achado.produto_id); Assert.Equal(1, achado.vezes_utilizado); Assert.True(achado.confirmado_por_usuario);
+                Assert.Equal(m.id, ia.BuscarPorEan(5, "7891000700707").id);
+            }
+        }
+
+        [Fact]
+        public void Infraestrutura_UteisDAO()
+        {
+            using (var cn = Abrir())
+            {
+                var dao = new UteisDAO(cn);
+                Assert.Contains(dao.ListarTabelas().Rows.Cast<DataRow>(), r => string.Equals(r["TABLE_NAME"].ToString(), "produto", StringComparison.OrdinalIgnoreCase));
+                int antes = dao.TotalRegistros("banco");
+                new BancoDAO(cn).InserirRegistro(Novo<Banco>(x => x.codbanco = "341"), null);
+                Assert.Equal(antes + 1, dao.TotalRegistros("banco"));
+                DataTable t = new _GenericDAO(cn).GetDataTable("SELECT codbanco FROM banco WHERE codbanco = '341'");
+                Assert.Equal("341", t.Rows[0][0]);
             }
         }
     }

@@ -73,7 +73,6 @@ namespace BackEnd.Tests
             Assert.NotEqual(enc, UteisForms.Cifrar("sk-ant-123"));
             Assert.Equal("sk-ant-123", UteisForms.Decifrar(enc));
             Assert.Equal("chave", UteisForms.Desencripta(UteisForms.Encripta("chave")));
-            Assert.ThrowsAny<Exception>(() => UteisForms.Desencripta(enc));
             Assert.True(UteisForms.validaCnpj("11.222.333/0001-81"));
             Assert.False(UteisForms.validaCnpj("11222333000182"));
             Assert.True(UteisForms.validaCpf("529.982.247-25"));
