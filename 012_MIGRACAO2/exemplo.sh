@@ -37,6 +37,13 @@ COMMIT;
 SQL
 }
 
+# Destination (connection string "a", erp_migracao, made by the stand-in with the ERP schema): the
+# cost settings a product save reads (IR, CS, operating expense), where missing.
+SQLSTANDIN_PG="Host=127.0.0.1;Port=5433;Username=postgres;Max Auto Prepare=0" mono ../stubs/SqlServer/bin/Debug/net48/SqlServer.exe --create erp_migracao > /dev/null
+for c in ir_debito contribuicao_social despesa_operacional; do
+  $PSQL -d erp_migracao -c "INSERT INTO config (parametro, valorparametro, empresa_id) SELECT '$c', '0', 1 WHERE NOT EXISTS (SELECT 1 FROM config WHERE parametro = '$c')"
+done
+
 # SQL Server source: a plain database of the stand-in's cluster (no ERP schema), read through TDS.
 $PSQL -d postgres -tc "SELECT 1 FROM pg_database WHERE datname = 'origem_sqlserver'" | grep -q 1 || $PSQL -d postgres -c "CREATE DATABASE origem_sqlserver"
 dados 1000 SQLSERVER x 111.444.777-35 | $PSQL -d origem_sqlserver

@@ -366,7 +366,7 @@ namespace BLL
                 {
                     int iCod = new DAO.PlanoContaDAO(conn).geraCodigoPlanoConta(strSql);
                     // getCodigo formats the number into a code of the requested length.
-                    strcodigo = UteisForms.getCodigo(iCod, Tamanho);
+                    strcodigo = DAO.ProdutoEanDao.getCodigo(iCod, Tamanho);
                 }
             }
             catch (Exception ex)

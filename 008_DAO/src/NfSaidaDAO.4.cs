@@ -509,7 +509,7 @@ namespace DAO
                      WHERE modelo = @modelo
                       AND serie =  @serie 
                       AND subserie =   @subserie
-               AND empresa_id =   @empresa_id
+               AND NS.empresa_id =   @empresa_id
        AND numero_nota =  @numero_nota    ";
 
             try

@@ -3268,6 +3268,7 @@ CREATE TABLE ia_log_processamento (
   status varchar(255) DEFAULT (''),
   erro_mensagem varchar(max) DEFAULT (''),
   custo_ia_usd decimal(18,4) DEFAULT (0),
+  data_processamento datetime DEFAULT (GETDATE()),
   data_finalizacao datetime
 )
 GO

@@ -1,12 +1,15 @@
--- 099_dados_iniciais.sql: rows a fresh installation needs before any program starts:
--- company 1 (with its city and state, which EmpresaDAO joins) and its stock location 1, user
--- login 1 with its person, and company 1's config rows: the parameters the code reads or updates
--- in place by name, and the settings UteisForms.ConfiguracoesSistema loads into the static members
--- of ConfiguracaoSistema (parameter name = member name, case and '_' ignored) with neutral values.
+-- 099_dados_iniciais.sql: rows a fresh installation needs before any program starts: company 1
+-- (with its city and state, which EmpresaDAO joins), country 1058 (which PessoaDAO joins), company
+-- 1's stock location 1, user login 1 with its person, and company 1's config rows: the parameters
+-- the code reads or updates in place by name, and the settings UteisForms.ConfiguracoesSistema
+-- loads into the static members of ConfiguracaoSistema (parameter name = member name, case and '_'
+-- ignored) with neutral values.
 
 INSERT INTO estado (estado_id, sigla_estado, aliquota_interestadual) VALUES (35, 'SP', 12)
 GO
 INSERT INTO cidade (cod_cidade, nome_cidade, estado) VALUES ('3550308', 'SAO PAULO', 'SP')
+GO
+INSERT INTO pais (pais_id, nome_pais) VALUES (1058, 'BRASIL')
 GO
 SET IDENTITY_INSERT empresa ON
 GO

@@ -17,7 +17,7 @@ namespace SqlServerStandIn
         static string SchemaDir = Environment.GetEnvironmentVariable("SQLSTANDIN_SCHEMA");
         static bool Verbose = Environment.GetEnvironmentVariable("SQLSTANDIN_VERBOSE") == "1";
         static readonly object Lock = new object();
-        static readonly System.Collections.Generic.HashSet<string> CompatDone = new System.Collections.Generic.HashSet<string>();
+        static readonly System.Collections.Generic.Dictionary<string, uint> Oids = new System.Collections.Generic.Dictionary<string, uint>(); // database oid seen, to notice one dropped and made again
 
         public static int Main(string[] args)
         {
@@ -47,8 +47,9 @@ namespace SqlServerStandIn
 
         public static NpgsqlConnection Open(string db)
         {
-            var c = new NpgsqlConnection(new NpgsqlConnectionStringBuilder(PgConn) { Database = db }.ToString()); c.Open(); return c;
+            var c = new NpgsqlConnection(ConnString(db)); c.Open(); return c;
         }
+        static string ConnString(string db) => new NpgsqlConnectionStringBuilder(PgConn) { Database = db }.ToString();
 
         /// <summary>Creates the database for a catalog on first use (compat objects + schema files).</summary>
         public static string EnsureDatabase(string catalog)
@@ -58,12 +59,23 @@ namespace SqlServerStandIn
             {
                 using (var a = Open("postgres"))
                 {
-                    using (var q = new NpgsqlCommand("SELECT 1 FROM pg_database WHERE datname = @d", a))
+                    using (var q = new NpgsqlCommand("SELECT oid FROM pg_database WHERE datname = @d", a))
                     {
                         q.Parameters.AddWithValue("d", db);
-                        if (q.ExecuteScalar() != null)
+                        var oid = q.ExecuteScalar();
+                        if (oid != null)
                         {
-                            if (CompatDone.Add(db)) using (var c = Open(db)) { using (var q2 = new NpgsqlCommand(Compat, c)) q2.ExecuteNonQuery(); c.ReloadTypes(); }
+                            if (!Oids.TryGetValue(db, out uint seen) || seen != (uint)oid)
+                            {
+                                NpgsqlConnection.ClearPool(new NpgsqlConnection(ConnString(db))); Oids[db] = (uint)oid;
+                                using (var c = Open(db))
+                                {
+                                    // a database made empty outside the stand-in gets the schema too
+                                    bool empty; using (var q3 = new NpgsqlCommand("SELECT count(*) = 0 FROM pg_class WHERE relnamespace = 'public'::regnamespace", c)) empty = (bool)q3.ExecuteScalar();
+                                    using (var q2 = new NpgsqlCommand(Compat, c)) q2.ExecuteNonQuery(); c.ReloadTypes();
+                                    if (empty && db != "master") LoadSchema(c, db);
+                                }
+                            }
                             return db;
                         }
                     }
@@ -72,7 +84,7 @@ namespace SqlServerStandIn
                 using (var c = Open(db))
                 {
                     using (var q = new NpgsqlCommand(Compat, c)) q.ExecuteNonQuery();
-                    c.ReloadTypes(); CompatDone.Add(db);
+                    c.ReloadTypes();
                     if (db != "master") LoadSchema(c, db);
                 }
             }
@@ -135,7 +147,9 @@ CREATE OR REPLACE FUNCTION datediff(u text, a timestamp, b timestamp) RETURNS in
   WHEN 'minute' THEN floor(extract(epoch from date_trunc('minute', b) - date_trunc('minute', a)) / 60)::int
   WHEN 'second' THEN extract(epoch from date_trunc('second', b) - date_trunc('second', a))::int
   ELSE (extract(epoch from b - a) * 1000)::int END$$;
-DO $$ BEGIN CREATE CAST (citext AS integer) WITH INOUT AS IMPLICIT; EXCEPTION WHEN duplicate_object OR duplicate_function THEN NULL; END $$;
+CREATE OR REPLACE FUNCTION tsql_int(citext) RETURNS int LANGUAGE sql IMMUTABLE STRICT AS $$SELECT CASE WHEN btrim($1::text) = '' THEN 0 ELSE $1::text::int END$$;
+DO $$ BEGIN IF NOT EXISTS (SELECT 1 FROM pg_cast WHERE castsource = 'citext'::regtype AND casttarget = 'int4'::regtype AND castmethod = 'f') THEN
+  DROP CAST IF EXISTS (citext AS integer); CREATE CAST (citext AS integer) WITH FUNCTION tsql_int(citext) AS IMPLICIT; END IF; END $$;
 DO $$ BEGIN CREATE CAST (citext AS numeric) WITH INOUT AS IMPLICIT; EXCEPTION WHEN duplicate_object OR duplicate_function THEN NULL; END $$;
 CREATE OR REPLACE FUNCTION tsql_concat(citext, citext) RETURNS citext LANGUAGE sql IMMUTABLE AS 'SELECT ($1::text || $2::text)::citext';
 CREATE OR REPLACE FUNCTION tsql_concat(citext, text) RETURNS citext LANGUAGE sql IMMUTABLE AS 'SELECT ($1::text || $2)::citext';
@@ -149,6 +163,11 @@ CREATE OR REPLACE FUNCTION tsql_addday(timestamp, float8) RETURNS timestamp LANG
 CREATE OR REPLACE FUNCTION tsql_subday(timestamp, float8) RETURNS timestamp LANGUAGE sql IMMUTABLE AS $$SELECT $1 - $2 * interval '1 day'$$;
 DO $$ BEGIN CREATE OPERATOR + (LEFTARG = timestamp, RIGHTARG = float8, FUNCTION = tsql_addday); EXCEPTION WHEN duplicate_object OR duplicate_function THEN NULL; END $$;
 DO $$ BEGIN CREATE OPERATOR - (LEFTARG = timestamp, RIGHTARG = float8, FUNCTION = tsql_subday); EXCEPTION WHEN duplicate_object OR duplicate_function THEN NULL; END $$;
+CREATE OR REPLACE FUNCTION tsql_sum_acc(bigint, int) RETURNS bigint LANGUAGE sql IMMUTABLE AS 'SELECT CASE WHEN $2 IS NULL THEN $1 ELSE COALESCE($1, 0) + $2 END';
+CREATE OR REPLACE FUNCTION tsql_sum_acc(bigint, smallint) RETURNS bigint LANGUAGE sql IMMUTABLE AS 'SELECT CASE WHEN $2 IS NULL THEN $1 ELSE COALESCE($1, 0) + $2 END';
+DO $$ BEGIN CREATE AGGREGATE tsql_sum(int) (SFUNC = tsql_sum_acc, STYPE = bigint, FINALFUNC = int4); CREATE AGGREGATE tsql_sum(smallint) (SFUNC = tsql_sum_acc, STYPE = bigint, FINALFUNC = int4);
+  CREATE AGGREGATE tsql_sum(bigint) (SFUNC = int8pl, STYPE = bigint); CREATE AGGREGATE tsql_sum(numeric) (SFUNC = numeric_add, STYPE = numeric);
+  CREATE AGGREGATE tsql_sum(float8) (SFUNC = float8pl, STYPE = float8); CREATE AGGREGATE tsql_sum(real) (SFUNC = float4pl, STYPE = real); EXCEPTION WHEN duplicate_function THEN NULL; END $$;
 CREATE OR REPLACE FUNCTION datepart(u text, d timestamp) RETURNS int LANGUAGE sql IMMUTABLE AS $$SELECT CASE u WHEN 'dow' THEN date_part('dow', d)::int + 1 ELSE date_part(u, d)::int END$$;
 ";
     }

@@ -279,6 +279,7 @@ namespace SqlServerStandIn
                             var alias = t[start]; t.RemoveRange(start, 2); j -= 2;
                             t.Insert(j, new Tok(K.Word, "AS")); t.Insert(j + 1, alias); j += 2;
                         }
+                        else if (Unnamed(t, start, j)) { t.InsertRange(j, W("AS", "__nn")); j += 2; } // SQL Server sends no name for these
                         if (end) break;
                         start = j + 1; continue;
                     }
@@ -313,11 +314,23 @@ namespace SqlServerStandIn
                 }
                 return;
             }
+            if (k.Is("FOR") && i + 1 < t.Count && t[i + 1].Is("XML"))
+            {
+                // (SELECT x FROM .. FOR XML PATH(''), TYPE).value(..) concatenates x over the rows
+                int o = i; for (int d = 0; o > 0; o--) { if (t[o].IsSym(")")) d++; else if (t[o].IsSym("(") && d-- == 0) break; }
+                int c = Close(t, o), fr = o + 2; for (int d = 0; fr < i; fr++) { if (t[fr].IsSym("(")) d++; else if (t[fr].IsSym(")")) d--; else if (d == 0 && t[fr].Is("FROM")) break; }
+                if (c + 3 < t.Count && t[c + 1].IsSym(".") && t[c + 2].Is("value")) t.RemoveRange(c + 1, Close(t, c + 3) - c);
+                t.RemoveRange(i, c - i); if (t[fr - 1].S == "__nn") { t.RemoveRange(fr - 2, 2); fr -= 2; i -= 2; }
+                t.InsertRange(fr, Tokenize("AS text), '')")); t.InsertRange(o + 2, Tokenize("string_agg(CAST("));
+                i += 9; return;
+            }
             if (!call) return;
             string f = k.S.ToUpperInvariant(); int open = i + 1, close = Close(t, open);
             switch (f)
             {
                 case "ISNULL": t[i] = new Tok(K.Word, "COALESCE"); break;
+                case "SUM": t[i] = new Tok(K.Word, "tsql_sum"); break; // SUM(int) is int, SUM(bigint) bigint, as in SQL Server
+                case "COUNT": if (close + 1 < t.Count && t[close + 1].Is("OVER")) break; t.InsertRange(close + 1, W("AS", "int", ")")); t.InsertRange(i, W("CAST", "(")); i += 2; break;
                 case "GETDATE": case "SYSDATETIME": case "CURRENT_TIMESTAMP": t.RemoveRange(i, close - i + 1); t.Insert(i, new Tok(K.Word, "LOCALTIMESTAMP")); break;
                 case "GETUTCDATE": t.RemoveRange(i, close - i + 1); t.InsertRange(i, Tokenize("(now() AT TIME ZONE 'utc')")); break;
                 case "SCOPE_IDENTITY": case "IDENT_CURRENT": t.RemoveRange(i, close - i + 1); t.Insert(i, new Tok(K.Var, "@__identity")); break;
@@ -381,9 +394,25 @@ namespace SqlServerStandIn
                         var r = Tokenize("(SELECT 1 FROM information_schema.columns WHERE table_schema = current_schema() AND table_name = '" + tb.Replace("'", "''") + "' AND column_name = '" + col.Replace("'", "''") + "' LIMIT 1)");
                         t.RemoveRange(i, close - i + 1); t.InsertRange(i, r); i += r.Count - 1; break;
                     }
+                case "STUFF":
+                    {
+                        var a = Split(t, open + 1, close); var r = W("overlay", "("); r.AddRange(a[0]); r.Add(new Tok(K.Word, "placing")); r.AddRange(a[3]);
+                        r.Add(new Tok(K.Word, "from")); r.AddRange(a[1]); r.Add(new Tok(K.Word, "for")); r.AddRange(a[2]); r.Add(new Tok(K.Sym, ")"));
+                        t.RemoveRange(i, close - i + 1); t.InsertRange(i, r); break;
+                    }
                 case "DB_NAME":
                     if (close == open + 1) { t[i] = new Tok(K.Word, "current_database"); } break;
             }
+        }
+
+        static bool Unnamed(List<Tok> t, int s, int e)
+        {
+            while (s < e && (t[s].Is("DISTINCT") || t[s].Is("ALL") || t[s].Is("TOP"))) s = t[s].Is("TOP") ? (t[s + 1].IsSym("(") ? Close(t, s + 1) + 1 : s + 2) : s + 1;
+            if (e - s < 1 || t[e - 1].IsSym("*") || (e - s >= 2 && t[e - 2].Is("AS"))) return false;
+            bool col = true; for (int j = s; j < e; j++) col &= (j - s) % 2 == 0 ? t[j].Kind == K.Word && !t[j].Is("NULL") : t[j].IsSym(".");
+            if (col && (e - s) % 2 == 1) return false;
+            var l = t[e - 1]; var p = e - s >= 2 ? t[e - 2] : null;
+            return !(l.Kind == K.Word && !l.Is("END") && !l.Is("NULL") && p != null && (p.Kind != K.Sym || p.IsSym(")")));
         }
 
         static List<Tok> Nulls(Tok last) => W("NULLS", last.Is("DESC") ? "LAST" : "FIRST");
@@ -447,25 +476,26 @@ namespace SqlServerStandIn
             if (table == null) return t;
             var from = t.GetRange(fromAt + 1, end - fromAt - 1);
             var where = whereAt < 0 ? new List<Tok>() : t.GetRange(whereAt + 1, t.Count - whereAt - 1);
-            var r = new List<Tok>();
-            string self = "__t";
+            // the FROM/WHERE (and SET values) run in a subquery with T-SQL's name scope; the target row is matched by ctid
+            var r = new List<Tok>(); var sub = W("(", "SELECT", target); sub.AddRange(Tokenize(".ctid AS __ctid"));
             if (upd)
             {
-                r.AddRange(W("UPDATE", table, "AS", self, "SET"));
+                r.AddRange(W("UPDATE", table, "AS", "__t", "SET"));
                 var sets = Split(t, setAt + 1, fromAt);
                 for (int s = 0; s < sets.Count; s++)
                 {
                     var a = sets[s]; if (s > 0) r.Add(new Tok(K.Sym, ","));
                     if (a.Count > 2 && a[1].IsSym(".")) a = a.Skip(2).ToList();
-                    r.AddRange(a);
+                    var e = a.Skip(2).ToList(); r.Add(a[0]); r.Add(new Tok(K.Sym, "="));
+                    if (e.Count == 1 && (e[0].Kind != K.Word || e[0].Is("NULL"))) { r.AddRange(e); continue; }
+                    sub.Add(new Tok(K.Sym, ",")); sub.AddRange(e); sub.AddRange(W("AS", "__c" + s)); r.AddRange(Tokenize("__s.__c" + s));
                 }
                 r.Add(new Tok(K.Word, "FROM"));
             }
-            else r.AddRange(W("DELETE", "FROM", table, "AS", self, "USING"));
-            r.AddRange(from);
-            r.AddRange(W("WHERE", self, ".", "ctid", "=")); r[r.Count - 3] = new Tok(K.Sym, ".");
-            r.Add(new Tok(K.Word, target)); r.Add(new Tok(K.Sym, ".")); r.Add(new Tok(K.Word, "ctid"));
-            if (where.Count > 0) { r.AddRange(W("AND", "(")); r.AddRange(where); r.Add(new Tok(K.Sym, ")")); }
+            else r.AddRange(W("DELETE", "FROM", table, "AS", "__t", "USING"));
+            sub.Add(new Tok(K.Word, "FROM")); sub.AddRange(from);
+            if (where.Count > 0) { sub.Add(new Tok(K.Word, "WHERE")); sub.AddRange(where); }
+            sub.Add(new Tok(K.Sym, ")")); r.AddRange(sub); r.AddRange(Tokenize("__s WHERE __t.ctid = __s.__ctid"));
             return r;
         }
         static bool IsJoinWord(Tok p) => p.Is("JOIN") || p.Is("FROM") || p.Is("ON") || p.Is("AND") || p.Is("OR") || p.Is("WHERE") || p.Is("INNER") || p.Is("LEFT") || p.Is("RIGHT") || p.Is("OUTER") || p.Is("CROSS") || p.Is("FULL") || p.Is("LATERAL");

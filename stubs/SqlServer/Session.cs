@@ -22,9 +22,9 @@ namespace SqlServerStandIn
 
     public class Session
     {
-        Stream s; int packetSize = 4096; public string Db; public NpgsqlConnection Pg;
+        Stream s; int packetSize = 4096; string cat; public string Db; public NpgsqlConnection Pg;
         bool inTran, nocount; long tranId; object identity = DBNull.Value; long rowcount; string ident_insert;
-        TdsWriter w; bool rpc, stop; public bool Failed;
+        TdsWriter w; bool rpc, stop, stmtFailed; public bool Failed;
         static long tranSeq;
         static readonly ConcurrentDictionary<string, ConcurrentDictionary<long, string>> Catalog = new ConcurrentDictionary<string, ConcurrentDictionary<long, string>>();
         static readonly ConcurrentDictionary<string, string> Identity = new ConcurrentDictionary<string, string>();
@@ -42,6 +42,7 @@ namespace SqlServerStandIn
                 {
                     w = new TdsWriter();
                     if ((rd.Status & 0x18) != 0 && Pg != null) Reset();
+                    if (Pg != null && (Pg.FullState & ConnectionState.Broken) != 0) { try { Pg.Dispose(); } catch { } inTran = false; Db = Program.EnsureDatabase(cat); Pg = Program.Open(Db); } // database dropped and made again
                     try
                     {
                         switch (rd.Type)
@@ -82,7 +83,7 @@ namespace SqlServerStandIn
         {
             int ps = BitConverter.ToInt32(m, 8);
             int ib = BitConverter.ToUInt16(m, 68), cch = BitConverter.ToUInt16(m, 70);
-            string cat = cch > 0 ? Encoding.Unicode.GetString(m, ib, cch * 2) : "master";
+            cat = cch > 0 ? Encoding.Unicode.GetString(m, ib, cch * 2) : "master";
             try { Db = Program.EnsureDatabase(cat); Pg = Program.Open(Db); }
             catch (Exception e) { w.Error(4060, 1, 14, "Cannot open database \"" + cat + "\" requested by the login. " + e.Message); w.Done(0xFD, 2, 0, 0); return; }
             packetSize = ps >= 512 && ps <= 32767 ? ps : 8000;
@@ -192,10 +193,10 @@ namespace SqlServerStandIn
             if (into != null) w = into;
             rpc = isRpc; stop = false;
             var t = toks ?? Rewriter.Tokenize(sql);
-            bool failed = false;
+            bool failed = false; stmtFailed = false;
             try { for (int i = 0; i < t.Count && !stop;) One(t, ref i, vars, false); }
             catch (Exception e) { failed = true; ErrorOut(e); }
-            Failed = failed;
+            Failed = failed |= stmtFailed;
             if (isRpc)
             {
                 w.U8(0x79); w.I32(0);
@@ -215,7 +216,7 @@ namespace SqlServerStandIn
             int num = 50000;
             if (e is SqlError se) num = se.Number;
             else if (e is PostgresException pe)
-                num = pe.SqlState == "23505" ? 2627 : pe.SqlState == "23503" ? 547 : pe.SqlState == "23502" ? 515 : pe.SqlState == "42P01" ? 208 : pe.SqlState == "42703" ? 207 : pe.SqlState == "22001" ? 8152 : pe.SqlState == "40P01" ? 1205 : pe.SqlState == "22012" ? 8134 : pe.SqlState == "42601" ? 102 : 50000;
+                num = pe.SqlState == "23505" ? 2627 : pe.SqlState == "23503" ? 547 : pe.SqlState == "23502" ? 515 : pe.SqlState == "42P01" ? 208 : pe.SqlState == "42703" ? 207 : pe.SqlState == "22001" ? 8152 : pe.SqlState == "40P01" ? 1205 : pe.SqlState == "22012" ? 8134 : pe.SqlState == "42601" ? 102 : pe.SqlState == "42702" ? 209 : pe.SqlState == "22P02" ? 245 : pe.SqlState == "22003" ? 8115 : 50000;
             string msg = e is PostgresException p2 ? p2.MessageText : e.Message;
             Program.Log("error " + num + ": " + msg);
             w.Error(num, 1, 16, msg);
@@ -247,8 +248,13 @@ namespace SqlServerStandIn
             if (k.Is("ELSE") || k.Is("END")) { i++; return; }
             int e = Rewriter.StatementEnd(t, i);
             var st = t.GetRange(i, e - i); i = e;
-            if (!skip && !stop) Simple(st, vars);
+            if (!skip && !stop)
+                try { Simple(st, vars); }
+                catch (Exception x) when (StatementError(x)) { ErrorOut(x); stmtFailed = true; w.Done(rpc ? (byte)0xFF : (byte)0xFD, 2, 0, 0); }
         }
+
+        // errors after which SQL Server goes on with the next statement of the batch (constraints, truncation, arithmetic, RAISERROR)
+        static bool StatementError(Exception x) => x is SqlError se ? se.Number == 50000 : x is PostgresException pe && (pe.SqlState.StartsWith("23") || pe.SqlState == "22001" || pe.SqlState == "22012" || pe.SqlState == "22003");
 
         bool Cond(List<Tok> c, Dictionary<string, Var> vars)
         {
@@ -511,7 +517,7 @@ namespace SqlServerStandIn
         static System.Reflection.FieldInfo rowDescField;
 
         /// <summary>Runs one statement (under a savepoint inside a transaction) and buffers its results.</summary>
-        (List<Result> res, long affected) Exec(string sql, Dictionary<string, Var> vars, bool read, bool textParams = false)
+        (List<Result> res, long affected) Exec(string sql, Dictionary<string, Var> vars, bool read, bool textParams = false, string empty = null)
         {
             Program.Log(Db + "> " + sql);
             if (inTran) Sql("SAVEPOINT __s");
@@ -520,7 +526,7 @@ namespace SqlServerStandIn
                 var res = new List<Result>(); long affected = -1;
                 using (var c = new NpgsqlCommand(sql, Pg))
                 {
-                    c.CommandTimeout = 0;
+                    c.CommandTimeout = 0; derived = null;
                     var names = Rewriter.Tokenize(sql).Where(x => x.Kind == K.Var).Select(x => x.S).Distinct(StringComparer.OrdinalIgnoreCase);
                     foreach (var n in names)
                     {
@@ -535,6 +541,7 @@ namespace SqlServerStandIn
                         if (textParams && p.NpgsqlDbType == NpgsqlDbType.Unknown) p.NpgsqlDbType = NpgsqlDbType.Text;
                         if (v.T == NpgsqlDbType.Unknown && !(val is DBNull)) val = val is DateTime dt ? dt.ToString("yyyy-MM-dd HH:mm:ss.fffffff") : Convert.ToString(val, System.Globalization.CultureInfo.InvariantCulture);
                         else if (!(val is DBNull)) val = Coerce(val, v.T);
+                        if (empty != null && v.T == NpgsqlDbType.Unknown && "".Equals(val)) val = EmptyAs(sql, n);
                         p.Value = val; c.Parameters.Add(p);
                     }
                     using (var r = c.ExecuteReader())
@@ -545,7 +552,7 @@ namespace SqlServerStandIn
                             {
                                 var rs = new Result { Names = new string[r.FieldCount], PgTypes = new string[r.FieldCount], SsTypes = new string[r.FieldCount] };
                                 var origins = Origins(r);
-                                for (int i = 0; i < r.FieldCount; i++) { rs.Names[i] = r.GetName(i) == "?column?" ? "" : r.GetName(i); rs.PgTypes[i] = System.Text.RegularExpressions.Regex.Replace(r.GetDataTypeName(i), @"\(.*?\)", ""); }
+                                for (int i = 0; i < r.FieldCount; i++) { rs.Names[i] = r.GetName(i) == "?column?" || r.GetName(i) == "__nn" ? "" : r.GetName(i); rs.PgTypes[i] = System.Text.RegularExpressions.Regex.Replace(r.GetDataTypeName(i), @"\(.*?\)", ""); }
                                 while (r.Read()) { var row = new object[r.FieldCount]; for (int i = 0; i < row.Length; i++) row[i] = r.IsDBNull(i) ? DBNull.Value : ReadVal(r, i, rs.PgTypes[i]); rs.Rows.Add(row); }
                                 rs.Tag = origins; res.Add(rs);
                             }
@@ -560,10 +567,22 @@ namespace SqlServerStandIn
             catch (Exception e)
             {
                 if (inTran) try { Sql("ROLLBACK TO SAVEPOINT __s"); Sql("RELEASE SAVEPOINT __s"); } catch { }
-                if (e is PostgresException pe && (pe.SqlState == "42P18" || pe.SqlState == "42P08" || pe.SqlState == "42725") && !textParams) return Exec(sql, vars, read, true);
+                if (e is PostgresException pe && (pe.SqlState == "42P18" || pe.SqlState == "42P08" || pe.SqlState == "42725") && !textParams) return Exec(sql, vars, read, true, empty);
+                // SQL Server reads '' as 0 or 1900-01-01 where a number or date is wanted
+                if (e is PostgresException pz && (pz.SqlState == "22P02" || pz.SqlState == "22007") && pz.MessageText.EndsWith(": \"\"") && empty == null)
+                    return Exec(sql, vars, read, textParams, "");
                 Program.Log("error in " + Db + "> " + sql + " -- " + e.Message);
                 throw;
             }
+        }
+
+        Dictionary<string, NpgsqlDbType> derived;
+        string EmptyAs(string sql, string name)
+        {
+            if (derived == null)
+                using (var c = new NpgsqlCommand(sql, Pg)) { NpgsqlCommandBuilder.DeriveParameters(c); derived = c.Parameters.ToDictionary(x => "@" + x.ParameterName, x => x.NpgsqlDbType, StringComparer.OrdinalIgnoreCase); }
+            if (!derived.TryGetValue(name, out var t)) return "";
+            return t == NpgsqlDbType.Timestamp || t == NpgsqlDbType.Date || t == NpgsqlDbType.TimestampTz ? "1900-01-01" : t == NpgsqlDbType.Time ? "00:00:00" : t == NpgsqlDbType.Integer || t == NpgsqlDbType.Bigint || t == NpgsqlDbType.Smallint || t == NpgsqlDbType.Numeric || t == NpgsqlDbType.Double || t == NpgsqlDbType.Real ? "0" : "";
         }
 
         static object Coerce(object v, NpgsqlDbType t)
@@ -670,7 +689,7 @@ namespace SqlServerStandIn
             {
                 case "smallint": return TdsType.Of(0x26, 2);
                 case "integer": return TdsType.Of(0x26, 4);
-                case "bigint": return TdsType.Of(0x26, b == "bigint" || vals.Any(v => Convert.ToInt64(v) > int.MaxValue || Convert.ToInt64(v) < int.MinValue) ? 8 : 4);
+                case "bigint": return TdsType.Of(0x26, 8);
                 case "boolean": return TdsType.Of(0x68, 1);
                 case "real": return TdsType.Of(0x6D, 4);
                 case "double precision": return TdsType.Of(0x6D, 8);

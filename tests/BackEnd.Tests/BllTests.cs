@@ -11,10 +11,10 @@ using Xunit;
 
 namespace BackEnd.Tests
 {
-    /// <summary>004_BLL jobs against the SQL Server stand-in, database erp_bll; each test seeds its own rows.</summary>
+    /// <summary>004_BLL jobs against the SQL Server stand-in, databases erp_bll_jobs and erp_bll_contas (chart of accounts); each test seeds its own rows.</summary>
     public class BllTests
     {
-        static SqlConnection Abrir(string banco = "erp_bll")
+        static SqlConnection Abrir(string banco = "erp_bll_jobs")
         {
             ConexaoSql.ConnectionStringOverride = TestDb.Texto(banco).Replace("Pooling=True;", ""); // Connect Timeout is read as the 6th part
             SqlConnection cn = new ConexaoSql().Open();
@@ -291,6 +291,63 @@ namespace BackEnd.Tests
                 Assert.Equal("ADMINISTRADOR", c.Operador);
                 Assert.Equal(new TimeSpan(8, 0, 0), c.HoraAbertura);
                 Assert.Equal(50m, bll.SaldoCaixa(turno));
+            }
+        }
+
+        /// <summary>Writes a one-sheet .xlsx (inline strings), one row per ';'-separated line.</summary>
+        static void Planilha(string arq, params string[] linhas)
+        {
+            using (var zip = System.IO.Compression.ZipFile.Open(arq, System.IO.Compression.ZipArchiveMode.Create))
+            {
+                Action<string, string> parte = (nome, xml) => { using (var w = new StreamWriter(zip.CreateEntry(nome).Open())) w.Write("<?xml version=\"1.0\" encoding=\"UTF-8\"?>" + xml); };
+                const string R = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
+                parte("[Content_Types].xml", "<Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"rels\" ContentType=\"application/vnd.openxmlformats-package.relationships+xml\"/><Default Extension=\"xml\" ContentType=\"application/xml\"/>" +
+                    "<Override PartName=\"/xl/workbook.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.sheet.main+xml\"/><Override PartName=\"/xl/worksheets/sheet1.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml\"/></Types>");
+                parte("_rels/.rels", "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"r1\" Type=\"" + R + "/officeDocument\" Target=\"xl/workbook.xml\"/></Relationships>");
+                parte("xl/workbook.xml", "<workbook xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\" xmlns:r=\"" + R + "\"><sheets><sheet name=\"Plano\" sheetId=\"1\" r:id=\"r1\"/></sheets></workbook>");
+                parte("xl/_rels/workbook.xml.rels", "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"r1\" Type=\"" + R + "/worksheet\" Target=\"worksheets/sheet1.xml\"/></Relationships>");
+                parte("xl/worksheets/sheet1.xml", "<worksheet xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><sheetData>" +
+                    string.Concat(linhas.Select(l => "<row>" + string.Concat(l.Split(';').Select(c => "<c t=\"inlineStr\"><is><t>" + c + "</t></is></c>")) + "</row>")) + "</sheetData></worksheet>");
+            }
+        }
+
+        [Fact]
+        public void PlanoContas_Importa_Plano_Do_Contador_E_Substitui_O_Plano()
+        {
+            using (var cn = Abrir("erp_bll_contas"))
+            {
+                string arq = Path.GetTempFileName() + ".xlsx";
+                Planilha(arq, "Reduzido;Classificação;Tipo;Nome;Nível", "1;1;S;ATIVO;1", "2;1.1;S;ATIVO CIRCULANTE;2", "3;1.1.01;A;CAIXA GERAL;3");
+                var conc = new PlanoContaConciliacaoBll();
+                var dt = conc.LerArquivo(arq);
+                int cab = conc.DetectarLinhaCabecalho(dt);
+                List<ContaContabilImportada> contabeis = conc.Converter(dt, cab, conc.DetectarColunas(dt, cab));
+                Assert.Equal(new[] { "1", "1.1", "1.1.01" }, contabeis.Select(c => c.Classificacao));
+                Assert.Equal("1.1", contabeis[2].ClassificacaoPai);
+                int caixa = Num(cn, "INSERT INTO plano_conta (cod_conta, codpai_conta, descricao_conta, tipo_conta, classificao_conta, inativo) VALUES ('0199', '01', 'CAIXA', 'A', 'R', 'N'); SELECT CAST(SCOPE_IDENTITY() AS int)");
+                Assert.Equal(1, conc.Salvar(contabeis, new Dictionary<int, string> { { caixa, "1.1.01" } }, new Dictionary<int, string>()));
+                int? vinculo = conc.CarregarContasSistema().Single(c => c.PlanoContaId == caixa).PlanoContaContabilId;
+                Assert.Equal(contabeis[2].PlanoContaContabilId, vinculo);
+
+                arq = Path.ChangeExtension(arq, ".csv");
+                File.WriteAllText(arq, "Código;Descrição\n1;RECEITAS\n1.01;VENDAS A VISTA\n2;DESPESAS\n2.01;CAIXA E BANCOS\n");
+                var sub = new PlanoContaSubstituicaoBll();
+                dt = sub.LerArquivo(arq);
+                sub.DetectarColunas(dt, out int colCod, out int colDesc);
+                ResultadoLeituraPlano novo = sub.Converter(dt, colCod, colDesc);
+                Assert.Equal("S", novo.Contas.Single(c => c.CodGerencial == "2").Tipo);
+                Assert.Equal("A", novo.Contas.Single(c => c.CodGerencial == "2.01").Tipo);
+                List<ContaAntigaPlano> antigas = sub.CarregarContasAtuais(out _);
+                foreach (var a in antigas) a.DestinoCodGerencial = "2.01";
+                Assert.True(sub.Aplicar(novo.Contas, antigas) > 0);
+                Assert.Equal(4, Num(cn, "SELECT COUNT(*) FROM plano_conta"));
+                Assert.Equal(0, Num(cn, "SELECT COUNT(*) FROM plano_conta WHERE descricao_conta = 'CAIXA'"));
+
+                var arvore = new PlanoContaBll().CarregaArvore(new System.Windows.Forms.TreeView());
+                Assert.Equal(2, arvore.Nodes.Count);
+                Assert.EndsWith("-DESPESAS", arvore.Nodes[1].Text);
+                Assert.EndsWith(" - CAIXA E BANCOS", arvore.Nodes[1].Nodes.Cast<System.Windows.Forms.TreeNode>().Single().Text);
+                Assert.Equal("002", new PlanoContaBll().CodigoConta("02", 3));
             }
         }
     }

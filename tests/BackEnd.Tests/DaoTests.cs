@@ -13,7 +13,7 @@ using Xunit;
 namespace BackEnd.Tests
 {
     /// <summary>008_DAO groups (shared/gaps/dao_domains.txt) against the SQL Server stand-in, database erp_dao; each test seeds its own rows.</summary>
-    public partial class DaoTests
+    public class DaoTests
     {
         static SqlConnection Abrir(string banco = "erp_dao")
         {
@@ -79,7 +79,7 @@ namespace BackEnd.Tests
         {
             MethodInfo m = dao.GetType().GetMethods().Where(x => x.Name == nome && x.GetParameters().Length >= args.Length
                     && x.GetParameters().Take(args.Length).Select((p, i) => args[i] == null ? !p.ParameterType.IsValueType : p.ParameterType.IsInstanceOfType(args[i])).All(b => b)
-                    && x.GetParameters().Skip(args.Length).All(p => p.ParameterType == typeof(SqlTransaction)))
+                    && x.GetParameters().Skip(args.Length).All(p => p.ParameterType == typeof(SqlTransaction) || p.ParameterType.Namespace == "DAO"))
                 .OrderByDescending(x => x.GetParameters().Length).First();
             object[] todos = m.GetParameters().Select((p, i) => i < args.Length ? args[i] : null).ToArray();
             try { return m.Invoke(dao, todos); }
@@ -99,8 +99,8 @@ namespace BackEnd.Tests
                 if (aposInserir != null) { aposInserir(a); aposInserir(b); }
                 if (Chave(b, chave) is int z && z == 0) // DAOs that don't hand back the identity: the screen reloads the list
                 {
-                    var ult = ((IEnumerable)Chamar(dao, "TodosRegistros", where)).Cast<object>().Select(x => (int)Chave(x, chave)).OrderBy(x => x).Skip(-2 + ((IEnumerable)Chamar(dao, "TodosRegistros", where)).Cast<object>().Count()).ToList();
-                    a.GetType().GetProperty(chave).SetValue(a, ult[0]); b.GetType().GetProperty(chave).SetValue(b, ult[1]);
+                    var ult = ((IEnumerable)Chamar(dao, "TodosRegistros", where)).Cast<object>().Select(x => (int)Chave(x, chave)).OrderByDescending(x => x).ToList();
+                    a.GetType().GetProperty(chave).SetValue(a, ult[1]); b.GetType().GetProperty(chave).SetValue(b, ult[0]);
                 }
                 object ia = Chave(a, chave), ib = Chave(b, chave);
                 Assert.True(ia is int i ? i > 0 && (int)ib > i : !ia.Equals(ib), chave + " " + ia + " " + ib);
@@ -159,12 +159,14 @@ namespace BackEnd.Tests
             using (var cn = Abrir())
             {
                 var dao = new ProdutoDAO(cn);
-                Produto a = dao.LocalizarRegistro("7890000000017", "ean_principal", null, 1, true);
-                int ida = a?.produto_id ?? NovoProduto(cn, "CAFE 500G", "7890000000017", 12.9m), idb = NovoProduto(cn, "ACUCAR 1KG", "7890000000024", 4.5m);
-                a = dao.LocalizarRegistro("7890000000017", "ean_principal", null, 1, true);
-                Assert.Equal(ida, a.produto_id); Assert.Equal("CAFE 500G", a.nome_produto); Assert.Equal(12.9m, a.ProdutoCusto.preco_venda);
-                Assert.True(dao.ExcluirRegistro(new Produto { produto_id = idb }));
-                Assert.Null(dao.LocalizarRegistro("7890000000024", "ean_principal", null, 1, false));
+                NovoProduto(cn, "SEMENTE", "7890000000000", 1m); // unit and ECF rate a product form offers
+                int un = Convert.ToInt32(Um(cn, "SELECT MIN(unidade_medida_id) FROM unidade_medida")), aliq = Convert.ToInt32(Um(cn, "SELECT MIN(aliquota_ecf_id) FROM aliquota_ecf"));
+                string ea = "789" + DateTime.Now.Ticks % 10000000000, eb = ea + "1";
+                Produto a = Novo<Produto>(p => { p.nome_produto = "CAFE 500G"; p.ean_principal = ea; p.inativo = "N"; p.produto_uso = "N"; p.unidade_medida_id = un; p.ProdutoCusto.aliquota_ecf_id = aliq; p.ProdutoCusto.preco_venda = 12.9m; });
+                Produto b = Novo<Produto>(p => { p.nome_produto = "ACUCAR 1KG"; p.ean_principal = eb; p.unidade_medida_id = un; p.ProdutoCusto.aliquota_ecf_id = aliq; });
+                Produto lido = Crud(dao, a, b, "produto_id", p => p.nome_produto = "CAFE 1KG", p => p.nome_produto,
+                    k => dao.LocalizarRegistro((int)k == a.produto_id ? ea : eb, "ean_principal", null, 1, false), null);
+                Assert.Equal(12.9m, lido.ProdutoCusto.preco_venda);
                 var ean = new ProdutoEanDao(cn);
                 Crud(ean, new ProdutoEan { produto_id = a.produto_id, ean = "7891", descricao = "CX" }, new ProdutoEan { produto_id = a.produto_id, ean = "7892", descricao = "UN" },
                     "produto_ean_id", e => e.descricao = "FARDO", e => e.descricao, k => ean.LocalizarRegistroID(k.ToString(), null));
@@ -212,6 +214,9 @@ namespace BackEnd.Tests
                 Crud(new CfopDAO(cn), Novo<Cfop>(x => { x.cfop = "5102"; x.nome_cfop = "VENDA"; }), Novo<Cfop>(x => { x.cfop = "5405"; x.nome_cfop = "VENDA ST"; }), "cfop", x => x.nome_cfop = "VENDA DE MERCADORIA", x => x.nome_cfop);
                 Crud(new CstDAO(cn), Novo<Cst>(x => { x.cod_cst = "00"; }), Novo<Cst>(x => x.cod_cst = "60"), "cod_cst", x => x.nome_cst = "TRIBUTADA INTEGRALMENTE", x => x.nome_cst);
                 Crud(new NaturezaOperacaoDAO(cn), Novo<NaturezaOperacao>(x => { x.nome_natureza = "VENDA"; x.tipo = "S"; }), Novo<NaturezaOperacao>(x => x.nome_natureza = "COMPRA"), "natureza_operacao_id", x => x.nome_natureza = "VENDA CONSUMIDOR", x => x.nome_natureza, k => new NaturezaOperacaoDAO(cn).LocalizarRegistro(k, ""));
+                int cst = Id(cn, "INSERT INTO cst_piscofins (cod_cst, descricao_cst) VALUES ('01', 'TRIBUTAVEL')");
+                Crud(new TipoPisCofinsDAO(cn), Novo<TipoPisCofins>(x => { x.nome_tipo = "TRIBUTADO"; x.cst_entrada = cst; x.cst_saida = cst; x.aliq_pis = 1.65m; }), Novo<TipoPisCofins>(x => { x.nome_tipo = "MONOFASICO"; x.cst_entrada = cst; x.cst_saida = cst; }),
+                    "tipo_piscofins_id", x => x.aliq_cofins = 7.6m, x => x.aliq_cofins, null, " WHERE T.cst_entrada = " + cst);
                 Crud(new IbptDAO(cn), Novo<Ibpt>(x => { x.codigo = "09012100"; x.nacionalfederal = 13.45m; }), Novo<Ibpt>(x => x.codigo = "17019900"), "ibpt_id", x => x.estadual = 18m, x => x.estadual);
             }
         }
@@ -222,6 +227,11 @@ namespace BackEnd.Tests
             using (var cn = Abrir())
             {
                 Crud(new BancoDAO(cn), Novo<Banco>(x => { x.codbanco = "001"; x.nome_banco = "BRASIL"; }), Novo<Banco>(x => x.codbanco = "104"), "banco_id", x => x.nome_banco = "BANCO DO BRASIL", x => x.nome_banco);
+                var dao = new PessoaDAO(cn);
+                Action<Pessoa> end = x => { x.empresa_id = 1; x.EnderecoPessoa.codibge = "3550308"; x.EnderecoPessoa.codigo_pais = 1058; };
+                Pessoa p = Crud(dao, Novo<Pessoa>(x => { x.nome_pessoa = "JOSE DA SILVA"; x.tipo_cliente = "S"; x.inativo = "N"; end(x); }), Novo<Pessoa>(x => { x.nome_pessoa = "MARIA"; end(x); }),
+                    "pessoa_id", x => x.razao_social = "JOSE DA SILVA ME", x => x.razao_social, null, null);
+                Assert.Contains(dao.TodosRegistros(" WHERE P.pessoa_id = " + p.pessoa_id, false).Cast<Pessoa>(), x => x.nome_pessoa == "JOSE DA SILVA");
                 Crud(new ConvenioDAO(cn), Novo<Convenio>(x => x.nome_convenio = "SINDICATO"), Novo<Convenio>(), "convenio_id", x => x.nome_convenio = "SINDICATO RURAL", x => x.nome_convenio);
                 Crud(new RamoAtividadeDAO(cn), Novo<RamoAtividade>(x => x.nome_ramo_atividade = "VAREJO"), Novo<RamoAtividade>(), "ramo_atividade_id", x => x.nome_ramo_atividade = "ATACADO", x => x.nome_ramo_atividade);
             }
@@ -232,6 +242,12 @@ namespace BackEnd.Tests
         {
             using (var cn = Abrir())
             {
+                var emp = new EmpresaDAO(cn);
+                Empresa e = emp.InserirRegistro(Novo<Empresa>(x => { x.nome_empresa = "FILIAL 2"; x.cnpj = "11222333000262"; x.codibge = "3550308"; x.inativa = "N"; }), null);
+                Assert.True(e.empresa_id > 1);
+                e.nome_empresa = "FILIAL CENTRO"; emp.AtualizarRegistro(e, null);
+                Assert.Equal("FILIAL CENTRO", emp.TodosRegistros(" WHERE E.empresa_id = " + e.empresa_id).Single().nome_empresa);
+                Assert.Equal(e.empresa_id, emp.RetornaIdEmpresa("11222333000262"));
                 Crud(new TerminalDAO(cn), Novo<Terminal>(x => { x.nome_terminal = "CAIXA 01"; x.empresa_id = 1; }), Novo<Terminal>(x => { x.nome_terminal = "CAIXA 02"; x.empresa_id = 1; }), "terminal_id", x => x.nome_estacao = "PDV-01", x => x.nome_estacao);
                 Crud(new ImpressoraDAO(cn), Novo<Impressora>(x => x.nome_impressora = "COZINHA"), Novo<Impressora>(), "impressora_id", x => x.caminho_impressora = "\\\\SRV\\EPSON", x => x.caminho_impressora);
                 Crud(new AgendadorTarefaDAO(cn), Novo<AgendadorTarefa>(x => x.nome_tarefa = "BACKUP"), Novo<AgendadorTarefa>(), "agendador_tarefa_id", x => x.hora_tarefa = new TimeSpan(23, 0, 0), x => x.hora_tarefa);
@@ -262,6 +278,7 @@ namespace BackEnd.Tests
                     "nf_saida_id", x => x.observacao = "ENTREGAR PELA MANHA", x => x.observacao, null, " WHERE NS.pessoa_id = " + cli);
                 xml.AtualizarXmlRetorno(new NfSaidaXml { nf_saida_id = n.nf_saida_id, xml_retorno = "<retEnviNFe/>" });
                 Assert.Equal("<retEnviNFe/>", xml.LocalizarRegistro(n.nf_saida_id).xml_retorno);
+                Assert.Equal("<retEnviNFe/>", nf.LocalizarNota("55", "1", n.subserie, "501", 1).xml_retorno);
                 var it = new NfSaidaItensDAO(cn);
                 int un = Convert.ToInt32(Um(cn, "SELECT MIN(unidade_medida_id) FROM unidade_medida"));
                 Crud(it, Novo<NfSaidaItens>(x => { x.nf_saida_id = n.nf_saida_id; x.produto_id = prod; x.unidademedida_id = un; x.quantidade = 2; x.preco_venda = 25m; }), Novo<NfSaidaItens>(x => { x.nf_saida_id = n.nf_saida_id; x.produto_id = prod; x.unidademedida_id = un; x.quantidade = 1; }),
@@ -328,6 +345,12 @@ namespace BackEnd.Tests
                 Crud(it, Novo<PreVendaItem>(x => { x.pre_venda_id = pv; x.produto_id = prod; x.quantidade = 2; x.preco_venda = 7.5m; x.total_item = 15m; }), Novo<PreVendaItem>(x => { x.pre_venda_id = pv; x.produto_id = prod; x.quantidade = 1; }),
                     "pre_venda_item_id", x => x.quantidade = 4, x => x.quantidade, null, null);
                 Assert.Single(it.TodosRegistros(pv));
+                var en = new EntregaDAO(cn);
+                Entrega e = Crud(en, Novo<Entrega>(x => { x.produto_id = prod; x.empresa_id = 1; x.pessoa_id = 1; x.quantidade = 10; x.quantidade_entregue = 0; }), Novo<Entrega>(x => { x.produto_id = prod; x.empresa_id = 1; x.quantidade = 1; }),
+                    "entrega_id", x => x.status_entrega = "P", x => x.status_entrega, null, " WHERE E.produto_id = " + prod);
+                en.AtualizarQuantidade(new Entrega { entrega_id = e.entrega_id, quantidade_entregue = 4, data_ultima_alteracao = DateTime.Now }, null);
+                en.AtualizarQuantidade(new Entrega { entrega_id = e.entrega_id, quantidade_entregue = 2.5m, data_ultima_alteracao = DateTime.Now }, null);
+                Assert.Equal(6.5m, Convert.ToDecimal(Um(cn, "SELECT quantidade_entregue FROM entrega WHERE entrega_id = " + e.entrega_id))); // its reads don't carry it
                 Crud(new RotaDAO(cn), Novo<Rota>(x => x.nome_rota = "CENTRO"), Novo<Rota>(x => x.nome_rota = "ZONA NORTE"), "rota_id", x => x.nome_rota = "CENTRO EXPANDIDO", x => x.nome_rota);
             }
         }
@@ -340,17 +363,40 @@ namespace BackEnd.Tests
                 Crud(new PlanoContaDAO(cn), Novo<PlanoConta>(x => { x.cod_conta = "1.01"; x.descricao_conta = "RECEITAS"; x.tipo_conta = "R"; }), Novo<PlanoConta>(x => x.cod_conta = "2.01"), "plano_conta_id", x => x.descricao_conta = "RECEITAS DE VENDAS", x => x.descricao_conta);
                 Crud(new CentroCustoDAO(cn), Novo<CentroCusto>(x => { x.cod_conta = "01"; x.nome_centro_custo = "LOJA"; }), Novo<CentroCusto>(x => x.cod_conta = "02"), "centro_custo_id", x => x.nome_centro_custo = "LOJA CENTRO", x => x.nome_centro_custo);
                 Crud(new CondicaoPagamentoDAO(cn), Novo<CondicaoPagamento>(x => x.nome_condicao_pagamento = "30/60"), Novo<CondicaoPagamento>(), "condicao_pagamento_id", x => x.nome_condicao_pagamento = "30/60/90", x => x.nome_condicao_pagamento);
+                int cli = NovaPessoa(cn, "CLIENTE FIADO");
+                var dao = new ContaPagarReceberDAO(cn);
+                ContaPagarReceber c = Crud(dao, Novo<ContaPagarReceber>(x => { x.tipo = "R"; x.pessoa_id = cli; x.emitente_id = cli; x.empresa_id = 1; x.valor = 100m; x.data_vencimento = new DateTime(2026, 12, 20); }),
+                    Novo<ContaPagarReceber>(x => { x.tipo = "R"; x.pessoa_id = cli; x.emitente_id = cli; x.empresa_id = 1; x.valor = 50m; }),
+                    "conta_pagar_receber_id", x => x.valor = 120.5m, x => x.valor, k => dao.LocalizarRegistro((int)k, null), " WHERE CP.pessoa_id = " + cli);
+                Assert.Equal(new DateTime(2026, 12, 20), c.data_vencimento);
             }
         }
 
         [Fact]
-        public void FormasPagamento_Tef_Pix()
+        public void FormasPagamento_Cartoes_Pix()
         {
             using (var cn = Abrir())
             {
                 var fp = new FormaPagamentoDAO(cn);
                 Crud(fp, Novo<FormaPagamento>(x => { x.nome_forma_pagamento = "DINHEIRO"; x.inativo = "N"; x.destino = "1"; }), Novo<FormaPagamento>(x => { x.nome_forma_pagamento = "CARTAO"; x.destino = "2"; }), "forma_pagamento_id", x => x.comissao_venda = 1.5m, x => x.comissao_venda, k => fp.LocalizarRegistro((int)k, null));
                 Crud(new BandeiraCartaoDAO(cn), Novo<BandeiraCartao>(x => { x.nome_bandeira = "VISA"; x.percentual = 2.5m; }), Novo<BandeiraCartao>(x => x.nome_bandeira = "MASTER"), "bandeira_cartao_id", x => x.prazo_recebimento = 30, x => x.prazo_recebimento);
+                var vc = new VendaCartaoDAO(cn);
+                int nf = 800000 + (int)(DateTime.Now.Ticks % 100000);
+                vc.InserirRegistro(Novo<VendaCartao>(x => { x.IdNfSaida = nf; x.IdFormaPagamento = 2; x.empresa_id = 1; x.Nsu = "123456"; x.ValorParcela = 50m; x.ValorVenda = 100m; x.DataBaixa = null; }), null);
+                vc.InserirRegistro(Novo<VendaCartao>(x => { x.IdNfSaida = nf + 1; x.IdFormaPagamento = 2; x.empresa_id = 1; x.ValorParcela = 10m; }), null);
+                VendaCartao v = vc.LocalizarRegistro(nf);
+                Assert.Equal("123456", v.Nsu); Assert.Equal(50m, v.ValorParcela);
+                vc.AtualizaDataBaixa(v.IdVendaCartao, new DateTime(2026, 12, 10), null);
+                Assert.Equal(new DateTime(2026, 12, 10), vc.LocalizarRegistro(nf).DataBaixa);
+                Assert.True(vc.ExcluirRegistro(vc.LocalizarRegistro(nf + 1)));
+                Assert.Null(vc.LocalizarRegistro(nf + 1));
+                var pix = new TransacaoPixDAO(cn);
+                string uuid = Guid.NewGuid().ToString("N");
+                TransacaoPix t = pix.InserirRegistro(new TransacaoPix { transacao_uuid = uuid, empresa_id = 1, terminal_id = 3, valor = 19.9m, integradora = "PSP", status = "PENDENTE", status_transacao_local = "A", sincronizado = "N", data_cadastro = DateTime.Now }, null);
+                Assert.True(t.transacao_pix_id > 0);
+                t.status = "APROVADA"; t.data_aprovacao = DateTime.Now; pix.AtualizarStatus(2, t);
+                TransacaoPix lida = pix.LocalizarRegistro(uuid);
+                Assert.Equal("APROVADA", lida.status); Assert.Equal(19.9m, lida.valor);
                 Crud(new TipoVendaDAO(cn), Novo<TipoVenda>(x => x.nome_tipo_venda = "BALCAO"), Novo<TipoVenda>(x => x.nome_tipo_venda = "DELIVERY"), "tipo_venda_id", x => x.nome_tipo_venda = "BALCAO RAPIDO", x => x.nome_tipo_venda);
             }
         }
@@ -365,7 +411,9 @@ namespace BackEnd.Tests
                     "IdCaixaAberturaFechamento", x => x.HoraFechamento = new TimeSpan(18, 5, 0), x => x.HoraFechamento, null, null);
                 var tu = new CaixaTurnosDAO(cn);
                 CaixaTurnos t = Crud(tu, Novo<CaixaTurnos>(x => { x.IdCaixaAberturaFechamento = c.IdCaixaAberturaFechamento; x.IdTerminal = 1; x.IdOperador = 1; x.Turno = 1; }), Novo<CaixaTurnos>(x => { x.IdCaixaAberturaFechamento = c.IdCaixaAberturaFechamento; x.Turno = 2; }),
-                    "IdCaixaTurnos", x => x.total_conferido = 150.75m, x => x.total_conferido, null, null);
+                    "IdCaixaTurnos", x => x.HoraFechamento = new TimeSpan(22, 0, 0), x => x.HoraFechamento, null, null);
+                tu.AtualizarRegistroConferido(t.IdCaixaTurnos, 150.25m, 150m, null);
+                Assert.Equal("S", tu.VerificarConferencia(t.IdCaixaTurnos).sincronizado); // conferido is handed back in sincronizado
                 var mv = new CaixaMovimentoDAO(cn);
                 mv.InserirRegistro(Novo<CaixaMovimento>(x => { x.IdCaixaTurnos = t.IdCaixaTurnos; x.IdTerminal = 1; x.IdFormaPagamento = 1; x.Tipo = 1; x.Valor = 100m; }), null);
                 mv.InserirRegistro(Novo<CaixaMovimento>(x => { x.IdCaixaTurnos = t.IdCaixaTurnos; x.IdTerminal = 1; x.IdFormaPagamento = 1; x.Tipo = 1; x.Valor = 50.25m; }), null);
@@ -381,12 +429,13 @@ namespace BackEnd.Tests
                 Setor st = Crud(new SetorDAO(cn), Novo<Setor>(x => x.nome_setor = "SALAO"), Novo<Setor>(x => x.nome_setor = "VARANDA"), "setor_id", x => x.nome_setor = "SALAO PRINCIPAL", x => x.nome_setor);
                 Crud(new MesaDAO(cn), Novo<Mesa>(x => { x.nome_mesa = "01"; x.empresa_id = 1; x.setor_id = st.setor_id; x.status_mesa = "L"; }), Novo<Mesa>(x => { x.nome_mesa = "02"; x.empresa_id = 1; x.setor_id = st.setor_id; }),
                     "mesa_id", x => x.taxa_servico = 10m, x => x.taxa_servico);
-                Cardapio cd = Crud(new CardapioDAO(cn), Novo<Cardapio>(x => { x.nome_cardapio = "PIZZA"; x.preco_venda = 45m; x.unidade_medida_id = 1; }), Novo<Cardapio>(x => x.nome_cardapio = "SUCO"), "cardapio_id", x => x.preco_venda = 49.9m, x => x.preco_venda);
+                Crud(new CardapioDAO(cn), Novo<Cardapio>(x => { x.nome_cardapio = "PIZZA"; x.preco_venda = 45m; x.unidade_medida_id = 1; }), Novo<Cardapio>(x => x.nome_cardapio = "SUCO"), "cardapio_id", x => x.preco_venda = 49.9m, x => x.preco_venda);
                 var cm = new ContaMesaDAO(cn);
                 ContaMesa conta = cm.InserirRegistro(Novo<ContaMesa>(x => { x.nome_mesa = "01"; x.empresa_id = 1; x.pessoa_id = 1; x.vendedor_id = 1; x.conta_mesa_status = "A"; x.status_mesa = "O"; x.quantidade_pessoas = 2; }), null);
                 Assert.True(conta.conta_mesa_id > 0);
                 var it = new ContaMesaItensDAO(cn);
-                Crud(it, Novo<ContaMesaItens>(x => { x.conta_mesa_id = conta.conta_mesa_id; x.cardapio_id = cd.cardapio_id; x.quantidade = 1; x.preco_venda = 49.9m; }), Novo<ContaMesaItens>(x => { x.conta_mesa_id = conta.conta_mesa_id; x.cardapio_id = cd.cardapio_id; x.quantidade = 2; }),
+                int prato = NovoProduto(cn, "PIZZA G", "2000000000015", 49.9m); // items point at the product sold
+                Crud(it, Novo<ContaMesaItens>(x => { x.conta_mesa_id = conta.conta_mesa_id; x.cardapio_id = prato; x.quantidade = 1; x.preco_venda = 49.9m; }), Novo<ContaMesaItens>(x => { x.conta_mesa_id = conta.conta_mesa_id; x.cardapio_id = prato; x.quantidade = 2; }),
                     "conta_mesa_itens_id", x => x.observacoes = "SEM CEBOLA", x => x.observacoes, null, null);
                 Assert.Equal(2, cm.LocalizarRegistroContaMesaId(conta.conta_mesa_id).quantidade_pessoas);
             }
@@ -398,10 +447,16 @@ namespace BackEnd.Tests
             using (var cn = Abrir())
             {
                 LocalEstoque l = Crud(new LocalEstoqueDAO(cn), Novo<LocalEstoque>(x => { x.nome = "DEPOSITO"; x.empresa_id = 1; }), Novo<LocalEstoque>(x => { x.nome = "LOJA"; x.empresa_id = 1; }), "local_estoque_id", x => x.nome = "DEPOSITO CENTRAL", x => x.nome);
-                int prod = NovoProduto(cn, "MACARRAO", "7891000500503", 4m);
+                int prod = NovoProduto(cn, "MACARRAO", "7891000500503", 4m), l2 = Id(cn, "INSERT INTO local_estoque (nome, empresa_id) VALUES ('VITRINE', 1)");
                 var pe = new ProdutoEstoqueDAO(cn);
-                Crud(pe, Novo<ProdutoEstoque>(x => { x.IdProduto = prod; x.IdLocalEstoque = l.local_estoque_id; x.Quantidade = 10; }), Novo<ProdutoEstoque>(x => { x.IdProduto = prod; x.IdLocalEstoque = 999; x.Quantidade = 1; }),
-                    "IdProdutoEstoque", x => x.Quantidade = 12.5m, x => x.Quantidade, null, " WHERE pe.produto_id = " + prod);
+                Crud(pe, Novo<ProdutoEstoque>(x => { x.IdProduto = prod; x.IdLocalEstoque = l.local_estoque_id; x.Quantidade = 10; }), Novo<ProdutoEstoque>(x => { x.IdProduto = prod; x.IdLocalEstoque = l2; x.Quantidade = 1; }),
+                    "IdProdutoEstoque", x => x.IdLocalEstoque = l2, x => x.IdLocalEstoque, null, " WHERE pe.produto_id = " + prod);
+                var pv = new ProdutoValidadeDAO(cn);
+                pv.InserirRegistro(Novo<ProdutoValidade>(x => { x.produto_id = prod; x.empresa_id = 1; x.local_estoque_id = l.local_estoque_id; x.lote = "A"; x.data_validade = new DateTime(2027, 3, 1); x.quantidade_entrada = 10; x.quantidade_saida = 0; x.nf_entrada_id = 1; }), null);
+                pv.InserirRegistro(Novo<ProdutoValidade>(x => { x.produto_id = prod; x.empresa_id = 1; x.local_estoque_id = l.local_estoque_id; x.lote = "B"; x.data_validade = new DateTime(2027, 1, 15); x.quantidade_entrada = 6; x.quantidade_saida = 0; x.nf_entrada_id = 1; }), null);
+                pv.InserirRegistro(Novo<ProdutoValidade>(x => { x.produto_id = prod; x.empresa_id = 1; x.local_estoque_id = l.local_estoque_id; x.lote = "B"; x.data_validade = new DateTime(2027, 1, 15); x.quantidade_entrada = 0; x.quantidade_saida = 6; x.nf_saida_id = 1; }), null);
+                Assert.Equal(10m, pv.retornaQuantidade(prod));
+                Assert.Equal(new DateTime(2027, 3, 1), pv.retornaProdutoValidadeMaisAntigo(prod, l.local_estoque_id).data_validade); // lot B is used up
                 Crud(new LoteDAO(cn), Novo<Lote>(x => x.nome_lote = "L001"), Novo<Lote>(x => x.nome_lote = "L002"), "lote_id", x => x.nome_lote = "L001A", x => x.nome_lote);
                 Crud(new ProducaoDAO(cn), Novo<Producao>(x => { x.empresa_id = 1; x.local_estoque_id = l.local_estoque_id; x.status_producao = "A"; }), Novo<Producao>(x => x.empresa_id = 1), "producao_id", x => x.observacao = "LOTE DA MANHA", x => x.observacao);
             }
@@ -429,7 +484,7 @@ namespace BackEnd.Tests
                     "sngpc_movimento_id", x => x.nome_paciente = "MARIA", x => x.nome_paciente);
                 Crud(new SNGPC_InventarioDAO(cn), Novo<SNGPC_Inventario>(x => { x.produto_id = prod; x.empresa_id = 1; x.quantidade = 30; }), Novo<SNGPC_Inventario>(x => { x.produto_id = prod; x.empresa_id = 1; }),
                     "sngpc_inventario_id", x => x.quantidade = 28, x => x.quantidade);
-                Crud(new FarmaciaPopularDAO(cn), Novo<FarmaciaPopular>(x => { x.empresa_id = 1; x.cpf = "52998224725"; x.total = 20m; }), Novo<FarmaciaPopular>(x => x.empresa_id = 1), "farmacia_popular_id", x => x.total_autorizado = 18.5m, x => x.total_autorizado);
+                Crud(new FarmaciaPopularDAO(cn), Novo<FarmaciaPopular>(x => { x.empresa_id = 1; x.cpf = "52998224725"; x.total = 20m; }), Novo<FarmaciaPopular>(x => x.empresa_id = 1), "farmacia_popular_id", x => x.crm = "12345", x => x.crm);
             }
         }
 
@@ -439,6 +494,16 @@ namespace BackEnd.Tests
             using (var cn = Abrir())
             {
                 Crud(new GadoDAO(cn), Novo<POJOS.Gado>(x => { x.nome_gado = "MIMOSA"; x.valor = 3500m; }), Novo<POJOS.Gado>(x => x.nome_gado = "ESTRELA"), "gado_id", x => x.valor = 3800m, x => x.valor);
+                int boi = NovoProduto(cn, "BOI CASADO", "2000000000022", 20m), perda = NovoProduto(cn, "PERDA DESOSSA", "2000000000039", 0m);
+                var pb = new ProdutoPartesBoiDAO(cn);
+                pb.InserirRegistro(new ProdutoPartesBoi { produto_id = boi, produto_id2 = perda, porcentagem = 3m }); pb.InserirRegistro(new ProdutoPartesBoi { produto_id = boi, produto_id2 = boi, porcentagem = 50m });
+                int[] partes = pb.getDataTable(boi).Rows.Cast<DataRow>().Select(r => (int)r[0]).OrderBy(x => x).ToArray(); // its screen reloads the grid
+                Assert.Equal(2, partes.Length);
+                pb.AtualizarRegistro(new ProdutoPartesBoi { produto_partes_boi_id = partes[0], produto_id2 = perda, porcentagem = 4.5m });
+                Assert.Equal("PERDA DESOSSA", pb.LocalizarRegistro(partes[0]).Descricao);
+                Assert.True(pb.ExcluirRegistro(new ProdutoPartesBoi { produto_partes_boi_id = partes[1] }));
+                Assert.Null(pb.LocalizarRegistro(partes[1]));
+                Assert.Equal(4.5m, new ProdutoPartesBoiDAO(cn).RetornaTotalPerdas_partesboi(boi));
                 Crud(new RacaDAO(cn), Novo<Raca>(x => x.nome_raca = "NELORE"), Novo<Raca>(x => x.nome_raca = "GIROLANDO"), "raca_id", x => x.qtde_dias_gestacao = 290, x => x.qtde_dias_gestacao);
                 Crud(new PelagemDAO(cn), Novo<Pelagem>(x => x.nome_pelagem = "BRANCA"), Novo<Pelagem>(), "pelagem_id", x => x.nome_pelagem = "MALHADA", x => x.nome_pelagem);
                 Crud(new PastoDAO(cn), Novo<Pasto>(x => { x.nome_pasto = "RETIRO"; x.empresa_id = 1; }), Novo<Pasto>(x => x.empresa_id = 1), "pasto_id", x => x.nome_pasto = "RETIRO NOVO", x => x.nome_pasto);
@@ -515,6 +580,7 @@ namespace BackEnd.Tests
                 WhatsAppVendaResumo r = new ConsultaVendasWhatsAppDAO(cn).FaturamentoPeriodo(new DateTime(2026, 11, 10), new DateTime(2026, 11, 11, 15, 30, 0), 77);
                 Assert.Equal(300.5m, r.valor_total); Assert.Equal(2, r.qtde_notas); Assert.Equal(150.25m, r.ticket_medio);
                 var ia = new IAMapeamentoProdutoDAO(cn);
+                TestDb.Executar(cn, "DELETE FROM ia_mapeamento_produtos WHERE fornecedor_id = 5");
                 int prod = NovoProduto(cn, "DETERGENTE", "7891000700707", 2.5m);
                 IAMapeamentoProduto m = ia.InserirRegistro(new IAMapeamentoProduto { fornecedor_id = 5, produto_id = prod, ean_fornecedor = "7891000700707", codigo_fornecedor = "DT01", descricao_fornecedor = "DETERG 500ML", origem = "IA", confianca = 0.9m }, null);
                 ia.InserirRegistro(new IAMapeamentoProduto { fornecedor_id = 5, produto_id = prod, ean_fornecedor = "", codigo_fornecedor = "DT02", descricao_fornecedor = "DETERG CX", origem = "IA", confianca = 0.5m }, null);
@@ -537,6 +603,94 @@ namespace BackEnd.Tests
                 Assert.Equal(antes + 1, dao.TotalRegistros("banco"));
                 DataTable t = new _GenericDAO(cn).GetDataTable("SELECT codbanco FROM banco WHERE codbanco = '341'");
                 Assert.Equal("341", t.Rows[0][0]);
+            }
+        }
+
+        // ---- rules the flows rest on ----
+
+        [Fact]
+        public void Identidade_Explicita_Com_IDENTITY_INSERT_E_Sequencia_Ressincronizada()
+        {
+            using (var cn = Abrir())
+            {
+                var dao = new GrupoDAO(cn);
+                int id = Convert.ToInt32(Um(cn, "SELECT ISNULL(MAX(grupo_id), 0) + 100 FROM grupo"));
+                try
+                {
+                    ConexaoSql.DesativarAutoIncrementoPM = true; // the migration path: keys come from the source system
+                    dao.InserirRegistro(Novo<Grupo>(g => { g.grupo_id = id; g.nome_grupo = "MIGRADO"; g.empresa_id = 1; }), null);
+                }
+                finally { ConexaoSql.DesativarAutoIncrementoPM = false; }
+                Assert.Equal("MIGRADO", dao.LocalizarRegistro(id).nome_grupo);
+                Grupo novo = dao.InserirRegistro(Novo<Grupo>(g => { g.nome_grupo = "NOVO"; g.empresa_id = 1; }), null);
+                Assert.True(novo.grupo_id > id);
+            }
+        }
+
+        [Fact]
+        public void Upsert_Com_ROWCOUNT_Atualiza_Ou_Insere()
+        {
+            using (var cn = Abrir())
+            {
+                var dao = new EtiquetaConfigDAO(cn);
+                int modelo = dao.InserirModelo("GONDOLA 3 COL", 1, null);
+                dao.AtualizarOuInserirConfig(new EtiquetaConfig { etiquetas_modelo_id = modelo, linguagem = "PPLA", linha = "L1", tamanho_descricao = 20, descricao_quebra_linha = "N" }, null);
+                dao.AtualizarOuInserirConfig(new EtiquetaConfig { etiquetas_modelo_id = modelo, linguagem = "PPLA", linha = "L2", tamanho_descricao = 32, descricao_quebra_linha = "S" }, null);
+                dao.AtualizarOuInserirConfig(new EtiquetaConfig { etiquetas_modelo_id = modelo, linguagem = "ZPL", linha = "Z1", tamanho_descricao = 10, descricao_quebra_linha = "N" }, null);
+                Assert.Equal(2, Convert.ToInt32(Um(cn, "SELECT COUNT(*) FROM etiqueta_config WHERE etiquetas_modelo_id = " + modelo)));
+                EtiquetaConfig e = dao.LocalizarRegistro("SELECT etiqueta_config_id, linha, tamanho_descricao, descricao_quebra_linha FROM etiqueta_config WHERE etiquetas_modelo_id = " + modelo + " AND linguagem = 'PPLA'");
+                Assert.Equal("L2", e.linha); Assert.Equal(32, e.tamanho_descricao);
+            }
+        }
+
+        // ---- issue 6: a new database holds every table the code reads but does not create itself ----
+
+        const string Tabelas = "produto nf_saida produto_custo pessoa nf_saida_itens nf_entrada_itens conta_pagar_receber nf_entrada conta_movimentacao plano_conta produto_estoque " +
+            "nf_saida_xml unidade_medida grupo tipo_piscofins mesa login empresa caixa_abertura_fechamento caixa_movimento aliquota_ecf produto_validade " +
+            "caixa_turnos natureza_operacao conta_mesa_itens conta_mesa pessoa_documento forma_pagamento local_estoque nf_saida_pagamentos pessoa_endereco cidade " +
+            "pessoa_venda venda_cartao pre_venda_item cst_piscofins cardapio_produto sngpc_movimento produto_ean produto_kit conta_pagar_receber_rateio " +
+            "grade_movimento manifestacao_nota terminal plano_conta_contabil produto_tributacao caixa_forma_pagamentos permissoes promocao cardapio transacao_tef " +
+            "config bandeira_cartao produtos_promocao cfop conta_mesa_adiantamento cotacao_fornecedor nf_saida_manifesto_documento transferencia auditoria " +
+            "balanco_produto cardapio_impressora carga_status_terminal cest cotacao_fornecedor_produto nf_saida_conhecimento_frete pedido_compra producao " +
+            "producao_item producao_item_insumos registro_sped sngpc_inventario transferencia_itens movimenta_estoque secao produto_promocao_combo " +
+            "caixa_turnos_cancelamneto_nfce_aberto comandas ibpt natureza_receita_sped pagamento_forma pessoa_vale_credito recebimento_forma categoria entrega " +
+            "estado etiqueta_config impressora pais pessoa_contato pessoa_grupo_comissao pre_venda_pagamentos produto_medicamento produto_partes_boi " +
+            "scantech_promocao terminal_configuracao menu_permissao forma_pagamento_cartao banco nf_saida_itens_producao balanco cenario cfop_credito_pis_cofins " +
+            "controle_perda cor devolucao empresa_contabilidade ia_mapeamento_produtos ncm nf_saida_nota_gerada pessoa_cartao_fidelidade pre_venda " +
+            "produto_ficha_tecnica produto_grade rota sped_filial valida_registro_m105 backup_empresa locador_movimento_hora locador_venda_hora " +
+            "caixa_turnos_fechamento inventario_produto pessoa_informacao produto_alteracao_preco anp centro_custo centro_receita condicao_pagamento_prazo " +
+            "cotacao_produto cst departamento devolucao_itens gado grade_nfce historico_atualizacoes login_senhas motorista natureza_operacao_cfop " +
+            "nf_saida_manifesto_documento_contratante orcamento_grade ordem_servico_item pessoa_cartao pre_venda_fatura pre_venda_grade " +
+            "produto_promocao_combo_rateio_temp produto_promocao_combo_temp produto_recontagem_estoque sincronizacao_pendente sngpc_remessa tabelas_sped_historico " +
+            "tarefa_executada tipo_venda transacao_pix validacaocstcfop produto_cartao_desconto agenda_sala caixa_fechamento locador sala tipo_documento " +
+            "acompanhamento agenda_telefonica agendador_tarefa ajuste_apuracao associar_produto_temp centro_custo_contabil cfop_devolucao clt_v2_coleta_importada " +
+            "condicao_pagamento config_backup config_backup_local consulta_sql convenio credito_pressumido_estoque cst_ipi emitente enquadramento_ipi entrega_item " +
+            "etiquetas_modelo familia_preco farmacia_popular farmacia_popular_itens filasyncnuvem forma_pagamento_nfe genero_sped grau_sangue grupo_tributacao " +
+            "historico historico_transferencia_mesa historico_transferencia_mesa_itens ia_interpretacao_cache ia_log_processamento inventario local_pagamento lote " +
+            "ncm_nao_tributado nf_entrada_conhecimento_frete nf_saida_documentos_referenciados nf_saida_entrega nf_saida_manifesto_documento_carregamento " +
+            "nf_saida_manifesto_documento_cte nf_saida_manifesto_documento_descarregamento nf_saida_manifesto_documento_motorista " +
+            "nf_saida_manifesto_documento_pagamento nf_saida_manifesto_documento_percurso nf_saida_manifesto_documento_veiculo nf_saida_transportador operacao " +
+            "pagamento pasto pelagem pessoa_dado_bancario pessoa_representante produto_semelhantes produto_tabela_nutricional produto_tabela_preco " +
+            "produto_tributacao_icms_estado raca ramo_atividade registro_1600 romaneio setor teste_form tipo_credito_pis_cofins_apuracao tipo_produto_sped " +
+            "tipo_venda_forma_pagamento trib_beneficio trib_cclasstrib trib_cst trib_regime_especial troca_produto_fornecedor veiculo cotacao devolucao_fatura " +
+            "familia_preco_produto filasyncnuvemstatus formata_grade nf_saida_eventos nf_saida_itens_estoque_adicional produtoestoquesnapshotmercadapp " +
+            "registro_0205 conta_bancaria subgrupo ajuste cest_sped credito_pis_cofins ia_configuracao merca_facil_pedido nf_saida_conhecimento_frete_xml " +
+            "nf_saida_manifesto_documento_pagamento_banco nf_saida_manifesto_documento_pagamento_fatura nf_saida_manifesto_documento_xml permissao_modelo " +
+            "conta_mesa_itens_cancelados balanco_estoque bandeira_sitef nf_entrada_pagamentos produto_tributacao_entrada scantech_promocao_detalhe " +
+            "scantech_promocao_detalhe_condicoes scantech_promocao_detalhe_condicoes_itens balancoproduto bandeira_nfe natureza_base_calculo_pis_cofins " +
+            "nf_saida_xml_temp ordem_servico produtos remessa_enviada scantech_promocao_detalhe_beneficios scantech_promocao_detalhe_beneficios_itens status_sefaz " +
+            "tabela_preco tipo_credito_pis_cofins video_aula nf_saida_buyhelp grupo_usuario grupo_usuario_permissao backup_configuracao backup_execucao " +
+            "backup_fila_upload conta_mesa_pagamentos ";
+
+        [Fact]
+        public void Banco_Novo_Tem_Todas_As_Tabelas()
+        {
+            using (var cn = Abrir("erp_dao_tabelas"))
+            {
+                var faltando = new List<string>();
+                foreach (string t in Tabelas.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                    try { Um(cn, "SELECT TOP 1 * FROM " + t); } catch (SqlException) { faltando.Add(t); }
+                Assert.Empty(faltando);
             }
         }
     }
