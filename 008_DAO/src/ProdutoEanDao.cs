@@ -494,9 +494,9 @@ namespace DAO
                                 }
                                 else
                                 {
-                                    // command1 runs while dr is still open. On one connection this
-                                    // needs MultipleActiveResultSets enabled on the connection, or
-                                    // SqlClient throws.
+                                    // dr is closed first: one connection runs one reader at a time
+                                    // (no MultipleActiveResultSets).
+                                    dr.Close();
                                     command1.CommandType = System.Data.CommandType.Text;
                                     command1.CommandText = SqlPadrao + "  WHERE ean = @Id";
                                     // The '#' form uses the raw scanned text without padding.

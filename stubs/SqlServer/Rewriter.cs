@@ -295,7 +295,7 @@ namespace SqlServerStandIn
                 {
                     if (t[j].IsSym("(")) d++;
                     else if (t[j].IsSym(")")) { if (d == 0) break; d--; }
-                    else if (d == 0 && (t[j].Is("LIMIT") || t[j].Is("OFFSET") || t[j].Is("FETCH") || t[j].Is("UNION") || t[j].Is("EXCEPT") || t[j].Is("INTERSECT") || t[j].Is("FOR") || t[j].IsSym(";"))) break;
+                    else if (d == 0 && (t[j].Is("LIMIT") || t[j].Is("OFFSET") || t[j].Is("FETCH") || t[j].Is("UNION") || t[j].Is("EXCEPT") || t[j].Is("INTERSECT") || t[j].Is("FOR") || t[j].Is("ROWS") || t[j].Is("RANGE") || t[j].IsSym(";"))) break;
                     else if (d == 0 && t[j].IsSym(",")) { t.InsertRange(j, Nulls(t[j - 1])); j += 2; }
                 }
                 if (j > i + 2) t.InsertRange(j, Nulls(t[j - 1]));
