@@ -37,12 +37,8 @@ COMMIT;
 SQL
 }
 
-# Destination (connection string "a", erp_migracao, made by the stand-in with the ERP schema): the
-# cost settings a product save reads (IR, CS, operating expense), where missing.
+# Destination (connection string "a", erp_migracao, made by the stand-in with the ERP schema).
 SQLSTANDIN_PG="Host=127.0.0.1;Port=5433;Username=postgres;Max Auto Prepare=0" mono ../stubs/SqlServer/bin/Debug/net48/SqlServer.exe --create erp_migracao > /dev/null
-for c in ir_debito contribuicao_social despesa_operacional; do
-  $PSQL -d erp_migracao -c "INSERT INTO config (parametro, valorparametro, empresa_id) SELECT '$c', '0', 1 WHERE NOT EXISTS (SELECT 1 FROM config WHERE parametro = '$c')"
-done
 
 # SQL Server source: a plain database of the stand-in's cluster (no ERP schema), read through TDS.
 $PSQL -d postgres -tc "SELECT 1 FROM pg_database WHERE datname = 'origem_sqlserver'" | grep -q 1 || $PSQL -d postgres -c "CREATE DATABASE origem_sqlserver"
@@ -66,7 +62,7 @@ if [ -x /usr/sbin/firebird ] && command -v isql-fb > /dev/null && [ -r /etc/fire
 fi
 
 # MySQL source: database origem (user migracao) on Debian's MariaDB, where it is installed.
-if command -v mariadbd > /dev/null || command -v mysqld > /dev/null; then
+if [ "$(id -u)" = 0 ] && { command -v mariadbd || command -v mysqld; } > /dev/null; then
   (exec 3<> /dev/tcp/127.0.0.1/3306) 2> /dev/null || /etc/init.d/mariadb start > /dev/null
   { echo "CREATE DATABASE IF NOT EXISTS origem; USE origem;"
     echo "CREATE USER IF NOT EXISTS 'migracao'@'127.0.0.1' IDENTIFIED BY 'migracao'; CREATE USER IF NOT EXISTS 'migracao'@'localhost' IDENTIFIED BY 'migracao';"

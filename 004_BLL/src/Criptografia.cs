@@ -12,14 +12,6 @@ namespace BLL
     {
         private const string Frase = "BLL.Criptografia/login.senha";
 
-        public static string CriptografaTexto(string Texto)
-        {
-            byte[] dados = Encoding.UTF8.GetBytes(Texto ?? "");
-            using (TripleDES des = CriaCifra())
-            using (ICryptoTransform t = des.CreateEncryptor())
-                return Convert.ToBase64String(t.TransformFinalBlock(dados, 0, dados.Length));
-        }
-
         public static string DescriptografaTexto(string Texto)
         {
             byte[] dados;

@@ -150,14 +150,5 @@ namespace BLL
     /// <summary>
     /// One item of a kitchen slip: printer, menu item, quantity, notes and seat.
     /// </summary>
-    public class ListaImpressaoComanda
-    {
-        #region Atributos
-        public string nome_impressora { get; set; }
-        public string nome_cardapio { get; set; }
-        public decimal quantidade { get; set; }
-        public string observacao { get; set; }
-        public string lugar { get; set; }
-        #endregion
-    }
+    public class ListaImpressaoComanda : POJOS.ImprimeComanda { }
 }

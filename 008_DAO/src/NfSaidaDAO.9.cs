@@ -918,7 +918,6 @@ namespace DAO
                             valor_desconto = !reader.IsDBNull(12) ? reader.GetDecimal(12) : 0,
                             valor_despesas = !reader.IsDBNull(13) ? reader.GetDecimal(13) : 0,
                             natureza_operacao_id = !reader.IsDBNull(14) ? reader.GetInt32(14) : 0,
-                            ie = !reader.IsDBNull(15) ? reader.GetString(15) : "",
                             data_cadastro = reader.IsDBNull(16) ? (DateTime?)null : reader.GetDateTime(16)
                         };
             }

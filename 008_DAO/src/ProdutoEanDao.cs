@@ -494,8 +494,6 @@ namespace DAO
                                 }
                                 else
                                 {
-                                    // dr is closed first: one connection runs one reader at a time
-                                    // (no MultipleActiveResultSets).
                                     dr.Close();
                                     command1.CommandType = System.Data.CommandType.Text;
                                     command1.CommandText = SqlPadrao + "  WHERE ean = @Id";

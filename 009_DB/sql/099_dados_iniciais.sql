@@ -39,6 +39,9 @@ GO
 SET IDENTITY_INSERT login OFF
 GO
 INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('validade_produto', 'N', 1);
+INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('ir_debito', '0', 1);
+INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('contribuicao_social', '0', 1);
+INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('despesa_operacional', '0', 1);
 INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('dre_despesas_origem_cp', 'N', 1);
 INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('plano_conta_cmv', '', 1);
 INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('plano_conta_devolucao_venda', '', 1);

@@ -579,10 +579,10 @@ namespace MIGRACAO2
                     cpfcnpj = "";
                 }
 
-                // A supplier whose id is not found is not inserted: its type is updated and the
-                // method returns. Every other case goes on to save with acao "incluir", whether or
-                // not the id exists.
-                if (!pessoaBll.PessoaExiste(codCliente.ToString()))
+                // A supplier whose id is found (a customer already migrated) is not inserted: its type
+                // is updated and the method returns. Every other case goes on to save with acao
+                // "incluir", whether or not the id exists.
+                if (pessoaBll.PessoaExiste(codCliente.ToString()))
                 {
                     acao = "incluir";
 
@@ -1669,8 +1669,8 @@ namespace MIGRACAO2
                     migrarGrupos();
                     migrarProdutos();
                     migrarContaReceber("CR");
-                    // Suppliers come after customers. For a supplier id that PessoaExiste does not
-                    // find, CadastrarCliente only calls AtualizaTipoPessoa and returns, so the
+                    // Suppliers come after customers. For a supplier id that PessoaExiste finds,
+                    // CadastrarCliente only calls AtualizaTipoPessoa and returns, so the
                     // customer pass has to run first.
                     migrarClientes("F");
                     migrarContaReceber("CP");

@@ -66,7 +66,7 @@ namespace UTEIS
                     e.logradouro + ", " + e.numero + " - " + e.bairro + " - " + e.cidade + "/" + e.estado,
                     e.telefone, e.email, e.cnpj, e.ie, e.razao_social, e.website
                 };
-                return new EmpresaDados { Empresa = e, Dados = DadosEmpresa };
+                return new EmpresaDados();
             }
             catch (Exception ex)
             {
@@ -76,10 +76,8 @@ namespace UTEIS
         }
     }
 
-    /// <summary>Resultado de UteisEmpresa.LocalizarDados: o registro da empresa e a lista DadosEmpresa.</summary>
+    /// <summary>Resultado de UteisEmpresa.LocalizarDados (null quando a empresa não existe).</summary>
     public class EmpresaDados
     {
-        public Empresa Empresa { get; set; }
-        public ArrayList Dados { get; set; }
     }
 }

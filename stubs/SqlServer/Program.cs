@@ -168,6 +168,11 @@ CREATE OR REPLACE FUNCTION tsql_sum_acc(bigint, smallint) RETURNS bigint LANGUAG
 DO $$ BEGIN CREATE AGGREGATE tsql_sum(int) (SFUNC = tsql_sum_acc, STYPE = bigint, FINALFUNC = int4); CREATE AGGREGATE tsql_sum(smallint) (SFUNC = tsql_sum_acc, STYPE = bigint, FINALFUNC = int4);
   CREATE AGGREGATE tsql_sum(bigint) (SFUNC = int8pl, STYPE = bigint); CREATE AGGREGATE tsql_sum(numeric) (SFUNC = numeric_add, STYPE = numeric);
   CREATE AGGREGATE tsql_sum(float8) (SFUNC = float8pl, STYPE = float8); CREATE AGGREGATE tsql_sum(real) (SFUNC = float4pl, STYPE = real); EXCEPTION WHEN duplicate_function THEN NULL; END $$;
+CREATE OR REPLACE FUNCTION tsql_avg_r(numeric, int) RETURNS int LANGUAGE sql IMMUTABLE AS 'SELECT trunc($1)::int';
+CREATE OR REPLACE FUNCTION tsql_avg_r(numeric, smallint) RETURNS int LANGUAGE sql IMMUTABLE AS 'SELECT trunc($1)::int';
+CREATE OR REPLACE FUNCTION tsql_avg_r(numeric, bigint) RETURNS bigint LANGUAGE sql IMMUTABLE AS 'SELECT trunc($1)::bigint';
+CREATE OR REPLACE FUNCTION tsql_avg_r(numeric, numeric) RETURNS numeric LANGUAGE sql IMMUTABLE AS 'SELECT round($1, greatest(scale($2), 6))';
+CREATE OR REPLACE FUNCTION tsql_avg_r(float8, float8) RETURNS float8 LANGUAGE sql IMMUTABLE AS 'SELECT $1';
 CREATE OR REPLACE FUNCTION datepart(u text, d timestamp) RETURNS int LANGUAGE sql IMMUTABLE AS $$SELECT CASE u WHEN 'dow' THEN date_part('dow', d)::int + 1 ELSE date_part(u, d)::int END$$;
 ";
     }

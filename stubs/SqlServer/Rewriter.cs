@@ -234,6 +234,7 @@ namespace SqlServerStandIn
                 else if (k.S.Equals("@@TRANCOUNT", StringComparison.OrdinalIgnoreCase)) t[i] = new Tok(K.Var, "@__trancount");
                 return;
             }
+            if (k.Kind == K.Str && k.S.StartsWith("'") && i > 0 && t[i - 1].Is("AS")) { t[i] = new Tok(K.Word, Unquote(k.S), true); return; } // AS 'alias'
             if (k.Kind == K.Str && k.S.StartsWith("'") && i > 0 && t[i - 1].Is("LIKE") && k.S.Contains("["))
             {
                 t[i - 1] = new Tok(K.Word, "SIMILAR TO");
@@ -329,7 +330,13 @@ namespace SqlServerStandIn
             switch (f)
             {
                 case "ISNULL": t[i] = new Tok(K.Word, "COALESCE"); break;
-                case "SUM": t[i] = new Tok(K.Word, "tsql_sum"); break; // SUM(int) is int, SUM(bigint) bigint, as in SQL Server
+                case "SUM": t[i] = new Tok(K.Word, "tsql_sum"); break;
+                case "AVG": // AVG(int) is int, AVG(decimal(p,s)) has scale max(s,6), as in SQL Server
+                    {
+                        if (close + 1 < t.Count && t[close + 1].Is("OVER")) break;
+                        var a = t.GetRange(open + 1, close - open - 1); var r = W("tsql_avg_r", "(", "pg_catalog.avg", "("); r.AddRange(a); r.AddRange(W(")", ",", "min", "(")); r.AddRange(a); r.AddRange(W(")", ")"));
+                        t.RemoveRange(i, close - i + 1); t.InsertRange(i, r); break;
+                    } // SUM(int) is int, SUM(bigint) bigint, as in SQL Server
                 case "COUNT": if (close + 1 < t.Count && t[close + 1].Is("OVER")) break; t.InsertRange(close + 1, W("AS", "int", ")")); t.InsertRange(i, W("CAST", "(")); i += 2; break;
                 case "GETDATE": case "SYSDATETIME": case "CURRENT_TIMESTAMP": t.RemoveRange(i, close - i + 1); t.Insert(i, new Tok(K.Word, "LOCALTIMESTAMP")); break;
                 case "GETUTCDATE": t.RemoveRange(i, close - i + 1); t.InsertRange(i, Tokenize("(now() AT TIME ZONE 'utc')")); break;

@@ -24,7 +24,7 @@ namespace SqlServerStandIn
     {
         Stream s; int packetSize = 4096; string cat; public string Db; public NpgsqlConnection Pg;
         bool inTran, nocount; long tranId; object identity = DBNull.Value; long rowcount; string ident_insert;
-        TdsWriter w; bool rpc, stop, stmtFailed; public bool Failed;
+        TdsWriter w; bool rpc, stop, stmtFailed; public bool Failed; Dictionary<string, string> spelling;
         static long tranSeq;
         static readonly ConcurrentDictionary<string, ConcurrentDictionary<long, string>> Catalog = new ConcurrentDictionary<string, ConcurrentDictionary<long, string>>();
         static readonly ConcurrentDictionary<string, string> Identity = new ConcurrentDictionary<string, string>();
@@ -275,6 +275,9 @@ namespace SqlServerStandIn
         {
             st = Rewriter.Clean(st);
             var k = st[0];
+            // result columns are named as the statement spells them (PostgreSQL folds them to lower case)
+            spelling = new Dictionary<string, string>();
+            for (int j = 0; j < st.Count; j++) if ((st[j].Kind == K.Word || (st[j].Kind == K.Str && j > 0 && st[j - 1].Is("AS"))) && !spelling.ContainsKey(Rewriter.Unquote(st[j].S).ToLowerInvariant())) spelling[Rewriter.Unquote(st[j].S).ToLowerInvariant()] = Rewriter.Unquote(st[j].S);
             if (k.Is("DECLARE"))
             {
                 for (int i = 1; i < st.Count;)
@@ -552,7 +555,7 @@ namespace SqlServerStandIn
                             {
                                 var rs = new Result { Names = new string[r.FieldCount], PgTypes = new string[r.FieldCount], SsTypes = new string[r.FieldCount] };
                                 var origins = Origins(r);
-                                for (int i = 0; i < r.FieldCount; i++) { rs.Names[i] = r.GetName(i) == "?column?" || r.GetName(i) == "__nn" ? "" : r.GetName(i); rs.PgTypes[i] = System.Text.RegularExpressions.Regex.Replace(r.GetDataTypeName(i), @"\(.*?\)", ""); }
+                                for (int i = 0; i < r.FieldCount; i++) { rs.Names[i] = r.GetName(i) == "?column?" || r.GetName(i) == "__nn" ? "" : spelling != null && spelling.TryGetValue(r.GetName(i), out string sp) ? sp : r.GetName(i); rs.PgTypes[i] = System.Text.RegularExpressions.Regex.Replace(r.GetDataTypeName(i), @"\(.*?\)", ""); }
                                 while (r.Read()) { var row = new object[r.FieldCount]; for (int i = 0; i < row.Length; i++) row[i] = r.IsDBNull(i) ? DBNull.Value : ReadVal(r, i, rs.PgTypes[i]); rs.Rows.Add(row); }
                                 rs.Tag = origins; res.Add(rs);
                             }

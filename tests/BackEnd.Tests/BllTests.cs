@@ -89,7 +89,7 @@ namespace BackEnd.Tests
         {
             using (var cn = Abrir())
             {
-                TestDb.Executar(cn, "DELETE FROM login WHERE nome_login = 'DASH'; INSERT INTO login (pessoa_id, nome_login, senha, administrador, supervisor, inativo) VALUES (1, 'DASH', '" + Criptografia.CriptografaTexto("s3nh@") + "', 'N', 'S', 'S')");
+                TestDb.Executar(cn, "DELETE FROM login WHERE nome_login = 'DASH'; INSERT INTO login (pessoa_id, nome_login, senha, administrador, supervisor, inativo) VALUES (1, 'DASH', 'M4VOp403vP0=', 'N', 'S', 'S')");
                 Informativo.modulo_dashboard = null;
                 AppDashUsuario u = new AppDashBll().ListaLogin().Single(x => x.usuario == "DASH");
                 Assert.Equal("s3nh@", u.senha);

@@ -30,6 +30,8 @@ namespace BackEnd.Tests
                         mae varchar(60), cpfcnpj varchar(20), ie varchar(20), limcliente varchar(10));
                     INSERT INTO clientes VALUES ('701', 'ANA MIGRADA', 'ANA LTDA', 'RUA A', '10', 'CENTRO', '3550308', 'SP', '01001-000', '1133334444', '', '', '529.982.247-25', '', '150'),
                                                 ('702', 'BRUNO MIGRADO', 'BRUNO ME', 'RUA B', '', 'VILA', '3550308', 'SP', '01002-000', '', '', '', '', '', '');
+                    CREATE TABLE fornecedores AS SELECT * FROM clientes WHERE codcliente = '701';
+                    INSERT INTO fornecedores VALUES ('703', 'CARLA FORNECEDORA', 'CARLA SA', 'RUA C', '5', 'CENTRO', '3550308', 'SP', '01003-000', '', '', '', '', '', '');
                     CREATE TABLE mercadorias (codigo varchar(14), codinterno int, descricao varchar(60), un_medida varchar(6), referencia varchar(20),
                         aliquota varchar(6), exportar_balanca varchar(1), ncm varchar(8), preco_vend numeric(12,2), preco_cust numeric(12,2), codgrupo int);
                     INSERT INTO mercadorias VALUES ('', 801, 'QUEIJO MIGRADO KG', 'KG', '', '18', 'B', '04069000', 49.90, 30.00, 502)", pg).ExecuteNonQuery();
@@ -45,7 +47,7 @@ namespace BackEnd.Tests
                 NomeProgramaCliente = "PROGRAMA PG", BancoOrigem = "PostGres", NomeBancoOrigem = "origem_mig_teste",
                 ConsultaSQLGrupos = "select codgrupo, descricao from grupos",
                 ConsultaSQLClientes = "select * from clientes order by codcliente", EnviarParaBalanca = "B",
-                ConsultaSQLProdutos = "select * from mercadorias"
+                ConsultaSQLProdutos = "select * from mercadorias", ConsultaSQLFornecedores = "select * from fornecedores order by codcliente"
             }.Salvar();
 
             using (var cn = TestDb.Abrir("erp_migracao_teste"))
@@ -53,11 +55,10 @@ namespace BackEnd.Tests
                 // A fresh destination: no rows of an earlier run, and the cost settings products read.
                 TestDb.Executar(cn, @"DELETE FROM produto_custo WHERE produto_id = 801; DELETE FROM produto_medicamento WHERE produto_id = 801;
                     DELETE FROM produto_tabela_nutricional WHERE produto_id = 801; DELETE FROM produto WHERE produto_id = 801; DELETE FROM grupo WHERE grupo_id IN (501, 502);
-                    DELETE FROM pessoa_documento WHERE pessoa_id IN (701, 702); DELETE FROM pessoa_endereco WHERE pessoa_id IN (701, 702);
-                    DELETE FROM pessoa_contato WHERE pessoa_id IN (701, 702); DELETE FROM pessoa_informacao WHERE pessoa_id IN (701, 702);
-                    DELETE FROM pessoa_venda WHERE pessoa_id IN (701, 702); DELETE FROM pessoa WHERE pessoa_id IN (701, 702);
-                    DELETE FROM config WHERE parametro IN ('ir_debito', 'contribuicao_social', 'despesa_operacional');
-                    INSERT INTO config (parametro, valorparametro, empresa_id) VALUES ('ir_debito', '1', 1), ('contribuicao_social', '9%', 1), ('despesa_operacional', '0', 1)");
+                    DELETE FROM pessoa_documento WHERE pessoa_id IN (701, 702, 703); DELETE FROM pessoa_endereco WHERE pessoa_id IN (701, 702, 703);
+                    DELETE FROM pessoa_contato WHERE pessoa_id IN (701, 702, 703); DELETE FROM pessoa_informacao WHERE pessoa_id IN (701, 702, 703);
+                    DELETE FROM pessoa_venda WHERE pessoa_id IN (701, 702, 703); DELETE FROM pessoa WHERE pessoa_id IN (701, 702, 703);
+                    UPDATE config SET valorparametro = '9%' WHERE parametro = 'contribuicao_social'");
                 var form = new FrmTelaPrincipal();
                 var tipo = typeof(FrmTelaPrincipal);
                 tipo.GetField("_cbProgramas", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, "PROGRAMA PG");
@@ -68,11 +69,15 @@ namespace BackEnd.Tests
                 tipo.GetMethod("migrarGrupos", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
                 tipo.GetMethod("migrarClientes", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { "C" });
                 tipo.GetMethod("migrarProdutos", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+                tipo.GetMethod("migrarClientes", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { "F" });
                 fechar.Stop();
 
                 using (var cmd = new System.Data.SqlClient.SqlCommand("SELECT nome_grupo FROM grupo WHERE grupo_id = 502", cn))
                     Assert.Equal("LIMPEZA MIG", cmd.ExecuteScalar());
                 using (var cmd = new System.Data.SqlClient.SqlCommand("SELECT COUNT(*) FROM pessoa WHERE nome_pessoa IN ('ANA MIGRADA', 'BRUNO MIGRADO')", cn))
+                    Assert.Equal(2, (int)cmd.ExecuteScalar());
+                // A supplier already migrated as a customer becomes a supplier too; a new one is inserted as a supplier.
+                using (var cmd = new System.Data.SqlClient.SqlCommand("SELECT COUNT(*) FROM pessoa WHERE pessoa_id IN (701, 703) AND tipo_fornecedor = 'S'", cn))
                     Assert.Equal(2, (int)cmd.ExecuteScalar());
                 // No EAN: the id padded to 14 digits; the flag equal to EnviarParaBalanca: a scale item; "9%" read as 9.
                 using (var cmd = new System.Data.SqlClient.SqlCommand("SELECT P.ean_principal, P.produto_balanca, P.grupo_id, PC.cs_debito FROM produto P INNER JOIN produto_custo PC ON (PC.produto_id = P.produto_id) WHERE P.produto_id = 801", cn))

@@ -100,7 +100,6 @@ namespace POJOS
         public string cpfcnpj { get; set; }
         public int vendedor_id { get; set; }
         public string nome_pessoa { get; set; }
-        public string ie { get; set; }
         public int rota_id { get; set; }
         public string cfop { get; set; }
         public string cst { get; set; }

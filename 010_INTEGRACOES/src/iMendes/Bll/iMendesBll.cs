@@ -290,10 +290,6 @@ namespace INTEGRACOES.iMendes.Bll
             }
         }
 
-        /// <summary>
-        /// Uses the same DAO call as the status update, so the code is written through the status
-        /// path.
-        /// </summary>
         public void AtualizaCodigoImendes(string ean, string CodImendes)
         {
             try
