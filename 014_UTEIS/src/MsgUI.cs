@@ -5,7 +5,7 @@ namespace UTEIS
 {
     /// <summary>
     /// Mensagem ao usuário que também serve aos serviços: em modo serviço
-    /// (ConfigRetaguarda.ModoServico) a mensagem vai para o log e a resposta é a do primeiro botão.
+    /// (ConfigRetaguarda.ModoServico) a mensagem vai para o log e a resposta é OK.
     /// </summary>
     public static class MsgUI
     {
@@ -14,9 +14,7 @@ namespace UTEIS
             if (POJOS.ConfigRetaguarda.ModoServico)
             {
                 UteisForms.ArquivoLog(Application.StartupPath + "\\log_dia\\LogMensagens-" + DateTime.Now.ToString("ddMMyyyy") + ".txt", Titulo + ": " + Texto);
-                return Botoes == MessageBoxButtons.YesNo || Botoes == MessageBoxButtons.YesNoCancel ? DialogResult.Yes
-                     : Botoes == MessageBoxButtons.AbortRetryIgnore ? DialogResult.Abort
-                     : Botoes == MessageBoxButtons.RetryCancel ? DialogResult.Retry : DialogResult.OK;
+                return DialogResult.OK;
             }
             return MessageBox.Show(Texto, Titulo, Botoes, Icone);
         }

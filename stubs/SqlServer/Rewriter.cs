@@ -290,6 +290,7 @@ namespace SqlServerStandIn
             }
             if (k.Is("ORDER") && i + 1 < t.Count && t[i + 1].Is("BY"))
             {
+                UnionOrder(t, i);
                 // SQL Server sorts NULLs first ascending, last descending
                 int d = 0, j = i + 2;
                 for (; j < t.Count; j++)
@@ -410,6 +411,27 @@ namespace SqlServerStandIn
                 case "DB_NAME":
                     if (close == open + 1) { t[i] = new Tok(K.Word, "current_database"); } break;
             }
+        }
+
+        /// <summary>ORDER BY of a UNION naming expressions of the first SELECT: those become column numbers.</summary>
+        static void UnionOrder(List<Tok> t, int i)
+        {
+            int s0 = i, d = 0, e = i + 2;
+            for (; s0 > 0; s0--) { if (t[s0 - 1].IsSym(")")) d++; else if (t[s0 - 1].IsSym("(")) { if (d == 0) break; d--; } }
+            bool union = false; d = 0;
+            for (int j = s0; j < i; j++) { if (t[j].IsSym("(")) d++; else if (t[j].IsSym(")")) d--; else if (d == 0 && t[j].Is("UNION")) union = true; }
+            if (!union || !t[s0].Is("SELECT")) return;
+            for (d = 0; e < t.Count; e++) { if (t[e].IsSym("(")) d++; else if (t[e].IsSym(")")) { if (d == 0) break; d--; } else if (d == 0 && (t[e].Is("LIMIT") || t[e].Is("OFFSET") || t[e].IsSym(";"))) break; }
+            int fr = s0 + 1; for (d = 0; fr < i; fr++) { if (t[fr].IsSym("(")) d++; else if (t[fr].IsSym(")")) d--; else if (d == 0 && t[fr].Is("FROM")) break; }
+            var cols = Split(t, s0 + 1, fr).Select(c => c.SkipWhile(x => x.Is("DISTINCT")).ToList()).Select(c => Join(c.Count > 2 && c[c.Count - 2].Is("AS") ? c.Take(c.Count - 2).ToList() : c).ToLowerInvariant()).ToList();
+            var r = new List<Tok>();
+            foreach (var it in Split(t, i + 2, e))
+            {
+                if (r.Count > 0) r.Add(new Tok(K.Sym, ","));
+                int n = it.Count > 1 && (it.Last().Is("ASC") || it.Last().Is("DESC")) ? it.Count - 1 : it.Count, pos = cols.IndexOf(Join(Rewrite(it.Take(n).ToList())).ToLowerInvariant());
+                if (pos < 0) r.AddRange(it); else { r.Add(new Tok(K.Num, (pos + 1).ToString())); r.AddRange(it.Skip(n)); }
+            }
+            t.RemoveRange(i + 2, e - i - 2); t.InsertRange(i + 2, r);
         }
 
         static bool Unnamed(List<Tok> t, int s, int e)

@@ -171,8 +171,9 @@ namespace BackEnd.Tests
                 Crud(ean, new ProdutoEan { produto_id = a.produto_id, ean = "7891", descricao = "CX" }, new ProdutoEan { produto_id = a.produto_id, ean = "7892", descricao = "UN" },
                     "produto_ean_id", e => e.descricao = "FARDO", e => e.descricao, k => ean.LocalizarRegistroID(k.ToString(), null));
                 Assert.Equal("FARDO", ean.LocalizarRegistro("7891", null).descricao);
-                ean.InserirRegistro(new ProdutoEan { produto_id = a.produto_id, ean = "#4455", descricao = "AVULSO" }, null);
-                Assert.Equal(a.produto_id, ProdutoEanDao.LocalizaEan("4455")); // padded form misses, '#' form found
+                string avulso = (DateTime.Now.Ticks % 100000000).ToString();
+                ean.InserirRegistro(new ProdutoEan { produto_id = a.produto_id, ean = "#" + avulso, descricao = "AVULSO" }, null);
+                Assert.Equal(a.produto_id, ProdutoEanDao.LocalizaEan(avulso)); // padded form misses, '#' form found
                 Crud(new CorDAO(cn), Novo<Cor>(c => c.nome_cor = "AZUL"), Novo<Cor>(c => c.nome_cor = "VERDE"), "cor_id", c => c.nome_cor = "ANIL", c => c.nome_cor);
                 Crud(new UnidadeMedidaDAO(cn), Novo<UnidadeMedida>(u => u.sigla_saida = "CX12"), Novo<UnidadeMedida>(u => u.sigla_saida = "PC"), "unidade_medida_id", u => u.nome_unidade_medida = "CAIXA", u => u.nome_unidade_medida);
             }
