@@ -67,7 +67,7 @@ namespace SqlServerStandIn
                         {
                             if (!Oids.TryGetValue(db, out uint seen) || seen != (uint)oid)
                             {
-                                NpgsqlConnection.ClearPool(new NpgsqlConnection(ConnString(db))); Oids[db] = (uint)oid;
+                                NpgsqlConnection.ClearPool(new NpgsqlConnection(ConnString(db))); Oids[db] = (uint)oid; Session.Forget(db);
                                 using (var c = Open(db))
                                 {
                                     // a database made empty outside the stand-in gets the schema too

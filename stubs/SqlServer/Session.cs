@@ -250,7 +250,7 @@ namespace SqlServerStandIn
             var st = t.GetRange(i, e - i); i = e;
             if (!skip && !stop)
                 try { Simple(st, vars); }
-                catch (Exception x) when (StatementError(x)) { ErrorOut(x); stmtFailed = true; w.Done(rpc ? (byte)0xFF : (byte)0xFD, 2, 0, 0); }
+                catch (Exception x) when (StatementError(x)) { ErrorOut(x); stmtFailed = true; rowcount = 0; w.Done(rpc ? (byte)0xFF : (byte)0xFD, 3, 0, 0); }
         }
 
         // errors after which SQL Server goes on with the next statement of the batch (constraints, truncation, arithmetic, RAISERROR)
@@ -362,7 +362,8 @@ namespace SqlServerStandIn
             Dml(st, vars);
         }
 
-        void DdlDone() { Catalog.TryRemove(Db, out _); foreach (var key in Identity.Keys.Where(x => x.StartsWith(Db + "/")).ToList()) Identity.TryRemove(key, out _); }
+        void DdlDone() => Forget(Db);
+        public static void Forget(string db) { Catalog.TryRemove(db, out _); foreach (var key in Identity.Keys.Where(x => x.StartsWith(db + "/")).ToList()) Identity.TryRemove(key, out _); }
 
         void Dml(List<Tok> st, Dictionary<string, Var> vars)
         {
@@ -583,7 +584,8 @@ namespace SqlServerStandIn
         string EmptyAs(string sql, string name)
         {
             if (derived == null)
-                using (var c = new NpgsqlCommand(sql, Pg)) { NpgsqlCommandBuilder.DeriveParameters(c); derived = c.Parameters.ToDictionary(x => "@" + x.ParameterName, x => x.NpgsqlDbType, StringComparer.OrdinalIgnoreCase); }
+                try { using (var c = new NpgsqlCommand(sql, Pg)) { NpgsqlCommandBuilder.DeriveParameters(c); derived = c.Parameters.ToDictionary(x => "@" + x.ParameterName, x => x.NpgsqlDbType, StringComparer.OrdinalIgnoreCase); } }
+                catch { derived = new Dictionary<string, NpgsqlDbType>(); }
             if (!derived.TryGetValue(name, out var t)) return "";
             return t == NpgsqlDbType.Timestamp || t == NpgsqlDbType.Date || t == NpgsqlDbType.TimestampTz ? "1900-01-01" : t == NpgsqlDbType.Time ? "00:00:00" : t == NpgsqlDbType.Integer || t == NpgsqlDbType.Bigint || t == NpgsqlDbType.Smallint || t == NpgsqlDbType.Numeric || t == NpgsqlDbType.Double || t == NpgsqlDbType.Real ? "0" : "";
         }

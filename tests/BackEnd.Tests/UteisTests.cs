@@ -204,14 +204,15 @@ namespace BackEnd.Tests
                 Assert.Equal(caixasServidor + 1, Escalar(cn, "SELECT COUNT(*) FROM caixa_abertura_fechamento"));
                 using (var local = Local())
                     Assert.Equal(0m, Escalar(local, "SELECT COUNT(*) FROM caixa_abertura_fechamento WHERE caixa_abertura_fechamento_id = 9001 AND sincronizado = 'N'"));
-                // incremental: a queued change is applied and the terminal's pointer moves to its seq
+                // incremental: a queued change is applied and the terminal's pointer moves to its seq (the job then purges rows every terminal has)
                 Servidor();
                 TestDb.Executar(cn, "DELETE FROM terminal WHERE nome_estacao = '" + Environment.MachineName + "'; INSERT INTO terminal (nome_estacao, empresa_id) VALUES ('" + Environment.MachineName + "', 1); " +
                     "UPDATE config SET valorparametro = '300' WHERE parametro = 'aviso_sangria'; INSERT INTO sincronizacao_pendente (nome_tabela, chave, operacao, data) VALUES ('config', 'aviso_sangria', 'U', GETDATE())");
+                decimal seq = Escalar(cn, "SELECT MAX(seq) FROM sincronizacao_pendente");
                 Assert.True(UteisLocalDB.AplicarSincronizacaoIncremental());
                 using (var local = Local())
                     Assert.Equal(300m, Escalar(local, "SELECT valorparametro FROM config WHERE parametro = 'aviso_sangria'"));
-                Assert.Equal(Escalar(cn, "SELECT MAX(seq) FROM sincronizacao_pendente"), Escalar(cn, "SELECT ultimo_seq_sincronizado FROM carga_status_terminal C JOIN terminal T ON T.terminal_id = C.terminal_id WHERE T.nome_estacao = '" + Environment.MachineName + "'"));
+                Assert.Equal(seq, Escalar(cn, "SELECT ultimo_seq_sincronizado FROM carga_status_terminal C JOIN terminal T ON T.terminal_id = C.terminal_id WHERE T.nome_estacao = '" + Environment.MachineName + "'"));
 
             }
         }
