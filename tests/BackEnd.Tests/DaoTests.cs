@@ -488,6 +488,11 @@ namespace BackEnd.Tests
                 Crud(new SNGPC_InventarioDAO(cn), Novo<SNGPC_Inventario>(x => { x.produto_id = prod; x.empresa_id = 1; x.quantidade = 30; }), Novo<SNGPC_Inventario>(x => { x.produto_id = prod; x.empresa_id = 1; }),
                     "sngpc_inventario_id", x => x.quantidade = 28, x => x.quantidade);
                 Crud(new FarmaciaPopularDAO(cn), Novo<FarmaciaPopular>(x => { x.empresa_id = 1; x.cpf = "52998224725"; x.total = 20m; }), Novo<FarmaciaPopular>(x => x.empresa_id = 1), "farmacia_popular_id", x => x.crm = "12345", x => x.crm);
+                var itens = new FarmaciaPopularItensDAO(cn);
+                var item = itens.InserirRegistro(new FarmaciaPopularItens { farmacia_popular_id = 1, produto_id = prod, preco_venda = 9m, quantidade_solicitada = 2m }, null);
+                item.quantidade_solicitada = 3m; item.usuario_alteracao_id = 1;
+                itens.AtualizarRegistro(item, null);
+                Assert.Equal(3m, itens.LocalizarRegistro(item.farmacia_popular_itens_id).quantidade_solicitada);
             }
         }
 

@@ -15,6 +15,7 @@ namespace POJOS
         public decimal quantidade_prescrita { get; set; }
         public decimal quantidade_solicitada { get; set; }
         public decimal total_autorizado { get; set; }
+        public int usuario_alteracao_id { get; set; }
         #endregion
     }
 }
