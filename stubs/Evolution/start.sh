@@ -1,13 +1,4 @@
 #!/bin/bash
 # Stand-in for the Evolution API: starts server.py on 127.0.0.1:18080 in the background
 # and waits until it answers.
-HERE="$(cd "$(dirname "$0")" && pwd)"; RUN=/tmp/evolution-stub; PORT=18080
-mkdir -p "$RUN"
-if [ -f "$RUN/server.pid" ] && kill -0 "$(cat "$RUN/server.pid")" 2> /dev/null; then exit 0; fi
-nohup python3 "$HERE/server.py" > "$RUN/server.log" 2>&1 < /dev/null &
-echo $! > "$RUN/server.pid"
-for i in $(seq 1 40); do
-  if (exec 3<> /dev/tcp/127.0.0.1/$PORT) 2> /dev/null; then echo "Evolution stand-in up on 127.0.0.1:$PORT"; exit 0; fi
-  sleep 0.25
-done
-echo "Evolution stand-in did not start; see $RUN/server.log" >&2; exit 1
+exec bash "$(dirname "$0")/../http-stub.sh" start "$(cd "$(dirname "$0")" && pwd)" /tmp/evolution-stub 18080 "Evolution"

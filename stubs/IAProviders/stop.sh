@@ -1,5 +1,3 @@
 #!/bin/bash
 # Stand-in for the AI providers (Anthropic, OpenAI-compatible, Gemini): stops the server started by start.sh.
-RUN=/tmp/iaproviders-stub
-if [ -f "$RUN/server.pid" ]; then kill "$(cat "$RUN/server.pid")" 2> /dev/null; rm -f "$RUN/server.pid"; fi
-exit 0
+exec bash "$(dirname "$0")/../http-stub.sh" stop /tmp/iaproviders-stub
