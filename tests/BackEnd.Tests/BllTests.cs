@@ -11,7 +11,7 @@ using Xunit;
 
 namespace BackEnd.Tests
 {
-    /// <summary>004_BLL jobs against the SQL Server stand-in, databases erp_bll_jobs and erp_bll_contas (chart of accounts); each test seeds its own rows.</summary>
+    /// <summary>004_BLL jobs against the SQL Server stand-in, databases erp_bll_jobs, erp_bll_contas (chart of accounts) and erp_bll_dash (dashboard sales); each test seeds its own rows.</summary>
     public class BllTests
     {
         static SqlConnection Abrir(string banco = "erp_bll_jobs")
@@ -108,6 +108,32 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void Dashboard_Vendas_Dia_Ano_Pagamento_E_Produtos()
+        {
+            using (var cn = Abrir("erp_bll_dash"))
+            {
+                // Today 00:00 (within every "this month" range): one sale of 2 x 10 + 1 x 30 - 5 discount, paid 60 with 15 change; a rejected one (101) that no figure counts.
+                TestDb.Executar(cn, "DELETE FROM nf_saida_pagamentos; DELETE FROM nf_saida_itens; DELETE FROM nf_saida; DELETE FROM produto_custo; DELETE FROM produto; " +
+                    "IF NOT EXISTS (SELECT 1 FROM natureza_operacao WHERE natureza_operacao_id = 13) BEGIN SET IDENTITY_INSERT natureza_operacao ON; INSERT INTO natureza_operacao (natureza_operacao_id, tipo) VALUES (13, 'S'); SET IDENTITY_INSERT natureza_operacao OFF; END");
+                int a = NovoProduto(cn, "DASH A", 10), b = NovoProduto(cn, "DASH BB", 30);
+                int fp = Num(cn, "INSERT INTO forma_pagamento (nome_forma_pagamento) VALUES ('PIX DASH'); SELECT CAST(SCOPE_IDENTITY() AS int)");
+                foreach (int sefaz in new[] { 100, 101 })
+                {
+                    int nf = Num(cn, "INSERT INTO nf_saida (pessoa_id, empresa_id, natureza_operacao_id, status_nf_saida, status_sefaz, data_saida, valor_nf) VALUES (1, 1, 13, 'F', " + sefaz + ", CAST(GETDATE() AS DATE), 45); SELECT CAST(SCOPE_IDENTITY() AS int)");
+                    TestDb.Executar(cn, "INSERT INTO nf_saida_itens (nf_saida_id, produto_id, unidademedida_id, quantidade, preco_venda, valor_desconto, valor_custo) VALUES (" + nf + ", " + a + ", 1, 2, 10, 0, 4), (" + nf + ", " + b + ", 1, 1, 30, 5, 12); " +
+                        "INSERT INTO nf_saida_pagamentos (nf_saida_id, forma_pagamento_id, valor, troco) VALUES (" + nf + ", " + fp + ", 60, 15)");
+                }
+                var dash = new AppDashBll();
+                Assert.Equal(45m, dash.ListaVendaDia("1").Sum(x => x.valor));
+                Assert.Equal(45m, dash.ListaVendaAno("1").Single().valor_venda);
+                Assert.Equal(20m, dash.ListaVendaMensal("1").Sum(x => x.custo_liquido));
+                Assert.Equal(45m, dash.ListaVendaFormaPagamento("1").Single(x => x.forma_pagamento == "PIX DASH").valor);
+                Assert.Equal(25m, dash.ListaProdutosTOP10Valor().First().valor);
+                Assert.Equal(2m, dash.ListaProdutosTOP10Quantidade().Single(x => x.descricao == "DASH A").quantidade);
+            }
+        }
+
+        [Fact]
         public void MercaFacil_Operadores_Do_PDV()
         {
             using (var cn = Abrir())
@@ -123,14 +149,30 @@ namespace BackEnd.Tests
         }
 
         [Fact]
-        public void Sped_1600_Localiza_Registro()
+        public void Sped_1600_Salva_Altera_E_Localiza_Registro()
         {
             using (var cn = Abrir())
+            using (var form = new System.Windows.Forms.Form { Name = "FrmRegistro1600" })
             {
-                int id = Num(cn, "INSERT INTO registro_1600 (empresa_id, fornecedor_id, valor_debito, valor_credito, data_movimento) VALUES (1, 1, 150.25, 0, '2026-11-30'); SELECT CAST(SCOPE_IDENTITY() AS int)");
-                RegistroSpedVendaCartao r = new RegistroSpedVendaCartaoBLL().LocalizarRegistro(id.ToString());
-                Assert.Equal(150.25m, r.valor_debito);
-                Assert.Null(new RegistroSpedVendaCartaoBLL().LocalizarRegistro("x"));
+                var campo = new System.Windows.Forms.TextBox { Tag = "obrigatorio" };
+                form.Controls.Add(campo);
+                // Closes the BLL's message boxes, as a user pressing OK would.
+                var fechar = new System.Windows.Forms.Timer { Interval = 200 };
+                fechar.Tick += (s, e) => { foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms) if (f != form) { f.Close(); break; } };
+                fechar.Start();
+                var bll = new RegistroSpedVendaCartaoBLL();
+                var r = new RegistroSpedVendaCartao { empresa_id = 1, fornecedor_id = 1, valor_debito = 150.25m, data_movimento = new DateTime(2026, 11, 30) };
+                Assert.False(bll.SalvarRegistro(r, "incluir", form, form.Name)); // a required field left empty: nothing saved
+                Assert.Equal(0, r.registro_1600_id);
+                campo.Text = "30/11/2026";
+                Assert.True(bll.SalvarRegistro(r, "incluir", form, form.Name));
+                r.valor_credito = 20.5m;
+                Assert.True(bll.SalvarRegistro(r, "alterar", form, form.Name));
+                fechar.Stop();
+                Assert.Equal(129.75m, Dec(cn, "SELECT valor_debito - valor_credito FROM registro_1600 WHERE data_movimento = '2026-11-30' AND registro_1600_id = " + r.registro_1600_id));
+                Assert.Equal(2, Num(cn, "SELECT COUNT(*) FROM auditoria WHERE nome_form = 'FrmRegistro1600' AND descricao LIKE '% " + r.registro_1600_id + " com %'"));
+                Assert.Equal(20.5m, bll.LocalizarRegistro(r.registro_1600_id.ToString()).valor_credito);
+                Assert.Null(bll.LocalizarRegistro("x"));
             }
         }
 
