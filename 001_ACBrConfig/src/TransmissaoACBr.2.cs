@@ -4,6 +4,7 @@ using DAO;
 using DB;
 using POJOS;
 using System;
+using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
 using UTEIS;
@@ -84,7 +85,13 @@ namespace ACBrConfig
             DadoNFeRetorno retorno = ConsultaNFe(chave, xmlEnvio, ModeloNota);
             RetornoEventArgs ret = new RetornoEventArgs { Sucesso = retorno.cStat == "100" || retorno.cStat == "150" };
             if (ret.Sucesso)
-                GravarRetorno(IdNfSaida, ModeloNota, chave, "", retorno.protocolo, retorno.xml, 100);
+            {
+                // A consulta não traz recibo: fica o que o envio gravou na nota.
+                string recibo;
+                using (SqlConnection conn = new ConexaoSql().Open())
+                    recibo = new NfSaidaDAO(conn).LocalizarRegistroByIdNfSaida(IdNfSaida, new List<string> { "recibo_sefaz" })?.recibo_sefaz ?? "";
+                GravarRetorno(IdNfSaida, ModeloNota, chave, recibo, retorno.protocolo, retorno.xml, 100);
+            }
             return ret;
         }
 

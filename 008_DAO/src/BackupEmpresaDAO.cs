@@ -227,7 +227,7 @@ SELECT *
                     {
                         yield return new BackupEmpresa
                         {
-                            EmpresaId = reader.GetInt32(0),
+                            backup_empresa_id = reader.GetInt32(0),
                             Cnpj = reader.GetString(1),
                             NomeBanco = reader.GetString(2),
                             Servidor = reader.GetString(3),

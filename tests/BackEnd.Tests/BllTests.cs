@@ -300,21 +300,28 @@ namespace BackEnd.Tests
                 UteisEmpresa.numero_inicial_cte = 500;
                 string serie = (Environment.TickCount % 900 + 100).ToString();
                 var bll = new NfSaidaManifestoDocumentoBll();
+                var percurso = new NfSaidaManifestoDocumentoPercurso { UFPer = "MG" };
+                var carga = new NfSaidaManifestoDocumentoCarregamento { cMunCarrega = "3550308", xMunCarrega = "SAO PAULO" };
+                var descarga = new NfSaidaManifestoDocumentoDescarregamento { cMunDescarga = "" };
                 Func<NfSaidaManifestoDocumento> novo = () =>
                 {
                     var m = new NfSaidaManifestoDocumento { serie = serie, modelo = "58", empresa_id = 1, UFIni = "SP", UFFim = "RJ", dhEmi = DateTime.Now, qCarga = 10, vCarga = 1000, encerrado = "N", tpEmit = 2, cUnid = "01" };
-                    Assert.True(bll.SalvaNota(m, new NfSaidaManifestoDocumentoCte { chCTe = "35261211222333000181570010000000011000000010" }, new NfSaidaManifestoDocumentoPercurso { UFPer = "MG" }, "incluir", "incluir", "incluir", "FrmMDFe", "",
-                        new NfSaidaManifestoDocumentoCarregamento { cMunCarrega = "3550308", xMunCarrega = "SAO PAULO" }, "incluir", new NfSaidaManifestoDocumentoDescarregamento { cMunDescarga = "" }, "incluir",
+                    Assert.True(bll.SalvaNota(m, new NfSaidaManifestoDocumentoCte { chCTe = "35261211222333000181570010000000011000000010" }, percurso, "incluir", "incluir", "incluir", "FrmMDFe", "",
+                        carga, "incluir", descarga, "incluir",
                         new NfSaidaManifestoDocumentoMotorista(), "incluir", new NfSaidaManifestoDocumentoVeiculo(), "incluir", new NfSaidaManifestoDocumentoContratante(), "incluir",
                         new NfSaidaManifestoDocumentoPagamento(), "incluir", new NfSaidaManifestoDocumentoPagamentoFaturas(), "incluir", new NfSaidaManifestoDocumentoPagamentoBancos { codBanco = "" }, "incluir"));
                     return m;
                 };
-                NfSaidaManifestoDocumento m1 = novo(), m2 = novo();
+                NfSaidaManifestoDocumento m1 = novo();
+                // each child row is found by its own id, which the save writes back into the model
+                var lidoPercurso = bll.LocalizarRegistroPercurso(percurso.nf_saida_manifesto_documento_percurso_id.ToString());
+                var lidaCarga = bll.LocalizarRegistroCarregamento(carga.nf_saida_manifesto_documento_carregamento_id.ToString());
+                NfSaidaManifestoDocumento m2 = novo();
                 Assert.Equal(500, bll.LocalizarRegistro(m1.nf_saida_manifesto_documento_id.ToString()).nMDF);
                 Assert.Equal(501, m2.nMDF);
-                Assert.Equal("MG", bll.LocalizarRegistroPercurso(m1.nf_saida_manifesto_documento_id.ToString()).UFPer);
-                Assert.Equal("3550308", bll.LocalizarRegistroCarregamento(m1.nf_saida_manifesto_documento_id.ToString()).cMunCarrega);
-                Assert.Null(bll.LocalizarRegistroDescarregamento(m1.nf_saida_manifesto_documento_id.ToString()));
+                Assert.Equal(("MG", m1.nf_saida_manifesto_documento_id), (lidoPercurso.UFPer, lidoPercurso.nf_saida_manifesto_documento_id));
+                Assert.Equal(("3550308", m1.nf_saida_manifesto_documento_id), (lidaCarga.cMunCarrega, lidaCarga.nf_saida_manifesto_documento_id));
+                Assert.Equal(0, descarga.nf_saida_manifesto_documento_descarregamento_id); // no municipality: no unloading row
             }
         }
 

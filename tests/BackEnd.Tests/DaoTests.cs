@@ -542,7 +542,7 @@ namespace BackEnd.Tests
             {
                 var be = new BackupEmpresaDAO(cn);
                 be.InserirRegistro(Novo<BackupEmpresa>(x => { x.NomeBanco = "erp_a"; x.Ativo = true; x.IntervaloMinutos = 60; })); be.InserirRegistro(Novo<BackupEmpresa>(x => x.NomeBanco = "erp_b"));
-                int[] ids = be.TodosRegistros(" WHERE nome_banco LIKE 'erp_%' ORDER BY nome_banco").Select(x => x.EmpresaId).ToArray(); // its list reads the first column (the row id) into EmpresaId
+                int[] ids = be.TodosRegistros(" WHERE nome_banco LIKE 'erp_%' ORDER BY nome_banco").Select(x => x.backup_empresa_id).ToArray();
                 BackupEmpresa a = be.LocalizarRegistro(ids[0]);
                 Assert.Equal("erp_a", a.NomeBanco); Assert.True(a.Ativo);
                 a.DiasRetencao = 15; be.AtualizarRegistro(a);

@@ -93,6 +93,15 @@ namespace BackEnd.Tests
                     Assert.Contains("<nProt>" + prot + "</nProt>", (string)Escalar(cn, "SELECT xml_retorno FROM nf_saida_xml WHERE nf_saida_id = " + id));
                 }
                 Assert.Equal("100", POJOS.ConfigRetaguarda.UltimocStat);
+
+                // pending again after a send: the status query recovers it and the first send's receipt stays
+                string recibo = (string)Escalar(cn, "SELECT recibo_sefaz FROM nf_saida WHERE nf_saida_id = " + notas[0]);
+                Assert.NotEmpty(recibo);
+                TestDb.Executar(cn, "UPDATE nf_saida SET status_sefaz = 1, protocolo_sefaz = '' WHERE nf_saida_id = " + notas[0]);
+                Concentrador(emp);
+                Assert.Equal(100, Convert.ToInt32(Escalar(cn, "SELECT status_sefaz FROM nf_saida WHERE nf_saida_id = " + notas[0])));
+                Assert.Equal(15, ((string)Escalar(cn, "SELECT protocolo_sefaz FROM nf_saida WHERE nf_saida_id = " + notas[0])).Length);
+                Assert.Equal(recibo, Escalar(cn, "SELECT recibo_sefaz FROM nf_saida WHERE nf_saida_id = " + notas[0]));
             }
         }
 
