@@ -177,13 +177,10 @@ namespace DAO
                     {
                         while (reader.Read())
                         {
-                            // The EAN is passed through double, which strips leading zeros, so
-                            // "07891234567895" becomes "7891234567895". Digits past about 15
-                            // significant places would no longer be exact.
                             vRetorno.Add(new AppDashProdutoTributacao
                             {
                                 produto_id = !reader.IsDBNull(0) ? reader.GetInt32(0) : 0,
-                                ean = !reader.IsDBNull(1) ? Convert.ToDouble(reader.GetString(1)).ToString() : "",
+                                ean = !reader.IsDBNull(1) ? reader.GetString(1) : "",
                                 nome_produto = !reader.IsDBNull(2) ? reader.GetString(2) : "",
                                 ncm = !reader.IsDBNull(3) ? reader.GetString(3) : "",
                                 cest = !reader.IsDBNull(4) ? reader.GetString(4) : "",

@@ -26,6 +26,9 @@ namespace UTEIS
 
         /// <summary>Texto do andamento de um processamento longo, lido pela tela que o exibe.</summary>
         public static string _MensagemProcessamento = "";
+
+        /// <summary>Valor de cada membro antes da primeira vez que ConfiguracoesSistema o atribuiu.</summary>
+        private static readonly Dictionary<MemberInfo, object> _valoresAntesDaConfig = new Dictionary<MemberInfo, object>();
         #endregion
 
         public UteisForms(SqlConnection connection)
@@ -108,6 +111,10 @@ namespace UTEIS
         /// </summary>
         public static void ConfiguracoesSistema()
         {
+            // A empresa carregada não herda o que só a anterior tinha na config: volta cada membro já
+            // carregado ao valor de antes da primeira carga.
+            foreach (var v in _valoresAntesDaConfig)
+                if (v.Key is FieldInfo fv) fv.SetValue(null, v.Value); else ((PropertyInfo)v.Key).SetValue(null, v.Value);
             var membros = new Dictionary<string, List<MemberInfo>>();
             foreach (Type t in new[] { typeof(ConfiguracaoSistema), typeof(ConfigFrenteCaixa), typeof(ConfigRetaguarda) })
                 foreach (MemberInfo m in t.GetMembers(BindingFlags.Public | BindingFlags.Static))
@@ -129,6 +136,8 @@ namespace UTEIS
                             Type tipo = m is FieldInfo f ? f.FieldType : ((PropertyInfo)m).PropertyType;
                             object valor = ConverteValorConfig(c.ValorParametro, tipo);
                             if (valor == null) continue;
+                            if (!_valoresAntesDaConfig.ContainsKey(m))
+                                _valoresAntesDaConfig[m] = m is FieldInfo fa ? fa.GetValue(null) : ((PropertyInfo)m).GetValue(null);
                             if (m is FieldInfo fi) fi.SetValue(null, valor); else ((PropertyInfo)m).SetValue(null, valor);
                         }
                     }

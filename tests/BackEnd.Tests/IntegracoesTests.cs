@@ -33,7 +33,7 @@ namespace BackEnd.Tests
                 // id, ean, empresa, months since the last finished sale (0 = none), iMendes status
                 var produtos = new[] {
                     Tuple.Create(101, "7891000100103", 1, 1, "N"), Tuple.Create(102, "7891000100202", 1, 13, "N"), Tuple.Create(103, "7891000100301", 1, 0, "N"),
-                    Tuple.Create(104, "7891000100400", 2, 1, "N"),
+                    Tuple.Create(104, "7891000100400", 2, 1, "N"), Tuple.Create(105, "07891000100509", 1, 1, "N"), Tuple.Create(106, "7891000100608", 4, 1, "N"),
                     Tuple.Create(201, "07891000200100", 3, 0, "N"), Tuple.Create(202, "07891000200209", 3, 0, "P"), Tuple.Create(203, "07891000200308", 3, 0, "S"), Tuple.Create(204, "07891000200407", 3, 0, (string)null) };
                 foreach (var p in produtos)
                 {
@@ -56,19 +56,22 @@ namespace BackEnd.Tests
             File.Exists(Recebidos) ? File.ReadAllLines(Recebidos).Select(l => (string)JObject.Parse(l)["ean"]).ToList() : new List<string>();
 
         /// <summary>
-        /// The service as config.xml would set it up (one company on the test database, hora_envio 00:00),
+        /// The service as config.xml would set it up (companies on the test database, hora_envio 00:00),
         /// through reflection: the test project does not reference System.ServiceProcess (ServiceBase).
         /// </summary>
-        static object Servico(int empresaId, Action<string> log = null)
+        static object Servico(Action<string> log, params int[] empresas)
         {
             object s = Activator.CreateInstance(typeof(CTributariaEnvioWindowsService));
             if (log != null) typeof(CTributariaEnvioWindowsService).GetEvent("OnLog").AddEventHandler(s, log);
             var lista = (IList)typeof(CTributariaEnvioWindowsService).GetField("_empresas", BF).GetValue(s);
             Type tipo = lista.GetType().GetGenericArguments()[0];
-            object e = Activator.CreateInstance(tipo);
-            tipo.GetProperty("EmpresaId").SetValue(e, empresaId);
-            tipo.GetProperty("ConnectionString").SetValue(e, TestDb.Texto(Banco));
-            lista.Add(e);
+            foreach (int empresaId in empresas)
+            {
+                object e = Activator.CreateInstance(tipo);
+                tipo.GetProperty("EmpresaId").SetValue(e, empresaId);
+                tipo.GetProperty("ConnectionString").SetValue(e, TestDb.Texto(Banco));
+                lista.Add(e);
+            }
             typeof(CTributariaEnvioWindowsService).GetField("_horaEnvio", BF).SetValue(s, TimeSpan.Zero);
             return s;
         }
@@ -88,18 +91,21 @@ namespace BackEnd.Tests
             Semear();
             int antes = EansRecebidos().Count;
             var log = new List<string>();
-            var servico = Servico(1, log.Add);
+            // Company 4 has no CTributária rows in config: it must not take company 1's settings.
+            var servico = Servico(log.Add, 1, 4);
 
             Ciclo(servico);
 
-            Assert.Equal(new[] { "7891000100103" }, EansRecebidos().Skip(antes).ToArray());
+            Assert.Equal(new[] { "07891000100509", "7891000100103" }, EansRecebidos().Skip(antes).OrderBy(e => e).ToArray());
             Assert.Equal("S", Valor("SELECT ctributaria_status FROM produto WHERE produto_id = 101"));
+            Assert.Equal("S", Valor("SELECT ctributaria_status FROM produto WHERE produto_id = 105"));
             Assert.Equal("", Valor("SELECT ctributaria_status FROM produto WHERE produto_id = 102"));
             Assert.StartsWith(DateTime.Now.ToString("yyyy-MM-dd"), (string)Valor("SELECT valorparametro FROM config WHERE parametro = 'ctributaria_ultimo_envio' AND empresa_id = 1"));
+            Assert.Null(Valor("SELECT valorparametro FROM config WHERE parametro = 'ctributaria_ultimo_envio' AND empresa_id = 4"));
             Assert.Contains(log, l => l.Contains("Envio OK"));
 
             Ciclo(servico);
-            Assert.Equal(antes + 1, EansRecebidos().Count);
+            Assert.Equal(antes + 2, EansRecebidos().Count);
         }
 
         [Fact]
@@ -108,7 +114,7 @@ namespace BackEnd.Tests
             Semear();
             int antes = EansRecebidos().Count;
 
-            Ciclo(Servico(2));
+            Ciclo(Servico(null, 2));
 
             Assert.Equal(antes, EansRecebidos().Count);
             Assert.Null(Valor("SELECT valorparametro FROM config WHERE parametro = 'ctributaria_ultimo_envio' AND empresa_id = 2"));
