@@ -9,6 +9,8 @@ using System.Text;
 using AGENTEWHATSAPP.Models;
 using AGENTEWHATSAPP.Providers;
 using AGENTEWHATSAPP.Services;
+using DAO;
+using DB;
 using Xunit;
 
 namespace BackEnd.Tests
@@ -113,33 +115,56 @@ namespace BackEnd.Tests
             }
         }
 
+        /// <summary>As the service asks: the processor opens the company's database and leaves ConnectionStringOverride null.</summary>
         [Fact]
-        public void Danfe_DevolveOPdfDaNotaAutorizada_OuNaoEncontrada()
+        public void Danfe_PeloProcessador_DevolveOPdfDaNotaAutorizada_OuNaoEncontrada()
         {
             string raiz = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(raiz, "BackEnd.sln"))) raiz = Path.GetDirectoryName(raiz.TrimEnd('/'));
             string helper = Directory.GetFiles(Path.Combine(raiz, "stubs", "DanfeHelper", "bin"), "DanfeHelper.exe", SearchOption.AllDirectories).First();
-            var servico = new CatalogoConsultasService(new WhatsAppConfig { DanfeHelperPath = helper });
+            var cfg = new WhatsAppConfig { IAProvider = "claude", IAModelo = "modelo-teste", IAApiKey = "chave-teste", IABaseUrl = "http://127.0.0.1:18081", DanfeHelperPath = helper };
+            var empresa = new EmpresaWhatsAppConfig { EmpresaId = 1, ConnectionString = TestDb.Texto("erp_rel_danfe") };
             using (var cn = TestDb.Abrir("erp_rel_danfe"))
             {
+                WhatsAppMensagemLogDAO.CriarTabelaSeNaoExistir(cn);
+                IALogUsoDAO.CriarTabelaSeNaoExistir(cn);
+                TestDb.Executar(cn, "DELETE FROM whatsapp_mensagem_log");
                 TestDb.Executar(cn, "DELETE FROM nf_saida");
                 NotaVenda(cn, 123, 100, "Parafuso Sextavado", 2, 38.85m);
                 NotaVenda(cn, 124, 101, "Nota Cancelada", 1, 1m);
-                Func<string, RespostaAgente> danfe = n => servico.Executar(new ComandoConsulta { consulta = "danfe", parametros = new ParametrosConsulta { nota_numero = n, nota_serie = "1", nota_modelo = "55" } }, 1, cn);
-
-                RespostaAgente ok = danfe("123");
-                Assert.True(ok.TemPdf);
-                Assert.Equal("danfe-123-1.pdf", ok.NomeArquivo);
-                string t = TextoPdf(ok.Pdf);
-                Assert.Contains("(Parafuso Sextavado)", t);
-                Assert.Contains("(77,70)", t);
-
-                Assert.StartsWith("Não encontrei uma nota autorizada com número 124", danfe("124").Texto);
-                Assert.StartsWith("Não encontrei uma nota autorizada com número 999", danfe("999").Texto);
-                Assert.StartsWith("Para gerar a DANFE", danfe("").Texto);
-                Assert.Equal("A geração de DANFE não está disponível neste cliente.",
-                    new CatalogoConsultasService().Executar(new ComandoConsulta { consulta = "danfe", parametros = new ParametrosConsulta { nota_numero = "123", nota_serie = "1" } }, 1, cn).Texto);
             }
+            ConexaoSql.ConnectionStringOverride = null;
+            var processador = new ProcessadorMensagemService(cfg, IAProviderFactory.Criar(cfg), null, null);
+            Func<string, RespostaAgente> danfe = pergunta => processador.Responder("5511900001111", pergunta, empresa);
+
+            RespostaAgente ok = danfe("danfe da nota 123 série 1 modelo 55");
+            Assert.True(ok.TemPdf, ok.Texto);
+            Assert.Equal("danfe-123-1.pdf", ok.NomeArquivo);
+            string t = TextoPdf(ok.Pdf);
+            Assert.Contains("(Parafuso Sextavado)", t);
+            Assert.Contains("(77,70)", t);
+            Assert.Null(ConexaoSql.ConnectionStringOverride);
+
+            Assert.StartsWith("Não encontrei uma nota autorizada com número 124", danfe("danfe da nota 124 série 1 modelo 55").Texto);
+            Assert.StartsWith("Para gerar a DANFE", danfe("danfe").Texto);
+            Assert.Equal("A geração de DANFE não está disponível neste cliente.",
+                new CatalogoConsultasService().Executar(new ComandoConsulta { consulta = "danfe", parametros = new ParametrosConsulta { nota_numero = "123", nota_serie = "1" } }, 1, null).Texto);
+        }
+
+        /// <summary>Art by the image model of the OpenAI-compatible and Gemini providers, sent as a PNG attachment (not the data card).</summary>
+        [Theory]
+        [InlineData("openai")]
+        [InlineData("gemini")]
+        public void Conversar_ArtePorIA_AnexaOPngDoProvider(string provider)
+        {
+            var cfg = new WhatsAppConfig { IAProvider = provider, IAModelo = "modelo-teste", IAApiKey = "chave-teste", IABaseUrl = "http://127.0.0.1:18081" };
+            RespostaAgente r = new ConversaToolService(cfg, IAProviderFactory.Criar(cfg), 1024, null)
+                .Conversar("crie uma arte de promoção da Tinta Azul", null, null, 1, null, null);
+
+            Assert.Contains("arte por IA", r.Texto);
+            AnexoResposta png = Assert.Single(r.Anexos);
+            Assert.Equal("image/png", png.Mime);
+            Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, png.Bytes.Take(4).ToArray());
         }
 
         [Fact]

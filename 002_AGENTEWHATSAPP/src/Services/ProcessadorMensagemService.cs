@@ -22,7 +22,7 @@ namespace AGENTEWHATSAPP.Services
         private readonly EvolutionApiClient _evolution;
         private readonly Action<string> _log;
 
-        /// <summary>ConexaoSql.ConnectionStringOverride é estático: a troca de banco e a abertura andam juntas.</summary>
+        /// <summary>ConexaoSql.ConnectionStringOverride é estático: a troca de banco e a abertura (ou a consulta do catálogo) andam juntas.</summary>
         private static readonly object _lockConexao = new object();
         #endregion
 
@@ -130,7 +130,23 @@ namespace AGENTEWHATSAPP.Services
             RespostaAgente resposta;
             if (comando.consulta == "menu") resposta = RespostaAgente.DeTexto(CatalogoConsultasService.MensagemMenu());
             else if (comando.consulta == "nao_entendi") resposta = RespostaAgente.DeTexto(CatalogoConsultasService.MensagemNaoEntendi());
-            else resposta = new CatalogoConsultasService(_config).Executar(comando, empresa.EmpresaId, conn);
+            else
+            {
+                // O catálogo lê ConnectionStringOverride (a DANFE o passa ao helper): vale o banco da empresa enquanto consulta.
+                lock (_lockConexao)
+                {
+                    try
+                    {
+                        ConexaoSql.ConnectionStringOverride = !string.IsNullOrEmpty(empresa.ConnectionString) ? empresa.ConnectionString
+                            : System.Configuration.ConfigurationManager.ConnectionStrings["a"].ConnectionString;
+                        resposta = new CatalogoConsultasService(_config).Executar(comando, empresa.EmpresaId, conn);
+                    }
+                    finally
+                    {
+                        ConexaoSql.ConnectionStringOverride = null;
+                    }
+                }
+            }
             registro.sucesso = true;
             return resposta;
         }
