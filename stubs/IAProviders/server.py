@@ -1,9 +1,13 @@
 # Stand-in for the AI providers the agent speaks to: Anthropic (POST /v1/messages), OpenAI-compatible
-# (POST /v1/chat/completions) and Gemini (POST /v1beta/models/{m}:generateContent), on 127.0.0.1:18081.
+# (POST /v1/chat/completions, POST /v1/images/generations) and Gemini (POST /v1beta/models/{m}:generateContent,
+# with responseModalities IMAGE for images), on 127.0.0.1:18081.
 # It answers from the question and the catalogue it is offered: it picks the catalogue query whose
-# name the question contains and the dates written in it (as a JSON text, or as a call of the tool
-# offered); once a tool result is in the conversation it answers with that result.
-import json, re, sys, time
+# name the question contains, the dates written in it and the parameters its catalogue line names
+# (termo, dimensao, ordenar_por, dias, detalhe, nota_*) from the question's words (as a JSON text, or
+# as a call of the tool offered; a question asking for an image/art calls the tool taking prompt_arte);
+# once a tool result is in the conversation it answers with that result. Images are PNGs drawing the
+# prompt's text with a 3x5 bitmap font, on a colour computed from the prompt.
+import base64, binascii, json, re, struct, sys, time, unicodedata, zlib
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 
 def datas(texto):
@@ -24,7 +28,63 @@ def comando(pergunta, catalogo):
     n = re.search(r"\btop\s*(\d+)", q)
     if n: p["top_n"] = int(n.group(1))
     if re.search(r"\bpdf\b", q): p["formato"] = "pdf"
+    linha = re.search(r"^- %s: (.*)$" % re.escape(nome), catalogo, re.M)
+    if linha: p.update(parametros(pergunta, nome, linha.group(1)))
     return {"consulta": nome, "parametros": p}
+
+FILLER = set("a o as os de da do das dos e em no na nos nas um uma para pra por com qual quais quanto quantos quanta quantas "
+             "tem temos me meu minha mostre mostra ver sobre favor".split())
+
+def sem_acento(t): return "".join(c for c in unicodedata.normalize("NFD", t) if not unicodedata.combining(c)).lower()
+
+def parametros(pergunta, nome, desc):
+    """The parameters the query's catalogue line names, taken from the question's words."""
+    q, desc, p = sem_acento(pergunta), sem_acento(desc), {}
+    for campo in ("dimensao", "ordenar_por", "detalhe"):
+        m = re.search(campo + r": ((?:[a-z_]+(?:, |\|)?)+)", desc)
+        vals = re.findall(r"[a-z_]+", m.group(1)) if m else []
+        v = next((v for v in vals if re.search(r"\b%ss?\b" % v, q)), None)
+        if v: p[campo] = v
+    if re.search(r"\bdias\b", desc):
+        m = re.search(r"(\d+)\s*dias\b", q)
+        if m: p["dias"] = int(m.group(1))
+    for i, campo in enumerate(re.findall(r"\b(nota_[a-z]+)", desc)):  # "nota 123" is the first one's (nota_numero)
+        for chave in campo.split("_")[::-1] if i == 0 else campo.split("_")[1:]:
+            m = re.search(r"\b%s\s*(?:n[o\u00ba.]*\s*)?(\d+)" % chave, q)
+            if m: p[campo] = m.group(1); break
+    if re.search(r"\btermo\b", desc):
+        m = re.search(r"(%s|%s)" % (nome, nome.replace("_", " ")), pergunta, re.I)
+        depois = [w for w in re.findall(r"[\w-]+", pergunta[m.end():] if m else "") if sem_acento(w) not in FILLER and not w.isdigit()]
+        if depois: p["termo"] = " ".join(depois)
+    return p
+
+FONTE = dict(zip("ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789.,-!?:/%", [
+    0x2BED, 0x6BAE, 0x3923, 0x6B6E, 0x79A7, 0x79A4, 0x396B, 0x5BED, 0x7497, 0x126A, 0x5BAD, 0x4927, 0x5FED, 0x6B6D, 0x2B6A,
+    0x6BA4, 0x2B73, 0x6BAD, 0x388E, 0x7492, 0x5B6F, 0x5B6A, 0x5BFD, 0x5AAD, 0x5A92, 0x72A7, 0x7B6F, 0x2C97, 0x62A7, 0x628E,
+    0x5BC9, 0x798E, 0x39EF, 0x7292, 0x7BEF, 0x7BCE, 0x0002, 0x0014, 0x01C0, 0x2482, 0x6282, 0x0410, 0x12A4, 0x52A5]))
+
+def png(texto, escala=6):
+    """A PNG drawing the text (3x5 font, lines of up to 24 characters) on a colour computed from it."""
+    palavras, linhas = sem_acento(texto).upper().split(), [""]
+    for w in palavras:
+        if len(linhas[-1]) + len(w) + 1 > 24 and linhas[-1]: linhas.append("")
+        linhas[-1] = (linhas[-1] + " " + w).strip()[:24]
+    linhas = linhas[:12]
+    larg, alt = (2 + 4 * 24) * escala, (2 + 6 * len(linhas)) * escala
+    fundo = bytes(200 + b % 56 for b in zlib.crc32(texto.encode()).to_bytes(4, "big")[:3])
+    px = [bytearray(fundo * larg) for _ in range(alt)]
+    for l, linha in enumerate(linhas):
+        for c, ch in enumerate(linha):
+            g = FONTE.get(ch, 0)
+            for b in range(15):
+                if g >> (14 - b) & 1:
+                    x0, y0 = (1 + 4 * c + b % 3) * escala, (1 + 6 * l + b // 3) * escala
+                    for y in range(y0, y0 + escala): px[y][3 * x0:3 * (x0 + escala)] = b"\x20\x20\x40" * escala
+    bloco = lambda t, d: struct.pack(">I", len(d)) + t + d + struct.pack(">I", binascii.crc32(t + d))
+    return (b"\x89PNG\r\n\x1a\n" + bloco(b"IHDR", struct.pack(">IIBBBBB", larg, alt, 8, 2, 0, 0, 0))
+            + bloco(b"IDAT", zlib.compress(b"".join(b"\0" + bytes(r) for r in px))) + bloco(b"IEND", b""))
+
+def b64png(texto): return base64.b64encode(png(texto)).decode()
 
 def decidir(system, tools, msgs):
     """msgs: [(papel, tipo, texto)] with tipo 'texto' or 'resultado'. Returns ('texto', s) or ('tool', nome, args)."""
@@ -34,6 +94,11 @@ def decidir(system, tools, msgs):
     if resultados: return ("texto", "\n".join(resultados))
     catalogo = system + "\n" + "\n".join(t[1] for t in tools)
     cmd = comando(pergunta, catalogo)
+    arte = next((t[0] for t in tools if '"prompt_arte"' in t[2]), None)
+    m = re.search(r"\b(?:imagem|arte|banner|cartaz|poster)\b\s*(.*)", pergunta, re.I)
+    if arte and m:
+        titulo = " ".join(w for w in re.findall(r"[\w-]+", m.group(1)) if sem_acento(w) not in FILLER)[:40] or "Imagem"
+        return ("tool", arte, {"modo": "arte", "titulo": titulo, "prompt_arte": pergunta})
     if tools:
         if cmd["consulta"] in ("menu", "nao_entendi"): return ("texto", "Não encontrei uma consulta do catálogo para: " + pergunta)
         nome = next((t[0] for t in tools if '"consulta"' in t[2]), tools[0][0])
@@ -84,7 +149,12 @@ def gemini(corpo, cab):
         papel = "assistant" if c.get("role") == "model" else "user"
         for p in c.get("parts", []):
             if "text" in p: msgs.append((papel, "texto", p["text"]))
-            elif "functionResponse" in p: msgs.append((papel, "resultado", json.dumps(p["functionResponse"].get("response", {}).get("result", ""), ensure_ascii=False).strip('"')))
+            elif "functionResponse" in p: msgs.append((papel, "resultado", str(p["functionResponse"].get("response", {}).get("result", ""))))
+    if "IMAGE" in (corpo.get("generationConfig") or {}).get("responseModalities", []):
+        pergunta = next((m[2] for m in reversed(msgs) if m[1] == "texto"), "")
+        parts = [{"text": "Imagem: " + pergunta}, {"inlineData": {"mimeType": "image/png", "data": b64png(pergunta)}}]
+        return 200, {"candidates": [{"content": {"role": "model", "parts": parts}, "finishReason": "STOP"}],
+                     "usageMetadata": {"promptTokenCount": tokens(pergunta), "candidatesTokenCount": 1290}}
     tools = [(d["name"], d.get("description", ""), json.dumps(d.get("parameters"))) for t in corpo.get("tools", []) for d in t.get("function_declarations", [])]
     r = decidir(system, tools, msgs)
     part = {"text": r[1]} if r[0] == "texto" else {"functionCall": {"name": r[1], "args": r[2]}}
@@ -97,6 +167,7 @@ class H(BaseHTTPRequestHandler):
         cab = {k.lower(): v for k, v in self.headers.items()}
         if self.path == "/v1/messages": st, r = anthropic(corpo, cab)
         elif self.path == "/v1/chat/completions": st, r = openai(corpo, cab)
+        elif self.path == "/v1/images/generations": st, r = 200, {"created": int(time.time()), "data": [{"b64_json": b64png(corpo.get("prompt") or "")}]}
         elif re.match(r"^/v1beta/models/[^/:]+:generateContent$", self.path): st, r = gemini(corpo, cab)
         else: st, r = 404, {"error": {"message": "not found: " + self.path}}
         b = json.dumps(r, ensure_ascii=False).encode()

@@ -139,6 +139,34 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void Pergunta_Que_Nomeia_O_Produto_Responde_Com_O_Saldo_E_O_Preco_Dele()
+        {
+            Semear("5511944445555");
+            ConexaoSql.ConnectionStringOverride = Banco;
+            using (SqlConnection cn = new ConexaoSql().Open())
+            {
+                TestDb.Executar(cn, "DELETE FROM produto WHERE nome_produto LIKE 'Tinta %'");
+                TestDb.Executar(cn, "INSERT INTO unidade_medida (sigla_saida) VALUES ('GL')");
+                TestDb.Executar(cn, "INSERT INTO local_estoque (empresa_id) VALUES (1)");
+                Action<string, string, string> produto = (nome, saldo, preco) =>
+                {
+                    TestDb.Executar(cn, "INSERT INTO produto (nome_produto, unidade_medida_id) SELECT '" + nome + "', MAX(unidade_medida_id) FROM unidade_medida");
+                    TestDb.Executar(cn, "INSERT INTO produto_custo (produto_id, empresa_id, preco_venda) SELECT MAX(produto_id), 1, " + preco + " FROM produto");
+                    TestDb.Executar(cn, "INSERT INTO produto_estoque (produto_id, local_estoqueid, quantidade) SELECT MAX(produto_id), (SELECT MAX(local_estoque_id) FROM local_estoque), " + saldo + " FROM produto");
+                };
+                produto("Tinta Azul 18L", "12", "89.9");
+                produto("Tinta Branca 18L", "7", "75.5");
+            }
+            ConexaoSql.ConnectionStringOverride = null;
+            var cfg = Config("5511944445555");
+            string r = Processador(cfg).Responder("5511944445555", "qual o estoque_produto da tinta azul?", cfg.Empresas[0]).Texto;
+            Assert.Contains("Tinta Azul 18L", r);
+            Assert.Contains("Saldo: *12", r);
+            Assert.Contains("89,90", r);
+            Assert.DoesNotContain("Tinta Branca", r);
+        }
+
+        [Fact]
         public void Modo_Nuvem_Registra_Busca_Job_E_Devolve_Resultado()
         {
             Semear("5511955556666");
@@ -200,8 +228,8 @@ namespace BackEnd.Tests
             Assert.Contains("2026-11-01", chamada.tool_calls[0].ArgumentosJson);
 
             msgs.Add(IAMensagem.Assistente(IABloco.DeToolUse(chamada.tool_calls[0].Id, "consultar_erp", chamada.tool_calls[0].ArgumentosJson)));
-            msgs.Add(IAMensagem.Usuario(IABloco.DeToolResult(chamada.tool_calls[0].Id, "consultar_erp", "3 notas, R$ 10,00")));
-            Assert.Contains("3 notas, R$ 10,00", ia.EnviarMensagemAsync("s", msgs, 512, 0m, tools).Result.conteudo);
+            msgs.Add(IAMensagem.Usuario(IABloco.DeToolResult(chamada.tool_calls[0].Id, "consultar_erp", "3 notas\nR$ 10,00")));
+            Assert.Contains("3 notas\nR$ 10,00", ia.EnviarMensagemAsync("s", msgs, 512, 0m, tools).Result.conteudo);
         }
     }
 }
