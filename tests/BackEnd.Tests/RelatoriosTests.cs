@@ -122,6 +122,7 @@ namespace BackEnd.Tests
             string raiz = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(raiz, "BackEnd.sln"))) raiz = Path.GetDirectoryName(raiz.TrimEnd('/'));
             string helper = Directory.GetFiles(Path.Combine(raiz, "stubs", "DanfeHelper", "bin"), "DanfeHelper.exe", SearchOption.AllDirectories).First();
+            helper = new Uri(Environment.CurrentDirectory + "/").MakeRelativeUri(new Uri(helper)).ToString(); // relative, as the sample config.xml gives it
             var cfg = new WhatsAppConfig { IAProvider = "claude", IAModelo = "modelo-teste", IAApiKey = "chave-teste", IABaseUrl = "http://127.0.0.1:18081", DanfeHelperPath = helper };
             var empresa = new EmpresaWhatsAppConfig { EmpresaId = 1, ConnectionString = TestDb.Texto("erp_rel_danfe") };
             using (var cn = TestDb.Abrir("erp_rel_danfe"))
