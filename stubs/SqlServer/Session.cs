@@ -28,17 +28,20 @@ namespace SqlServerStandIn
         static long tranSeq;
         static readonly ConcurrentDictionary<string, ConcurrentDictionary<long, string>> Catalog = new ConcurrentDictionary<string, ConcurrentDictionary<long, string>>();
         static readonly ConcurrentDictionary<string, string> Identity = new ConcurrentDictionary<string, string>();
+        // sessions of connected clients; a session's gate is held while it handles a request (a dirty read borrows it)
+        static readonly ConcurrentDictionary<Session, byte> Live = new ConcurrentDictionary<Session, byte>();
+        readonly object gate = new object(); bool dirty;
 
         public Session(Stream s) { this.s = s; }
 
         // ---------------- TDS request loop ----------------
         public void Run()
         {
-            var rd = new TdsReader(s);
+            var rd = new TdsReader(s); Live[this] = 0;
             try
             {
                 byte[] m;
-                while ((m = rd.ReadMessage()) != null)
+                while ((m = rd.ReadMessage()) != null) lock (gate)
                 {
                     w = new TdsWriter();
                     if ((rd.Status & 0x18) != 0 && Pg != null) Reset();
@@ -66,7 +69,7 @@ namespace SqlServerStandIn
             catch (IOException) { }
             catch (SocketException) { }
             catch (Exception e) { Program.Log("session: " + e); }
-            finally { try { if (inTran) Sql("ROLLBACK"); } catch { } try { Pg?.Dispose(); } catch { } s.Dispose(); }
+            finally { Live.TryRemove(this, out _); lock (gate) { try { if (inTran) Sql("ROLLBACK"); } catch { } try { Pg?.Dispose(); } catch { } } s.Dispose(); }
         }
 
         void PreLogin()
@@ -258,6 +261,7 @@ namespace SqlServerStandIn
 
         bool Cond(List<Tok> c, Dictionary<string, Var> vars)
         {
+            dirty = Dirty(c);
             var q = new List<Tok>(Rewriter.Tokenize("SELECT CASE WHEN")); q.AddRange(c); q.AddRange(Rewriter.Tokenize("THEN 1 ELSE 0 END"));
             var r = Query(Rewriter.Join(Rewriter.Rewrite(q)), vars);
             return Convert.ToInt32(r.Rows[0][0]) == 1;
@@ -271,8 +275,12 @@ namespace SqlServerStandIn
             return r.Rows.Count > 0 ? r.Rows[0][0] : DBNull.Value;
         }
 
+        // a read with NOLOCK / READUNCOMMITTED (no writes, no temp tables)
+        static bool Dirty(List<Tok> t) => t.Any(x => x.Is("NOLOCK") || x.Is("READUNCOMMITTED")) && !t.Any(x => x.Is("INSERT") || x.Is("UPDATE") || x.Is("DELETE") || x.Is("INTO") || x.Kind == K.Word && x.S.StartsWith("_tmp_"));
+
         void Simple(List<Tok> st, Dictionary<string, Var> vars)
         {
+            dirty = Dirty(st);
             st = Rewriter.Clean(st);
             var k = st[0];
             // result columns are named as the statement spells them (PostgreSQL folds them to lower case)
@@ -523,6 +531,14 @@ namespace SqlServerStandIn
         /// <summary>Runs one statement (under a savepoint inside a transaction) and buffers its results.</summary>
         (List<Result> res, long affected) Exec(string sql, Dictionary<string, Var> vars, bool read, bool textParams = false, string empty = null)
         {
+            // SQL Server's dirty read: outside a transaction it runs (under a savepoint) in the latest open transaction on this database
+            var o = dirty && !inTran ? Live.Keys.Where(x => x != this && x.Db == Db && x.inTran).OrderByDescending(x => x.tranId).FirstOrDefault() : null;
+            if (o != null && System.Threading.Monitor.TryEnter(o.gate, 2000))
+            {
+                var own = Pg;
+                try { if (o.inTran) { Pg = o.Pg; inTran = true; return Exec(sql, vars, read, textParams, empty); } }
+                finally { Pg = own; inTran = false; System.Threading.Monitor.Exit(o.gate); }
+            }
             Program.Log(Db + "> " + sql);
             if (inTran) Sql("SAVEPOINT __s");
             try
