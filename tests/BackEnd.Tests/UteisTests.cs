@@ -1,8 +1,11 @@
 using System;
 using System.Configuration;
+using System.Globalization;
+using System.IO;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using DB;
 using POJOS;
 using UTEIS;
@@ -182,18 +185,36 @@ namespace BackEnd.Tests
                 using (var local = Local())
                     Assert.Equal(150m, Escalar(local, "SELECT valorparametro FROM config WHERE parametro = 'aviso_sangria'"));
 
-                // upload: a closed local sale older than 90 s goes to the server and is marked synchronized
-                TestDb.Executar(cn, "DELETE FROM nf_saida WHERE numero_nota = 9001");
+                // upload: two closed local sales older than 90 s go to the server with their items, lower its stock and are marked synchronized
+                string produtos = "DELETE FROM nf_saida_itens WHERE produto_id IN (511, 512); DELETE FROM produto WHERE produto_id IN (511, 512); DELETE FROM unidade_medida WHERE unidade_medida_id = 511; " +
+                    "SET IDENTITY_INSERT unidade_medida ON; INSERT INTO unidade_medida (unidade_medida_id, sigla_saida) VALUES (511, 'UN'); SET IDENTITY_INSERT unidade_medida OFF; " +
+                    "SET IDENTITY_INSERT produto ON; INSERT INTO produto (produto_id, nome_produto, produto_uso) VALUES (511, 'FEIJAO 1KG', 'N'), (512, 'OLEO 900ML', 'N'); SET IDENTITY_INSERT produto OFF; ";
+                TestDb.Executar(cn, "DELETE FROM nf_saida WHERE numero_nota IN (9001, 9002, 9003); DELETE FROM movimenta_estoque WHERE produto_id IN (511, 512); DELETE FROM produto_estoque WHERE produto_id IN (511, 512); " + produtos +
+                    "INSERT INTO produto_estoque (produto_id, local_estoqueid, quantidade) VALUES (511, 1, 10), (512, 1, 10)");
                 using (var local = Local())
-                    TestDb.Executar(local, "DELETE FROM nf_saida WHERE numero_nota = 9001; DELETE FROM nf_saida_xml WHERE nf_saida_id = 9001; DELETE FROM natureza_operacao WHERE natureza_operacao_id = 1; DELETE FROM pessoa_endereco WHERE pessoa_id = 1; " +
+                    TestDb.Executar(local, "DELETE FROM nf_saida WHERE numero_nota IN (9001, 9002, 9003); DELETE FROM nf_saida_xml WHERE nf_saida_id IN (9001, 9002, 9003); DELETE FROM natureza_operacao WHERE natureza_operacao_id = 1; DELETE FROM pessoa_endereco WHERE pessoa_id = 1; " + produtos +
                         "SET IDENTITY_INSERT natureza_operacao ON; INSERT INTO natureza_operacao (natureza_operacao_id) VALUES (1); SET IDENTITY_INSERT natureza_operacao OFF; INSERT INTO pessoa_endereco (pessoa_id, codibge) VALUES (1, '3550308'); " +
                         "SET IDENTITY_INSERT nf_saida ON; INSERT INTO nf_saida (nf_saida_id, empresa_id, pessoa_id, natureza_operacao_id, modelo, serie, numero_nota, chavenfe, data_saida, data_cadastro, status_nf_saida, sincronizado) " +
-                        "VALUES (9001, 1, 1, 1, '65', '1', 9001, '', GETDATE(), DATEADD(MINUTE, -5, GETDATE()), 'F', 'N'); SET IDENTITY_INSERT nf_saida OFF; INSERT INTO nf_saida_xml (nf_saida_id, empresa_id) VALUES (9001, 1)");
+                        "VALUES (9001, 1, 1, 1, '65', '1', 9001, '', GETDATE(), DATEADD(MINUTE, -5, GETDATE()), 'F', 'N'), (9002, 1, 1, 1, '65', '1', 9002, '', GETDATE(), DATEADD(MINUTE, -5, GETDATE()), 'F', 'N'), " +
+                        "(9003, 1, 1, 1, '65', '1', 9003, '', GETDATE(), DATEADD(MINUTE, -5, GETDATE()), 'F', 'S'); SET IDENTITY_INSERT nf_saida OFF; INSERT INTO nf_saida_xml (nf_saida_id, empresa_id) VALUES (9001, 1), (9002, 1), (9003, 1); " +
+                        "INSERT INTO nf_saida_itens (nf_saida_id, produto_id, unidademedida_id, quantidade, preco_venda, cfop, local_estoque_id, consolida_estoque, quantidade_anterior) VALUES (9001, 511, 511, 2, 8, '5102', 1, 'N', 0), (9002, 512, 511, 3, 9, '5102', 1, 'N', 0), (9003, 511, 511, 1, 8, '5102', 1, 'N', 0)");
                 Servidor();
                 Assert.True(UteisLocalDB.EnviarVendasServidor());
-                Assert.Equal(1m, Escalar(cn, "SELECT COUNT(*) FROM nf_saida WHERE numero_nota = 9001 AND modelo = '65'"));
+                Assert.Equal(2m, Escalar(cn, "SELECT COUNT(*) FROM nf_saida WHERE numero_nota IN (9001, 9002) AND modelo = '65'"));
+                Assert.Equal(8m, Escalar(cn, "SELECT quantidade FROM produto_estoque WHERE produto_id = 511 AND local_estoqueid = 1"));
+                Assert.Equal(7m, Escalar(cn, "SELECT quantidade FROM produto_estoque WHERE produto_id = 512 AND local_estoqueid = 1"));
+                Assert.Equal(-5m, Escalar(cn, "SELECT SUM(quantidade) FROM movimenta_estoque WHERE produto_id IN (511, 512)"));
+                Assert.Equal(2m, Escalar(cn, "SELECT COUNT(*) FROM nf_saida_itens WHERE produto_id IN (511, 512) AND consolida_estoque = 'S'"));
                 using (var local = Local())
-                    Assert.Equal(0m, Escalar(local, "SELECT COUNT(*) FROM nf_saida WHERE numero_nota = 9001 AND sincronizado = 'N'"));
+                    Assert.Equal(0m, Escalar(local, "SELECT COUNT(*) FROM nf_saida WHERE numero_nota IN (9001, 9002) AND sincronizado = 'N'"));
+                // resend: sale 9003, marked sent but missing on the server, is flagged again by the check and sent again, lowering stock the same way
+                string ontem = DateTime.Today.AddDays(-1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), amanha = DateTime.Today.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture);
+                Servidor();
+                Assert.True(UteisLocalDB.VerificarSincronizacaoServidor(ontem, amanha));
+                Assert.True(UteisLocalDB.ReEnviarVendasServidor(ontem, amanha));
+                Assert.Equal(7m, Escalar(cn, "SELECT quantidade FROM produto_estoque WHERE produto_id = 511 AND local_estoqueid = 1"));
+                Assert.Equal(1m, Escalar(cn, "SELECT COUNT(*) FROM movimenta_estoque M JOIN nf_saida N ON N.nf_saida_id = M.nf_saida_id WHERE N.numero_nota = 9003 AND M.quantidade = -1"));
+                Assert.Equal(3m, Escalar(cn, "SELECT COUNT(*) FROM nf_saida_itens WHERE produto_id IN (511, 512) AND consolida_estoque = 'S'"));
                 // closing upload: a closed local cash session goes to the server and is marked synchronized
                 decimal caixasServidor = Escalar(cn, "SELECT COUNT(*) FROM caixa_abertura_fechamento");
                 using (var local = Local())
@@ -217,18 +238,13 @@ namespace BackEnd.Tests
             }
         }
 
-        /// <summary>Jobs the CUPS queue "Fechamento" (file printer) has received so far.</summary>
-        static int TrabalhosImpressora()
-        {
-            var p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("lpstat", "-W all -o Fechamento") { RedirectStandardOutput = true, UseShellExecute = false });
-            string saida = p.StandardOutput.ReadToEnd(); p.WaitForExit();
-            return saida.Split('\n').Count(l => l.StartsWith("Fechamento-"));
-        }
+        /// <summary>A job file the CUPS queue "Fechamento" has written since the given moment (the stand-in's backend writes each job to this folder, stubs/Cups).</summary>
+        static string TrabalhoImpressora(DateTime desde) => Directory.GetFiles("/var/tmp/cups-fechamento", "job-*.prn").FirstOrDefault(f => File.GetLastWriteTimeUtc(f) >= desde);
 
         [Fact]
         public void Fechamento_De_Turno_Vai_Para_A_Impressora()
         {
-            // needs an X display (xvfb-run) for the grids and a CUPS queue "Fechamento" with a file device
+            // needs an X display (xvfb-run) for the grids and the CUPS queue "Fechamento" of stubs/Cups
             using (var cn = Servidor()) new UteisEmpresa(cn).LocalizarDados(1);
             var formas = new System.Windows.Forms.DataGridView { AllowUserToAddRows = false };
             foreach (var c in new[] { "forma", "vendas", "recebimentos", "total" }) formas.Columns.Add(c, c);
@@ -236,10 +252,19 @@ namespace BackEnd.Tests
             var caixa = new System.Windows.Forms.DataGridView { AllowUserToAddRows = false };
             caixa.Columns.Add("historico", "historico"); caixa.Columns.Add("valor", "valor");
             caixa.Rows.Add("VENDAS A VISTA", 100m); caixa.Rows.Add("DEVOLUCAO DE VENDA", -10m);
-            int antes = TrabalhosImpressora();
+            var antes = DateTime.UtcNow;
             ImprimeFechamentoTurno.ImprimeFechamento("Fechamento", "1", DateTime.Today.ToShortDateString(), "08:00", "1", "ADMIN", "1", "MANHA", DateTime.Today.ToShortDateString(), "14:00",
                 caixa, formas, null, null, 90, 120, 0, 0, 0, 0, null, new System.Data.DataTable(), null, null, null, null);
-            Assert.Equal(antes + 1, TrabalhosImpressora());
+            string job = null;
+            for (int i = 0; i < 100 && job == null; i++) { job = TrabalhoImpressora(antes); if (job == null) System.Threading.Thread.Sleep(200); }
+            Assert.NotNull(job);
+            // the page is PostScript: the drawn text stands in its (..) strings
+            string texto = string.Concat(Regex.Matches(File.ReadAllText(job), @"\(((?:\\.|[^\\)])*)\)").Cast<Match>().Select(m => m.Groups[1].Value));
+            Assert.Contains("TERMINAL..... : 1", texto);
+            Assert.Contains("OPERADOR..... : 1 - ADMIN", texto);
+            Assert.Contains("TOTAL :__________________" + 20m.ToString("###,##0.00") + 120m.ToString("###,##0.00"), texto);
+            Assert.Contains("TOTAL CAIXA   :" + 90m.ToString("###,##0.00"), texto);
+            Assert.Contains("TOTAL LIQUIDO :" + 240m.ToString("###,##0.00"), texto);
         }
     }
 }
