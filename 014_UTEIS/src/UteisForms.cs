@@ -113,8 +113,7 @@ namespace UTEIS
         {
             // A empresa carregada não herda o que só a anterior tinha na config: volta cada membro já
             // carregado ao valor de antes da primeira carga.
-            foreach (var v in _valoresAntesDaConfig)
-                if (v.Key is FieldInfo fv) fv.SetValue(null, v.Value); else ((PropertyInfo)v.Key).SetValue(null, v.Value);
+            foreach (var v in _valoresAntesDaConfig) AtribuiMembro(v.Key, v.Value);
             var membros = new Dictionary<string, List<MemberInfo>>();
             foreach (Type t in new[] { typeof(ConfiguracaoSistema), typeof(ConfigFrenteCaixa), typeof(ConfigRetaguarda) })
                 foreach (MemberInfo m in t.GetMembers(BindingFlags.Public | BindingFlags.Static))
@@ -138,7 +137,7 @@ namespace UTEIS
                             if (valor == null) continue;
                             if (!_valoresAntesDaConfig.ContainsKey(m))
                                 _valoresAntesDaConfig[m] = m is FieldInfo fa ? fa.GetValue(null) : ((PropertyInfo)m).GetValue(null);
-                            if (m is FieldInfo fi) fi.SetValue(null, valor); else ((PropertyInfo)m).SetValue(null, valor);
+                            AtribuiMembro(m, valor);
                         }
                     }
                 }
@@ -148,6 +147,11 @@ namespace UTEIS
                 MsgErroException.GeraMsgException("Metodo : UteisForms.ConfiguracoesSistema\n Erro :" + ex.Message);
                 throw;
             }
+        }
+
+        private static void AtribuiMembro(MemberInfo m, object valor)
+        {
+            if (m is FieldInfo f) f.SetValue(null, valor); else ((PropertyInfo)m).SetValue(null, valor);
         }
 
         private static string NomeConfig(string nome) { return nome.Replace("_", "").Trim().ToLowerInvariant(); }

@@ -48,8 +48,8 @@ def parametros(pergunta, nome, desc):
     if re.search(r"\bdias\b", desc):
         m = re.search(r"(\d+)\s*dias\b", q)
         if m: p["dias"] = int(m.group(1))
-    for i, campo in enumerate(re.findall(r"\b(nota_[a-z]+)", desc)):  # "nota 123" is the first one's (nota_numero)
-        for chave in campo.split("_")[::-1] if i == 0 else campo.split("_")[1:]:
+    for campo in re.findall(r"\b(nota_[a-z]+)", desc):  # "numero 123", "serie 1", "modelo 55"; "nota 123" is the number too
+        for chave in [campo[5:]] + (["nota"] if campo == "nota_numero" else []):
             m = re.search(r"\b%s\s*(?:n[o\u00ba.]*\s*)?(\d+)" % chave, q)
             if m: p[campo] = m.group(1); break
     if re.search(r"\btermo\b", desc):
