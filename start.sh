@@ -20,6 +20,9 @@ if [ ! -f "$bin/$exe" ]; then echo "$exe does not build yet (see README, Build)"
 for s in "${stubs[@]}"; do [ -f "stubs/$s/start.sh" ] && bash "stubs/$s/start.sh"; done
 # The program's sample rows (databases, companies, settings), where it ships them.
 [ -f "$dir/exemplo.sh" ] && bash "$dir/exemplo.sh"
+# The programs are written for the pt-BR culture (dates day-first, decimal comma): they run in it.
+locale -a | grep -qx pt_BR.utf8 || localedef -i pt_BR -c -f UTF-8 pt_BR.UTF-8 || true
+unset LC_ALL; export LANG=pt_BR.UTF-8
 cd "$bin"
 case "$prog" in
   backup)   exec mono-service -d:"$PWD" -l:/tmp/backupmonitoramento.lock --no-daemon "$exe" "$@" ;;

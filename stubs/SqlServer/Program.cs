@@ -49,7 +49,8 @@ namespace SqlServerStandIn
         {
             var c = new NpgsqlConnection(ConnString(db)); c.Open(); return c;
         }
-        static string ConnString(string db) => new NpgsqlConnectionStringBuilder(PgConn) { Database = db }.ToString();
+        // date texts are read day-first, as SQL Server does for a Portuguese-language login
+        static string ConnString(string db) => new NpgsqlConnectionStringBuilder(PgConn) { Database = db, Options = "-c DateStyle=ISO,DMY" }.ToString();
 
         /// <summary>Creates the database for a catalog on first use (compat objects + schema files).</summary>
         public static string EnsureDatabase(string catalog)

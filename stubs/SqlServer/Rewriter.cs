@@ -303,6 +303,7 @@ namespace SqlServerStandIn
                 if (j > i + 2) t.InsertRange(j, Nulls(t[j - 1]));
                 i++; return;
             }
+            if (k.Is("GROUP") && i + 1 < t.Count && t[i + 1].Is("BY")) { i += GroupedInSubquery(t, i) + 1; return; }
             if ((k.Is("OUTER") || k.Is("CROSS")) && i + 1 < t.Count && t[i + 1].Is("APPLY"))
             {
                 bool outer = k.Is("OUTER");
@@ -432,6 +433,29 @@ namespace SqlServerStandIn
                 if (pos < 0) r.AddRange(it); else { r.Add(new Tok(K.Num, (pos + 1).ToString())); r.AddRange(it.Skip(n)); }
             }
             t.RemoveRange(i + 2, e - i - 2); t.InsertRange(i + 2, r);
+        }
+
+        /// <summary>SQL Server lets a subquery use a grouped expression of the outer query (MONTH(S.data) in GROUP BY);
+        /// PostgreSQL takes it only inside an aggregate over the outer rows, so those uses become MIN(expr), the group's
+        /// one value. Returns the number of tokens inserted before GROUP BY at i.</summary>
+        static int GroupedInSubquery(List<Tok> t, int i)
+        {
+            int s0 = i, d = 0, e = i + 2, added = 0;
+            for (; s0 > 0; s0--) { if (t[s0 - 1].IsSym(")")) d++; else if (t[s0 - 1].IsSym("(")) { if (d == 0) break; d--; } }
+            for (d = 0; e < t.Count; e++) { if (t[e].IsSym("(")) d++; else if (t[e].IsSym(")")) { if (d == 0) break; d--; } else if (d == 0 && (t[e].Is("HAVING") || t[e].Is("ORDER") || t[e].Is("UNION") || t[e].Is("LIMIT") || t[e].IsSym(";"))) break; }
+            var grouped = Split(t, i + 2, e).Where(x => x.Any(y => y.IsSym("("))).Select(x => Join(Rewrite(x)).ToLowerInvariant()).ToList();
+            if (grouped.Count == 0) return 0;
+            var sub = new Stack<bool>();
+            for (int j = s0; j < i + added; j++)
+            {
+                if (t[j].IsSym("(")) { sub.Push(j + 1 < t.Count && t[j + 1].Is("SELECT")); continue; }
+                if (t[j].IsSym(")")) { if (sub.Count > 0) sub.Pop(); continue; }
+                if (!sub.Contains(true) || t[j].Kind != K.Word || !t[j + 1].IsSym("(")) continue;
+                int c = Close(t, j + 1);
+                if (!grouped.Contains(Join(t.GetRange(j, c - j + 1)).ToLowerInvariant())) continue;
+                t.Insert(c + 1, new Tok(K.Sym, ")")); t.InsertRange(j, W("MIN", "(")); added += 3; j = c + 3;
+            }
+            return added;
         }
 
         static bool Unnamed(List<Tok> t, int s, int e)

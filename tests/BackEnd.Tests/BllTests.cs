@@ -117,9 +117,14 @@ namespace BackEnd.Tests
                     "IF NOT EXISTS (SELECT 1 FROM natureza_operacao WHERE natureza_operacao_id = 13) BEGIN SET IDENTITY_INSERT natureza_operacao ON; INSERT INTO natureza_operacao (natureza_operacao_id, tipo) VALUES (13, 'S'); SET IDENTITY_INSERT natureza_operacao OFF; END");
                 int a = NovoProduto(cn, "DASH A", 10), b = NovoProduto(cn, "DASH BB", 30);
                 int fp = Num(cn, "INSERT INTO forma_pagamento (nome_forma_pagamento) VALUES ('PIX DASH'); SELECT CAST(SCOPE_IDENTITY() AS int)");
-                foreach (int sefaz in new[] { 100, 101 })
+                // Another month of this year: the same sale; purchases of 70 this month and 30 in the other.
+                DateTime hoje = DateTime.Today, outro = hoje.Month > 1 ? hoje.AddMonths(-1) : hoje.AddMonths(1);
+                int ne = Num(cn, "INSERT INTO natureza_operacao (tipo) VALUES ('E'); SELECT CAST(SCOPE_IDENTITY() AS int)");
+                TestDb.Executar(cn, "DELETE FROM nf_entrada; INSERT INTO nf_entrada (empresaid, natureza_operacao_id, status_nf_entrada, data_entrada, valor_nf) VALUES " +
+                    "(1, " + ne + ", 'F', CAST(GETDATE() AS DATE), 50), (1, " + ne + ", 'X', CAST(GETDATE() AS DATE), 20), (1, " + ne + ", 'F', '" + outro.ToString("yyyyMMdd") + "', 30)");
+                foreach (var (sefaz, dia) in new[] { (100, "CAST(GETDATE() AS DATE)"), (101, "CAST(GETDATE() AS DATE)"), (100, "'" + outro.ToString("yyyyMMdd") + "'") })
                 {
-                    int nf = Num(cn, "INSERT INTO nf_saida (pessoa_id, empresa_id, natureza_operacao_id, status_nf_saida, status_sefaz, data_saida, valor_nf) VALUES (1, 1, 13, 'F', " + sefaz + ", CAST(GETDATE() AS DATE), 45); SELECT CAST(SCOPE_IDENTITY() AS int)");
+                    int nf = Num(cn, "INSERT INTO nf_saida (pessoa_id, empresa_id, natureza_operacao_id, status_nf_saida, status_sefaz, data_saida, valor_nf) VALUES (1, 1, 13, 'F', " + sefaz + ", " + dia + ", 45); SELECT CAST(SCOPE_IDENTITY() AS int)");
                     TestDb.Executar(cn, "INSERT INTO nf_saida_itens (nf_saida_id, produto_id, unidademedida_id, quantidade, preco_venda, valor_desconto, valor_custo) VALUES (" + nf + ", " + a + ", 1, 2, 10, 0, 4), (" + nf + ", " + b + ", 1, 1, 30, 5, 12); " +
                         "INSERT INTO nf_saida_pagamentos (nf_saida_id, forma_pagamento_id, valor, troco) VALUES (" + nf + ", " + fp + ", 60, 15)");
                 }
@@ -130,6 +135,11 @@ namespace BackEnd.Tests
                 Assert.Equal(45m, dash.ListaVendaFormaPagamento("1").Single(x => x.forma_pagamento == "PIX DASH").valor);
                 Assert.Equal(25m, dash.ListaProdutosTOP10Valor().First().valor);
                 Assert.Equal(2m, dash.ListaProdutosTOP10Quantidade().Single(x => x.descricao == "DASH A").quantidade);
+                // The year's months ('01/01/' to '31/12/', day-first) and, from a year ago to today, each month's purchases against sales.
+                Assert.Equal(new[] { 45m, 45m }, dash.ListaVendaMensal("0").Select(x => x.valor_venda));
+                var cv = dash.ListaComprasVendas("0");
+                Assert.Equal(hoje.Month > 1 ? 2 : 1, cv.Count);
+                Assert.All(cv, x => Assert.Equal((45m, x.mes == hoje.Month.ToString() ? 70m : 30m), (x.vendas, x.compras)));
             }
         }
 
