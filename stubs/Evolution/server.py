@@ -1,6 +1,6 @@
 # Stand-in for the Evolution API (WhatsApp gateway): POST /message/sendText/{instancia} and
 # /message/sendMedia/{instancia} with header apikey; records what it was sent and shows it on
-# GET /messages?number=... (for tests). Listens on 127.0.0.1:18080.
+# GET /messages?number=... (for tests; a document with its base64 media). Listens on 127.0.0.1:18080.
 import base64, json, os, sys, threading, time, urllib.parse
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 
@@ -35,7 +35,7 @@ class H(BaseHTTPRequestHandler):
             m = corpo.get("mediaMessage") or corpo
             dados = base64.b64decode(m.get("media") or "")
             reg = {"instancia": inst, "number": num, "tipo": m.get("mediatype"), "fileName": m.get("fileName"),
-                   "caption": m.get("caption"), "bytes": len(dados), "inicio": dados[:5].decode("latin-1")}
+                   "caption": m.get("caption"), "bytes": len(dados), "inicio": dados[:5].decode("latin-1"), "media": m.get("media")}
         with trava:
             reg["id"] = "MSG%06d" % (len(enviadas) + 1); enviadas.append(reg)
         self.responder(201, {"key": {"remoteJid": num + "@s.whatsapp.net", "fromMe": True, "id": reg["id"]},

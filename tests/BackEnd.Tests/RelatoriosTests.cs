@@ -58,22 +58,40 @@ namespace BackEnd.Tests
             TestDb.Executar(cn, cols + "('NF-999', 'CR', 'A', 1, " + ids + ", '2024-03-01', '2024-03-20', 777.77, 0)");
         }
 
+        /// <summary>As the service answers: each company's report under its own header (name, CNPJ), one after the other.</summary>
         [Fact]
-        public void ContasAPagarEmPdf_TrazOsTitulosDoPeriodo()
+        public void ContasAPagarEmPdf_PeloProcessador_TrazOsTitulosDoPeriodo_SobOCabecalhoDaEmpresa()
         {
+            var cfg = new WhatsAppConfig { IAProvider = "claude", IAModelo = "modelo-teste", IAApiKey = "chave-teste", IABaseUrl = "http://127.0.0.1:18081" };
+            int beta;
             using (var cn = TestDb.Abrir("erp_rel_contas"))
             {
                 SemearContas(cn);
-                RespostaAgente r = new CatalogoConsultasService().Executar(Comando("contas_pagar"), 1, cn);
-
-                Assert.True(r.TemPdf);
-                Assert.Equal("contas-a-pagar-2024-03.pdf", r.NomeArquivo);
-                string t = TextoPdf(r.Pdf);
-                Assert.StartsWith("%PDF", t);
-                foreach (string v in new[] { "(Fornecedor Alfa)", "(NF-881)", "(NF-882)", "(15/03/2024)", "(1.234,50)", "(65,25)", "(1.299,75)", "(Contas a Pagar)" })
-                    Assert.Contains(v, t);
-                Assert.DoesNotContain("NF-999", t);
+                WhatsAppMensagemLogDAO.CriarTabelaSeNaoExistir(cn);
+                IALogUsoDAO.CriarTabelaSeNaoExistir(cn);
+                TestDb.Executar(cn, "DELETE FROM whatsapp_mensagem_log");
+                beta = Id(cn, "INSERT INTO empresa (nome_empresa, razao_social, cnpj, codibge) VALUES ('LOJA BETA', 'LOJA BETA', '44555666000172', '3550308')", "empresa");
+                TestDb.Executar(cn, "INSERT INTO conta_pagar_receber (numero_documento, tipo, situacao, empresa_id, pessoa_id, tipo_documento_id, conta_bancaria_id, plano_conta_id, data_emissao, data_vencimento, valor, valor_pago) " +
+                    "SELECT 'NF-771', tipo, situacao, " + beta + ", pessoa_id, tipo_documento_id, conta_bancaria_id, plano_conta_id, data_emissao, data_vencimento, 10, 0 FROM conta_pagar_receber WHERE numero_documento = 'NF-881'");
             }
+            ConexaoSql.ConnectionStringOverride = null;
+            var processador = new ProcessadorMensagemService(cfg, IAProviderFactory.Criar(cfg), null, null);
+            Func<int, RespostaAgente> pedir = empresa => processador.Responder("5511900002222", "contas_pagar de 01/03/2024 a 31/03/2024 em pdf",
+                new EmpresaWhatsAppConfig { EmpresaId = empresa, ConnectionString = TestDb.Texto("erp_rel_contas") });
+
+            RespostaAgente r = pedir(1);
+            Assert.True(r.TemPdf, r.Texto);
+            Assert.Equal("contas-a-pagar-2024-03.pdf", r.NomeArquivo);
+            string t = TextoPdf(r.Pdf);
+            Assert.StartsWith("%PDF", t);
+            foreach (string v in new[] { "(EMPRESA PADRAO", "11222333000181", "(Fornecedor Alfa)", "(NF-881)", "(NF-882)", "(15/03/2024)", "(1.234,50)", "(65,25)", "(1.299,75)", "(Contas a Pagar)" })
+                Assert.Contains(v, t);
+            Assert.DoesNotContain("NF-999", t);
+
+            t = TextoPdf(pedir(beta).Pdf);
+            foreach (string v in new[] { "(LOJA BETA", "44555666000172", "(NF-771)" })
+                Assert.Contains(v, t);
+            Assert.DoesNotContain("EMPRESA PADRAO", t);
         }
 
         [Fact]

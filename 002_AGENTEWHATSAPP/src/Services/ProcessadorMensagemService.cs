@@ -132,13 +132,15 @@ namespace AGENTEWHATSAPP.Services
             else if (comando.consulta == "nao_entendi") resposta = RespostaAgente.DeTexto(CatalogoConsultasService.MensagemNaoEntendi());
             else
             {
-                // O catálogo lê ConnectionStringOverride (a DANFE o passa ao helper): vale o banco da empresa enquanto consulta.
+                // O catálogo lê ConnectionStringOverride (a DANFE o passa ao helper) e o cabeçalho dos PDFs lê
+                // UteisEmpresa.DadosEmpresa: valem o banco e a empresa respondida enquanto consulta.
                 lock (_lockConexao)
                 {
                     try
                     {
                         ConexaoSql.ConnectionStringOverride = !string.IsNullOrEmpty(empresa.ConnectionString) ? empresa.ConnectionString
                             : System.Configuration.ConfigurationManager.ConnectionStrings["a"].ConnectionString;
+                        if (new UTEIS.UteisEmpresa(conn).LocalizarDados(empresa.EmpresaId) == null) UTEIS.UteisEmpresa.DadosEmpresa = null;
                         resposta = new CatalogoConsultasService(_config).Executar(comando, empresa.EmpresaId, conn);
                     }
                     finally
