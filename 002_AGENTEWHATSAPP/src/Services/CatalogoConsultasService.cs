@@ -77,6 +77,15 @@ namespace AGENTEWHATSAPP.Services
                 return GerarProdutoValidadePdf(comando, empresaId, conn);
             }
 
+            if (ConsultaSemPeriodo(comando.consulta))
+            {
+                if (comando.consulta == "ruptura" && (comando.parametros.formato ?? "") == "pdf")
+                {
+                    return GerarRupturaPdf(empresaId, conn);
+                }
+                return RespostaAgente.DeTexto(ExecutarTexto(comando, empresaId, conn));
+            }
+
             // Parsing happens only after the branches above, which don't need a period. ParseExact
             // throws on a null or non "yyyy-MM-dd" value, so moving a dateless query below this
             // point would make it fail when the dates are missing.
@@ -176,9 +185,10 @@ namespace AGENTEWHATSAPP.Services
         private string ExecutarTexto(ComandoConsulta comando, int empresaId, SqlConnection conn)
         {
             // The dates are parsed again because this method is reached only through Executar. The
-            // same parse rules and exceptions apply.
-            DateTime di = DateTime.ParseExact(comando.parametros.data_inicial, "yyyy-MM-dd", CultureInfo.InvariantCulture);
-            DateTime df = DateTime.ParseExact(comando.parametros.data_final, "yyyy-MM-dd", CultureInfo.InvariantCulture);
+            // same parse rules and exceptions apply. Queries without a period skip the parse.
+            bool semPeriodo = ConsultaSemPeriodo(comando.consulta);
+            DateTime di = semPeriodo ? DateTime.Today : DateTime.ParseExact(comando.parametros.data_inicial, "yyyy-MM-dd", CultureInfo.InvariantCulture);
+            DateTime df = semPeriodo ? DateTime.Today : DateTime.ParseExact(comando.parametros.data_final, "yyyy-MM-dd", CultureInfo.InvariantCulture);
 
             ConsultaVendasWhatsAppDAO vendasDao = new ConsultaVendasWhatsAppDAO(conn);
 
@@ -439,6 +449,13 @@ namespace AGENTEWHATSAPP.Services
         // ────────────────────────────────────────────────────────────────
         // Formatadores
         // ────────────────────────────────────────────────────────────────
+        private static bool ConsultaSemPeriodo(string consulta)
+        {
+            return consulta == "estoque_produto" || consulta == "ruptura" || consulta == "promocoes_dia"
+                || consulta == "clientes_devedores" || consulta == "produtos_sem_movimentacao"
+                || consulta == "produtos_margem_negativa" || consulta == "produtos_validade";
+        }
+
         private static string PeriodoTexto(DateTime dataInicial, DateTime dataFinal)
         {
             // A single-day period shows one date. A range shows "start a end".
@@ -512,7 +529,7 @@ namespace AGENTEWHATSAPP.Services
 "        , S.valor_desconto, S.valor_despesas, S.natureza_operacao_id, PD.ie, S.data_cadastro " +
 " FROM nf_saida S (NOLOCK) " +
 "    INNER JOIN pessoa P (NOLOCK) ON P.pessoa_id = S.pessoa_id " +
-"    INNER JOIN pessoa_endereco PE (NOLOCK) ON PE.pessoa_id = P.pessoa_id " +
+"    CROSS APPLY (SELECT TOP 1 PE1.pessoa_id FROM pessoa_endereco PE1 (NOLOCK) WHERE PE1.pessoa_id = P.pessoa_id) PE " +
 "    INNER JOIN pessoa_documento PD (NOLOCK) ON PD.pessoa_id = P.pessoa_id " +
 "    INNER JOIN natureza_operacao N (NOLOCK) ON N.natureza_operacao_id = S.natureza_operacao_id " +
 " WHERE S.empresa_id = " + empresaId + " AND S.status_nf_saida = 'F' " +
@@ -1274,7 +1291,7 @@ namespace AGENTEWHATSAPP.Services
             sbAbc.Append("             AND t2.quantidade > 0\r\n");
             // The period is written into the inner query, which is why the saved report gets no
             // period filter (periodoFixo).
-            sbAbc.Append("             AND t1.").Append(colData).Append(" BETWEEN '").Append(di).Append("' AND '").Append(df).Append("'\r\n");
+            sbAbc.Append("             AND CAST(t1.").Append(colData).Append(" AS DATE) BETWEEN '").Append(di).Append("' AND '").Append(df).Append("'\r\n");
             sbAbc.Append("        INNER JOIN produto t3 (NOLOCK) ON t3.produto_id = t2.produto_id\r\n");
             sbAbc.Append("        GROUP BY t3.produto_id, t3.ean_principal, t3.nome_produto\r\n");
             sbAbc.Append("    ) agg\r\n");
@@ -1299,8 +1316,8 @@ namespace AGENTEWHATSAPP.Services
             string tipoData = comando.parametros != null && (comando.parametros.tipo_data ?? "") == "emissao" ? "emissao" : "saida";
             string colData = tipoData == "emissao" ? "data_emissao" : "data_saida";
             string tituloData = tipoData == "emissao" ? "Data Emissão" : "Data Saída";
-            // No time or next-day adjustment here: the strings feed a BETWEEN, which includes both
-            // ends.
+            // No time or next-day adjustment here: the strings feed a BETWEEN on the date part of
+            // the column, which includes both ends.
             string inicio = dataInicial.ToString("yyyy-MM-dd");
             string fim = dataFinal.ToString("yyyy-MM-dd");
 
@@ -1360,6 +1377,7 @@ namespace AGENTEWHATSAPP.Services
                     // Any dimension not listed, other than "produto" and "abc", is treated as
                     // category.
                     default:
+                        dimensao = "categoria";
                         tituloDim = "Categoria";
                         dimExpr = "ISNULL(t4.nome_categoria, 'SEM CATEGORIA')";
                         dimJoin = "LEFT JOIN categoria t4 (NOLOCK) ON t4.categoria_id = t3.categoria_id";
@@ -1432,7 +1450,7 @@ namespace AGENTEWHATSAPP.Services
                 sb.Append(FromJoinsVendas(empresaId, joinDimensao));
                 // The period written here is the one the report opens with. The saved filter below
                 // lets the generator replace it.
-                sb.Append("WHERE t1.").Append(colData).Append(" BETWEEN '").Append(inicio).Append("' AND '").Append(fim).Append("'\r\n");
+                sb.Append("WHERE CAST(t1.").Append(colData).Append(" AS DATE) BETWEEN '").Append(inicio).Append("' AND '").Append(fim).Append("'\r\n");
                 if (groupBy != null) sb.Append("GROUP BY ").Append(groupBy).Append("\r\n");
                 sb.Append(orderBy);
             }
@@ -1594,7 +1612,7 @@ namespace AGENTEWHATSAPP.Services
             sb.Append("     AND t1.status_nf_saida = 'F'\r\n");
             sb.Append("     AND t1.status_sefaz NOT IN (3, 101)\r\n");
             sb.Append("INNER JOIN natureza_operacao t3 (NOLOCK) ON t3.natureza_operacao_id = t1.natureza_operacao_id\r\n");
-            sb.Append("WHERE t1.").Append(colData).Append(" BETWEEN '").Append(inicio).Append("' AND '").Append(fim).Append("'\r\n");
+            sb.Append("WHERE CAST(t1.").Append(colData).Append(" AS DATE) BETWEEN '").Append(inicio).Append("' AND '").Append(fim).Append("'\r\n");
             sb.Append("ORDER BY t1.").Append(colData).Append(", t1.numero_nota");
 
             // Mapa de colunas com título, largura, formato, alinhamento e totalização de cada coluna.
@@ -2018,13 +2036,13 @@ namespace AGENTEWHATSAPP.Services
             // each kind of open amount for that same date.
             return
 "SELECT cp.data_vencimento, " +
-" ISNULL((SELECT SUM(valor) FROM conta_pagar_receber cp2 (NOLOCK) WHERE cp2.tipo='CR' AND cp2.data_vencimento=cp.data_vencimento AND cp2.data_pagamento IS NULL),0) AS c_receber, " +
-" ISNULL((SELECT SUM(valor) FROM conta_pagar_receber cp2 (NOLOCK) WHERE cp2.tipo='CP' AND cp2.data_vencimento=cp.data_vencimento AND cp2.data_pagamento IS NULL),0) AS c_pagar, " +
-" ISNULL((SELECT SUM(valor) FROM conta_pagar_receber cp2 (NOLOCK) WHERE cp2.tipo='CHE' AND cp2.data_vencimento=cp.data_vencimento AND cp2.data_pagamento IS NULL),0) AS ch_emit, " +
-" ISNULL((SELECT SUM(valor) FROM conta_pagar_receber cp2 (NOLOCK) WHERE cp2.tipo='CHR' AND cp2.data_vencimento=cp.data_vencimento AND cp2.data_pagamento IS NULL),0) AS ch_rec, " +
-" ISNULL((SELECT SUM(valor_parcela) FROM venda_cartao cp2 (NOLOCK) WHERE cp2.data_vencimento=cp.data_vencimento AND cp2.data_baixa IS NULL),0) AS v_cartao " +
+" ISNULL((SELECT SUM(valor) FROM conta_pagar_receber cp2 (NOLOCK) WHERE cp2.tipo='CR' AND cp2.empresa_id = cp.empresa_id AND cp2.data_vencimento=cp.data_vencimento AND cp2.data_pagamento IS NULL),0) AS c_receber, " +
+" ISNULL((SELECT SUM(valor) FROM conta_pagar_receber cp2 (NOLOCK) WHERE cp2.tipo='CP' AND cp2.empresa_id = cp.empresa_id AND cp2.data_vencimento=cp.data_vencimento AND cp2.data_pagamento IS NULL),0) AS c_pagar, " +
+" ISNULL((SELECT SUM(valor) FROM conta_pagar_receber cp2 (NOLOCK) WHERE cp2.tipo='CHE' AND cp2.empresa_id = cp.empresa_id AND cp2.data_vencimento=cp.data_vencimento AND cp2.data_pagamento IS NULL),0) AS ch_emit, " +
+" ISNULL((SELECT SUM(valor) FROM conta_pagar_receber cp2 (NOLOCK) WHERE cp2.tipo='CHR' AND cp2.empresa_id = cp.empresa_id AND cp2.data_vencimento=cp.data_vencimento AND cp2.data_pagamento IS NULL),0) AS ch_rec, " +
+" ISNULL((SELECT SUM(valor_parcela) FROM venda_cartao cp2 (NOLOCK) WHERE cp2.empresa_id = cp.empresa_id AND cp2.data_vencimento=cp.data_vencimento AND cp2.data_baixa IS NULL),0) AS v_cartao " +
 " FROM conta_pagar_receber cp (NOLOCK) WHERE cp.empresa_id = " + empresaId +
-" AND cp.data_pagamento IS NULL AND cp.data_vencimento BETWEEN '" + dataInicial.ToString("yyyy-MM-dd") + "' AND '" + dataFinal.ToString("yyyy-MM-dd") + "' GROUP BY cp.data_vencimento ORDER BY cp.data_vencimento";
+" AND cp.data_pagamento IS NULL AND cp.data_vencimento BETWEEN '" + dataInicial.ToString("yyyy-MM-dd") + "' AND '" + dataFinal.ToString("yyyy-MM-dd") + "' GROUP BY cp.data_vencimento, cp.empresa_id ORDER BY cp.data_vencimento";
         }
 
         /// <summary>
