@@ -248,8 +248,9 @@ namespace BackupMonitoramentoService.Services
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LogHelper.Error("Erro ao listar empresas.", ex);
             }
 
             return empresaArray;
