@@ -462,6 +462,29 @@ namespace BackupMonitoramentoService.Services
                             2000,
                             "Exclusão pasta antiga backup");
                         }
+                        else
+                        {
+                            foreach (FileInfo arquivo in pasta.GetFiles())
+                            {
+                                if (arquivo.LastWriteTime <
+                                    DateTime.Now.AddDays(
+                                        -banco.DiasRetencao))
+                                {
+                                    LogHelper.Info(
+                                        "Removendo backup antigo: " +
+                                        arquivo.FullName);
+
+                                    RetryFileHelper.Executar(() =>
+                                    {
+                                        arquivo.Delete();
+
+                                    },
+                                    3,
+                                    2000,
+                                    "Exclusão backup antigo");
+                                }
+                            }
+                        }
                     }
                     catch (Exception ex)
                     {
