@@ -227,7 +227,7 @@ namespace BackupMonitoramentoService.Services
 
             container
                 .CreateIfNotExists(
-                    BlobContainerPublicAccessType.Blob);
+                    BlobContainerPublicAccessType.Off);
 
             return container;
         }
