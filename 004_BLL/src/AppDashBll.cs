@@ -485,7 +485,7 @@ namespace BLL
                             item.hora_fechamento = log.HoraFechamento.ToString();
                         }
 
-                        if (log.total_caixa > 0 || log.total_cupons > 0)
+                        if (log.total_caixa > 0 && log.total_cupons > 0)
                         {
                             item.ticket_medio = log.total_caixa / log.total_cupons;
                         }
@@ -622,7 +622,7 @@ namespace BLL
             ini = UteisForms.DataServidor().AddDays(-365).ToShortDateString();
             fim = UteisForms.DataServidor().AddDays(365).ToShortDateString();
 
-            sql = " SELECT C.numero_documento , C.tipo, P.nome_pessoa , C.data_vencimento , C.valor   FROM conta_pagar_receber C  (NOLOCK)     INNER JOIN pessoa P(NOLOCK) ON(P.pessoa_id = C.pessoa_id)  WHERE C.data_pagamento is null and  C.empresa_id = " + UteisEmpresa.IdEmpresa + " and  C.data_vencimento BETWEEN '" + ini + "' AND '" + fim + "' ";
+            sql = " SELECT C.numero_documento , C.tipo, P.nome_pessoa , C.data_vencimento , C.valor   FROM conta_pagar_receber C  (NOLOCK)     INNER JOIN pessoa P(NOLOCK) ON(P.pessoa_id = C.pessoa_id)  WHERE C.receber_pagar = 'P' AND C.data_pagamento is null and  C.empresa_id = " + UteisEmpresa.IdEmpresa + " and  C.data_vencimento BETWEEN '" + ini + "' AND '" + fim + "' ";
 
             try
             {
