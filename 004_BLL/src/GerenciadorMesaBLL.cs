@@ -750,11 +750,11 @@ namespace BLL
                     rmAuditoriaDAO = new DAO.AuditoriaDAO(conn_TRAN);
                     rmMesaDAO= new DAO.MesaDAO(conn_TRAN);
 
-                    // This runs before the transaction below is begun. It reads the items through
-                    // a separate connection.
-                    SalvarItensCanceladosConta(idLogin, model, mesa);
-
                     tran = conn_TRAN.BeginTransaction(IsolationLevel.ReadUncommitted);
+
+                    // This runs inside the transaction below. It reads the items through a
+                    // separate connection.
+                    SalvarItensCanceladosConta(idLogin, model, mesa);
 
                     string Descricao = "Exc. Conta: " + conta + " mesa:" + mesa + " Total Conta: " + model.valor_total.ToString();
                     Auditoria(idLogin, "Exclusão Conta", Descricao, nomeForm, tran, rmAuditoriaDAO);
@@ -1033,8 +1033,9 @@ namespace BLL
             List<string> retorno = new List<string>();
             for (int X = 0; X < _gridCardapioImpressora.Rows.Count; X++)
             {
-                string impressora = _gridCardapioImpressora.Rows[X].Cells[0].Value.ToString();
-                retorno.Add(impressora);
+                string impressora = _gridCardapioImpressora.Rows[X].Cells[0].Value?.ToString();
+                if (impressora != null)
+                    retorno.Add(impressora);
             }
             return retorno.Distinct().ToList();
         }
@@ -1059,7 +1060,7 @@ namespace BLL
                     {
                         ListaImpressao = new ArrayList();
                     }
-                    if (gridCardapioImpressora.Rows[X].Cells[0].Value.ToString() == impressora)
+                    if (gridCardapioImpressora.Rows[X].Cells[0].Value?.ToString() == impressora)
                     {
                         rmListaImpressaoComanda = new ListaImpressaoComanda();
                         rmListaImpressaoComanda.nome_impressora = gridCardapioImpressora.Rows[X].Cells[0].Value.ToString();
