@@ -213,7 +213,12 @@ namespace BLL
             {
                 // InvariantCulture keeps the decimal point, so a numeric cell 1.5 becomes "1.5"
                 // and not "1,5" under pt-BR.
-                return ((double)valor).ToString(CultureInfo.InvariantCulture);
+                double d = (double)valor;
+                if (d == Math.Floor(d) && Math.Abs(d) < 9.2e18)
+                {
+                    return ((long)d).ToString(CultureInfo.InvariantCulture);
+                }
+                return d.ToString(CultureInfo.InvariantCulture);
             }
             if (valor is decimal)
             {
