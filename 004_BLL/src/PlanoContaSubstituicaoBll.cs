@@ -212,14 +212,15 @@ namespace BLL
         public static string DescobrirPai(string codigo, Dictionary<string, ContaNovaPlano> porCodigo)
         {
             var partes = Regex.Split(codigo ?? "", @"[.\-]");
+            var separadores = Regex.Matches(codigo ?? "", @"[.\-]");
             if (partes.Length < 2) return null;
             for (var i = partes.Length - 1; i >= 1; i--)
             {
-                var cand = string.Join(".", partes, 0, i);
+                var cand = codigo.Substring(0, separadores[i - 1].Index);
                 // Each prefix is tried as written and also with a zero block in place of the
                 // removed segment. For "1.2.3", the candidates are "1.2", "1.2.0", "1", then
                 // "1.0". This lets a child find a parent that was written with trailing zeros.
-                foreach (var pad in new[] { cand, cand + "." + new string('0', partes[i].Length) })
+                foreach (var pad in new[] { cand, cand + separadores[i - 1].Value + new string('0', partes[i].Length) })
                 {
                     // Skipping the code itself matters because "1.0" would otherwise find itself
                     // as the padded form of "1" and become its own parent.
