@@ -83,14 +83,13 @@ namespace BLL
         public bool atualiza_nf_saida_id(int idPrevenda, int idNota, DateTime DataEmissao, SqlTransaction tran)
         {
             bool retorno = false;
-            // The transaction passed in belongs to its own connection, while the DAO is built on a
-            // fresh connection opened here; the update runs with that transaction, so both have to
-            // agree for the call to succeed.
+            // A transaction passed in belongs to its own connection, so the DAO is built on that
+            // same connection; without one it uses the connection opened here.
             try
             {
                 using (SqlConnection SqlCon = new DB.ConexaoSql().Open())
                 {
-                    PreVendaDAO rmPreVendaDAO = new PreVendaDAO(SqlCon);
+                    PreVendaDAO rmPreVendaDAO = new PreVendaDAO(tran != null ? tran.Connection : SqlCon);
                     rmPreVendaDAO.AtualizarPreVenda(idPrevenda, idNota, DataEmissao, tran);
                     retorno = true;
                 }
@@ -652,10 +651,9 @@ namespace BLL
 
                     if (model.reservar_estoque == "S")
                     {
-                        // The release uses the location stored on the item, while inclusion
-                        // reserves at the configured quote location; the two have to match for the
-                        // release to offset the reservation.
-                        int IdLocalEstocoOrcamento = model.local_estoque_id;
+                        // The release uses the configured quote location, the same one inclusion
+                        // reserves at, so the release offsets the reservation.
+                        int IdLocalEstocoOrcamento = Convert.ToInt32(POJOS.ConfiguracaoSistema.IdLocalEstoqueOrcamento);
                         int IdProduto_ = model.produto_id;
                         decimal qte = model.quantidade;
                         GeraReservaEstoque("-", qte, IdProduto_, IdLocalEstocoOrcamento);
@@ -895,16 +893,16 @@ namespace BLL
                         {
                             int IdLocalEstocoOrcamento = Convert.ToInt32(POJOS.ConfiguracaoSistema.IdLocalEstoqueOrcamento);
                             int IdProduto_ = rmItem.produto_id;
-                            GeraReservaEstoque("-", QuantidadeAnterior, IdProduto_, IdLocalEstocoOrcamento);
+                            GeraReservaEstoque("-", QuantidadeAnterior * rmT.quantidade_kit, IdProduto_, IdLocalEstocoOrcamento);
                         }
                         if (ReservarEstoque == "S")
                         {
                             // atualiza o estoque reservado - lançar o novo
                             int IdLocalEstocoOrcamento = Convert.ToInt32(POJOS.ConfiguracaoSistema.IdLocalEstoqueOrcamento);
                             int IdProduto_ = rmItem.produto_id;
-                            // This reserves the kit Quantidade rather than rmItem.quantidade, so
-                            // it does not scale by the component's per-kit quantity.
-                            GeraReservaEstoque("+", Quantidade, IdProduto_, IdLocalEstocoOrcamento);
+                            // This reserves rmItem.quantidade, so it scales by the component's
+                            // per-kit quantity.
+                            GeraReservaEstoque("+", rmItem.quantidade, IdProduto_, IdLocalEstocoOrcamento);
                         }
 
                         if (_rmPreVendaItemDAO != null)
