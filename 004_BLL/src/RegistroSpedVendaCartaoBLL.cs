@@ -36,9 +36,10 @@ namespace BLL
                 ConexaoSql cs = new ConexaoSql();
                 using (SqlConnection cn = cs.Open())
                 {
-                    // The audit row and the success message below are written whatever this call
-                    // returns; the caller learns the real outcome only from the returned flag.
+                    // The audit row and the success message below are written only when this call
+                    // reports success; the caller learns the real outcome from the returned flag.
                     retorno = new RegistroSpedVendaCartaoDAO(cn).ExcluirRegistro(model);
+                    if (!retorno) { return retorno; }
 
                     AuditoriaDAO.InsereRegistro(ConfigRetaguarda.IdUsuario, UteisForms.DataServidor(), "Registro_1600", "Excluir o registro : " + model.registro_1600_id.ToString() + " com data : " + model.data_movimento.ToString(), NomeForm, "2", UteisEmpresa.IdEmpresa, null);
 
