@@ -152,7 +152,7 @@ namespace BLL
                          "  a.nf_saida_id, b.numero_nota, b.serie, a.valor_movimento, " +
                          " a.data_cadastro , a.observacao " +
                          " from caixa_movimento a (nolock) " +
-                         " LEFT JOIN nf_saida b(nolock) on b.numero_nota = a.numero_nota and b.serie = a.serie and b.modelo = a.modelo  " +
+                         " LEFT JOIN nf_saida b(nolock) on b.numero_nota = a.numero_nota and b.serie = a.serie and b.modelo = a.modelo and b.empresa_id = " + UteisEmpresa.IdEmpresa.ToString() + " " +
                          "  where  a.caixa_turnos_id =  " + IdTurno.ToString() + "  " +
                          " ORDER BY  a.data_cadastro ");
             }
