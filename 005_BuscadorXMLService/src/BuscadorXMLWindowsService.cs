@@ -121,9 +121,12 @@ namespace BuscadorXML.Service
             Log("Serviço Buscador XML parando...");
             if (_timer != null)
             {
-                // Disposing does not wait for a tick in progress; a running cycle may still finish
-                // after this.
-                _timer.Dispose();
+                // Waits for a tick in progress to finish before the heartbeats are cleared below.
+                using (var aguardarCiclo = new ManualResetEvent(false))
+                {
+                    if (_timer.Dispose(aguardarCiclo))
+                        aguardarCiclo.WaitOne();
+                }
                 _timer = null;
             }
             // Uses the list from the last completed cycle start; if no cycle has run yet it is
