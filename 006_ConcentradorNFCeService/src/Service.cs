@@ -514,6 +514,7 @@ namespace ConcentradorNFCe.Service
                                 Log(tag + " ERRO: NOTA DENEGADA (cStat 301) na nota " + Nota + ". Empresa interrompida neste ciclo.");
                                 return transmitidas;
                             }
+                            Nota = 0;
                         }
                     }
                 }
@@ -535,8 +536,8 @@ namespace ConcentradorNFCe.Service
                     }
                     // This point is reached only when the failure is a business error on a note.
                     // Status 2 takes the note out of the status 1 queue, so the next cycle does
-                    // not pick it up again. When Nota is still 0, the failure happened before the
-                    // first note and AtualizarNfeErro returns without writing anything.
+                    // not pick it up again. When Nota is 0, the failure did not happen while a
+                    // note was being transmitted and AtualizarNfeErro returns without writing anything.
                     try { AtualizarNfeErro(Nota, 2, ex.Message); }
                     catch (Exception ex2) { Log(tag + " ERRO ao gravar o erro da nota " + Nota + ": " + ex2.Message); }
                     return transmitidas;
