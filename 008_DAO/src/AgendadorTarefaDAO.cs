@@ -44,9 +44,9 @@ namespace DAO
                     command.Parameters.Add("@nome_tarefa",
                                                                  SqlDbType.NVarChar).Value = model.nome_tarefa;
                     command.Parameters.Add("@data_tarefa",
-                                                        SqlDbType.DateTime).Value = model.data_tarefa;
+                                                        SqlDbType.DateTime).Value = (object)model.data_tarefa ?? DBNull.Value;
                     command.Parameters.Add("@hora_tarefa",
-                                                        SqlDbType.Time).Value = model.hora_tarefa;
+                                                        SqlDbType.Time).Value = (object)model.hora_tarefa ?? DBNull.Value;
                     command.Parameters.Add("@usuario_cadastro_id",
                                                         SqlDbType.Int).Value = model.usuario_cadastro_id;
                                                           
@@ -91,12 +91,12 @@ namespace DAO
                                                            SqlDbType.NVarChar).Value = model.nome_tarefa;
 
                     command.Parameters.Add("@data_tarefa",
-                                                           SqlDbType.DateTime).Value = model.data_tarefa;
+                                                           SqlDbType.DateTime).Value = (object)model.data_tarefa ?? DBNull.Value;
                     command.Parameters.Add("@hora_tarefa",
-                                                           SqlDbType.Time).Value = model.hora_tarefa;
+                                                           SqlDbType.Time).Value = (object)model.hora_tarefa ?? DBNull.Value;
 
                     command.Parameters.Add("@DataUltimaAlteracao",
-                                                            SqlDbType.DateTime).Value = model.data_ultima_alteracao;
+                                                            SqlDbType.DateTime).Value = (object)model.data_ultima_alteracao ?? DBNull.Value;
                     command.Parameters.Add("@UsuarioAlteracaoId",
                                                            SqlDbType.Int).Value = model.usuario_alteracao_id;
 
