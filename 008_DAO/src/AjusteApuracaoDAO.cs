@@ -42,7 +42,7 @@ namespace DAO
                                           "(@ajuste_id,@data_competencia,@descricao, @valor , @empresa_id , " +
                                           "@usuario_cadastro_id); SET @id = SCOPE_IDENTITY()";
                     command.Parameters.Add("@ajuste_id", SqlDbType.Int).Value = model.ajuste_id;
-                    command.Parameters.Add("@data_competencia", SqlDbType.DateTime).Value = model.data_competencia;
+                    command.Parameters.Add("@data_competencia", SqlDbType.DateTime).Value = (object)model.data_competencia ?? DBNull.Value;
                     command.Parameters.Add("@descricao", SqlDbType.NVarChar).Value = model.descricao;
                     command.Parameters.Add("@valor", SqlDbType.Decimal).Value = model.valor;
                     command.Parameters.Add("@empresa_id", SqlDbType.Int).Value = model.empresa_id;
@@ -81,7 +81,7 @@ namespace DAO
                     command.Parameters.Add("@ajuste_id", SqlDbType.Int).Value = model.ajuste_id;
                     command.Parameters.Add("@DataUltimaAlteracao", SqlDbType.DateTime).Value = model.data_ultima_alteracao;
                     command.Parameters.Add("@UsuarioAlteracaoId", SqlDbType.Int).Value = model.usuario_alteracao_id;
-                    command.Parameters.Add("@data_competencia", SqlDbType.DateTime).Value = model.data_competencia;
+                    command.Parameters.Add("@data_competencia", SqlDbType.DateTime).Value = (object)model.data_competencia ?? DBNull.Value;
                     command.Parameters.Add("@descricao", SqlDbType.NVarChar).Value = model.descricao;
                     command.Parameters.Add("@valor", SqlDbType.Decimal).Value = model.valor;
 
