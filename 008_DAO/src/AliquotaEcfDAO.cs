@@ -108,7 +108,7 @@ namespace DAO
 
 
                     command.Parameters.Add("@usuario_cadastro_id", System.Data.SqlDbType.Int).Value = model.usuario_cadastro_id;
-                    if (ConexaoSql.SetarConexao == "1")
+                    if (ConexaoSql.SetarConexao == "1" && ConexaoSql.DesativarAutoIncrementoPM != true)
                     {
                         command.Parameters.AddWithValue("@id", 0).Direction = System.Data.ParameterDirection.Output;
 
