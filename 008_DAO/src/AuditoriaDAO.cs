@@ -10,7 +10,7 @@ namespace DAO
 {
     public class AuditoriaDAO 
     {
-        private static SqlConnection _connection;
+        private SqlConnection _connection;
 
         private string sSqlPadrao = 
             "SELECT auditoria_id, usuario_id, data_cadastro, "+
@@ -51,7 +51,7 @@ namespace DAO
                 }
                 else
                 {
-                    using (var comm = _connection.CreateCommand())
+                    using (var comm = Tran.Connection.CreateCommand())
                     {
                         comm.CommandType = CommandType.Text;
                         comm.CommandText =
