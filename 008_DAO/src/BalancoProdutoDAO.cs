@@ -14,7 +14,7 @@ namespace DAO
         "        ,preco_custo " +
         "        ,quantidade " +
         "        ,usuario_alteracao_id " +
-        "    FROM BalancoProduto (NOLOCK) ";
+        "    FROM balanco_produto (NOLOCK) ";
 
         public BalancoProdutoDAO(SqlConnection connection)
         {
