@@ -80,7 +80,7 @@ namespace DAO
 
                     if (ConexaoSql.SetarConexao == "1")
                     {
-                        command.Parameters.AddWithValue("@id", 0).Direction = ParameterDirection.Output;
+                        command.Parameters.AddWithValue("@id", model.bandeira_cartao_id).Direction = ParameterDirection.InputOutput;
                     }
                     else
                     {
@@ -272,7 +272,7 @@ namespace DAO
                         if (dr.HasRows)
                         {
                             dr.Read();
-                            retorno = dr.GetInt32(0);
+                            retorno = !dr.IsDBNull(0) ? dr.GetInt32(0) : retorno;
 
                         }
                     }
