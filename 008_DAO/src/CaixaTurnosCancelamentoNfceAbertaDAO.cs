@@ -109,7 +109,7 @@ private string sSqlPadrao =
 
                              ") " +
                              " SET @id = SCOPE_IDENTITY()";
-                    command.Parameters.Add("@serie", SqlDbType.NVarChar).Value = model.serie;
+                    command.Parameters.Add("@serie", SqlDbType.NVarChar).Value = model.serie ?? "";
                     command.Parameters.Add("@numero_nota", SqlDbType.Int).Value = model.numero_nota;
                     command.Parameters.Add("@caixa_turnos_id", SqlDbType.Int).Value = model.caixa_turnos_id;
                     command.Parameters.Add("@produto_id", SqlDbType.Int).Value = model.produto_id; 
@@ -117,8 +117,8 @@ private string sSqlPadrao =
                     command.Parameters.Add("@valor", SqlDbType.Decimal).Value = model.valor; 
                     command.Parameters.Add("@operador_id", SqlDbType.Int).Value = model.operador_id;
                     command.Parameters.Add("@supervisor_id", SqlDbType.Int).Value = model.supervisor_id;
-                    command.Parameters.Add("@tipo", SqlDbType.NVarChar).Value = model.tipo; 
-                    command.Parameters.Add("@data_hora_cancelamento", SqlDbType.DateTime).Value = model.data_hora_cancelamento;
+                    command.Parameters.Add("@tipo", SqlDbType.NVarChar).Value = model.tipo ?? ""; 
+                    command.Parameters.Add("@data_hora_cancelamento", SqlDbType.DateTime).Value = (object)model.data_hora_cancelamento ?? DBNull.Value;
                     command.Parameters.AddWithValue("@id", 0).Direction = ParameterDirection.Output;
 
                     if (Tran != null)
@@ -157,7 +157,7 @@ private string sSqlPadrao =
 
                     "   WHERE caixa_turnos_cancelamneto_nfce_aberto_id = @caixa_turnos_cancelamneto_nfce_aberto_id";
 
-                    command.Parameters.Add("@serie", SqlDbType.NVarChar).Value = model.serie;
+                    command.Parameters.Add("@serie", SqlDbType.NVarChar).Value = model.serie ?? "";
                     command.Parameters.Add("@numero_nota", SqlDbType.Int).Value = model.numero_nota;
                     command.Parameters.Add("@caixa_turnos_id", SqlDbType.Int).Value = model.caixa_turnos_id;
                     command.Parameters.Add("@produto_id", SqlDbType.Int).Value = model.produto_id; 
@@ -165,8 +165,8 @@ private string sSqlPadrao =
                     command.Parameters.Add("@valor", SqlDbType.Decimal).Value = model.valor; 
                     command.Parameters.Add("@operador_id", SqlDbType.Int).Value = model.operador_id;
                     command.Parameters.Add("@supervisor_id", SqlDbType.Int).Value = model.supervisor_id;
-                    command.Parameters.Add("@tipo", SqlDbType.NVarChar).Value = model.tipo; 
-                    command.Parameters.Add("@data_hora_cancelamento", SqlDbType.DateTime).Value = model.data_hora_cancelamento;
+                    command.Parameters.Add("@tipo", SqlDbType.NVarChar).Value = model.tipo ?? ""; 
+                    command.Parameters.Add("@data_hora_cancelamento", SqlDbType.DateTime).Value = (object)model.data_hora_cancelamento ?? DBNull.Value;
                     command.Parameters.Add("@caixa_turnos_cancelamneto_nfce_aberto_id", SqlDbType.Int).Value = model.caixa_turnos_cancelamneto_nfce_aberto_id;
 
                         command.ExecuteNonQuery();
