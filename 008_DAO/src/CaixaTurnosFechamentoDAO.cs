@@ -162,7 +162,7 @@ namespace DAO
                     cmd.CommandType = CommandType.Text;
                     cmd.CommandText = " UPDATE caixa_turnos_fechamento " +
                         "  SET sincronizado = 'S' "+
-                        "  WHERE caixa_abertura_fechamento_id = @id";
+                        "  WHERE caixa_turnos_fechamento_id = @id";
                     cmd.Parameters.Add("@id", SqlDbType.Int).Value = _id;
 
                     if (Tran != null)
