@@ -68,6 +68,7 @@ namespace DAO
                                           "     produto_id = @produto_id , "+
                                           "     quantidade = @quantidade , "+
                                           "     pizza = @pizza , "+
+                                          "     preco_venda = @preco_venda , "+
                                           "     preco_venda_produto = @preco_venda_produto " +
                                           "   WHERE cardapio_produto_id = @cardapio_produto_id ";
                     command.Parameters.Add("@cardapio_id", SqlDbType.Int).Value = model.cardapio_id;
