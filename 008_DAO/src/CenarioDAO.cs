@@ -86,7 +86,7 @@ namespace DAO
                 {
                     cmd.CommandType = CommandType.Text;
                     cmd.CommandText = "DELETE FROM cenario WHERE id=@id";
-                    cmd.Parameters.Add("@id", SqlDbType.Int).Value = model.id;
+                    cmd.Parameters.Add("@id", SqlDbType.VarChar).Value = model.id;
                     if (cmd.ExecuteNonQuery() > 0) retorna = true;
                 }
             }
