@@ -50,7 +50,7 @@ namespace DAO
                         command.Parameters.Add("@data_final", SqlDbType.DateTime).Value = DBNull.Value;
                     }
 
-                    command.Parameters.Add("@datahorarquivo", SqlDbType.NVarChar).Value = model.DataHoraArquivo;
+                    command.Parameters.Add("@datahorarquivo", SqlDbType.NVarChar).Value = (object)model.DataHoraArquivo ?? DBNull.Value;
                     command.Parameters.Add("@natureza_bc", SqlDbType.NVarChar).Value = model.natureza_bc;
                     command.Parameters.Add("@importada", SqlDbType.NVarChar).Value = model.Importada;
                     
@@ -102,7 +102,7 @@ namespace DAO
                         command.Parameters.Add("@data_final", SqlDbType.DateTime).Value = DBNull.Value;
                     }
 
-                    command.Parameters.Add("@datahorarquivo", SqlDbType.NVarChar).Value = model.DataHoraArquivo;
+                    command.Parameters.Add("@datahorarquivo", SqlDbType.NVarChar).Value = (object)model.DataHoraArquivo ?? DBNull.Value;
                     command.Parameters.Add("@importada", SqlDbType.NVarChar).Value = model.Importada;
                     command.Parameters.Add("@natureza_bc", SqlDbType.NVarChar).Value = model.natureza_bc;
                     command.Parameters.Add("@cfop_credito_pis_cofins_id", SqlDbType.Int).Value = model.IdCfopCreditoPisCofins;
@@ -324,11 +324,11 @@ namespace DAO
 
                 if (cWHERE == "")
                 {
-                    command.CommandText = sSqlPadrao;
+                    command.CommandText = sSqlPadrao.Replace("SELECT TOP 1 ", "SELECT ");
                 }
                 else
                 {
-                    command.CommandText = sSqlPadrao + cWHERE;
+                    command.CommandText = sSqlPadrao.Replace("SELECT TOP 1 ", "SELECT ") + cWHERE;
                 }
 
                 using (SqlDataReader reader = command.ExecuteReader())
