@@ -28,10 +28,11 @@ namespace DAO
                 {                    
 
                     command.CommandType = CommandType.Text;
-                    command.CommandText = "INSERT INTO cfop(cfop , nome_cfop, plano_conta_contabil_id, nao_movimenta_estoque) VALUES(@cfop , @nome_cfop, @plano_conta_contabil_id, @nao_movimenta_estoque)";
+                    command.CommandText = "INSERT INTO cfop(cfop , nome_cfop, natureza_operacao_id, plano_conta_contabil_id, nao_movimenta_estoque) VALUES(@cfop , @nome_cfop, @natureza_operacao_id, @plano_conta_contabil_id, @nao_movimenta_estoque)";
 
                     command.Parameters.Add("@cfop", SqlDbType.NVarChar).Value = model.cfop;
                     command.Parameters.Add("@nome_cfop", SqlDbType.NVarChar).Value = model.nome_cfop;
+                    command.Parameters.Add("@natureza_operacao_id", SqlDbType.Int).Value = model.natureza_operacao_id;
                     command.Parameters.Add("@plano_conta_contabil_id", SqlDbType.Int).Value = model.plano_conta_contabil_id;
                     command.Parameters.Add("@nao_movimenta_estoque", SqlDbType.NVarChar).Value = model.nao_movimenta_estoque;
 
