@@ -156,9 +156,9 @@ namespace DAO
                     cmd.Parameters.Add("@nf_saida_id", SqlDbType.Int).Value = model.nf_saida_id;
                     cmd.Parameters.Add("@conta_mesa_id", SqlDbType.Int).Value = model.conta_mesa_id;
                     cmd.Parameters.Add("@turno_id", SqlDbType.Int).Value = model.turno_id;
-                    cmd.Parameters.Add("@data_ultima_alteracao", SqlDbType.DateTime).Value = model.data_ultima_alteracao;
+                    cmd.Parameters.Add("@data_ultima_alteracao", SqlDbType.DateTime).Value = (object)model.data_ultima_alteracao ?? DBNull.Value;
 
-                    cmd.Parameters.Add("@data_movimento", SqlDbType.DateTime).Value = model.data_movimento;
+                    cmd.Parameters.Add("@data_movimento", SqlDbType.DateTime).Value = (object)model.data_movimento ?? DBNull.Value;
                     if (Tran != null)
                     {
                         cmd.Transaction = Tran;
@@ -723,7 +723,7 @@ namespace DAO
                             valor_gorjeta = !reader.IsDBNull(12) ? reader.GetDecimal(12) : 0,
                             valor_total = reader.GetDecimal(13),
                             conta_mesa_status = reader.GetString(14),
-                            nf_saida_id = reader.GetInt32(15),
+                            nf_saida_id = !reader.IsDBNull(15) ? reader.GetInt32(15) : 0,
                             data_cadastro = !reader.IsDBNull(16) ? reader.GetDateTime(16) : (DateTime?)null,
                             usuario_cadastro_id = !reader.IsDBNull(17) ? reader.GetInt32(17) : 0,
                             data_ultima_alteracao = !reader.IsDBNull(18) ? reader.GetDateTime(18) : (DateTime?)null,
