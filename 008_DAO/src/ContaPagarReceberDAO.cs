@@ -576,7 +576,7 @@ namespace DAO
                         if (Tipo == "E")
                         {
 
-                            cSQL += "  WHERE nf_entrada_id = @nf_entrada_id";
+                            cSQL += "  WHERE nf_entrada_id = @nf_entrada_id and tipo <> 'CHR' ";
 
 
                             command.Parameters.Add("@nf_entrada_id", SqlDbType.Int).Value = Id;
@@ -592,7 +592,7 @@ namespace DAO
 
                         if (Tipo == "P")
                         {
-                            cSQL += "  WHERE pagamento_id = @pagamento_id";
+                            cSQL += "  WHERE pagamento_id = @pagamento_id and tipo <> 'CHR' ";
 
 
                             command.Parameters.Add("@pagamento_id", SqlDbType.Int).Value = Id;
@@ -852,8 +852,9 @@ namespace DAO
         {
             try
             {
-                using (SqlConnection _connection = new ConexaoSql().Open())
+                using (SqlConnection _conexaoPropria = tran == null ? new ConexaoSql().Open() : null)
                 {
+                    SqlConnection _connection = tran != null ? tran.Connection : _conexaoPropria;
                     using (SqlCommand command = _connection.CreateCommand())
                     {
                         command.CommandType = CommandType.Text;
@@ -893,8 +894,9 @@ namespace DAO
         {
             try
             {
-                using (SqlConnection _connection = new ConexaoSql().Open())
+                using (SqlConnection _conexaoPropria = tran == null ? new ConexaoSql().Open() : null)
                 {
+                    SqlConnection _connection = tran != null ? tran.Connection : _conexaoPropria;
                     using (SqlCommand command = _connection.CreateCommand())
                     {
                         command.CommandType = CommandType.Text;
