@@ -50,7 +50,7 @@ namespace DAO
                           " , @usuario_cadastro_id); SET @id = SCOPE_IDENTITY()";
 
                     cmd.Parameters.Add("@credito_pis_cofins_id", SqlDbType.Int).Value = model.credito_pis_cofins_id;
-                    cmd.Parameters.Add("@data_competencia", SqlDbType.DateTime).Value = model.data_competencia;
+                    cmd.Parameters.Add("@data_competencia", SqlDbType.DateTime).Value = (object)model.data_competencia ?? DBNull.Value;
                     cmd.Parameters.Add("@descricao", SqlDbType.NVarChar).Value = model.descricao;
                     cmd.Parameters.Add("@valor_pis", SqlDbType.Decimal).Value = model.valor_pis;
                     cmd.Parameters.Add("@valor_cofins", SqlDbType.Decimal).Value = model.valor_cofins;
@@ -90,7 +90,7 @@ namespace DAO
 
                     cmd.Parameters.Add("@tipo_credito_pis_cofins_id", SqlDbType.Int).Value = model.tipo_credito_pis_cofins_id;
                     cmd.Parameters.Add("@credito_pis_cofins_id", SqlDbType.Int).Value = model.credito_pis_cofins_id;
-                    cmd.Parameters.Add("@data_competencia", SqlDbType.DateTime).Value = model.data_competencia;
+                    cmd.Parameters.Add("@data_competencia", SqlDbType.DateTime).Value = (object)model.data_competencia ?? DBNull.Value;
                     cmd.Parameters.Add("@descricao", SqlDbType.NVarChar).Value = model.descricao;
                     cmd.Parameters.Add("@valor_pis", SqlDbType.Decimal).Value = model.valor_pis;
                     cmd.Parameters.Add("@valor_cofins", SqlDbType.Decimal).Value = model.valor_cofins;
