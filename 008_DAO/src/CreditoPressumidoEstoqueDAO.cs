@@ -61,7 +61,7 @@ namespace DAO
                    ", @valor_credito_cofins) ;" +
                      " SET @id = SCOPE_IDENTITY()";
 
-                    cmd.Parameters.Add("@data_credito", SqlDbType.DateTime).Value = model.data_credito;
+                    cmd.Parameters.Add("@data_credito", SqlDbType.DateTime).Value = (object)model.data_credito ?? DBNull.Value;
                     cmd.Parameters.Add("@valor_total_estoque", SqlDbType.Decimal).Value = model.valor_total_estoque;
                     cmd.Parameters.Add("@base_calculo_credito", SqlDbType.Decimal).Value = model.base_calculo_credito;
                     cmd.Parameters.Add("@base_calculo_credito_mensal", SqlDbType.Decimal).Value = model.base_calculo_credito_mensal;
@@ -108,7 +108,7 @@ namespace DAO
                     "  WHERE credito_pressumido_estoque_id = @credito_pressumido_estoque_id";
 
                     cmd.Parameters.Add("@credito_pressumido_estoque_id", SqlDbType.Int).Value = model.credito_pressumido_estoque_id;
-                    cmd.Parameters.Add("@data_credito", SqlDbType.DateTime).Value = model.data_credito;
+                    cmd.Parameters.Add("@data_credito", SqlDbType.DateTime).Value = (object)model.data_credito ?? DBNull.Value;
                     cmd.Parameters.Add("@valor_total_estoque", SqlDbType.Decimal).Value = model.valor_total_estoque;
                     cmd.Parameters.Add("@base_calculo_credito", SqlDbType.Decimal).Value = model.base_calculo_credito;
                     cmd.Parameters.Add("@base_calculo_credito_mensal", SqlDbType.Decimal).Value = model.base_calculo_credito_mensal;
