@@ -58,7 +58,7 @@ namespace DAO
 
                     cmd.Parameters.Add("@nome_departamento", SqlDbType.NVarChar).Value = model.nome_departamento;
                     cmd.Parameters.Add("@usuario_cadastro_id", SqlDbType.Int).Value = model.usuario_cadastro_id;
-                    if (DB.ConexaoSql.SetarConexao == "1")
+                    if (DB.ConexaoSql.SetarConexao == "1" && !DB.ConexaoSql.DesativarAutoIncrementoPM)
                         cmd.Parameters.AddWithValue("@id", 0).Direction = ParameterDirection.Output;
                     else
                         cmd.Parameters.Add("@id", SqlDbType.Int).Value = model.departamento_id;
