@@ -128,7 +128,7 @@ namespace DAO
 
                     if (DB.ConexaoSql.SetarConexao == "1")
                     {                      
-                        command.Parameters.AddWithValue("@id", 0).Direction = ParameterDirection.Output;
+                        command.Parameters.AddWithValue("@id", model.empresa_contabilidade_id).Direction = ParameterDirection.InputOutput;
                     }
                     else
                     {
@@ -211,7 +211,7 @@ namespace DAO
                 {
                     command.CommandType = CommandType.Text;
                     command.CommandText = "DELETE FROM empresa_contabilidade " +
-                                          " WHERE empresa_contabilidade_id=@Id";
+                                          " WHERE empresa_id=@Id";
                     command.Parameters.Add("@Id", SqlDbType.Int).Value = model.empresa_id;
                     if (command.ExecuteNonQuery() > 0)
                     {
@@ -252,13 +252,13 @@ namespace DAO
                             model.crc_empresa_contabilidade = !dataRead.IsDBNull(5) ? dataRead.GetString(5) : "";
                             model.logradouro_empresa_contabilidade = dataRead.GetString(6);
                             model.numero_empresa_contabilidade = dataRead.GetString(7);
-                            model.complemento_empresa_contabilidade = dataRead.GetString(8);
-                            model.referencia_empresa_contabilidade = dataRead.GetString(9);
+                            model.complemento_empresa_contabilidade = !dataRead.IsDBNull(8) ? dataRead.GetString(8) : "";
+                            model.referencia_empresa_contabilidade = !dataRead.IsDBNull(9) ? dataRead.GetString(9) : "";
                             model.bairro_empresa_contabilidade = dataRead.GetString(10);
                             model.cep_empresa_contabilidade = dataRead.GetString(11);
                             model.codibge_empresa_contabilidade = dataRead.GetString(12);
-                            model.email_empresa_contabilidade = dataRead.GetString(13);
-                            model.telefone_empresa_contabilidade = dataRead.GetString(14);
+                            model.email_empresa_contabilidade = !dataRead.IsDBNull(13) ? dataRead.GetString(13) : "";
+                            model.telefone_empresa_contabilidade = !dataRead.IsDBNull(14) ? dataRead.GetString(14) : "";
                             model.estado = dataRead.GetString(15);
                             model.cidade = dataRead.GetString(16);
                             
@@ -363,12 +363,12 @@ namespace DAO
             using (SqlCommand command = _connection.CreateCommand())
             {
                 command.CommandType = CommandType.Text;
-                string sSql = "SELECT COUNT(*) FROM (" + sSqlPadrao+ ") AS SubQuery";
+                string sSql = sSqlPadrao;
                 if (!string.IsNullOrEmpty(cWHERE))
                 {
                     sSql = sSql + " " +cWHERE;
                 }
-                command.CommandText = sSql;
+                command.CommandText = "SELECT COUNT(*) FROM (" + sSql + ") AS SubQuery";
                 int count = (int)command.ExecuteScalar();
                 return count;
             }
