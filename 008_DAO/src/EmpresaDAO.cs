@@ -205,7 +205,7 @@ namespace DAO
                     command.Parameters.Add("@cnae", System.Data.SqlDbType.NVarChar).Value = model.cnae;
                     command.Parameters.Add("@usuario_cadastro_id", System.Data.SqlDbType.Int).Value = model.usuario_cadastro_id;
 
-                    if (ConexaoSql.SetarConexao == "1")
+                    if (ConexaoSql.SetarConexao == "1" && !ConexaoSql.DesativarAutoIncrementoPM)
                     {
                         command.Parameters.AddWithValue("@id", 0).Direction = System.Data.ParameterDirection.Output;
                     }
@@ -643,7 +643,7 @@ namespace DAO
                 {
                     while (reader.Read())
                     {
-                        retorno = reader.GetInt32(0);
+                        retorno = reader.IsDBNull(0) ? 0 : reader.GetInt32(0);
                     }
                 };
             }
@@ -847,10 +847,10 @@ namespace DAO
             using (SqlCommand command = _connection.CreateCommand())
             {
                 command.CommandType = CommandType.Text;
-                string cSql = "SELECT COUNT(*) FROM (" + sSqlPadrao + ") AS SubQuery";
+                string cSql = sSqlPadrao;
                 if (!string.IsNullOrEmpty(cWHERE))
                     cSql += " " + cWHERE;
-                command.CommandText = cSql;
+                command.CommandText = "SELECT COUNT(*) FROM (" + cSql + ") AS SubQuery";
                 return (int)command.ExecuteScalar();
             }
         }
