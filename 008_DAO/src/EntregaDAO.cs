@@ -75,7 +75,7 @@ namespace DAO
                     cmd.Parameters.Add("@tipo_entrega", SqlDbType.Int).Value = model.tipo_entrega;
                     cmd.Parameters.Add("@nf_saida_id", SqlDbType.NVarChar).Value = model.nf_saida_id;
                     cmd.Parameters.Add("@cupom_fiscal_id", SqlDbType.NVarChar).Value = model.cupom_fiscal_id;
-                    cmd.Parameters.Add("@data_previsao_entrega", SqlDbType.DateTime).Value = model.data_previsao_entrega;
+                    cmd.Parameters.Add("@data_previsao_entrega", SqlDbType.DateTime).Value = (object)model.data_previsao_entrega ?? DBNull.Value;
                     cmd.Parameters.Add("@produto_id", SqlDbType.Int).Value = model.produto_id;
                     cmd.Parameters.Add("@quantidade", SqlDbType.Decimal).Value = model.quantidade;
                     cmd.Parameters.Add("@empresa_id", SqlDbType.Int).Value = model.empresa_id;
@@ -167,7 +167,7 @@ namespace DAO
 
                     cmd.Parameters.Add("@nf_saida_id", SqlDbType.NVarChar).Value = model.nf_saida_id;
                     cmd.Parameters.Add("@cupom_fiscal_id", SqlDbType.NVarChar).Value = model.cupom_fiscal_id;
-                    cmd.Parameters.Add("@data_previsao_entrega", SqlDbType.DateTime).Value = model.data_previsao_entrega;
+                    cmd.Parameters.Add("@data_previsao_entrega", SqlDbType.DateTime).Value = (object)model.data_previsao_entrega ?? DBNull.Value;
                     cmd.Parameters.Add("@produto_id", SqlDbType.Int).Value = model.produto_id;
                     cmd.Parameters.Add("@quantidade", SqlDbType.Decimal).Value = model.quantidade;
                     cmd.Parameters.Add("@empresa_id", SqlDbType.Int).Value = model.empresa_id;
