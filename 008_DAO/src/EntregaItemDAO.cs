@@ -57,9 +57,9 @@ namespace DAO
 
                     command.Parameters.Add("@entrega_id", SqlDbType.Int).Value = model.entrega_id;
                     command.Parameters.Add("@quantidade", SqlDbType.Decimal).Value = model.quantidade;
-                    command.Parameters.Add("@data_entrega", SqlDbType.DateTime).Value = model.data_entrega;
-                    command.Parameters.Add("@nome_motorista", SqlDbType.NVarChar).Value = model.nome_motorista;
-                    command.Parameters.Add("@observacao", SqlDbType.NVarChar).Value = model.observacao;
+                    command.Parameters.Add("@data_entrega", SqlDbType.DateTime).Value = (object)model.data_entrega ?? DBNull.Value;
+                    command.Parameters.Add("@nome_motorista", SqlDbType.NVarChar).Value = (object)model.nome_motorista ?? DBNull.Value;
+                    command.Parameters.Add("@observacao", SqlDbType.NVarChar).Value = model.observacao ?? "";
                     command.Parameters.Add("@status_entrega", SqlDbType.NVarChar).Value = model.status_entrega;
                     command.Parameters.Add("@produto_id", SqlDbType.Int).Value = model.produto_id;
                     command.Parameters.Add("@usuario_cadastro_id", SqlDbType.Int).Value = model.usuario_cadastro_id;
@@ -105,8 +105,8 @@ namespace DAO
 
                     command.Parameters.Add("@entrega_id", SqlDbType.Int).Value = model.entrega_id;
                     command.Parameters.Add("@quantidade", SqlDbType.Decimal).Value = model.quantidade;
-                    command.Parameters.Add("@data_entrega", SqlDbType.DateTime).Value = model.data_entrega;
-                    command.Parameters.Add("@observacao", SqlDbType.NVarChar).Value = model.observacao;
+                    command.Parameters.Add("@data_entrega", SqlDbType.DateTime).Value = (object)model.data_entrega ?? DBNull.Value;
+                    command.Parameters.Add("@observacao", SqlDbType.NVarChar).Value = model.observacao ?? "";
                     command.Parameters.Add("@status_entrega", SqlDbType.NVarChar).Value = model.status_entrega;
                     command.Parameters.Add("@DataUltimaAlteracao", SqlDbType.DateTime).Value = model.data_ultima_alteracao;
                     command.Parameters.Add("@usuario_alteracao_id", SqlDbType.Int).Value = model.usuario_alteracao_id;
@@ -192,7 +192,8 @@ namespace DAO
                             ret.data_cadastro = (reader.IsDBNull(6) ? (DateTime?)null : reader.GetDateTime(6));
                             ret.usuario_cadastro_id = reader.GetInt32(7);
                             ret.data_ultima_alteracao = (reader.IsDBNull(8) ? (DateTime?)null : reader.GetDateTime(8));
-                            ret.usuario_alteracao_id = reader.GetInt32(9);
+                            ret.usuario_alteracao_id = (reader.IsDBNull(9) ? 0 : reader.GetInt32(9));
+                            ret.produto_id = reader.GetInt32(10);
 
 
                         }
@@ -273,7 +274,9 @@ namespace DAO
 
                             data_ultima_alteracao = (reader.IsDBNull(8) ? (DateTime?)null : reader.GetDateTime(8)),
 
-                            usuario_alteracao_id = reader.GetInt32(9)
+                            usuario_alteracao_id = (reader.IsDBNull(9) ? 0 : reader.GetInt32(9)),
+
+                            produto_id = reader.GetInt32(10)
                         };
 
                         yield return ret;
