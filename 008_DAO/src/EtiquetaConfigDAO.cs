@@ -271,7 +271,7 @@ namespace DAO
                     command.CommandText = "DELETE FROM etiqueta_config " +
                                           " WHERE etiquetas_modelo_id=@Id";
 
-                    command.Parameters.Add("@Id", SqlDbType.Int).Value = model.etiqueta_config_id;
+                    command.Parameters.Add("@Id", SqlDbType.Int).Value = model.etiquetas_modelo_id;
 
                     if (command.ExecuteNonQuery() > 0)
                     {
@@ -282,7 +282,7 @@ namespace DAO
                     command.CommandText = "DELETE FROM etiquetas_modelo" +
                                           " WHERE etiquetas_modelo_id=@Id2";
 
-                    command.Parameters.Add("@Id2", SqlDbType.Int).Value = model.etiqueta_config_id;
+                    command.Parameters.Add("@Id2", SqlDbType.Int).Value = model.etiquetas_modelo_id;
 
                     if (command.ExecuteNonQuery() > 0)
                     {
