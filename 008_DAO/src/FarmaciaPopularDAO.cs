@@ -52,7 +52,7 @@ namespace DAO
                                            "); SET @id = SCOPE_IDENTITY()";
 
                     command.Parameters.Add("@empresa_id", SqlDbType.Int).Value = model.empresa_id;
-                    command.Parameters.Add("@data_prescricao", SqlDbType.DateTime).Value = model.data_prescricao;
+                    command.Parameters.Add("@data_prescricao", SqlDbType.DateTime).Value = (object)model.data_prescricao ?? DBNull.Value;
                     command.Parameters.Add("@cpf", SqlDbType.NVarChar).Value = model.cpf;
                     command.Parameters.Add("@crm", SqlDbType.NVarChar).Value = model.crm;
                     command.Parameters.Add("@uf_crm", SqlDbType.NVarChar).Value = model.uf_crm;
@@ -96,7 +96,7 @@ namespace DAO
                                           "  WHERE farmacia_popular_id = @farmacia_popular_id";
 
                     command.Parameters.Add("@vendedor_id", SqlDbType.Int).Value = model.vendedor_id;
-                    command.Parameters.Add("@data_prescricao", SqlDbType.DateTime).Value = model.data_prescricao;
+                    command.Parameters.Add("@data_prescricao", SqlDbType.DateTime).Value = (object)model.data_prescricao ?? DBNull.Value;
                     command.Parameters.Add("@cpf", SqlDbType.NVarChar).Value = model.cpf;
                     command.Parameters.Add("@crm", SqlDbType.NVarChar).Value = model.crm;
                     command.Parameters.Add("@uf_crm", SqlDbType.NVarChar).Value = model.uf_crm;
