@@ -89,7 +89,7 @@ namespace DAO
                     command.Parameters.Add("@preco_venda", SqlDbType.Decimal).Value = model.preco_venda;
                     command.Parameters.Add("@quantidade_solicitada", SqlDbType.Decimal).Value = model.quantidade_solicitada;
                     command.Parameters.Add("@farmacia_popular_itens_id", SqlDbType.Int).Value = model.farmacia_popular_itens_id;
-                    command.Parameters.Add("@quantidade_prescrita", SqlDbType.NVarChar).Value = model.quantidade_prescrita;
+                    command.Parameters.Add("@quantidade_prescrita", SqlDbType.Decimal).Value = model.quantidade_prescrita;
                     command.Parameters.Add("@usuario_alteracao_id", SqlDbType.Int).Value = model.usuario_alteracao_id;
 
                     if (Tran != null) { command.Transaction = Tran; }
