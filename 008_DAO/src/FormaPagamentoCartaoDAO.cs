@@ -84,10 +84,10 @@ namespace DAO
                     command.Parameters.Add("@forma_pagamento_id", SqlDbType.Int).Value = model.IdFormaPagamento;
                     command.Parameters.Add("@bandeira_cartao_id", SqlDbType.Int).Value = model.IdBandeira; ;
 
-                    // Under SetarConexao "1", @id is an output parameter seeded with 0; in any
-                    // other mode it carries the id already set on the model as input.
+                    // Under SetarConexao "1", @id is an input/output parameter seeded with the
+                    // model id; in any other mode it carries the id already set on the model as input.
                     if (ConexaoSql.SetarConexao == "1")
-                        command.Parameters.AddWithValue("@id", 0).Direction = ParameterDirection.Output;
+                        command.Parameters.AddWithValue("@id", model.IdFormaPagamentoCartao).Direction = ParameterDirection.InputOutput;
                     else
                         command.Parameters.Add("@id", SqlDbType.Int).Value = model.IdFormaPagamentoCartao;
 
