@@ -256,12 +256,12 @@ namespace DAO
                     _CommandSql.Parameters.Add("@centro_receita_recebimento_id", SqlDbType.Int).Value = model.centro_receita_recebimento_id;
                     _CommandSql.Parameters.Add("@conta_bancaria_recebimento_Id", SqlDbType.Int).Value = model.conta_bancaria_recebimento_Id;
                     _CommandSql.Parameters.Add("@hitorico_recebimento_Id", SqlDbType.Int).Value = model.hitorico_recebimento_Id;
-                    _CommandSql.Parameters.Add("@destino", SqlDbType.Int).Value = model.destino;
+                    _CommandSql.Parameters.Add("@destino", SqlDbType.NVarChar).Value = model.destino;
                     // In mode "1", @id is declared as an output parameter so the batch can set it.
                     // In the other modes it carries the caller's id as input.
                     if (DB.ConexaoSql.SetarConexao == "1")
                     {
-                        _CommandSql.Parameters.AddWithValue("@id", 0).Direction = ParameterDirection.Output;
+                        _CommandSql.Parameters.AddWithValue("@id", model.forma_pagamento_id).Direction = ParameterDirection.InputOutput;
                     }
                     else
                     {
@@ -387,7 +387,7 @@ namespace DAO
                     _CommandSql.Parameters.Add("@centro_receita_recebimento_id", SqlDbType.Int).Value = model.centro_receita_recebimento_id;
                     _CommandSql.Parameters.Add("@conta_bancaria_recebimento_Id", SqlDbType.Int).Value = model.conta_bancaria_recebimento_Id;
                     _CommandSql.Parameters.Add("@hitorico_recebimento_Id", SqlDbType.Int).Value = model.hitorico_recebimento_Id;
-                    _CommandSql.Parameters.Add("@destino", SqlDbType.Int).Value = model.destino;
+                    _CommandSql.Parameters.Add("@destino", SqlDbType.NVarChar).Value = model.destino;
                     _CommandSql.Parameters.Add("@forma_pagamento_id", SqlDbType.Int).Value = model.forma_pagamento_id;
 
                     if (Tran != null)
