@@ -188,6 +188,7 @@ namespace DAO
         public string RetornaSql(string NomeForm)
         {
             string sSql = "";
+            SqlConnection conexaoAnterior = _connection;
             int quantidade = 0;
             try
             {
@@ -218,6 +219,10 @@ namespace DAO
             catch (Exception ex)
             {
                 throw ex;
+            }
+            finally
+            {
+                _connection = conexaoAnterior;
             }
             return sSql;
         }
