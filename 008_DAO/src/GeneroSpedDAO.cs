@@ -178,8 +178,8 @@ namespace DAO
 
                             model.data_cadastro = reader.IsDBNull(2) ? (DateTime?)null : reader.GetDateTime(2);
                             model.data_ultima_alteracao = reader.IsDBNull(4) ? (DateTime?)null : reader.GetDateTime(4);
-                            model.usuario_cadastro_id = reader.GetInt32(3);
-                            model.usuario_alteracao_id = reader.GetInt32(5);
+                            model.usuario_cadastro_id = reader.IsDBNull(3) ? 0 : reader.GetInt32(3);
+                            model.usuario_alteracao_id = reader.IsDBNull(5) ? 0 : reader.GetInt32(5);
 
 
 
