@@ -40,7 +40,7 @@ namespace DAO {
                      ColunaGrupo = "@id , ";
                 }
 
-                string sSQl = " INSERT INTO grupo(" + ColunaGrupoq + " empresa_id , nome_grupo , usuario_cadastro_id , margem_maxima , margem_minima , margem_padrao , exiber_cardapio, comissao_venda , foto )  VALUES(" + ColunaGrupo + "  @empresa_id,  @nome_grupo, @usuario_cadastro_id , @margem_maxima , @margem_minima , @margem_padrao , @exiber_cardapio, @comissao_venda, @foto)  ";
+                string sSQl = " INSERT INTO grupo(" + ColunaGrupoq + " empresa_id , nome_grupo , usuario_cadastro_id , margem_maxima , margem_minima , margem_padrao , exiber_cardapio, comissao_venda , foto , margem_bruta )  VALUES(" + ColunaGrupo + "  @empresa_id,  @nome_grupo, @usuario_cadastro_id , @margem_maxima , @margem_minima , @margem_padrao , @exiber_cardapio, @comissao_venda, @foto, @margem_bruta)  ";
 
                 using (SqlCommand Command = _connection.CreateCommand())
                 {
