@@ -214,6 +214,7 @@ namespace DAO {
                         {
                             grupo_tributacao_id = reader.GetInt32(0),
                             nome_grupo = reader.GetString(1),
+                            aliquota_ecf_id = reader.GetInt32(2),
                             data_cadastro = !reader.IsDBNull(3) ? reader.GetDateTime(3) : (DateTime?)null,
                             usuario_cadastro_id = !reader.IsDBNull(4) ? reader.GetInt32(4) : 0,
                             data_ultima_alteracao = !reader.IsDBNull(5) ? reader.GetDateTime(5) : (DateTime?)null,
