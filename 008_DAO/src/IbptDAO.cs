@@ -423,7 +423,7 @@ namespace DAO
                 using (var command = _connection.CreateCommand())
                 {
                     command.CommandType = System.Data.CommandType.Text;
-                    command.CommandText = " SELECT TOP 1 ISNULL(nacionalfederal + importadosfederal + estadual , 0) AS total_tributos " +
+                    command.CommandText = " SELECT TOP 1 ISNULL(nacionalfederal, 0) + ISNULL(estadual, 0) AS total_tributos " +
                                           " FROM ibpt " +
                                           " where codigo = @ncm";
                     command.Parameters.Add("@ncm", SqlDbType.NVarChar).Value = (object)Ncm ?? DBNull.Value;
