@@ -46,7 +46,7 @@ namespace DAO
                         "@empresa_id); SET @id = SCOPE_IDENTITY()";
 
                     Comando.Parameters.Add("@empresa_id", SqlDbType.Int).Value = model.empresa_id;
-                    Comando.Parameters.Add("@data_inventario", SqlDbType.DateTime).Value = model.data_inventario;
+                    Comando.Parameters.Add("@data_inventario", SqlDbType.DateTime).Value = (object)model.data_inventario ?? DBNull.Value;
                     Comando.Parameters.Add("@nome_inventario", SqlDbType.NVarChar).Value = model.nome_inventario;
                     Comando.Parameters.Add("@usuario_cadastro_id", SqlDbType.Int).Value = model.usuario_cadastro_id;
 
@@ -83,7 +83,7 @@ namespace DAO
                     "         usuario_alteracao_id=@usuario_alteracao_id" +
                     "   WHERE inventario_id = @inventario_id";
 
-                    Comando.Parameters.Add("@data_inventario", SqlDbType.DateTime).Value = model.data_inventario;
+                    Comando.Parameters.Add("@data_inventario", SqlDbType.DateTime).Value = (object)model.data_inventario ?? DBNull.Value;
                     Comando.Parameters.Add("@nome_inventario", SqlDbType.NVarChar).Value = model.nome_inventario;
                     Comando.Parameters.Add("@data_ultima_alteracao", SqlDbType.DateTime).Value = model.data_ultima_alteracao;
                     Comando.Parameters.Add("@usuario_alteracao_id", SqlDbType.Int).Value = model.usuario_alteracao_id;
