@@ -349,6 +349,7 @@ namespace DAO
                   "          ,data_agenda = @data_agenda" +
                   "          ,hora_inicial=@hora_inicial" +
                   "          ,hora_final=@hora_final" +
+                  "          ,sala_id=@sala_id" +
                   "   WHERE agenda_sala_id= @agenda_sala_id";
 
                     command.Parameters.Add("@locador_venda_hora_id", SqlDbType.Int).Value = model.locador_venda_hora_id;
@@ -356,6 +357,7 @@ namespace DAO
                     command.Parameters.Add("@hora_inicial", SqlDbType.Time).Value = model.hora_inicial;
                     command.Parameters.Add("@hora_final", SqlDbType.Time).Value = model.hora_final;
                     command.Parameters.Add("@agenda_sala_id", SqlDbType.Int).Value = model.agenda_sala_id;
+                    command.Parameters.Add("@sala_id", SqlDbType.Int).Value = model.sala_id;
 
 
                     command.ExecuteNonQuery();
