@@ -77,7 +77,7 @@ namespace DAO
                     command.Parameters.Add( "@empresa_id", SqlDbType.Decimal).Value = model.empresa_id;                        
                     command.Parameters.Add( "@usuario_cadastro_id", SqlDbType.Int).Value = model.usuario_cadastro_id;
 
-                    if (DB.ConexaoSql.SetarConexao == "1")
+                    if (DB.ConexaoSql.SetarConexao == "1" && !DB.ConexaoSql.DesativarAutoIncrementoPM)
                     {
                         command.Parameters.AddWithValue("@id", 0).Direction = ParameterDirection.Output;
                     }
