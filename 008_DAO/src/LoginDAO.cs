@@ -91,7 +91,7 @@ namespace DAO
 
                     if (DB.ConexaoSql.SetarConexao == "1")
                     {
-                        command.Parameters.AddWithValue("@id", 0).Direction = ParameterDirection.Output;
+                        command.Parameters.AddWithValue("@id", model.login_id).Direction = ParameterDirection.InputOutput;
                     }
                     else
                     {
