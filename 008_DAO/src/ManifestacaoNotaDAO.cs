@@ -192,7 +192,7 @@ namespace DAO
                             model.data_emissao = reader.GetDateTime(7);
                             model.tipo_operacao = reader.GetString(8);
                             model.valor_nf = reader.GetDecimal(9);
-                            model.situacao_nfe = reader.GetString(10);
+                            model.situacao_nfe = reader.IsDBNull(10) ? "" : reader.GetString(10);
                             model.nsu = reader.GetString(11);
                             model.aceito = reader.GetString(12);
                             model.data_cadastro = reader.GetDateTime(13);
