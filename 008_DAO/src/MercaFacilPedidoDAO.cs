@@ -96,7 +96,10 @@ namespace DAO
                             model = new MercaFacilPedido();
                             oDataReader.Read();
 
+                            model.merca_facil_pedido_id = !oDataReader.IsDBNull(0) ? oDataReader.GetInt32(0) : 0;
+                            model.pedido_id = !oDataReader.IsDBNull(1) ? oDataReader.GetInt32(1) : 0;
                             model.nf_saida_id = !oDataReader.IsDBNull(2) ? oDataReader.GetInt32(2) : 0;
+                            model.empresa_id = !oDataReader.IsDBNull(3) ? oDataReader.GetInt32(3) : 0;
                         }
                     }
                 }
