@@ -186,7 +186,7 @@ namespace DAO
             using (SqlCommand command = this._connection.CreateCommand())
             {
                 command.CommandType = CommandType.Text;
-                command.CommandText = coluna;
+                command.CommandText = coluna + cWHERE;
                 using (SqlDataReader reader = command.ExecuteReader())
                 {
                     while (reader.Read())
