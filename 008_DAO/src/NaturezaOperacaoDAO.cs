@@ -42,13 +42,15 @@ namespace DAO
             using (var commandPlano = _connection.CreateCommand())
             {
                 // The DDL joins the caller's transaction when one is given, so a rollback also
-                // undoes the column; the static flag would still be true for the rest of the
-                // process.
+                // undoes the column; the static flag is therefore set only outside a transaction.
                 commandPlano.Transaction = tran;
                 commandPlano.CommandText = SqlCriaColunaPlanoConta;
                 commandPlano.ExecuteNonQuery();
             }
-            _colunaPlanoContaVerificada = true;
+            if (tran == null)
+            {
+                _colunaPlanoContaVerificada = true;
+            }
         }
 
         /// <summary>
