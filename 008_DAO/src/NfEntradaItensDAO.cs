@@ -13,7 +13,8 @@ namespace DAO
     {
         /// <summary>
         /// Static, so one check covers every instance for the life of the process. It is set only
-        /// after the ALTER statement returns, so a failed check runs again on the next insert.
+        /// after the ALTER statement returns outside a transaction, so a failed or rolled-back check
+        /// runs again on the next insert.
         /// </summary>
         private static bool _colunaIndTotVerificada;
         private SqlConnection _connection;
@@ -40,7 +41,8 @@ namespace DAO
                 cmd.ExecuteNonQuery();
             }
 
-            _colunaIndTotVerificada = true;
+            if (tran == null)
+                _colunaIndTotVerificada = true;
         }
 
         private string _ArquivoLOG = Application.StartupPath + @"\log_SQL.txt";
@@ -700,6 +702,7 @@ valor_FCP = @valor_FCP,
  cbs_ibs_base = @cbs_ibs_base,
  cbs_aliquota = @cbs_aliquota,
  cbs_valor_diferimento = @cbs_valor_diferimento,
+ cbs_valor = @cbs_valor,
  cbs_valor_tributo_dev = @cbs_valor_tributo_dev,
  ibs_valor_tributo_dev_uf = @ibs_valor_tributo_dev_uf,
  ibs_valor_tributo_dev_mun = @ibs_valor_tributo_dev_mun,
@@ -2242,25 +2245,25 @@ valor_FCP = @valor_FCP,
                                 var Estoque = reader.GetDecimal(1);
 
                                 // A single line that covers the whole remaining stock on its own
-                                // adds EstoqueAtual units at its price and stops. If the newest
+                                // adds the units still needed at its price and stops. If the newest
                                 // line already covers the stock, the result is that line's
                                 // preco_custo_descontado. For example, with EstoqueAtual 10 and a
                                 // newest line of 12 units at 5.00, the result is 5.00.
                                 if (Estoque >= EstoqueAtual)
                                 {
-                                    SomaCusto += (EstoqueAtual * Preco);
-                                    TotalEstoque += EstoqueAtual;
+                                    SomaCusto += ((EstoqueAtual - TotalEstoque) * Preco);
+                                    TotalEstoque += (EstoqueAtual - TotalEstoque);
                                     break;
                                 }
 
                                 decimal qtd = Estoque;
 
                                 // When this line would go past EstoqueAtual, only part of it is
-                                // counted. That part is computed from the running total and this
-                                // line's quantity.
+                                // counted. That part is what is still needed to reach
+                                // EstoqueAtual after the running total.
                                 if(EstoqueAtual < (TotalEstoque + Estoque))
                                 {
-                                    qtd = ((TotalEstoque+ Estoque) - EstoqueAtual);
+                                    qtd = (EstoqueAtual - TotalEstoque);
                                 }
 
                                 SomaCusto += (qtd * Preco);
