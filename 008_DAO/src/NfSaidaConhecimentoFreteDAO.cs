@@ -50,7 +50,7 @@ namespace DAO
                     command.Parameters.Add("@remetente_id", SqlDbType.Int).Value = model.remetente_id;
                     command.Parameters.Add("@destinatario_id", SqlDbType.Int).Value = model.destinatario_id;
                     command.Parameters.Add("@pessoa_coleta_id", SqlDbType.Int).Value = model.pessoa_coleta_id;
-                    command.Parameters.Add("@tpServ", SqlDbType.Int).Value = model.tpCTe;
+                    command.Parameters.Add("@tpServ", SqlDbType.Int).Value = model.tpServ;
                     command.Parameters.Add("@retira", SqlDbType.Int).Value = model.retira;
                     command.Parameters.Add("@vTPrest", SqlDbType.Decimal).Value = model.vTPrest;
                     command.Parameters.Add("@vRec", SqlDbType.Decimal).Value = model.vRec;
@@ -70,7 +70,7 @@ namespace DAO
                     command2.CommandText = "INSERT INTO nf_saida_conhecimento_frete_xml(nf_saida_conhecimento_frete_id, xml_envio ,   xml_cancelamento , xml_retorno)  VALUES(@nf_saida_conhecimento_frete_id, @xml_envio ,   @xml_cancelamento , @xml_retorno )";
                     if (model.xml_envio == null)
                     {
-                        command2.Parameters.Add("@xml_envio", SqlDbType.NVarChar).Value = model.xml_envio;
+                        command2.Parameters.Add("@xml_envio", SqlDbType.NVarChar).Value = DBNull.Value;
                     }
                     else
                     {
@@ -78,7 +78,7 @@ namespace DAO
                     }
                     if (model.xml_cancelamento == null)
                     {
-                        command2.Parameters.Add("@xml_cancelamento", SqlDbType.NVarChar).Value = model.xml_cancelamento;
+                        command2.Parameters.Add("@xml_cancelamento", SqlDbType.NVarChar).Value = DBNull.Value;
                     }
                     else
                     {
@@ -86,7 +86,7 @@ namespace DAO
                     }
                     if (model.xml_retorno == null)
                     {
-                        command2.Parameters.Add("@xml_retorno", SqlDbType.NVarChar).Value = model.xml_retorno;
+                        command2.Parameters.Add("@xml_retorno", SqlDbType.NVarChar).Value = DBNull.Value;
                     }
                     else
                     {
@@ -143,7 +143,7 @@ namespace DAO
                     command.Parameters.Add("@remetente_id", SqlDbType.Int).Value = model.remetente_id;
                     command.Parameters.Add("@destinatario_id", SqlDbType.Int).Value = model.destinatario_id;
                     command.Parameters.Add("@pessoa_coleta_id", SqlDbType.Int).Value = model.pessoa_coleta_id;
-                    command.Parameters.Add("@tpServ", SqlDbType.Int).Value = model.tpCTe;
+                    command.Parameters.Add("@tpServ", SqlDbType.Int).Value = model.tpServ;
                     command.Parameters.Add("@retira", SqlDbType.Int).Value = model.retira;
                     command.Parameters.Add("@vTPrest", SqlDbType.Decimal).Value = model.vTPrest;
                     command.Parameters.Add("@vRec", SqlDbType.Decimal).Value = model.vRec;
