@@ -208,7 +208,7 @@ namespace DAO
 
         public  IEnumerable<NfSaidaXml> NfSaidaXml()
         {
-            string Sql = " select nf_saida_id ,  xml_retorno , xml_envio , xml_retorno  from nf_saida_xml (NOLOCK) ";
+            string Sql = " select nf_saida_id ,  xml_retorno , xml_envio , xml_cancelamento  from nf_saida_xml (NOLOCK) ";
             using (SqlCommand command = _connection.CreateCommand())
             {
                 command.CommandType = System.Data.CommandType.Text;
@@ -234,7 +234,7 @@ namespace DAO
 
         public IEnumerable<NfSaidaXml> NfSaidaXmlPeriodo(string _where)
         {
-            string Sql = " select NS.nf_saida_id ,  NSX.xml_retorno , NSX.xml_envio , NSX.xml_retorno  from nf_saida (NOLOCK)  NS " +
+            string Sql = " select NS.nf_saida_id ,  NSX.xml_retorno , NSX.xml_envio , NSX.xml_cancelamento  from nf_saida (NOLOCK)  NS " +
                          " INNER JOIN nf_saida_xml (NOLOCK)  NSX ON (ns.nf_saida_id = NSX.nf_saida_id) ";
             using (SqlCommand command = _connection.CreateCommand())
             {
