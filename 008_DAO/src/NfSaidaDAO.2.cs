@@ -297,7 +297,8 @@ namespace DAO
 
                     command.Parameters.Add("@tipo_frete", SqlDbType.Int).Value = model.tipo_frete;
 
-                    command.Parameters.Add("@data_ultima_alteracao", SqlDbType.DateTime).Value = model.data_ultima_alteracao;
+                    if (model.data_ultima_alteracao.HasValue) command.Parameters.Add("@data_ultima_alteracao", SqlDbType.DateTime).Value = model.data_ultima_alteracao;
+                    else command.Parameters.Add("@data_ultima_alteracao", SqlDbType.DateTime).Value = DBNull.Value;
                     command.Parameters.Add("@usuario_alteracao_id", SqlDbType.Int).Value = model.usuario_alteracao_id;
                     command.Parameters.Add("@natureza_operacao_id", SqlDbType.NVarChar).Value = model.natureza_operacao_id;
                     command.Parameters.Add("@vendedor_id", SqlDbType.NVarChar).Value = model.vendedor_id;
@@ -487,7 +488,7 @@ namespace DAO
                     else command.Parameters.Add("@data_emissao", SqlDbType.DateTime).Value = DBNull.Value;
 
 
-                    // Unlike AtualizaCabecalho, here data_ultima_alteracao is nullable and can be
+                    // As in AtualizaCabecalho, data_ultima_alteracao is nullable and can be
                     // cleared.
                     if (model.data_ultima_alteracao.HasValue) command.Parameters.Add("@data_ultima_alteracao", SqlDbType.DateTime).Value = model.data_ultima_alteracao;
                     else command.Parameters.Add("@data_ultima_alteracao", SqlDbType.DateTime).Value = DBNull.Value;
