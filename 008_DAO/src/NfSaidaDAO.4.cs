@@ -471,7 +471,7 @@ namespace DAO
             NfSaida Model = null;
 
             string strSql = @" SELECT numero_nota, nf_saida_id, valor_nf FROM nf_saida (NOLOCK) 
-                     WHERE chave_nfe =  @chave ";
+                     WHERE chavenfe =  @chave ";
 
             try
             {
