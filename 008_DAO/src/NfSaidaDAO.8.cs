@@ -215,7 +215,7 @@ namespace DAO
                             PercCOFINS = reader.IsDBNull(20) ? 0 : reader.GetDecimal(20),
                             PercImpostos = PercImpostos,
                             Custo = Custo,
-                            ValorResultado = ValorResultante,
+                            ValorResultado = ValorResultado,
                             MargemBrutaAntes = MargemBrutaAntes,
                             VlrImpostosAntes = VlrImpostosAntes,
                             MargemLiquidaAntes = MargemLiquidaAntes,
