@@ -479,11 +479,10 @@ namespace DAO
                         "(nf_saida_id, xml_envio ,   xml_cancelamento , xml_retorno)" +
                         " VALUES(@nf_saida_id, @xml_envio ,   @xml_cancelamento , @xml_retorno )"); 
 
-                    // Both branches bind the same value; a null property leaves the parameter
-                    // value as null.
+                    // A null property is stored as an empty text, as InserirRegistro does.
                     if (model.xml_envio == null)
                     {
-                        command.Parameters.Add("@xml_envio", System.Data.SqlDbType.NVarChar).Value = model.xml_envio; 
+                        command.Parameters.Add("@xml_envio", System.Data.SqlDbType.NVarChar).Value = ""; 
                     }
                     else
                     {
@@ -492,7 +491,7 @@ namespace DAO
 
                     if (model.xml_cancelamento == null)
                     {
-                        command.Parameters.Add("@xml_cancelamento", System.Data.SqlDbType.NVarChar).Value = model.xml_cancelamento; 
+                        command.Parameters.Add("@xml_cancelamento", System.Data.SqlDbType.NVarChar).Value = ""; 
                     }
                     else
                     {
@@ -501,7 +500,7 @@ namespace DAO
 
                     if (model.xml_retorno == null)
                     {
-                        command.Parameters.Add("@xml_retorno", System.Data.SqlDbType.NVarChar).Value = model.xml_retorno; 
+                        command.Parameters.Add("@xml_retorno", System.Data.SqlDbType.NVarChar).Value = ""; 
                     }
                     else
                     {
@@ -723,8 +722,8 @@ namespace DAO
         }
 
         /// <summary>
-        /// Records the discount-club transaction id on the invoice; a null IdTransacaoClube leaves
-        /// the parameter value as null.
+        /// Records the discount-club transaction id on the invoice; a null IdTransacaoClube is
+        /// stored as NULL.
         /// </summary>
         public void AtualizaIdTransacaoClubeDesconto(int IdNotaFiscal, 
             String IdTransacaoClube, bool ClinteId_MercaFacilPdv, 
@@ -747,7 +746,7 @@ namespace DAO
                                            "   WHERE nf_saida_id = @nf_saida_id");
 
                     command.Parameters.Add("@nf_saida_id", System.Data.SqlDbType.Int).Value = IdNotaFiscal;
-                    command.Parameters.Add("@IdTransacaoClube", System.Data.SqlDbType.NVarChar).Value = IdTransacaoClube;
+                    command.Parameters.Add("@IdTransacaoClube", System.Data.SqlDbType.NVarChar).Value = (object)IdTransacaoClube ?? DBNull.Value;
                     command.Parameters.Add("@ClinteId", System.Data.SqlDbType.NVarChar).Value = localclinteId_MercaFacilPdv;
                    
 
