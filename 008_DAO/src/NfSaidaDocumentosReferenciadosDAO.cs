@@ -107,6 +107,7 @@ namespace DAO
    ",               serie = @serie " +
    ",                   nf_saida_id = @nf_saida_id " +
    ",                   nNF = @nNF " +
+   ",                   uf = @uf " +
                " WHERE nf_saida_documentos_referenciados_id = @nf_saida_documentos_referenciados_id";
 
                     command.Parameters.Add("@nf_saida_documentos_referenciados_id", System.Data.SqlDbType.Int).Value = model.nf_saida_documentos_referenciados_id;
@@ -121,6 +122,7 @@ namespace DAO
                     command.Parameters.Add("@CNPJ", System.Data.SqlDbType.NVarChar).Value = model.CNPJ;
                     command.Parameters.Add("@serie", System.Data.SqlDbType.NVarChar).Value = model.serie;
                     command.Parameters.Add("@nNF", System.Data.SqlDbType.Int).Value = model.nNF;
+                    command.Parameters.Add("@uf", System.Data.SqlDbType.NVarChar).Value = model.UF;
 
                     command.ExecuteNonQuery();
                 }
