@@ -101,7 +101,8 @@ namespace DAO
                 using (SqlCommand command = _connection.CreateCommand())
                 {
                     command.CommandType = CommandType.Text;
-                    command.CommandText = " UPDATE nf_saida_eventos      SET xml = @xml_retorno    WHERE nf_saida_id = @nf_saida_id";
+                    command.CommandText = " UPDATE nf_saida_eventos      SET xml = @xml_retorno    WHERE nf_saida_id = @nf_saida_id AND nf_saida_eventos_id = @nf_saida_eventos_id";
+                    command.Parameters.Add("@nf_saida_eventos_id", SqlDbType.Int).Value = model.nf_saida_eventos_id;
                     command.Parameters.Add("@xml_retorno", SqlDbType.NVarChar).Value = model.Xml;
                     command.Parameters.Add("@nf_saida_id", SqlDbType.Int).Value = model.nf_saida_id;
 
