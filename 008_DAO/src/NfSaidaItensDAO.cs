@@ -720,7 +720,7 @@ namespace DAO
                     cmd.Parameters.Add("@orig_N11", SqlDbType.NVarChar).Value = model.orig_N11;
                     cmd.Parameters.Add("@custo_final", SqlDbType.Decimal).Value = model.custo_final;
                     cmd.Parameters.Add("@mva", SqlDbType.Decimal).Value = model.mva;
-                    cmd.Parameters.Add("@preco_venda_padrao", SqlDbType.Decimal).Value = 0;
+                    cmd.Parameters.Add("@preco_venda_padrao", SqlDbType.Decimal).Value = model.preco_venda_padrao;
                     cmd.Parameters.Add("@base_FCP_ST", SqlDbType.Decimal).Value = model.base_FCP_ST;
                     cmd.Parameters.Add("@aliquota_FCP_ST", SqlDbType.Decimal).Value = model.aliquota_FCP_ST;
                     cmd.Parameters.Add("@valor_FCP_ST", SqlDbType.Decimal).Value = model.valor_FCP_ST;
