@@ -85,13 +85,15 @@ namespace DAO
                                                      SET 
                                                           produto_id = @produto_id,
                                                           quantidade=@quantidade,   
-                                                          consolida_estoque=@consolida_estoque  
+                                                          consolida_estoque=@consolida_estoque,  
+                                                          local_estoque_Id=@local_estoque_Id  
                                                    WHERE nf_saida_itens_producao_id = @nf_saida_itens_producao_id";
 
                     command.Parameters.Add("@nf_saida_itens_id", System.Data.SqlDbType.Int).Value = model.nf_saida_itens_id;
                     command.Parameters.Add("@produto_id", System.Data.SqlDbType.Int).Value = model.produto_id;
                     command.Parameters.Add("@quantidade", System.Data.SqlDbType.Decimal).Value = model.quantidade;
                     command.Parameters.Add("@consolida_estoque", System.Data.SqlDbType.NVarChar).Value = model.consolida_estoque;
+                    command.Parameters.Add("@local_estoque_Id", System.Data.SqlDbType.Int).Value = model.local_estoque_Id;
                     command.Parameters.Add("@nf_saida_itens_producao_id", System.Data.SqlDbType.Int).Value = model.nf_saida_itens_producao_id;
 
                     if (Tran != null)
