@@ -40,7 +40,7 @@ namespace DAO
                     command.Parameters.Add("@nf_saida_manifesto_documento_id", System.Data.SqlDbType.Int).Value = model.nf_saida_manifesto_documento_id;
                     command.Parameters.Add("@cep", System.Data.SqlDbType.NVarChar).Value = model.cep;
                     command.Parameters.Add("@cMunCarrega", System.Data.SqlDbType.NVarChar).Value = model.cMunCarrega;
-                    command.Parameters.Add("@dhIniViagem", System.Data.SqlDbType.DateTime).Value = model.dhIniViagem;
+                    command.Parameters.Add("@dhIniViagem", System.Data.SqlDbType.DateTime).Value = (object)model.dhIniViagem ?? DBNull.Value;
                     command.Parameters.AddWithValue("@id", 0).Direction = System.Data.ParameterDirection.Output;
 
 
@@ -84,7 +84,7 @@ SET cMunCarrega = @cMunCarrega ,
  dhIniViagem = @dhIniViagem   WHERE nf_saida_manifesto_documento_carregamento_id = @nf_saida_manifesto_documento_carregamento_id";
                     command.Parameters.Add("@cep", System.Data.SqlDbType.NVarChar).Value = model.cep;
                     command.Parameters.Add("@cMunCarrega", System.Data.SqlDbType.NVarChar).Value = model.cMunCarrega;
-                    command.Parameters.Add("@dhIniViagem", System.Data.SqlDbType.DateTime).Value = model.dhIniViagem;
+                    command.Parameters.Add("@dhIniViagem", System.Data.SqlDbType.DateTime).Value = (object)model.dhIniViagem ?? DBNull.Value;
                     command.Parameters.Add("@nf_saida_manifesto_documento_carregamento_id", System.Data.SqlDbType.Int).Value = model.nf_saida_manifesto_documento_carregamento_id;
 
                     if (Tran != null)
