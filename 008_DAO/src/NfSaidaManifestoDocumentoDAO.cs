@@ -275,6 +275,7 @@ cmd.Parameters.Add("@nf_saida_manifesto_documento_id", System.Data.SqlDbType.Int
                             model.recibo_sefaz = !reader.IsDBNull(14) ? reader.GetString(14) : "";
                             model.protocolo_sefaz = !reader.IsDBNull(15) ? reader.GetString(15) : "";
                             model.protocolo_cancelamento = !reader.IsDBNull(16) ? reader.GetString(16) : "";
+                            model.encerrado = !reader.IsDBNull(17) ? reader.GetString(17) : "";
                             model.qNFe = reader.GetInt32(18);
                             model.produto_id = !reader.IsDBNull(19) ? reader.GetInt32(19) : 0;
                             model.tipo_carga = !reader.IsDBNull(20) ? reader.GetInt32(20) : 0;
@@ -329,6 +330,7 @@ cmd.Parameters.Add("@nf_saida_manifesto_documento_id", System.Data.SqlDbType.Int
                             recibo_sefaz = !reader.IsDBNull(14) ? reader.GetString(14) : "",
                             protocolo_sefaz = !reader.IsDBNull(15) ? reader.GetString(15) : "",
                             protocolo_cancelamento = !reader.IsDBNull(16) ? reader.GetString(16) : "",
+                            encerrado = !reader.IsDBNull(17) ? reader.GetString(17) : "",
                             qNFe = reader.GetInt32(18),
                             produto_id = !reader.IsDBNull(19) ? reader.GetInt32(19) : 0,
                             tipo_carga = !reader.IsDBNull(20) ? reader.GetInt32(20) : 0,
