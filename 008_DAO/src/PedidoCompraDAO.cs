@@ -790,8 +790,8 @@ namespace DAO
                             HoraUltimaAlteracao = (reader.IsDBNull(45) ? default(TimeSpan?) : reader.GetTimeSpan(45)),
                         };
 
-                        model.IdUsuarioCadastro = reader.GetInt32(43);
-                        model.IdUsuarioAlteracao = reader.GetInt32(46);
+                        model.IdUsuarioCadastro = !reader.IsDBNull(43) ? reader.GetInt32(43) : 0;
+                        model.IdUsuarioAlteracao = !reader.IsDBNull(46) ? reader.GetInt32(46) : 0;
 
                         yield return model;
                     }
