@@ -171,8 +171,8 @@ namespace DAO
                     command.Parameters.Add("@codigo_pais", System.Data.SqlDbType.Int).Value = model.EnderecoPessoa.codigo_pais;
                     command.Parameters.Add("@logradouro", System.Data.SqlDbType.NVarChar).Value = model.EnderecoPessoa.logradouro;
                     command.Parameters.Add("@numero", System.Data.SqlDbType.NVarChar).Value = model.EnderecoPessoa.numero;
-                    command.Parameters.Add("@complemento", System.Data.SqlDbType.NVarChar).Value = model.EnderecoPessoa.complemento;
-                    command.Parameters.Add("@referencia", System.Data.SqlDbType.NVarChar).Value = model.EnderecoPessoa.referencia;
+                    command.Parameters.Add("@complemento", System.Data.SqlDbType.NVarChar).Value = (object)model.EnderecoPessoa.complemento ?? DBNull.Value;
+                    command.Parameters.Add("@referencia", System.Data.SqlDbType.NVarChar).Value = (object)model.EnderecoPessoa.referencia ?? DBNull.Value;
                     command.Parameters.Add("@bairro", System.Data.SqlDbType.NVarChar).Value = model.EnderecoPessoa.bairro;
                     command.Parameters.Add("@cep", System.Data.SqlDbType.NVarChar).Value = model.EnderecoPessoa.cep;
                     command.Parameters.Add("@codibge", System.Data.SqlDbType.NVarChar).Value = model.EnderecoPessoa.codibge;
@@ -289,7 +289,7 @@ namespace DAO
                     if (DB.ConexaoSql.SetarConexao == "1"/*SQLSERVER*/)
                     {
 
-                        if (model.InformacaoPessoa.foto_caminho != "")
+                        if (!String.IsNullOrEmpty(model.InformacaoPessoa.foto_caminho))
                         {
 
                             command.Parameters.Add("@foto", System.Data.SqlDbType.Image).Value = System.DBNull.Value;
@@ -654,8 +654,8 @@ namespace DAO
                     command.Parameters.Add("@codigo_pais", System.Data.SqlDbType.Int).Value = model.EnderecoPessoa.codigo_pais;
                     command.Parameters.Add("@logradouro", System.Data.SqlDbType.NVarChar).Value = model.EnderecoPessoa.logradouro;
                     command.Parameters.Add("@numero", System.Data.SqlDbType.NVarChar).Value = model.EnderecoPessoa.numero;
-                    command.Parameters.Add("@complemento", System.Data.SqlDbType.NVarChar).Value = model.EnderecoPessoa.complemento;
-                    command.Parameters.Add("@referencia", System.Data.SqlDbType.NVarChar).Value = model.EnderecoPessoa.referencia;
+                    command.Parameters.Add("@complemento", System.Data.SqlDbType.NVarChar).Value = (object)model.EnderecoPessoa.complemento ?? DBNull.Value;
+                    command.Parameters.Add("@referencia", System.Data.SqlDbType.NVarChar).Value = (object)model.EnderecoPessoa.referencia ?? DBNull.Value;
                     command.Parameters.Add("@bairro", System.Data.SqlDbType.NVarChar).Value = model.EnderecoPessoa.bairro;
                     command.Parameters.Add("@cep", System.Data.SqlDbType.NVarChar).Value = model.EnderecoPessoa.cep;
                     command.Parameters.Add("@codibge", System.Data.SqlDbType.NVarChar).Value = model.EnderecoPessoa.codibge;
@@ -782,7 +782,7 @@ namespace DAO
 
                     if (DB.ConexaoSql.SetarConexao == "1") // SQLSERVER
                     {
-                        command.Parameters.Add("@foto_caminho", System.Data.SqlDbType.NVarChar).Value = System.DBNull.Value;
+                        command.Parameters.Add("@foto_caminho", System.Data.SqlDbType.NVarChar).Value = (object)model.InformacaoPessoa.foto_caminho ?? System.DBNull.Value;
 
                         if (model.InformacaoPessoa.foto != null)
                         {
