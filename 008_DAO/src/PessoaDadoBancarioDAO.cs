@@ -33,7 +33,8 @@ namespace DAO
                         "   (@pessoa_id, " +
                         "  @banco_id, " +
                         "  @conta_bancaria, " +
-                        "  @agencia) ";
+                        "  @agencia); " +
+                        " SELECT CAST(SCOPE_IDENTITY() AS INT) ";
 
 
                     command.Parameters.Add("@pessoa_id", SqlDbType.Int).Value = model.pessoa_id;
@@ -46,7 +47,7 @@ namespace DAO
                         command.Transaction = Tran;
                     }
 
-                    command.ExecuteNonQuery();
+                    model.pessoa_dado_bancario_id = Convert.ToInt32(command.ExecuteScalar());
 
                 }
             }
