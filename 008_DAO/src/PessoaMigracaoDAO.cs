@@ -70,8 +70,8 @@ namespace DAO
                     command.Parameters.Add("@pessoa_id", SqlDbType.Int).Value = model.EnderecoPessoa.pessoa_id;
                     command.Parameters.Add("@logradouro", SqlDbType.NVarChar).Value = model.EnderecoPessoa.logradouro;
                     command.Parameters.Add("@numero", SqlDbType.NVarChar).Value = model.EnderecoPessoa.numero;
-                    command.Parameters.Add("@complemento", SqlDbType.NVarChar).Value = model.EnderecoPessoa.complemento;
-                    command.Parameters.Add("@referencia", SqlDbType.NVarChar).Value = model.EnderecoPessoa.referencia;
+                    command.Parameters.Add("@complemento", SqlDbType.NVarChar).Value = (object)model.EnderecoPessoa.complemento ?? DBNull.Value;
+                    command.Parameters.Add("@referencia", SqlDbType.NVarChar).Value = (object)model.EnderecoPessoa.referencia ?? DBNull.Value;
                     command.Parameters.Add("@bairro", SqlDbType.NVarChar).Value = model.EnderecoPessoa.bairro;
                     command.Parameters.Add("@cep", SqlDbType.NVarChar).Value = model.EnderecoPessoa.cep;
                     command.Parameters.Add("@codibge", SqlDbType.NVarChar).Value = model.EnderecoPessoa.codibge;
