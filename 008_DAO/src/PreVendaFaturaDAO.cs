@@ -83,7 +83,7 @@ namespace DAO
                     command.Parameters.Add("@plano_conta_id", SqlDbType.Int).Value = model.plano_conta_id;
                     command.Parameters.Add("@centro_receita_id", SqlDbType.Int).Value = model.centro_receita_id;
                     command.Parameters.Add("@tipo_documento_id", SqlDbType.Int).Value = model.tipo_documento_id;
-                    command.Parameters.Add("@data_vencimento", SqlDbType.DateTime).Value = model.data_vencimento;
+                    command.Parameters.Add("@data_vencimento", SqlDbType.DateTime).Value = (object)model.data_vencimento ?? DBNull.Value;
                     command.Parameters.Add("@numero_documento", SqlDbType.NVarChar).Value = model.numero_documento;
                     command.Parameters.Add("@valor", SqlDbType.Decimal).Value = model.valor;
                     command.Parameters.Add("@conta_bancaria_id", SqlDbType.Int).Value = model.conta_bancaria_id;
