@@ -50,7 +50,7 @@ namespace DAO
 
                     command.Parameters.Add("@local_estoque_id", SqlDbType.Int).Value = model.local_estoque_id;
                     command.Parameters.Add("@empresa_id", SqlDbType.Int).Value = model.empresa_id;
-                    command.Parameters.Add("@data_producao", SqlDbType.DateTime).Value = model.data_producao;
+                    command.Parameters.Add("@data_producao", SqlDbType.DateTime).Value = (object)model.data_producao ?? DBNull.Value;
                     command.Parameters.Add("@observacao", SqlDbType.NVarChar).Value = model.observacao;
                     command.Parameters.Add("@usuario_cadastro_id", SqlDbType.Int).Value = model.usuario_cadastro_id;
                     command.Parameters.AddWithValue("@id", 0).Direction = ParameterDirection.Output;
@@ -83,7 +83,7 @@ namespace DAO
                         "         usuario_alteracao_id=@UsuarioAlteracaoId" +                     
                         "  WHERE producao_id = @producao_id";
 
-                    command.Parameters.Add("@data_producao", SqlDbType.DateTime).Value = model.data_producao;
+                    command.Parameters.Add("@data_producao", SqlDbType.DateTime).Value = (object)model.data_producao ?? DBNull.Value;
                     command.Parameters.Add("@observacao", SqlDbType.NVarChar).Value = model.observacao;
                     command.Parameters.Add("@DataUltimaAlteracao", SqlDbType.DateTime).Value = model.data_ultima_alteracao;
                     command.Parameters.Add("@UsuarioAlteracaoId", SqlDbType.Int).Value = model.usuario_alteracao_id;
