@@ -174,7 +174,7 @@ namespace DAO
                 using (SqlCommand comando = this._connection.CreateCommand())
                 {
                     comando.CommandType = System.Data.CommandType.Text;
-                    comando.CommandText = sSqlPadrao + " WHERE I.producao_item_id=@Id";
+                    comando.CommandText = sSqlPadrao + " WHERE I.producao_item_insumos_id=@Id";
                     comando.Parameters.Add("@Id", System.Data.SqlDbType.Int).Value = Keys[0];
 
 
