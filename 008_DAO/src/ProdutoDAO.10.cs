@@ -137,7 +137,7 @@ namespace DAO
                         _devol_vendas = !reader.IsDBNull(4) ? reader.GetDecimal(4) : 0;
                         _entradas = !reader.IsDBNull(5) ? reader.GetDecimal(5) : 0;
 
-                        _estoqueRetroativo = (_estoqueAtual - (_vendas + _entradas)) + _devol_vendas;
+                        _estoqueRetroativo = (_estoqueAtual + _vendas - _entradas) - _devol_vendas;
                         //retorna um item e aguarda até o próximo MoveNext
                         yield return new Produto()
                         {
