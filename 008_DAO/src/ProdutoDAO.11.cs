@@ -36,8 +36,8 @@ namespace DAO
 		}
 
 		/// <summary>
-		/// Errors here are shown in a message box and swallowed, so a caller passing a transaction
-		/// is not told that the update failed. Tran is attached only when given, which lets the
+		/// Errors here are shown in a message box and then rethrown, so a caller passing a transaction
+		/// is told that the update failed. Tran is attached only when given, which lets the
 		/// method run outside a transaction as well.
 		/// </summary>
 		public void AtualizarCarga(int IdProduto, string Carga, DateTime DataAlteracao, SqlTransaction Tran)
@@ -70,6 +70,7 @@ namespace DAO
 			catch (Exception ex)
 			{
 				MessageBox.Show(ex.Message, "Aviso", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				throw;
 			}
 		}
 
@@ -158,11 +159,11 @@ namespace DAO
 				{
 					while (reader.Read())
 					{
-						// GetString and GetDecimal throw on a NULL column, so any NULL ean, ncm,
+						// GetString and GetDecimal throw on a NULL column, so any NULL ncm,
 						// name, cost or price stops the enumeration part way.
 						yield return new POJOS.ProdutoCargaInicialFGF()
 						{
-							ean_principal = reader.GetString(0),
+							ean_principal = !reader.IsDBNull(0) ? reader.GetString(0) : "",
 							nome_produto = reader.GetString(1),
 							produto_id = reader.GetInt32(2),
 							nome_grupo = reader.GetString(3),
@@ -266,7 +267,7 @@ namespace DAO
 					{
 						yield return new POJOS.ProdutoCargaInicialFGF()
 						{
-							ean_principal = reader.GetString(0),
+							ean_principal = !reader.IsDBNull(0) ? reader.GetString(0) : "",
 							nome_produto = reader.GetString(1),
 							produto_id = reader.GetInt32(2),
 							nome_grupo = reader.GetString(3),
@@ -358,9 +359,8 @@ namespace DAO
 						command.Transaction = Tran;
 					}
 
-					// If this first update fails, the second one never runs. The error is only
-					// shown in a message box and not rethrown, so a caller's transaction carries
-					// on as if it had succeeded.
+					// If this first update fails, the second one never runs. The error is
+					// shown in a message box and then rethrown to the caller.
 					command.ExecuteNonQuery();
 
 					command.CommandType = CommandType.Text;
@@ -421,12 +421,13 @@ namespace DAO
 			catch (Exception ex)
 			{
 				MessageBox.Show(ex.Message, "Aviso", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				throw;
 			}
 		}
 
 		/// <summary>
-		/// Only the row for this product and company is changed. Like the other updates here, a
-		/// failure is shown in a message box and not rethrown.
+		/// Only the row for this product and company is changed. A failure is shown in a
+		/// message box and then rethrown.
 		/// </summary>
 		public void AtualizarDadosProdutoTributacao_ReducaoBase(int produto_id, decimal ReducaoBaseCalculo, SqlTransaction Tran, int IdEmpresa )
 		{
@@ -458,6 +459,7 @@ namespace DAO
 			catch (Exception ex)
 			{
 				MessageBox.Show(ex.Message, "Aviso", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				throw;
 			}
 		}
 
@@ -746,7 +748,7 @@ namespace DAO
 					command.Parameters.Add("@produto_id", SqlDbType.Int).Value = IdProduto;
 					command.Parameters.Add("@IdLocalEstoqueId", SqlDbType.Int).Value = IdLocalEstoqueId;
 					command.Parameters.Add("@EmpresaID", SqlDbType.Int).Value = IdEmpresa;
-					command.Parameters.Add("@data", SqlDbType.DateTime).Value = data;
+					command.Parameters.Add("@data", SqlDbType.DateTime).Value = data.Date;
 
 
 					using (SqlDataReader reader = command.ExecuteReader())
