@@ -20,10 +20,10 @@ namespace DAO
                 
                if(POJOS.ConfiguracaoSistema.unificar_precos_todas_lojas == "S")
                 {
-                    _Sql = " UPDATE PC     SET    PC.preco_venda = @preco_venda ,     PC.preco_venda2 = PC.preco_venda + (PC.preco_venda * @preco_venda2) / 100 ,     PC.preco_venda3 = PC.preco_venda + (PC.preco_venda * @preco_venda3) / 100 ,     PC.preco_venda4 = PC.preco_venda + (PC.preco_venda * @preco_venda4) / 100,     PC.preco_venda5 = PC.preco_venda + (PC.preco_venda * @preco_venda5) / 100      FROM produto_custo PC    INNER JOIN produto p  ON (pc.produto_id = p.produto_id)    WHERE p.familia_preco_id = @familia_preco_id ";
+                    _Sql = " UPDATE PC     SET    PC.preco_venda = @preco_venda ,     PC.preco_venda2 = @preco_venda + (@preco_venda * @preco_venda2) / 100 ,     PC.preco_venda3 = @preco_venda + (@preco_venda * @preco_venda3) / 100 ,     PC.preco_venda4 = @preco_venda + (@preco_venda * @preco_venda4) / 100,     PC.preco_venda5 = @preco_venda + (@preco_venda * @preco_venda5) / 100      FROM produto_custo PC    INNER JOIN produto p  ON (pc.produto_id = p.produto_id)    WHERE p.familia_preco_id = @familia_preco_id ";
                 } else
                 {
-                    _Sql = " UPDATE PC     SET    PC.preco_venda = @preco_venda ,     PC.preco_venda2 = PC.preco_venda + (PC.preco_venda * @preco_venda2) / 100 ,     PC.preco_venda3 = PC.preco_venda + (PC.preco_venda * @preco_venda3) / 100 ,     PC.preco_venda4 = PC.preco_venda + (PC.preco_venda * @preco_venda4) / 100,     PC.preco_venda5 = PC.preco_venda + (PC.preco_venda * @preco_venda5) / 100      FROM produto_custo PC    INNER JOIN produto p  ON (pc.produto_id = p.produto_id)    WHERE p.familia_preco_id = @familia_preco_id and PC.empresa_id=@empresa_id";
+                    _Sql = " UPDATE PC     SET    PC.preco_venda = @preco_venda ,     PC.preco_venda2 = @preco_venda + (@preco_venda * @preco_venda2) / 100 ,     PC.preco_venda3 = @preco_venda + (@preco_venda * @preco_venda3) / 100 ,     PC.preco_venda4 = @preco_venda + (@preco_venda * @preco_venda4) / 100,     PC.preco_venda5 = @preco_venda + (@preco_venda * @preco_venda5) / 100      FROM produto_custo PC    INNER JOIN produto p  ON (pc.produto_id = p.produto_id)    WHERE p.familia_preco_id = @familia_preco_id and PC.empresa_id=@empresa_id";
 
                 }
                     using (SqlCommand _Cmd = _connection.CreateCommand())
