@@ -296,11 +296,11 @@ namespace DAO
 
             if (_tipo == 3)
             {
-                comando = comando + $" and p.data_cadastro > '{myDateTime.AddDays(-7).Date}'";
+                comando = comando + $" and p.data_cadastro > '{myDateTime.AddDays(-7).Date.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture)}'";
             }
             if (_tipo == 4)
             {
-                comando = comando + $" and p.data_ultima_alteracao > '{myDateTime.AddDays(-7).Date}'";
+                comando = comando + $" and p.data_ultima_alteracao > '{myDateTime.AddDays(-7).Date.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture)}'";
             }
 
             try
@@ -597,13 +597,14 @@ namespace DAO
             using (var command = _connection.CreateCommand())
             {
                 command.CommandType = CommandType.Text;
-                // The WHERE clause does not use @empresa_id. A product with cost rows for several
-                // companies therefore appears once per row.
+                // The WHERE clause keeps only the cost rows of @empresa_id, so each product appears
+                // once per cost row of that company.
                 command.CommandText = @"SELECT p.produto_id, p.nome_produto, p.ean_principal, g.guid_rallavik, p.guid_rallavik
                                          FROM produto p (NOLOCK)
                                          INNER JOIN produto_custo pc (NOLOCK) ON pc.produto_id = p.produto_id
                                          INNER JOIN grupo g (NOLOCK) ON g.grupo_id = p.grupo_id
-                                         WHERE p.inativo = 'N'
+                                         WHERE pc.empresa_id = @empresa_id
+                                           AND p.inativo = 'N'
                                            AND g.guid_rallavik IS NOT NULL";
                 command.Parameters.Add("@empresa_id", SqlDbType.Int).Value = idEmpresa;
 
