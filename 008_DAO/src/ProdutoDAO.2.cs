@@ -201,9 +201,9 @@ namespace DAO
                     // The text is chosen by two settings. With auto-increment disabled,
                     // IDENTITY_INSERT wraps the insert so an explicit produto_id can be written,
                     // whatever SetarConexao is. Under SetarConexao "1" with auto-increment on,
-                    // SCOPE_IDENTITY() reads back the new key through the output @id. Any other
-                    // SetarConexao with auto-increment on sends the plain insert and returns no
-                    // generated key.
+                    // SCOPE_IDENTITY() reads back the new key through the output @id, as it also
+                    // does under any other SetarConexao except "2", which sends the plain insert
+                    // with the caller's key.
                     if (DB.ConexaoSql.SetarConexao == "1")
                     {
                         if (DB.ConexaoSql.DesativarAutoIncrementoPM)
@@ -227,9 +227,13 @@ namespace DAO
                         {
                             command.CommandText = _identity + sql + _identityOFF;
                         }
-                        else
+                        else if (DB.ConexaoSql.SetarConexao == "2")
                         {
                             command.CommandText = sql;
+                        }
+                        else
+                        {
+                            command.CommandText = sql + " SET @id = SCOPE_IDENTITY()";
                         }
                     }
 
@@ -341,7 +345,7 @@ namespace DAO
                     }
 
                     // @id is always added so that the read after execution has a value to convert.
-                    // In the SCOPE_IDENTITY path it is an output parameter that starts at 0 and is
+                    // In the SCOPE_IDENTITY paths it is an output parameter that starts at 0 and is
                     // filled by the batch. In every other path it is an input carrying
                     // model.produto_id, so the value read back is the caller's own id.
                     if (DB.ConexaoSql.SetarConexao == "1")
@@ -361,9 +365,13 @@ namespace DAO
                             command.Parameters.AddWithValue("@id", 0).Direction = ParameterDirection.Output;
                         }
                     }
-                    else
+                    else if (DB.ConexaoSql.DesativarAutoIncrementoPM || DB.ConexaoSql.SetarConexao == "2")
                     {
                         command.Parameters.Add("@id", SqlDbType.NVarChar).Value = model.produto_id;
+                    }
+                    else
+                    {
+                        command.Parameters.AddWithValue("@id", 0).Direction = ParameterDirection.Output;
                     }
 
                     // A SqlCommand on a connection with an open transaction must be enlisted in
