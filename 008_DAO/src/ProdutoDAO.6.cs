@@ -271,7 +271,7 @@ namespace DAO
                             _ProdutoCusto.obs_fiscal = !reader.IsDBNull(164) ? reader.GetString(164) : "";
                             _ProdutoCusto.is_aliquota_padrao = !reader.IsDBNull(165) ? reader.GetDecimal(165) : 0;
                             _ProdutoCusto.ibs_reducao_aliquota = !reader.IsDBNull(166) ? reader.GetDecimal(166) : 0;
-                            _ProdutoCusto.cbs_reducao_aliquota = !reader.IsDBNull(166) ? reader.GetDecimal(166) : 0;
+                            _ProdutoCusto.cbs_reducao_aliquota = !reader.IsDBNull(167) ? reader.GetDecimal(167) : 0;
 
 
                         }
