@@ -203,7 +203,7 @@ namespace DAO
                             tC.obs_fiscal                  = (!reader.IsDBNull(164)) ? reader.GetString(164) : "";
                             tC.is_aliquota_padrao          = (!reader.IsDBNull(165)) ? reader.GetDecimal(165) : 0;
                             tC.ibs_reducao_aliquota        = (!reader.IsDBNull(166)) ? reader.GetDecimal(166) : 0;
-                            tC.cbs_reducao_aliquota        = (!reader.IsDBNull(166)) ? reader.GetDecimal(166) : 0;
+                            tC.cbs_reducao_aliquota        = (!reader.IsDBNull(167)) ? reader.GetDecimal(167) : 0;
 
                         }
                     }
@@ -467,7 +467,7 @@ namespace DAO
                         yield return new Produto
                         {
                           produto_id   = ( reader.GetInt32 (0) ),
-                          ean_principal = ( reader.GetString(1) )
+                          ean_principal = ( (!reader.IsDBNull(1)) ? reader.GetString(1) : "" )
                         };
                     }
                 }
@@ -491,7 +491,7 @@ namespace DAO
                 {
                     while (reader.Read())
                     {
-                        cEan = reader.GetString(0);
+                        cEan = (!reader.IsDBNull(0)) ? reader.GetString(0) : "";
                     }
                 }
 
