@@ -417,8 +417,8 @@ namespace DAO
                     {
                         Produto _object = new Produto();
                         _object.produto_id = reader.GetInt32(0);
-                        _object.referencia = reader.IsDBNull(1) ? "" : reader.GetString(1);
-                        _object.ean_principal = reader.IsDBNull(2) ? "" : reader.GetString(2);                        
+                        _object.ean_principal = reader.IsDBNull(1) ? "" : reader.GetString(1);
+                        _object.referencia = reader.IsDBNull(2) ? "" : reader.GetString(2);
                         _object.valor_venda = reader.IsDBNull(3) ? 0.0M : reader.GetDecimal(3);
                         _object.nome_produto = reader.IsDBNull(4) ? "" : reader.GetString(4);
                         _object.estoque_atual = reader.IsDBNull(5) ? 0.0M : reader.GetDecimal(5);
