@@ -213,7 +213,7 @@ namespace DAO
                                 custoCalc.obs_fiscal = (reader.IsDBNull(164) == false) ? reader.GetString(164) : "";
                                 custoCalc.is_aliquota_padrao = (reader.IsDBNull(165) == false) ? reader.GetDecimal(165) : 0;
                                 custoCalc.ibs_reducao_aliquota = (reader.IsDBNull(166) == false) ? reader.GetDecimal(166) : 0;
-                                custoCalc.cbs_reducao_aliquota = (reader.IsDBNull(166) == false) ? reader.GetDecimal(166) : 0;
+                                custoCalc.cbs_reducao_aliquota = (reader.IsDBNull(167) == false) ? reader.GetDecimal(167) : 0;
                                
                                 objetos.Add(objeto);
 
@@ -583,7 +583,7 @@ namespace DAO
                     command.CommandType = CommandType.Text;
 
                     command.CommandText = " UPDATE produto_custo " +
-                     "      SET codigo_natureza_receita = @codigo_natureza_receita , " +
+                     "      SET cod_natureza_receita = @codigo_natureza_receita , " +
                      "       tipo_piscofins_id = @tipo_piscofins_id " +
                      "   WHERE produto_id = @produto_id and empresa_id = @empresa_id";
 
