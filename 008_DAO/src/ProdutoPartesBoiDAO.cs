@@ -213,7 +213,7 @@ namespace DAO
                     (((((pb.porcentagem * @Quantidade) / 100) * PC.preco_venda) / @TotalVenda) * 100) as perc,  
                     (((((((pb.porcentagem * @Quantidade) / 100) * PC.preco_venda) / @TotalVenda) * 100) * @TotalCusto) / 100) as pcusto, 
                     (((pb.porcentagem * @Quantidade) / 100) * PC.preco_venda) - (((((((pb.porcentagem * @Quantidade) / 100) * PC.preco_venda) / @TotalVenda) * 100) * @TotalCusto) / 100)  as lucro, 
-                    CASE WHEN (((pb.porcentagem * @Quantidade) / 100) * PC.preco_venda) - (((((((pb.porcentagem * @Quantidade) / 100) * PC.preco_venda) / @TotalVenda) * 100) * @TotalCusto) / 100) <> 0 THEN 
+                    CASE WHEN (((((((pb.porcentagem * @Quantidade) / 100) * PC.preco_venda) / @TotalVenda) * 100) * @TotalCusto) / 100) <> 0 THEN 
                     (((((pb.porcentagem * @Quantidade) / 100) * PC.preco_venda) - (((((((pb.porcentagem * @Quantidade) / 100) * PC.preco_venda) / @TotalVenda) * 100) * @TotalCusto) / 100)) * 100) / (((((((pb.porcentagem * @Quantidade) / 100) * PC.preco_venda) / @TotalVenda) * 100) * @TotalCusto) / 100) 
                     ELSE 0 END as margem 
                     FROM produto_partes_boi pb 
