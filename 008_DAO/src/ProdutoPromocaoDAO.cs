@@ -97,7 +97,7 @@ namespace DAO
                     }
                     if (DB.ConexaoSql.SetarConexao == "1")
                     {
-                        command.Parameters.AddWithValue("@id", 0).Direction = ParameterDirection.Output;
+                        command.Parameters.AddWithValue("@id", model.IdProdutoPromocao).Direction = ParameterDirection.InputOutput;
                     }
                     else
                     {
