@@ -127,7 +127,7 @@ namespace DAO
             var Sql = "SELECT a.produto_id, sum(a.quantidade_atual), avg(a.preco_custo), a.data_cadastro, b.local_estoque_id" +
                                       " from produto_recontagem_estoque (nolock)  a"+
                                       "  INNER JOIN local_estoque b ON a.local_estoque_id = b.local_estoque_id  "  +
-                                       " WHERE b.empresa_id=@empresa_id and cast(a.data_cadastro as date)=@DataMovimento" +
+                                       " WHERE b.empresa_id=@empresa_id and cast(a.data_cadastro as date)=cast(@DataMovimento as date)" +
                                        " group by a.produto_id, a.data_cadastro, b.local_estoque_id  " ;
             using (SqlCommand command = _connection.CreateCommand())
             {
