@@ -884,6 +884,10 @@ namespace DAO
         public IEnumerable<POJOS.ProdutoSincronizacaoDivergencias> CarregaDivergenciasNova(int IdEmpresa,string listaCodigo)
         {
             string[] codigos = (listaCodigo ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            if (codigos.Length == 0)
+            {
+                yield break;
+            }
             List<string> nomesParametros = new List<string>();
             for (int i = 0; i < codigos.Length; i++)
             {
