@@ -74,7 +74,8 @@ namespace DAO
                     cmd.CommandText = @" UPDATE produto_tributacao_icms_estado
       SET 
           aliq_icms_entrada = @aliq_icms_entrada
-    WHERE uf = @uf";
+    WHERE produto_tributacao_id = @produto_tributacao_id AND uf = @uf";
+                    cmd.Parameters.Add("@produto_tributacao_id", System.Data.SqlDbType.Int).Value = model.produto_tributacao_id;
                     cmd.Parameters.Add("@uf", System.Data.SqlDbType.NVarChar).Value = model.uf;
                     cmd.Parameters.Add("@aliq_icms_entrada", System.Data.SqlDbType.Decimal).Value = model.aliq_icms_entrada;
 
