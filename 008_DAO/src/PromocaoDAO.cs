@@ -103,7 +103,7 @@ namespace DAO
 
                     // @id must be added in both branches because it is read back unconditionally
                     // after the insert. Without it, Parameters["@id"] would throw.
-                    if (ConexaoSql.SetarConexao == "1")
+                    if (ConexaoSql.SetarConexao == "1" && !ConexaoSql.DesativarAutoIncrementoPM)
                     {
                         cmd.Parameters.AddWithValue("@id", 0).Direction = ParameterDirection.Output;
                     }
