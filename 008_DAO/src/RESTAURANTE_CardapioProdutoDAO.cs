@@ -78,7 +78,8 @@ namespace DAO
           produto_id = @produto_id ,
           quantidade = @quantidade ,
           pizza = @pizza ,
-          preco_venda_produto = @preco_venda_produto
+          preco_venda_produto = @preco_venda_produto ,
+          preco_venda = @preco_venda
     WHERE cardapio_produto_id = @cardapio_produto_id";
 
                     cmd.Parameters.Add("@cardapio_id", System.Data.SqlDbType.Int).Value = model.cardapio_id;
