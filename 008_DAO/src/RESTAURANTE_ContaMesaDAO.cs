@@ -36,7 +36,7 @@ namespace DAO
                             " ,  M.status_mesa " +
                             "  FROM conta_mesa C (NOLOCk) " +
                             "  INNER JOIN pessoa V (NOLOCk)" +
-                            "  ON (V.pessoa_id = C.pessoa_id) " +
+                            "  ON (V.pessoa_id = C.vendedor_id) " +
                             "  INNER JOIN mesa M (NOLOCK) ON (M.nome_mesa =  C.nome_mesa )" ;
 
 
