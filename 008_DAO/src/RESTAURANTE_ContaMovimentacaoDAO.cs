@@ -67,7 +67,7 @@ namespace DAO
                     _command.Parameters.Add("@forma_pagamento_id", SqlDbType.Int).Value = model.forma_pagamento_id;
                     _command.Parameters.Add("@empresa_id", SqlDbType.Int).Value = model.empresa_id;
                     _command.Parameters.Add("@conta_movimentacao_transferencia_id", SqlDbType.Int).Value = model.conta_movimentacao_transferencia_id;
-                    _command.Parameters.Add("@data_competencia", SqlDbType.DateTime).Value = model.data_competencia;
+                    _command.Parameters.Add("@data_competencia", SqlDbType.DateTime).Value = (object)model.data_competencia ?? DBNull.Value;
                     _command.Parameters.Add("@conta_pagar_receber_id", SqlDbType.Int).Value = model.conta_pagar_receber_id;
                     _command.Parameters.Add("@nf_entrada_id", SqlDbType.Int).Value = model.nf_entrada_id;
                     _command.Parameters.Add("@nf_saida_id", SqlDbType.Int).Value = model.nf_saida_id;
@@ -77,7 +77,7 @@ namespace DAO
                     _command.Parameters.Add("@pagamento_id", SqlDbType.Int).Value = model.pagamento_id;
                     _command.Parameters.Add("@centro_receita_id", SqlDbType.Int).Value = model.centro_receita_id;
                     _command.Parameters.Add("@centro_custo_id", SqlDbType.Int).Value = model.centro_custo_id;
-                    _command.Parameters.Add("@data_lancamento", SqlDbType.DateTime).Value = model.data_lancamento;
+                    _command.Parameters.Add("@data_lancamento", SqlDbType.DateTime).Value = (object)model.data_lancamento ?? DBNull.Value;
                     _command.Parameters.Add("@valor_debito", SqlDbType.Decimal).Value = model.valor_debito;
                     _command.Parameters.Add("@valor_credito", SqlDbType.Decimal).Value = model.valor_credito;
                     _command.Parameters.Add("@observacao", SqlDbType.NVarChar).Value = model.observacao;
@@ -165,12 +165,12 @@ namespace DAO
                     _command.Parameters.Add("@conta_pagar_receber_id", SqlDbType.Int).Value = model.conta_pagar_receber_id;
                     _command.Parameters.Add("@nf_entrada_id", SqlDbType.Int).Value = model.nf_entrada_id;
                     _command.Parameters.Add("@nf_saida_id", SqlDbType.Int).Value = model.nf_saida_id;
-                    _command.Parameters.Add("@data_competencia", SqlDbType.DateTime).Value = model.data_competencia;
+                    _command.Parameters.Add("@data_competencia", SqlDbType.DateTime).Value = (object)model.data_competencia ?? DBNull.Value;
                     _command.Parameters.Add("@plano_conta_id", SqlDbType.Int).Value = model.plano_conta_id;
                     _command.Parameters.Add("@conta_bancaria_id", SqlDbType.Int).Value = model.conta_bancaria_id;
                     _command.Parameters.Add("@centro_receita_id", SqlDbType.Int).Value = model.centro_receita_id;
                     _command.Parameters.Add("@centro_custo_id", SqlDbType.Int).Value = model.centro_custo_id;
-                    _command.Parameters.Add("@data_lancamento", SqlDbType.DateTime).Value = model.data_lancamento;
+                    _command.Parameters.Add("@data_lancamento", SqlDbType.DateTime).Value = (object)model.data_lancamento ?? DBNull.Value;
                     _command.Parameters.Add("@valor_debito", SqlDbType.Decimal).Value = model.valor_debito;
                     _command.Parameters.Add("@valor_credito", SqlDbType.Decimal).Value = model.valor_credito;
                     _command.Parameters.Add("@observacao", SqlDbType.NVarChar).Value = model.observacao;
