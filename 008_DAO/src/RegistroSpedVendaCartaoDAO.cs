@@ -27,7 +27,7 @@ namespace DAO
                     comando.Parameters.Add("@fornecedor_id", System.Data.SqlDbType.Int).Value = model.fornecedor_id;
                     comando.Parameters.Add("@valor_credito", System.Data.SqlDbType.Decimal).Value = model.valor_credito;
                     comando.Parameters.Add("@valor_debito", System.Data.SqlDbType.Decimal).Value = model.valor_debito;
-                    comando.Parameters.Add("@data_movimento", System.Data.SqlDbType.DateTime).Value = model.data_movimento;
+                    comando.Parameters.Add("@data_movimento", System.Data.SqlDbType.DateTime).Value = (object)model.data_movimento ?? DBNull.Value;
                     comando.Parameters.AddWithValue("@id", 0).Direction = System.Data.ParameterDirection.Output;
                     if (Tran != null)
                     {
@@ -57,7 +57,7 @@ namespace DAO
                     comando.Parameters.Add("@fornecedor_id", System.Data.SqlDbType.Int).Value = model.fornecedor_id;
                     comando.Parameters.Add("@valor_credito", System.Data.SqlDbType.Decimal).Value = model.valor_credito;
                     comando.Parameters.Add("@valor_debito", System.Data.SqlDbType.Decimal).Value = model.valor_debito;
-                    comando.Parameters.Add("@data_movimento", System.Data.SqlDbType.DateTime).Value = model.data_movimento;
+                    comando.Parameters.Add("@data_movimento", System.Data.SqlDbType.DateTime).Value = (object)model.data_movimento ?? DBNull.Value;
                     comando.Parameters.Add("@registro_1600_id", System.Data.SqlDbType.Int).Value = model.registro_1600_id;
                     
 
