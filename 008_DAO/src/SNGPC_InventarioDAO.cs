@@ -181,7 +181,7 @@ namespace DAO
                 using (var command = _connection.CreateCommand())
                 {
                     command.CommandType = CommandType.Text;
-                    var sql = $@"SELECT TOP 1  data_inventario FROM sngpc_inventario (nolock)";                         
+                    var sql = $@"SELECT TOP 1  data_inventario FROM sngpc_inventario (nolock) ORDER BY data_inventario DESC";                         
                     command.CommandText = sql;
                    
                     using (var reader = command.ExecuteReader())
