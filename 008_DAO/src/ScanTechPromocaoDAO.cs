@@ -124,6 +124,7 @@ namespace DAO
                 // The promotion then has no barcodes and cannot be found by LocalizarRegistro.
                 if (model.detalles.condiciones != null)
                 {
+                    List<int> idsCondicoes = new List<int>();
                     foreach (ScanTechProdutoPromocaoDetalheCondicoesItens Item in model.detalles.condiciones.items)
                     {
 
@@ -152,20 +153,23 @@ namespace DAO
                             // Each pass overwrites condiciones.Id, so when the loop ends it holds
                             // the id of the last condition row inserted.
                             model.detalles.condiciones.Id = Convert.ToInt32(cmdCondicoes.Parameters["@id"].Value);
+                            idsCondicoes.Add(model.detalles.condiciones.Id);
                         }
 
                     }
 
                     // This loop runs only after every condition row exists. Each article row takes
-                    // its parent from condiciones.Id as that loop left it.
+                    // the id recorded for its own condition row.
+                    int indiceCondicao = 0;
                     foreach (ScanTechProdutoPromocaoDetalheCondicoesItens Item in model.detalles.condiciones.items)
                     {
+                        int idCondicao = idsCondicoes[indiceCondicao++];
                         foreach (ScanTechProdutoPromocaoDetalheCondicoesItensArtigos Artigo in Item.articulos)
                         {
 
                             using (var cmdCondicoesArtigo = _connection.CreateCommand())
                             {
-                                cmdCondicoesArtigo.Parameters.Add("@scantech_promocao_detalhe_condicoes_id", System.Data.SqlDbType.Int).Value = model.detalles.condiciones.Id;
+                                cmdCondicoesArtigo.Parameters.Add("@scantech_promocao_detalhe_condicoes_id", System.Data.SqlDbType.Int).Value = idCondicao;
                                 cmdCondicoesArtigo.CommandType = System.Data.CommandType.Text;
                                 cmdCondicoesArtigo.CommandText = "INSERT INTO scantech_promocao_detalhe_condicoes_itens ( scantech_promocao_detalhe_condicoes_id , codigo_barra, descricao) "
                                  + " VALUES(@scantech_promocao_detalhe_condicoes_id , @codigo_barra, @descricao) SET @id = SCOPE_IDENTITY()";
@@ -192,9 +196,10 @@ namespace DAO
                 }
 
                 // Benefits follow the same two-pass order as conditions. All benefit quantities
-                // are inserted first, then their articles, using the id held in beneficios.Id.
+                // are inserted first, then their articles, using the id recorded for each benefit row.
                 if (model.detalles.beneficios != null)
                 {
+                    List<int> idsBeneficios = new List<int>();
                     foreach (ScanTechProdutoPromocaoDetalheCondicoesItens Item in model.detalles.beneficios.items)
                     {
 
@@ -221,18 +226,21 @@ namespace DAO
                             // As with conditions, only the id of the last benefit row survives
                             // this loop.
                             model.detalles.beneficios.Id = Convert.ToInt32(cmdBeneficios.Parameters["@id"].Value);
+                            idsBeneficios.Add(model.detalles.beneficios.Id);
                         }
 
                     }
 
+                    int indiceBeneficio = 0;
                     foreach (ScanTechProdutoPromocaoDetalheCondicoesItens Item in model.detalles.beneficios.items)
                     {
+                        int idBeneficio = idsBeneficios[indiceBeneficio++];
                         foreach (ScanTechProdutoPromocaoDetalheCondicoesItensArtigos Artigo in Item.articulos)
                         {
 
                             using (var cmdBeneficiosArtigo = _connection.CreateCommand())
                             {
-                                cmdBeneficiosArtigo.Parameters.Add("@scantech_promocao_detalhe_beneficios_id", System.Data.SqlDbType.Int).Value = model.detalles.beneficios.Id;
+                                cmdBeneficiosArtigo.Parameters.Add("@scantech_promocao_detalhe_beneficios_id", System.Data.SqlDbType.Int).Value = idBeneficio;
                                 cmdBeneficiosArtigo.CommandType = System.Data.CommandType.Text;
                                 cmdBeneficiosArtigo.CommandText = "INSERT INTO scantech_promocao_detalhe_beneficios_itens ( scantech_promocao_detalhe_beneficios_id , codigo_barra, descricao) "
                                  + " VALUES(@scantech_promocao_detalhe_beneficios_id , @codigo_barra, @descricao) SET @id = SCOPE_IDENTITY()";
