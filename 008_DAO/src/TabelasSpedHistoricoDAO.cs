@@ -267,11 +267,13 @@ namespace DAO
                 {
                     cmd.CommandType = System.Data.CommandType.Text;
                     cmd.CommandText = "select tabelas_sped_historico_id from tabelas_sped_historico " +
-                                      "  where data_inicial = @data_inicial" +
+                                      "  where (data_inicial = @data_inicial OR (@data_inicial IS NULL AND data_inicial IS NULL))" +
+                                      " and (data_final = @data_final OR (@data_final IS NULL AND data_final IS NULL))" +
 
                 " and codigo_natureza_receita = @codigo_natureza_receita" +
                 " AND tipo_sped_id = @tipo_sped_id ";
-                    cmd.Parameters.Add("@data_inicial", System.Data.SqlDbType.DateTime).Value = DataInicial;
+                    cmd.Parameters.Add("@data_inicial", System.Data.SqlDbType.DateTime).Value = (object)DataInicial ?? DBNull.Value;
+                    cmd.Parameters.Add("@data_final", System.Data.SqlDbType.DateTime).Value = (object)DataFinal ?? DBNull.Value;
                     cmd.Parameters.Add("@codigo_natureza_receita", System.Data.SqlDbType.NVarChar).Value = CodReceitaNatureza;
                     cmd.Parameters.Add("@tipo_sped_id", System.Data.SqlDbType.Int).Value = IdTipoSped;
                     using (SqlDataReader reader = cmd.ExecuteReader())
