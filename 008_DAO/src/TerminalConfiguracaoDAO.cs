@@ -192,7 +192,7 @@ namespace DAO
                     command.Parameters.Add("@tipo_emissao", System.Data.SqlDbType.NVarChar).Value = model.tipo_emissao;
                     command.Parameters.Add("@motivo_contingencia", System.Data.SqlDbType.NVarChar).Value = model.motivo_contingencia;
 
-                    if (ConexaoSql.SetarConexao == "1")
+                    if (ConexaoSql.SetarConexao == "1" && !ConexaoSql.DesativarAutoIncrementoPM)
                     {
                         command.Parameters.AddWithValue("@id", 0).Direction = ParameterDirection.Output;
                     }
