@@ -68,7 +68,7 @@ namespace DAO
                     command.Parameters.Add("@usuario_cadastro_id", SqlDbType.Int).Value = model.usuario_cadastro_id;
                     if (ConexaoSql.SetarConexao == "1")
                     {
-                        command.Parameters.AddWithValue("@id", 0).Direction = ParameterDirection.Output;
+                        command.Parameters.AddWithValue("@id", model.terminal_id).Direction = ParameterDirection.InputOutput;
                     }
                     else
                     {
