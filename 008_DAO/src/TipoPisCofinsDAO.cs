@@ -78,6 +78,7 @@ namespace DAO
                         else
                         {
                             cmd.Parameters.Add("@id", SqlDbType.Int).Value = model.tipo_piscofins_id;
+                            cmd.Parameters.Add("@plano_conta_contabil_id", SqlDbType.Int).Value = 0;
                         }
                         if (tran != null)
                         {
