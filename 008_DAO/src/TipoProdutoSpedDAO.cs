@@ -86,7 +86,7 @@ namespace DAO
                     cmd.CommandType = CommandType.Text;
                     cmd.CommandText = "DELETE FROM tipo_produto_sped  WHERE cod_tipo_produto_sped=@cod_tipo_produto_sped";
 
-                    cmd.Parameters.Add("@cod_tipo_produto_sped", SqlDbType.Int).Value = model.cod_tipo_produto_sped;
+                    cmd.Parameters.Add("@cod_tipo_produto_sped", SqlDbType.NVarChar).Value = model.cod_tipo_produto_sped;
 
                     if (cmd.ExecuteNonQuery() > 0)
                     {
@@ -115,7 +115,7 @@ namespace DAO
                 {
                     Command.CommandType = CommandType.Text;
                     Command.CommandText = sSqlPadrao + " WHERE cod_tipo_produto_sped=@Id";
-                    Command.Parameters.Add("@Id", SqlDbType.Int).Value = Keys[0];
+                    Command.Parameters.Add("@Id", SqlDbType.NVarChar).Value = Keys[0];
 
                     using (SqlDataReader dataReader = Command.ExecuteReader())
                     {
