@@ -139,7 +139,7 @@ namespace DAO
                     cmd.Parameters.Add("@nf_saida_id", SqlDbType.Int).Value = model.nf_saida_id;
                     cmd.Parameters.Add("@status", SqlDbType.NVarChar).Value = model.status;
                     cmd.Parameters.Add("@status_transacao_local", SqlDbType.NVarChar).Value = model.status_transacao_local;
-                    cmd.Parameters.Add("@data_aprovacao", SqlDbType.DateTime).Value = model.data_aprovacao;
+                    cmd.Parameters.Add("@data_aprovacao", SqlDbType.DateTime).Value = (object)model.data_aprovacao ?? DBNull.Value;
 
 
                     cmd.ExecuteNonQuery();
@@ -402,9 +402,8 @@ namespace DAO
 
                                 if (o != -1 && !reader.IsDBNull(o))
                                 {
-                                    // Only these CLR types are copied. Other column types, such as
-                                    // decimal for valor, fall to default and leave the property at
-                                    // its initial value.
+                                    // Only these CLR types are copied. Other column types fall to
+                                    // default and leave the property at its initial value.
                                     switch (reader.GetFieldType(o).Name)
                                     {
                                         case "Int32":
@@ -425,6 +424,10 @@ namespace DAO
 
                                         case "Double":
                                             model.GetType().GetProperty(campo).SetValue(model, reader.GetDouble(o));
+                                            break;
+
+                                        case "Decimal":
+                                            model.GetType().GetProperty(campo).SetValue(model, reader.GetDecimal(o));
                                             break;
 
                                         default:
@@ -472,7 +475,7 @@ namespace DAO
                     else if (tipo == 2)
                     {
                         cmd.CommandText += "data_aprovacao = @data_aprovacao, status = @status ";
-                        cmd.Parameters.Add("@data_aprovacao", SqlDbType.DateTime).Value = model.data_aprovacao;
+                        cmd.Parameters.Add("@data_aprovacao", SqlDbType.DateTime).Value = (object)model.data_aprovacao ?? DBNull.Value;
                         cmd.Parameters.Add("@status", SqlDbType.NVarChar).Value = model.status;
                     }
                     else if (tipo == 3)
