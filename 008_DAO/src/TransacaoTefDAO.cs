@@ -294,6 +294,7 @@ namespace DAO
                         "         cod_rede=@cod_rede,"+
                         "         cod_bandeira=@cod_bandeira,"+
                         "         nsu_host=@nsu_host ," +
+                        "         nsu=@nsu ," +
                         "         cod_autorizacao=@cod_autorizacao ,"+
                         "         nome_rede = @nome_rede ," +
                         "         desconto_cartao=@desconto_cartao,"+
