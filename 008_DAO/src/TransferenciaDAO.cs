@@ -305,8 +305,10 @@ namespace DAO
                             //atribuindo os dados do banco para a model de retorno c#
                             transferencia_id = reader.GetInt32(0),
                             data_transferencia = reader.GetDateTime(1),                           
-                            empresa_destino_id = reader.GetInt32(2),
-                            local_estoque_destino_id = reader.GetInt32(3),                           
+                            empresa_origem_id = reader.GetInt32(2),
+                            empresa_destino_id = reader.GetInt32(3),
+                            local_estoque_origem_id = reader.GetInt32(4),
+                            local_estoque_destino_id = reader.GetInt32(5),
                             status_transferencia = reader.GetString(6)
 
                         };
