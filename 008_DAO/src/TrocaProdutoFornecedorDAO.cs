@@ -84,7 +84,7 @@ namespace DAO
                     cmd.Parameters.Add("@produto_id", SqlDbType.Int).Value = model.produto_id;
                     cmd.Parameters.Add("@quantidade", SqlDbType.Decimal).Value = model.quantidade;
                     cmd.Parameters.Add("@preco_custo", SqlDbType.Decimal).Value = model.preco_custo;
-                    cmd.Parameters.Add("@observacao", SqlDbType.NVarChar).Value = model.observacao;
+                    cmd.Parameters.Add("@observacao", SqlDbType.NVarChar).Value = model.observacao ?? "";
                     cmd.Parameters.Add("@usuario_cadastro_id", SqlDbType.Int).Value = model.usuario_cadastro_id;
 
                     cmd.Parameters.AddWithValue("@id", 0).Direction = ParameterDirection.Output;
@@ -141,7 +141,7 @@ namespace DAO
                     cmd.Parameters.Add("@produto_id", SqlDbType.Int).Value = model.produto_id;
                     cmd.Parameters.Add("@quantidade", SqlDbType.Decimal).Value = model.quantidade;
                     cmd.Parameters.Add("@preco_custo", SqlDbType.Decimal).Value = model.preco_custo;
-                    cmd.Parameters.Add("@observacao", SqlDbType.NVarChar).Value = model.observacao;
+                    cmd.Parameters.Add("@observacao", SqlDbType.NVarChar).Value = model.observacao ?? "";
 
                     cmd.Parameters.Add("@DataUltimaAlteracao", SqlDbType.DateTime).Value = model.data_ultima_alteracao;
                     cmd.Parameters.Add("@UsuarioAlteracaoId", SqlDbType.Int).Value = model.usuario_alteracao_id;
