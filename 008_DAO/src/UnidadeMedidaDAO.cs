@@ -99,7 +99,7 @@ namespace DAO
                     cmd.Parameters.Add("@usuario_cadastro_id", SqlDbType.Int).Value = model.usuario_cadastro_id;
                     cmd.Parameters.Add("@operador", SqlDbType.NVarChar).Value = model.operador;
 
-                    if(ConexaoSql.SetarConexao == "1")
+                    if(ConexaoSql.SetarConexao == "1" && !ConexaoSql.DesativarAutoIncrementoPM)
                     {
                         cmd.Parameters.AddWithValue("@id", 0).Direction = ParameterDirection.Output;
                     }
