@@ -66,7 +66,8 @@ namespace DAO
                     command.CommandText = " UPDATE validacaocstcfop" +
                                            "      SET cfop = @cfop ," +
                                            "          tipo = @tipo" +
-                                           "    WHERE cod_cst = @cod_cst";
+                                           "    WHERE validacaocstcfop_id = @id";
+                    command.Parameters.Add("@id", SqlDbType.Int).Value = model.validacaocstcfop_id;
                     command.Parameters.Add("@cod_cst", SqlDbType.NVarChar).Value = model.cod_cst;
                     command.Parameters.Add("@tipo", SqlDbType.NVarChar).Value = model.tipo;
                     command.Parameters.Add("@cfop", SqlDbType.NVarChar).Value = model.cfop;
@@ -139,6 +140,7 @@ namespace DAO
                         {
                             obj = new ValidaCstCfop();
                             READER.Read();
+                            obj.validacaocstcfop_id = Convert.ToInt32(READER.GetValue(0));
                             obj.cod_cst = READER.GetString(1);
                             obj.tipo = READER.GetString(2);
                             obj.cfop = READER.GetString(3);
@@ -199,6 +201,7 @@ namespace DAO
                     {
                         yield return new ValidaCstCfop()
                         {
+                            validacaocstcfop_id = Convert.ToInt32(reader.GetValue(0)),
                             cod_cst = reader.GetString(1),
 
                             tipo = reader.GetString(2),
