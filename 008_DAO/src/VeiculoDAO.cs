@@ -81,6 +81,7 @@ namespace DAO
                     command.CommandText = " UPDATE veiculo " +
                                           "      SET nome_veiculo = @nome_veiculo," +
                                           "          placa = @placa," +
+                                          "          renavam = @renavam," +
                                           "          tara = @tara," +
                                           "          tpRod = @tpRod," +
                                           "          tpCar = @tpCar," +
@@ -94,6 +95,7 @@ namespace DAO
                     command.Parameters.Add("@tpRod", SqlDbType.NVarChar).Value = model.tpRod;
                     command.Parameters.Add("@tpCar", SqlDbType.NVarChar).Value = model.tpCar;
                     command.Parameters.Add("@uf", SqlDbType.NVarChar).Value = model.uf;
+                    command.Parameters.Add("@renavam", SqlDbType.NVarChar).Value = model.renavam;
                     command.Parameters.Add("@data_ultima_alteracao", SqlDbType.DateTime).Value = model.data_ultima_alteracao;
                     command.Parameters.Add("@usuario_alteracao_id", SqlDbType.Int).Value = model.usuario_alteracao_id;
                     command.Parameters.Add("@veiculo_id", SqlDbType.Int).Value = model.veiculo_id;     
