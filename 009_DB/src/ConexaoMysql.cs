@@ -22,8 +22,8 @@ namespace DB
         #region Construtor
         public ConexaoMysql()
         {
-            // Host, user, database and password fields are set here but the connection string
-            // below is built from its own literals, so they do not reach the connection.
+            // Host, user, database and password fields are set here and the connection string
+            // below is built from them.
             if (ConexaoMysql.SetarConexaoMysql == "Local")
             {
                 this.MyUsername = "root";
@@ -36,7 +36,7 @@ namespace DB
                 this.MyDatabase = "app_loja_1";
                 this.Mysenha = "<password>";
             }
-            MySqlConnectionStringBuilder csb = new MySqlConnectionStringBuilder { Server = "203.0.113.10", UserID = "app_loja_1", Database = "app_loja_1", Password = "<password>", Port = 3306, SslMode = MySqlSslMode.None, AllowBatch = false, ConnectionTimeout = 30 };
+            MySqlConnectionStringBuilder csb = new MySqlConnectionStringBuilder { Server = this.MyRemoteHost, UserID = this.MyUsername, Database = this.MyDatabase, Password = this.Mysenha, Port = 3306, SslMode = MySqlSslMode.None, AllowBatch = false, ConnectionTimeout = 30 };
             // One connection per instance; Open reuses it, so an instance must not be shared
             // across concurrent callers.
             _mConn = new MySqlConnection(csb.ToString());
