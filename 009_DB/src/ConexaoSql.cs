@@ -116,8 +116,8 @@ namespace DB
         #region Retorna Nome Server
 
         /// <summary>
-        /// Relies on the connection string listing Data Source first, Initial Catalog second and
-        /// Connect Timeout sixth, separated by ';'.
+        /// Reads Data Source, Initial Catalog and Connect Timeout from the connection string in any
+        /// key order.
         /// </summary>
         private void RetornaNomeServidor(string conexao_string)
         {
@@ -126,18 +126,17 @@ namespace DB
             try
             {
                 String[] splitConexao = conexao_string.Split(';');
+                var builderConexao = new SqlConnectionStringBuilder(conexao_string);
 
-                // Split always returns at least one element, so this test never fails; fewer than
-                // six parts throw IndexOutOfRangeException below.
+                // Split always returns at least one element, so this test never fails.
                 if (splitConexao.Length > 0)
                 {
                     // Example: "Data Source=SRV\EXPRESS" gives "SRV"; other instance names are
                     // kept.
-                    NomeServidor = splitConexao[0].Replace("Data Source=", "").Replace("\\EXPRESS", "");
-                    NomeBancoDados = splitConexao[1].Replace("Initial Catalog=", "");
-                    // A non-numeric value throws FormatException, which propagates and aborts the
-                    // constructor.
-                    var timeout_sql = Convert.ToInt32(splitConexao[5].Replace("Connect Timeout=", ""));
+                    NomeServidor = builderConexao.DataSource.Replace("\\EXPRESS", "");
+                    NomeBancoDados = builderConexao.InitialCatalog;
+                    // A missing Connect Timeout yields the provider default.
+                    var timeout_sql = builderConexao.ConnectTimeout;
 
                     // The query timeout is never below 900; a configured 15 becomes 900, 1200
                     // stays 1200.
@@ -164,9 +163,9 @@ namespace DB
 
                 if (splitConexao.Length > 0)
                 {
-                    // Assumes Initial Catalog is the second part of entry "c"; a shorter string
+                    // Reads Initial Catalog of entry "c" in any key order; a malformed string
                     // throws and the constructor falls back to "banco_xml".
-                    NomeBancoXML = splitConexao[1].Replace("Initial Catalog=", "");
+                    NomeBancoXML = new SqlConnectionStringBuilder(conexao_string).InitialCatalog;
                 }
             }
             catch (Exception)
