@@ -38,6 +38,12 @@ namespace DB
                             // column into a long property.
                             if (tipoRetorno == typeof(int)) // Valor do tipo "Inteiro"
                                 valorRetorno = reader.GetInt32(ordemCampo);
+                            else if (tipoRetorno == typeof(long)) // Valor do tipo "Long"
+                                valorRetorno = reader.GetInt64(ordemCampo);
+                            else if (tipoRetorno == typeof(short)) // Valor do tipo "Short"
+                                valorRetorno = reader.GetInt16(ordemCampo);
+                            else if (tipoRetorno == typeof(Guid)) // Valor do tipo "Guid"
+                                valorRetorno = reader.GetGuid(ordemCampo);
                             else if (tipoRetorno == typeof(string)) // Valor do tipo "String"
                                 valorRetorno = reader.GetString(ordemCampo);
                             else if (tipoRetorno == typeof(DateTime)) // Valor do tipo "DateTime"
