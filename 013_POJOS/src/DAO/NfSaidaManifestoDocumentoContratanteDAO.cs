@@ -124,7 +124,7 @@ namespace DAO
                     cmd.Parameters.Add("@num_parcela", SqlDbType.Int).Value = model.numParcela;
                     cmd.Parameters.Add("@valor_parcela", SqlDbType.Decimal).Value = model.valor_parcela;
                     // A null DateTime? here means the column value is passed as null.
-                    cmd.Parameters.Add("@vencimento_parcela", SqlDbType.DateTime).Value = model.vencimento_parcela;
+                    cmd.Parameters.Add("@vencimento_parcela", SqlDbType.DateTime).Value = (object)model.vencimento_parcela ?? DBNull.Value;
                     cmd.Parameters.AddWithValue("@id", 0).Direction = ParameterDirection.Output;
 
                     if (tran != null)
@@ -249,7 +249,7 @@ namespace DAO
                     cmd.CommandText = " UPDATE nf_saida_manifesto_documento_pagamento_fatura      SET num_parcela = @num_parcela,        valor_parcela = @valor_parcela,        vencimento_parcela = @vencimento_parcela   WHERE nf_saida_manifesto_documento_pagamento_fatura_id = @nf_saida_manifesto_documento_pagamento_fatura_id";
                     
                     cmd.Parameters.Add("@num_parcela", SqlDbType.Int).Value = model.numParcela;
-                    cmd.Parameters.Add("@vencimento_parcela", SqlDbType.DateTime).Value = model.vencimento_parcela;
+                    cmd.Parameters.Add("@vencimento_parcela", SqlDbType.DateTime).Value = (object)model.vencimento_parcela ?? DBNull.Value;
                     cmd.Parameters.Add("@valor_parcela", SqlDbType.Decimal).Value = model.valor_parcela;
                     cmd.Parameters.Add("@nf_saida_manifesto_documento_pagamento_fatura_id", SqlDbType.Int).Value = model.nf_saida_manifesto_documento_pagamento_fatura_id;
 
