@@ -304,9 +304,10 @@ namespace UTEIS
 					}
 					else
 					{
-						// Unlike the positive branch, this Substring has no length guard. A label
-						// shorter than five characters throws here.
-						if (_gridCaixa.Rows[i].Cells[0].Value.ToString().Substring(0, 5) == "DEVOL")
+						// As in the positive branch, a length check comes before Substring(0, 5),
+						// so shorter labels skip this test.
+						if (_gridCaixa.Rows[i].Cells[0].Value.ToString().Length > 4 &&
+							_gridCaixa.Rows[i].Cells[0].Value.ToString().Substring(0, 5) == "DEVOL")
 						{
 							// A negative value is negated before it is added to the net total.
 							// Example: -30.00 adds 30.00. TotalEntrada still receives the -30.00
