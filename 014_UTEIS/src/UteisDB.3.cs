@@ -68,7 +68,16 @@ namespace UTEIS
                         {
                             // Each entry has the form "hostname - address", so the argument must
                             // match that whole text, ignoring case, for it to be counted.
-                            listaResultados.Add(string.Format("{0} - {1}", Dns.GetHostEntry(addr.Address).HostName, addr.Address.ToString()));
+                            string nomeHost;
+                            try
+                            {
+                                nomeHost = Dns.GetHostEntry(addr.Address).HostName;
+                            }
+                            catch (SocketException)
+                            {
+                                nomeHost = addr.Address.ToString();
+                            }
+                            listaResultados.Add(string.Format("{0} - {1}", nomeHost, addr.Address.ToString()));
                         }
                     }
                 }
