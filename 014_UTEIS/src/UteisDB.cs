@@ -81,9 +81,6 @@ namespace UTEIS
                          )WITH(PAD_INDEX = OFF, STATISTICS_NORECOMPUTE = OFF, IGNORE_DUP_KEY = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON) ON[PRIMARY] 
                          ) ON[PRIMARY] ";
             comando.Add(SQL);
-
-            SQL = @" ALTER TABLE[dbo].[agenda_sala]  WITH CHECK ADD CONSTRAINT[FK_locador_venda_hora] FOREIGN KEY([locador_venda_hora_id])  REFERENCES[dbo].[locador_venda_hora]([locador_venda_hora_id]) ";
-            comando.Add(SQL);
             #endregion
             #region CRIA A TABELA LOCADOR_VENDA_HORA
             // quantidade and quantidade_usada both default to 0 and are decimal(18,4), so
@@ -105,6 +102,9 @@ namespace UTEIS
             comando.Add(SQL);
 
             SQL = @" ALTER TABLE[dbo].[locador_venda_hora]  WITH CHECK ADD CONSTRAINT[FK_locador_venda_hora] FOREIGN KEY([locador_id])  REFERENCES[dbo].[locador]([locador_id]) ";
+            comando.Add(SQL);
+
+            SQL = @" ALTER TABLE[dbo].[agenda_sala]  WITH CHECK ADD CONSTRAINT[FK_agenda_sala_locador_venda_hora] FOREIGN KEY([locador_venda_hora_id])  REFERENCES[dbo].[locador_venda_hora]([locador_venda_hora_id]) ";
             comando.Add(SQL);
             #endregion
             #region CRIA A TABELA locador_MOVIMENTO_HORA
