@@ -348,7 +348,7 @@ namespace UTEIS
                 }
 
                 //Setamos o tipo de movimento: Entrada ou Saída, conforme o CFOP
-                if (movimentaEstoque.CFOP.Substring(0, 1) == "1" || movimentaEstoque.CFOP.Substring(0, 1) == "2")
+                if (movimentaEstoque.CFOP.Substring(0, 1) == "1" || movimentaEstoque.CFOP.Substring(0, 1) == "2" || movimentaEstoque.CFOP.Substring(0, 1) == "3")
                 {
                     tipo = "E";
                     // NOTA FISCAL - CTE CANCELADA
@@ -369,7 +369,7 @@ namespace UTEIS
                 // Operation 6 appears in both direction lists; with a 5xxx or 6xxx code it becomes
                 // an entry, and with a 1xxx or 2xxx code it becomes an exit. In each case the
                 // movement is the reverse of the code's normal direction.
-                if (movimentaEstoque.CFOP.Substring(0, 1) == "5" || movimentaEstoque.CFOP.Substring(0, 1) == "6")
+                if (movimentaEstoque.CFOP.Substring(0, 1) == "5" || movimentaEstoque.CFOP.Substring(0, 1) == "6" || movimentaEstoque.CFOP.Substring(0, 1) == "7")
                 {
                     tipo = "S";
                     // NOTA FISCAL : CANCELAMENTO DE VENDAS
