@@ -1080,16 +1080,15 @@ namespace UTEIS
                                 string sql1 = "";
                                 j = 0;
 
-                                // Here vDia and vHoje30d come from DateTime.ToString() without
-                                // formataData, so the text depends on the machine's culture
-                                // settings.
+                                // Here vDia and vHoje30d are written as yyyyMMdd text, so it
+                                // does not depend on the machine's culture settings.
                                 DateTime vHoje = UteisForms.DataServidor();
                                 vHoje = vHoje.Date;
-                                string vDia = vHoje.ToString();
+                                string vDia = vHoje.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
                                 vHoje = UteisForms.DataServidor();
                                 vHoje = vHoje.AddDays(-30);
                                 vHoje = vHoje.Date;
-                                string vHoje30d = vHoje.ToString();
+                                string vHoje30d = vHoje.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
 
                                 string sqlProdutoAtivo = "";
                                 if (POJOS.ConfiguracaoSistema.carga_produto_ativos_off == "S")
