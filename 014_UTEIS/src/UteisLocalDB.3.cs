@@ -534,6 +534,7 @@ namespace UTEIS
                         if (retorno)
                         {
                             //efetua commit na transferencia dos itens
+                            tran.Commit();
                             tran_local.Commit();
                         }
                         else
@@ -543,12 +544,7 @@ namespace UTEIS
                         }
                     }
 
-                    if (retorno)
-                    {
-                        //efetua commit na transferencia dos itens
-                        tran.Commit();
-                    }
-                    else
+                    if (!retorno)
                     {
                         //rollback caso aconteça o erro
                         tran.Rollback();
@@ -732,11 +728,12 @@ namespace UTEIS
                             }
                         }
   
-                        // Local commit comes first; if the server commit then fails, local sales
-                        // stay marked as synced while the server has rolled back.
+                        // Server commit comes first; if it fails, the local transaction is rolled
+                        // back and the sales stay pending to be sent again.
                         if (retorno)
                         {
                             //efetua commit na transferencia dos itens
+                            tran.Commit();
                             tran_local.Commit();
                         }
                         else
@@ -746,12 +743,7 @@ namespace UTEIS
                         }
                     }
 
-                    if (retorno)
-                    {
-                        //efetua commit na transferencia dos itens
-                        tran.Commit();
-                    }
-                    else
+                    if (!retorno)
                     {
                         //rollback caso aconteça o erro
                         tran.Rollback();
