@@ -324,13 +324,20 @@ namespace UTEIS
             }
 
             List<KeyValuePair<string, string>> fks = new List<KeyValuePair<string, string>>();
+            List<KeyValuePair<string, string>> fkCols = new List<KeyValuePair<string, string>>();
             using (SqlCommand cmdFk = new SqlCommand(
-                "SELECT OBJECT_NAME(fk.parent_object_id) AS child_table, fk.name AS fk_name " +
-                "FROM sys.foreign_keys fk WHERE fk.referenced_object_id = OBJECT_ID('dbo.produto')", conn, tran))
+                "SELECT OBJECT_NAME(fk.parent_object_id) AS child_table, fk.name AS fk_name, " +
+                "COL_NAME(fkc.parent_object_id, fkc.parent_column_id) AS child_column " +
+                "FROM sys.foreign_keys fk INNER JOIN sys.foreign_key_columns fkc ON fkc.constraint_object_id = fk.object_id " +
+                "WHERE fk.referenced_object_id = OBJECT_ID('dbo.produto')", conn, tran))
             {
                 using (SqlDataReader dr = cmdFk.ExecuteReader())
                 {
-                    while (dr.Read()) fks.Add(new KeyValuePair<string, string>(dr["child_table"].ToString(), dr["fk_name"].ToString()));
+                    while (dr.Read())
+                    {
+                        fks.Add(new KeyValuePair<string, string>(dr["child_table"].ToString(), dr["fk_name"].ToString()));
+                        fkCols.Add(new KeyValuePair<string, string>(dr["child_table"].ToString(), dr["child_column"].ToString()));
+                    }
                 }
             }
             foreach (KeyValuePair<string, string> fk in fks)
@@ -352,6 +359,10 @@ namespace UTEIS
             for (int i = 0; i < filhas.GetLength(0); i++)
             {
                 ExecUpdateProdutoId(conn, tran, filhas[i, 0], filhas[i, 1], origem, destino);
+            }
+            foreach (KeyValuePair<string, string> fc in fkCols)
+            {
+                ExecUpdateProdutoId(conn, tran, fc.Key, fc.Value, origem, destino);
             }
 
             foreach (KeyValuePair<string, string> fk in fks)
