@@ -661,14 +661,19 @@ namespace UTEIS
                         // rows are pointed at.
                         TurnoIDLocal = obj.IdCaixaTurnos;
 
-                        TabCaixaTurnos(obj);
+                        if (!TabCaixaTurnos(obj))
+                        {
+                            resultado = false;
+                            break;
+                        }
 
                         TurnoIDServer = obj.IdCaixaTurnos;
+                        idCaixaTurno = TurnoIDServer;
 
                         // Movements must be sent before cancellations and closing checks.
                         // EnviarMovimentoCaixaTurno sets the shared idCaixaTurno to the server
-                        // turn id, and the two later calls copy it into their rows. If a turn has
-                        // no movements, idCaixaTurno keeps whatever value was set earlier.
+                        // turn id, and the two later calls copy it into their rows. It is also set
+                        // just above, so a turn with no movements still uses its own server id.
                         if (!EnviarMovimentoCaixaTurno(TurnoIDLocal, TurnoIDServer))
                         {
                             resultado = false;
