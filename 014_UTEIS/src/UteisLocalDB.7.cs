@@ -105,8 +105,8 @@ namespace UTEIS
             /// <summary>
             /// Makes produto_id unique in the local produto_custo table. Once the index exists, a
             /// second cost row for the same product fails to insert. Any error is only logged; that
-            /// includes the index already existing, so running this again is harmless. Only the
-            /// success path sets the selector back to "1". After an error it stays at "2".
+            /// includes the index already existing, so running this again is harmless. The
+            /// selector is set back to "1" on every path.
             /// </summary>
             private static void ProtegeIdProduto()
             {
@@ -120,6 +120,7 @@ namespace UTEIS
                 }
                 catch (Exception ex)
                 {
+                    DB.ConexaoSql.SetarConexao = "1";
                     UteisForms.ArquivoLog(LogsLocalDbErros, "ProtegeIdProduto  ProtegeIdProduto:" +  ex.Message.ToString());
                 }
             }
