@@ -210,10 +210,11 @@ namespace UTEIS
                     }
 
                     // The local records are marked as synchronized through the static local DAO
-                    // and tran_local, not through the connection opened above; this line runs even
-                    // when the loop stopped on a failed record, and it throws if those statics are
+                    // and tran_local, not through the connection opened above; this line runs only
+                    // when every record was saved, and it throws if those statics are
                     // still null, which sends control to the catch and returns false.
-                    rmRegistroSpedDAO_local.AtualizaSincronizacao(idNFsaida, tran_local);
+                    if (retorna)
+                        rmRegistroSpedDAO_local.AtualizaSincronizacao(idNFsaida, tran_local);
 
                 }
                 conexaoSQL.Close();
