@@ -107,6 +107,10 @@ namespace UTEIS
                             }
                         }
                     }
+                    if (ret != "")
+                    {
+                        return ret;
+                    }
                     // The fallback search is filtered by the server date, turned to a long date
                     // string and parsed back. Any time of day is dropped, and the parse depends on
                     // the current culture.
@@ -470,6 +474,7 @@ namespace UTEIS
             catch (Exception ex)
             {
                 UteisForms.ArquivoLogErros("UteisProdutos", "atualizaestoque", ex.Message);
+                throw;
             }
         }
 
