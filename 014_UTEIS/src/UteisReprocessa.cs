@@ -122,9 +122,14 @@ namespace UTEIS
                     DateTime dataAcerto = UteisForms.DataServidor();
 
                     DateTime DataInicial = System.Convert.ToDateTime(DataUltimoBalanco);
+                    if (idBalanco <= 0)
+                    {
+                        DataInicial = DataInicial.AddDays(-1);
+                    }
 
-                    // The date is advanced before the day's steps run. So the start day itself is
-                    // not replayed here, only the balance entries booked on it. The last pass
+                    // The date is advanced before the day's steps run. With a balance the start day
+                    // itself is not replayed here, only the balance entries booked on it. Without a
+                    // balance the start is moved back one day so the first invoice day is replayed. The last pass
                     // covers the day after the server date. Example: start 10/01, server date
                     // 12/01 gives passes for 11/01, 12/01 and 13/01.
                     while (DataInicial <= dataAcerto)
