@@ -32,7 +32,7 @@ namespace DAO
             fc.cheques_pagar = EmAberto("CHE", empresaId, dataInicial, dataFinal);
             fc.cartoes = Escalar(
                 " SELECT ISNULL(SUM(V.valor_parcela), 0) FROM venda_cartao V (NOLOCK) " +
-                " WHERE V.data_baixa IS NULL AND V.data_vencimento >= @di AND V.data_vencimento < @df ",
+                " WHERE V.empresa_id = @empresa_id AND V.data_baixa IS NULL AND V.data_vencimento >= @di AND V.data_vencimento < @df ",
                 empresaId, dataInicial, dataFinal, null);
             return fc;
         }
