@@ -205,7 +205,7 @@ namespace DAO
                     break;
                 case "cidade":
                     joins = " INNER JOIN pessoa PC (NOLOCK) ON PC.pessoa_id = S.pessoa_id " +
-                            " INNER JOIN pessoa_endereco PE (NOLOCK) ON PE.pessoa_id = PC.pessoa_id " +
+                            " CROSS APPLY (SELECT TOP 1 PE1.codibge FROM pessoa_endereco PE1 (NOLOCK) WHERE PE1.pessoa_id = PC.pessoa_id) PE " +
                             " INNER JOIN cidade CI (NOLOCK) ON CI.cod_cidade = PE.codibge ";
                     campoNome = "CI.nome_cidade";
                     groupBy = "CI.cod_cidade, CI.nome_cidade";
