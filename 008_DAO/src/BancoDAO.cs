@@ -101,7 +101,7 @@ namespace DAO
                     // model.banco_id into the insert.
                     if (DB.ConexaoSql.SetarConexao == "1")
                     {
-                        cmd.Parameters.AddWithValue("@id", 0).Direction = ParameterDirection.Output;
+                        cmd.Parameters.AddWithValue("@id", model.banco_id).Direction = ParameterDirection.InputOutput;
                     }
                     else
                     {
