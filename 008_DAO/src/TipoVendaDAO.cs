@@ -272,12 +272,12 @@ namespace DAO
             using (SqlCommand Command = _connection.CreateCommand())
             {
                 Command.CommandType = CommandType.Text;
-                string sql = "SELECT COUNT(*) FROM (" + sSqlPadrao + ") AS SubQuery";
+                string sql = sSqlPadrao;
                 if (!string.IsNullOrEmpty(cWHERE))
                 {
                     sql += " " + cWHERE;
                 }
-                Command.CommandText = sql;
+                Command.CommandText = "SELECT COUNT(*) FROM (" + sql + ") AS SubQuery";
                 return (int)Command.ExecuteScalar();
             }
         }
