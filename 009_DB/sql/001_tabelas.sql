@@ -1650,7 +1650,8 @@ CREATE TABLE balanco_produto (
   quantidade decimal(18,4) DEFAULT (0),
   preco_custo decimal(18,4) DEFAULT (0),
   balanco_id int DEFAULT (0),
-  usuario_cadastro_id int DEFAULT (0)
+  usuario_cadastro_id int DEFAULT (0),
+  usuario_alteracao_id int DEFAULT (0)
 )
 GO
 
