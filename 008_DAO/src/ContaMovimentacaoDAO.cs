@@ -89,7 +89,7 @@ namespace DAO
                     command.Parameters.Add("@empresa_id", System.Data.SqlDbType.Int).Value = model.empresa_id;
                     command.Parameters.Add("@conta_movimentacao_transferencia_id", System.Data.SqlDbType.Int).Value = model.conta_movimentacao_transferencia_id;
 
-                    command.Parameters.Add("@data_competencia", System.Data.SqlDbType.DateTime).Value = model.data_competencia;
+                    command.Parameters.Add("@data_competencia", System.Data.SqlDbType.DateTime).Value = (object)model.data_competencia ?? DBNull.Value;
                     command.Parameters.Add("@conta_pagar_receber_id", System.Data.SqlDbType.Int).Value = model.conta_pagar_receber_id;
                     command.Parameters.Add("@nf_entrada_id", System.Data.SqlDbType.Int).Value = model.nf_entrada_id;
                     command.Parameters.Add("@nf_saida_id", System.Data.SqlDbType.Int).Value = model.nf_saida_id;
@@ -100,7 +100,7 @@ namespace DAO
  
                     command.Parameters.Add("@centro_receita_id", System.Data.SqlDbType.Int).Value = model.centro_receita_id;
                     command.Parameters.Add("@centro_custo_id", System.Data.SqlDbType.Int).Value = model.centro_custo_id;
-                    command.Parameters.Add("@data_lancamento", System.Data.SqlDbType.DateTime).Value = model.data_lancamento;
+                    command.Parameters.Add("@data_lancamento", System.Data.SqlDbType.DateTime).Value = (object)model.data_lancamento ?? DBNull.Value;
  
                     command.Parameters.Add("@valor_debito", System.Data.SqlDbType.Decimal).Value = model.valor_debito;
                     command.Parameters.Add("@valor_credito", System.Data.SqlDbType.Decimal).Value = model.valor_credito;
@@ -190,12 +190,12 @@ namespace DAO
                     command.Parameters.Add("@nf_entrada_id", System.Data.SqlDbType.Int).Value = model.nf_entrada_id;
                     command.Parameters.Add("@nf_saida_id", System.Data.SqlDbType.Int).Value = model.nf_saida_id;
 
-                    command.Parameters.Add("@data_competencia", System.Data.SqlDbType.DateTime).Value = model.data_competencia;
+                    command.Parameters.Add("@data_competencia", System.Data.SqlDbType.DateTime).Value = (object)model.data_competencia ?? DBNull.Value;
                     command.Parameters.Add("@plano_conta_id", System.Data.SqlDbType.Int).Value = model.plano_conta_id;
                     command.Parameters.Add("@conta_bancaria_id", System.Data.SqlDbType.Int).Value = model.conta_bancaria_id;
                     command.Parameters.Add("@centro_receita_id", System.Data.SqlDbType.Int).Value = model.centro_receita_id;
                     command.Parameters.Add("@centro_custo_id", System.Data.SqlDbType.Int).Value = model.centro_custo_id;
-                    command.Parameters.Add("@data_lancamento", System.Data.SqlDbType.DateTime).Value = model.data_lancamento;
+                    command.Parameters.Add("@data_lancamento", System.Data.SqlDbType.DateTime).Value = (object)model.data_lancamento ?? DBNull.Value;
                     command.Parameters.Add("@valor_debito", System.Data.SqlDbType.Decimal).Value = model.valor_debito;
                     command.Parameters.Add("@valor_credito", System.Data.SqlDbType.Decimal).Value = model.valor_credito;
                     command.Parameters.Add("@observacao", System.Data.SqlDbType.NVarChar).Value = model.observacao;
