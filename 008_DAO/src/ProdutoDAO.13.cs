@@ -53,7 +53,7 @@ namespace DAO
                         yield return new Produto
                         {
                             produto_id = reader.GetInt32(0),
-                            ean_principal = reader.GetString(1),
+                            ean_principal = !reader.IsDBNull(1) ? reader.GetString(1) : "",
                         };
                     }
                 }
@@ -355,7 +355,7 @@ namespace DAO
                             familia_preco_id = reader.GetInt32(0),
                             produto_id = reader.GetInt32(1),
                             NomeProduto = reader.GetString(2),
-                            EanPrincipal = reader.GetString(3)
+                            EanPrincipal = !reader.IsDBNull(3) ? reader.GetString(3) : ""
                         };
                     }
                 }
