@@ -334,7 +334,7 @@ namespace DAO
                 using (SqlCommand Command = _connection.CreateCommand())
                 {
                     Command.CommandType = System.Data.CommandType.Text;
-                    string cw = "SELECT TOP 1  data_inventario FROM sngpc_inventario (nolock) where empresa_id = @empresa_id";
+                    string cw = "SELECT TOP 1  data_inventario FROM sngpc_inventario (nolock) where empresa_id = @empresa_id ORDER BY data_inventario DESC";
                     Command.Parameters.Add("@empresa_id", System.Data.SqlDbType.Int).Value = EmpresaID;
                     Command.CommandText = cw;
                     using (SqlDataReader resultado = Command.ExecuteReader())
