@@ -34,7 +34,6 @@ namespace BackEnd.Tests
         /// <summary>Points connection strings "a" and "b" at this class's databases and selects the server ("1").</summary>
         static SqlConnection Servidor()
         {
-            // ConexaoSql reads Connect Timeout as the 6th part of the text
             Conexoes(TestDb.Texto("erp_uteis").Replace("Pooling=True;", ""), TestDb.Texto("erp_uteis_local").Replace("Pooling=True;", ""));
             ConexaoSql.ConnectionStringOverride = null;
             ConexaoSql.SetarConexao = "1";
