@@ -133,6 +133,46 @@ namespace BackEnd.Tests
             }
         }
 
+        [Fact]
+        public void FluxoDeCaixaEmPdf_SoSomaOsTitulosECartoesDaEmpresa()
+        {
+            using (var cn = TestDb.Abrir("erp_rel_fluxo"))
+            {
+                TestDb.Executar(cn, "DELETE FROM conta_pagar_receber; DELETE FROM venda_cartao; " +
+                    "INSERT INTO conta_pagar_receber (numero_documento, tipo, situacao, empresa_id, data_emissao, data_vencimento, valor, valor_pago) VALUES " +
+                    "('NF-101', 'CP', 'A', 1, '2024-03-01', '2024-03-15', 100, 0), ('NF-102', 'CP', 'A', 2, '2024-03-01', '2024-03-15', 50, 0); " +
+                    "INSERT INTO venda_cartao (empresa_id, data_vencimento, valor_parcela) VALUES (2, '2024-03-15', 30)");
+
+                RespostaAgente r = new CatalogoConsultasService().Executar(Comando("fluxo_caixa"), 1, cn);
+
+                Assert.True(r.TemPdf, r.Texto);
+                string t = TextoPdf(r.Pdf);
+                Assert.Contains("(100,00)", t);
+                Assert.DoesNotContain("150,00", t);
+                Assert.DoesNotContain("30,00", t);
+            }
+        }
+
+        [Fact]
+        public void NotasDeVendaEmTexto_ContamUmaVezANotaDoClienteComDoisEnderecos()
+        {
+            using (var cn = TestDb.Abrir("erp_rel_notas"))
+            {
+                TestDb.Executar(cn, "DELETE FROM nf_saida; IF NOT EXISTS (SELECT 1 FROM natureza_operacao WHERE natureza_operacao_id = 13) BEGIN SET IDENTITY_INSERT natureza_operacao ON; " +
+                    "INSERT INTO natureza_operacao (natureza_operacao_id, nome_natureza, tipo) VALUES (13, 'VENDA', 'S'); SET IDENTITY_INSERT natureza_operacao OFF; END");
+                int nf = NotaVenda(cn, 601, 100, "Arroz 5kg", 4, 25m);
+                foreach (string tabela in new[] { "pessoa_endereco", "pessoa_endereco", "pessoa_documento" })
+                    TestDb.Executar(cn, "INSERT INTO " + tabela + " (pessoa_id) SELECT pessoa_id FROM nf_saida WHERE nf_saida_id = " + nf);
+                ComandoConsulta c = Comando("notas_venda");
+                c.parametros.formato = null;
+
+                string texto = new CatalogoConsultasService().Executar(c, 1, cn).Texto;
+
+                Assert.Contains("Notas: 1\n", texto);
+                Assert.Contains("100,00", texto);
+            }
+        }
+
         /// <summary>As the service asks: the processor opens the company's database and leaves ConnectionStringOverride null.</summary>
         [Fact]
         public void Danfe_PeloProcessador_DevolveOPdfDaNotaAutorizada_OuNaoEncontrada()
