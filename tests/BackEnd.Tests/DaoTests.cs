@@ -167,6 +167,12 @@ namespace BackEnd.Tests
                 Produto lido = Crud(dao, a, b, "produto_id", p => p.nome_produto = "CAFE 1KG", p => p.nome_produto,
                     k => dao.LocalizarRegistro((int)k == a.produto_id ? ea : eb, "ean_principal", null, 1, false), null);
                 Assert.Equal(12.9m, lido.ProdutoCusto.preco_venda);
+                TestDb.Executar(cn, "UPDATE produto_custo SET ibs_reducao_aliquota = 10, cbs_reducao_aliquota = 20 WHERE produto_id = " + a.produto_id);
+                Assert.Equal(20m, dao.LocalizarRegistro(ea, "ean_principal", null, 1, false).ProdutoCusto.cbs_reducao_aliquota);
+                int fam = Id(cn, "INSERT INTO familia_preco (nome_familia_preco) VALUES ('CAFES')");
+                TestDb.Executar(cn, "UPDATE produto SET familia_preco_id = " + fam + " WHERE produto_id = " + a.produto_id);
+                dao.AlteracaoPrecoFamilia(fam, 20m, 10m, 0, 0, 0, null, 1, "N");
+                Assert.Equal(22m, Convert.ToDecimal(Um(cn, "SELECT preco_venda2 FROM produto_custo WHERE produto_id = " + a.produto_id + " AND empresa_id = 1")));
                 var ean = new ProdutoEanDao(cn);
                 Crud(ean, new ProdutoEan { produto_id = a.produto_id, ean = "7891", descricao = "CX" }, new ProdutoEan { produto_id = a.produto_id, ean = "7892", descricao = "UN" },
                     "produto_ean_id", e => e.descricao = "FARDO", e => e.descricao, k => ean.LocalizarRegistroID(k.ToString(), null));
@@ -266,6 +272,14 @@ namespace BackEnd.Tests
                 Login l = Crud(login, Novo<Login>(x => { x.nome_login = "CAIXA1"; x.pessoa_id = 1; x.senha_login = "123"; }), Novo<Login>(x => x.nome_login = "CAIXA2"), "login_id", x => x.supervisor = "S", x => x.supervisor, k => login.LocalizarRegistro((int)k));
                 Crud(new PermissoesDAO(cn), Novo<Permissoes>(x => { x.IdLogin = l.login_id; x.NomeForm = "FrmProduto"; x.Permitir = "S"; }), Novo<Permissoes>(x => { x.IdLogin = l.login_id; x.NomeForm = "FrmPessoa"; }), "IdPermissoes", x => x.Deleta = "S", x => x.Deleta);
                 Crud(new AuditoriaDAO(cn), Novo<Auditoria>(x => { x.usuario_id = l.login_id; x.operacao = "ALTERAR"; x.empresa_id = 1; }), Novo<Auditoria>(x => x.usuario_id = l.login_id), "auditoria_id", x => x.descricao = "PRECO ALTERADO", x => x.descricao);
+                var aud = new AuditoriaDAO(cn);
+                using (var outro = TestDb.Abrir("erp_dao_auditoria"))
+                {
+                    new AuditoriaDAO(outro);
+                    Auditoria x = aud.InserirRegistro(Novo<Auditoria>(z => { z.usuario_id = l.login_id; z.empresa_id = 1; z.descricao = "NA PRIMEIRA CONEXAO"; }), null);
+                    Assert.Equal("NA PRIMEIRA CONEXAO", Um(cn, "SELECT descricao FROM auditoria WHERE auditoria_id = " + x.auditoria_id));
+                    Assert.Equal(0, Convert.ToInt32(Um(outro, "SELECT COUNT(*) FROM auditoria WHERE descricao = 'NA PRIMEIRA CONEXAO'")));
+                }
             }
         }
 
@@ -460,6 +474,9 @@ namespace BackEnd.Tests
                 pv.InserirRegistro(Novo<ProdutoValidade>(x => { x.produto_id = prod; x.empresa_id = 1; x.local_estoque_id = l.local_estoque_id; x.lote = "B"; x.data_validade = new DateTime(2027, 1, 15); x.quantidade_entrada = 0; x.quantidade_saida = 6; x.nf_saida_id = 1; }), null);
                 Assert.Equal(10m, pv.retornaQuantidade(prod));
                 Assert.Equal(new DateTime(2027, 3, 1), pv.retornaProdutoValidadeMaisAntigo(prod, l.local_estoque_id).data_validade); // lot B is used up
+                TestDb.Executar(cn, "INSERT INTO movimenta_estoque (empresa_id, local_estoqueid, produto_id, quantidade, data_cadastro) VALUES " +
+                    "(1, " + l.local_estoque_id + ", " + prod + ", 5, '2026-03-09 10:00'), (1, " + l.local_estoque_id + ", " + prod + ", 3, '2026-03-10 08:00')");
+                Assert.Equal(5m, new ProdutoDAO(cn).RetornaEstoqueRetroativoProduto(prod, 1, l.local_estoque_id, new DateTime(2026, 3, 10, 12, 0, 0)));
                 Crud(new LoteDAO(cn), Novo<Lote>(x => x.nome_lote = "L001"), Novo<Lote>(x => x.nome_lote = "L002"), "lote_id", x => x.nome_lote = "L001A", x => x.nome_lote);
                 Crud(new ProducaoDAO(cn), Novo<Producao>(x => { x.empresa_id = 1; x.local_estoque_id = l.local_estoque_id; x.status_producao = "A"; }), Novo<Producao>(x => x.empresa_id = 1), "producao_id", x => x.observacao = "LOTE DA MANHA", x => x.observacao);
             }
