@@ -100,12 +100,15 @@ namespace BackEnd.Tests
 
         static decimal Escalar(SqlConnection cn, string sql) { using (var cmd = new SqlCommand(sql, cn)) return Convert.ToDecimal(cmd.ExecuteScalar()); }
 
-        [Fact]
-        public void Baixa_De_Estoque_Da_Venda()
+        [Theory]
+        [InlineData("5102")]
+        [InlineData("7102")]
+        public void Baixa_De_Estoque_Da_Venda(string cfop)
         {
             using (var cn = Servidor())
             {
                 SemearVenda(cn);
+                TestDb.Executar(cn, "UPDATE nf_saida_itens SET cfop = '" + cfop + "' WHERE nf_saida_id = 501");
                 var tran = cn.BeginTransaction();
                 Assert.True(UteisProdutos.BaixaEstoqueNFSaida(501, "65", "1", new UteisEstoque(cn), tran, 1, 1));
                 tran.Commit();
@@ -130,6 +133,13 @@ namespace BackEnd.Tests
                 Assert.True(UteisReprocessa.ReprocessaEstoque(501, DateTime.Today.AddDays(-1).ToShortDateString()));
                 Assert.Equal(7m, Escalar(cn, "SELECT quantidade FROM produto_estoque WHERE produto_id = 501 AND local_estoqueid = 1"));
                 Assert.Equal(2m, Escalar(cn, "SELECT COUNT(*) FROM movimenta_estoque WHERE produto_id = 501"));
+
+                // no count on record: the replay starts on the first invoice day and includes it
+                SemearVenda(cn);
+                TestDb.Executar(cn, "UPDATE nf_saida_itens SET consolida_estoque = 'S' WHERE nf_saida_id = 501; DELETE FROM balanco WHERE empresa_id = 1");
+                Assert.True(UteisReprocessa.ReprocessaEstoque(501, ""));
+                Assert.Equal(-3m, Escalar(cn, "SELECT quantidade FROM produto_estoque WHERE produto_id = 501 AND local_estoqueid = 1"));
+                Assert.Equal(1m, Escalar(cn, "SELECT COUNT(*) FROM movimenta_estoque WHERE produto_id = 501"));
             }
         }
 
