@@ -12,7 +12,7 @@ using Xunit;
 
 namespace BackEnd.Tests
 {
-    /// <summary>008_DAO groups (shared/gaps/dao_domains.txt) against the SQL Server stand-in, database erp_dao; each test seeds its own rows.</summary>
+    /// <summary>008_DAO groups against the SQL Server stand-in, database erp_dao; each test seeds its own rows.</summary>
     public class DaoTests
     {
         static SqlConnection Abrir(string banco = "erp_dao")
@@ -122,7 +122,7 @@ namespace BackEnd.Tests
             catch (Exception e) { throw new Exception(dao.GetType().Name + "." + passo + ": " + e.Message, e); }
         }
 
-        // ---- issue 5: DB.ConexaoSql with real DAO classes ----
+        // ---- DB.ConexaoSql with real DAO classes ----
 
         [Fact]
         public void ConexaoSql_Dao_Identidade_Leitura_Tipada_Rollback_E_Erro()
@@ -668,7 +668,7 @@ namespace BackEnd.Tests
             }
         }
 
-        // ---- issue 6: a new database holds every table the code reads but does not create itself ----
+        // ---- a new database holds every table the code reads but does not create itself ----
 
         const string Tabelas = "produto nf_saida produto_custo pessoa nf_saida_itens nf_entrada_itens conta_pagar_receber nf_entrada conta_movimentacao plano_conta produto_estoque " +
             "nf_saida_xml unidade_medida grupo tipo_piscofins mesa login empresa caixa_abertura_fechamento caixa_movimento aliquota_ecf produto_validade " +
