@@ -30,12 +30,12 @@ namespace AGENTEWHATSAPP.Services
                 DataRow row = dt.NewRow();
                 // A null name is stored as DBNull so the DataTable accepts it and the report shows
                 // an empty cell.
-                row["Fornecedor"] = (object)(item.fornecedor ?? (string)null) ?? (object)DBNull.Value;
-                row["Documento"] = (object)(item.documento ?? (string)null) ?? (object)DBNull.Value;
+                row["Fornecedor"] = (object)item.fornecedor ?? DBNull.Value;
+                row["Documento"] = (object)item.documento ?? DBNull.Value;
                 // A missing due date becomes DBNull instead of DateTime.MinValue, so the cell
                 // stays blank instead of showing a bogus date.
                 row["Vencimento"] = item.data_vencimento.HasValue ? (object)item.data_vencimento.Value : (object)DBNull.Value;
-                row["Valor"] = (object)item.valor;
+                row["Valor"] = item.valor;
                 dt.Rows.Add(row);
             }
 
@@ -109,9 +109,9 @@ namespace AGENTEWHATSAPP.Services
             {
                 DataRow row = dt.NewRow();
                 row["Posicao"] = pos++;
-                row["Nome"] = (object)(item.nome ?? (string)null) ?? (object)DBNull.Value;
-                row["Quantidade"] = (object)item.quantidade;
-                row["Valor"] = (object)item.valor_total;
+                row["Nome"] = (object)item.nome ?? DBNull.Value;
+                row["Quantidade"] = item.quantidade;
+                row["Valor"] = item.valor_total;
                 dt.Rows.Add(row);
             }
 
@@ -497,7 +497,7 @@ namespace AGENTEWHATSAPP.Services
                     ReportEngine engine = new ReportEngine();
                     // Passing null instead of an empty list when there are no grand totals. An
                     // empty totals list is turned into null before GenerateRdlc sees it.
-                    string rdlc = engine.GenerateRdlc(dados, colunas, (IList<GroupInfo>)null, options, (System.Collections.Generic.IList<FunctionField>)null, false, grandTotals != null && grandTotals.Count > 0 ? grandTotals : null);
+                    string rdlc = engine.GenerateRdlc(dados, colunas, null, options, null, false, grandTotals != null && grandTotals.Count > 0 ? grandTotals : null);
                     // "Data" must match the name given to the DataTable in ContasAnaliticoPdf and
                     // RankingPdf, because the table and the generated report are bound by that
                     // dataset name.
