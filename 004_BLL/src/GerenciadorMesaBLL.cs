@@ -469,7 +469,7 @@ namespace BLL
             {
                 POJOS.ContaMesa rmContaMesa = new POJOS.ContaMesa();
                 rmContaMesa.nome_mesa = nomeMesa;
-                rmContaMesa.data_movimento = new DateTime?(UteisForms.DataServidor());
+                rmContaMesa.data_movimento = UteisForms.DataServidor();
                 rmContaMesa.usuario_cadastro_id = ConfigRetaguarda.IdUsuario;
                 rmContaMesa.guia_id = 0;
                 rmContaMesa.pessoa_id = idPessoa; // cliente
@@ -500,7 +500,7 @@ namespace BLL
                 if (IdConta != 0)
                 {
                     rmContaMesa.conta_mesa_id = IdConta;
-                    rmContaMesa.data_ultima_alteracao = new DateTime?( UteisForms.DataServidor());
+                    rmContaMesa.data_ultima_alteracao = UteisForms.DataServidor();
                     rmContaMesa.usuario_alteracao_id  = ConfigRetaguarda.IdUsuario;
                     // Saving an existing tab always sets its status back to "N".
                     rmContaMesa.conta_mesa_status = "N";
@@ -788,7 +788,7 @@ namespace BLL
             {
                 POJOS.Auditoria rm = new POJOS.Auditoria();
                 rm.usuario_id = IdUsuario;
-                rm.data_cadastro = new DateTime?( UteisForms.DataServidor());
+                rm.data_cadastro = UteisForms.DataServidor();
                 rm.nome_form = nomeForm;
                 rm.operacao = Operacao;
                 rm.descricao = Descricao;
@@ -840,7 +840,7 @@ namespace BLL
                     rmCan.quantidade = model.quantidade;
                     rmCan.nome_mesa = model.nome_mesa;
                     rmCan.conta_mesa_id = model.conta_mesa_id;
-                    rmCan.data_cancelamento = new DateTime?( UteisForms.DataServidor());
+                    rmCan.data_cancelamento = UteisForms.DataServidor();
                     rmCan.motivo = "CI"; /* CANCELAMENTO DE ITEM */
                     rmCan.nome_estacao = System.Environment.MachineName;
                     rmCan.caixa_turnos_id = ConfigFrenteCaixa.IdCaixaTurnos;
@@ -974,7 +974,7 @@ namespace BLL
                     rCan.quantidade = quantidade;
                     rCan.nome_mesa = NomeMesa;
                     rCan.conta_mesa_id = model.conta_mesa_id;
-                    rCan.data_cancelamento = new DateTime?( UteisForms.DataServidor());                    
+                    rCan.data_cancelamento = UteisForms.DataServidor();                    
                     rCan.nome_estacao = System.Environment.MachineName;
                     rCan.caixa_turnos_id = ConfigFrenteCaixa.IdCaixaTurnos;
                     rCan.motivo = "CC"; /* CANCELAMENTO DE CONTA */
