@@ -134,12 +134,12 @@ namespace AGENTEWHATSAPP.Services
                             + (ehReceber ? "Nenhuma conta a receber em aberto no período." : "Nenhuma conta a pagar em aberto no período."));
                     }
 
-                    byte[] padAnalitico = new RelatorioPdfService().ContasAnaliticoOficialPdf(contas, ehReceber, di, df);
+                    byte[] pdfAnalitico = new RelatorioPdfService().ContasAnaliticoOficialPdf(contas, ehReceber, di, df);
                     // The file name uses only the start month. A period spanning two months is
                     // named after its first month.
                     string nomeAnalitico = (ehReceber ? "contas-a-receber-" : "contas-a-pagar-") + di.ToString("yyyy-MM") + ".pdf";
                     string legDoc = (ehReceber ? "📎 Contas a receber — " : "📎 Contas a pagar — ") + PeriodoTexto(di, df);
-                    return RespostaAgente.ComPdf(padAnalitico, nomeAnalitico, legDoc);
+                    return RespostaAgente.ComPdf(pdfAnalitico, nomeAnalitico, legDoc);
                 }
             }
 
@@ -212,13 +212,13 @@ namespace AGENTEWHATSAPP.Services
                     return FormatarTerminais(vendasDao.VendasPorTerminalTurno(di, df, empresaId), di, df);
 
                 case "compras":
-                    ConsultaComprasWhatsAppDAO comprasDao0 = new ConsultaComprasWhatsAppDAO(conn);
-                    return FormatarResumo(comprasDao0.ComprasPeriodo(di, df, empresaId), di, df, true);
+                    ConsultaComprasWhatsAppDAO comprasDaoPeriodo = new ConsultaComprasWhatsAppDAO(conn);
+                    return FormatarResumo(comprasDaoPeriodo.ComprasPeriodo(di, df, empresaId), di, df, true);
 
                 case "mais_comprados":
-                    ConsultaComprasWhatsAppDAO comprasDao1 = new ConsultaComprasWhatsAppDAO(conn);
+                    ConsultaComprasWhatsAppDAO comprasDaoRanking = new ConsultaComprasWhatsAppDAO(conn);
                     return FormatarRanking(
-                        comprasDao1.MaisComprados(di, df, empresaId, comando.parametros.top_n.Value, comando.parametros.ordenar_por, comando.parametros.dimensao),
+                        comprasDaoRanking.MaisComprados(di, df, empresaId, comando.parametros.top_n.Value, comando.parametros.ordenar_por, comando.parametros.dimensao),
                         di, df, comando.parametros.dimensao, true);
 
                 case "promocoes_dia":
@@ -2441,7 +2441,7 @@ namespace AGENTEWHATSAPP.Services
             string fim = dataFinal.ToString("yyyy-MM-dd");
             string empresaStr = empresaId.ToString();
 
-            string tVendidoItem = "I.valor_custo";
+            string tCustoItem = "I.valor_custo";
 
             string tVenda = "sum(round((((I.quantidade * I.preco_venda) - I.valor_desconto) + I.valor_despesas), 2))";
             string nfNoIntervalo = "CAST(S.data_saida AS DATE) BETWEEN '" + inicio + "' AND '" + fim + "'";
@@ -2464,7 +2464,7 @@ namespace AGENTEWHATSAPP.Services
 "  INNER JOIN local_estoque L2 (NOLOCK) ON (L2.local_estoque_id = E2.local_estoqueid)" +
 "  where I.produto_id = E2.produto_id and L2.empresa_id = " + empresaStr + ") as estoque_atual," +
 " " + percentual + "," +
-" sum(round((I.quantidade * " + tVendidoItem + " ), 2)) as tCustp" +
+" sum(round((I.quantidade * " + tCustoItem + " ), 2)) as tCustp" +
 " from nf_saida (nolock) S INNER JOIN nf_saida_itens (NOLOCK) I ON s.nf_saida_id = I.nf_saida_id" +
 " INNER JOIN PRODUTO (NOLOCK) P ON I.produto_id = p.produto_id" +
 " INNER JOIN unidade_medida (NOLOCK) U ON U.unidade_medida_id = I.unidademedida_id" +
