@@ -193,10 +193,10 @@ namespace BLL
         {
             List<AppDashVendasAnual> listaRet = null;
 
-            string ani = UteisForms.DataServidor().Year.ToString();
+            string ano = UteisForms.DataServidor().Year.ToString();
 
-            string ini = "01/01/" + ani;
-            string fim = "31/12/" + ani;
+            string ini = "01/01/" + ano;
+            string fim = "31/12/" + ano;
 
             if(carga == "1")
             {
