@@ -322,20 +322,20 @@ namespace BLL
                 ProdutoDAO dao = new ProdutoDAO(cn);
                 int pid = -1;
                 decimal qtd = 0, valor = 0, media = 0;
-                MovimentoMediaMovel primeiro = null;
+                MovimentoMediaMovel ultimo = null;
 
                 foreach (MovimentoMediaMovel m in dao.RelatorioMovimentosMediaMovel(sql))
                 {
                     if (m.IdProduto != pid)
                     {
-                        if (pid != -1) FechaInventario(itens, primeiro, qtd, valor, media, filtroSaldo);
+                        if (pid != -1) FechaInventario(itens, ultimo, qtd, valor, media, filtroSaldo);
                         pid = m.IdProduto;
                         qtd = 0; valor = 0; media = 0;
                     }
                     AplicaMovimentoMedia(m.Quantidade, m.PrecoCusto, ref qtd, ref valor, ref media);
-                    primeiro = m;
+                    ultimo = m;
                 }
-                if (pid != -1) FechaInventario(itens, primeiro, qtd, valor, media, filtroSaldo);
+                if (pid != -1) FechaInventario(itens, ultimo, qtd, valor, media, filtroSaldo);
             }
             IOrderedEnumerable<ProdutoRelatorioInventario> ordenado =
                 !quebraAliquota
