@@ -512,7 +512,7 @@ namespace BLL
             int fim = Math.Min(dt.Rows.Count, Math.Max(inicio, 0) + 300);
             // Half of the sampled rows, blank ones included, must pass the test; with 300 rows a
             // column needs 150 matches.
-            int branco = fim - Math.Max(inicio, 0);
+            int amostradas = fim - Math.Max(inicio, 0);
             for (int c = 0; c < dt.Columns.Count; c++)
             {
                 if (usadas.Contains(c))
@@ -528,7 +528,7 @@ namespace BLL
                         valores.Add(v);
                     }
                 }
-                if (valores.Count < branco * 0.5)
+                if (valores.Count < amostradas * 0.5)
                 {
                     continue;
                 }
