@@ -1661,10 +1661,10 @@ namespace BLL
         /// </summary>
         private void pdImpressaoConta(object sender, PrintPageEventArgs e)
         {
-            decimal ValorCouvertPessoa = 0;
+            decimal ValorAdiantamento = 0;
             // The sum of advances already paid on this tab, read on its own connection each time a
             // page is drawn.
-            ValorCouvertPessoa = CalculaAdiantamento(rmContaMesa.conta_mesa_id);
+            ValorAdiantamento = CalculaAdiantamento(rmContaMesa.conta_mesa_id);
 
 
             float formHeight = 0;
@@ -2048,11 +2048,11 @@ namespace BLL
 
                     // Advances already paid are subtracted from the total, and the rest is
                     // printed. Example: 150.00 total with a 50.00 advance leaves 100.00.
-                    if (ValorCouvertPessoa > 0)
+                    if (ValorAdiantamento > 0)
                     {
-                        TotalFormatado = TotalFormatado - ValorCouvertPessoa;
+                        TotalFormatado = TotalFormatado - ValorAdiantamento;
                         e.Graphics.DrawString("ADIANTAMENTO R$: ", fonteBold, Brushes.Black, left + 4, newHeight);
-                        e.Graphics.DrawString((ValorCouvertPessoa).ToString("###,##0.00"), fonteBold, Brushes.Black, left + 190, newHeight, right);
+                        e.Graphics.DrawString((ValorAdiantamento).ToString("###,##0.00"), fonteBold, Brushes.Black, left + 190, newHeight, right);
                         newHeight += 15;
                         Reg++;
 
@@ -2123,8 +2123,8 @@ namespace BLL
         /// </summary>
         public void ImprimirContaEscPos(string portaImpressora)
         {
-            decimal ValorCouvertPessoa = 0;
-            ValorCouvertPessoa = CalculaAdiantamento(rmContaMesa.conta_mesa_id);
+            decimal ValorAdiantamento = 0;
+            ValorAdiantamento = CalculaAdiantamento(rmContaMesa.conta_mesa_id);
             decimal AuxCouvert = 0;
             if (Convert.ToDecimal(ConfiguracaoSistema.valor_couvert) > 0)
             { // se tem couvert. ....
@@ -2371,12 +2371,12 @@ namespace BLL
 
             decimal TotalFormatado = TOTAL;
 
-            if (ValorCouvertPessoa > 0)
+            if (ValorAdiantamento > 0)
             {
-                TotalFormatado -= ValorCouvertPessoa;
+                TotalFormatado -= ValorAdiantamento;
 
                 p.AddColumnsRelative(
-                    new List<string> { "ADIANTAMENTO:", ValorCouvertPessoa.ToString("###,##0.00") },
+                    new List<string> { "ADIANTAMENTO:", ValorAdiantamento.ToString("###,##0.00") },
                     new List<EscAlign> { EscAlign.Left, EscAlign.Right },
                     new List<int> { 20, 28 },
                     p.LineWidth
