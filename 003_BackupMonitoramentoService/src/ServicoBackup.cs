@@ -89,7 +89,7 @@ namespace BackupMonitoramentoService
                 }
 
                 _timer = new Timer();
-                _timer.Interval = intervaloMinutos * IntervaloPadraoMinutos * 1000;
+                _timer.Interval = intervaloMinutos * 60 * 1000;
                 _timer.Elapsed += new ElapsedEventHandler(TimerElapsed);
                 _timer.AutoReset = true;
                 _timer.Start();
@@ -117,7 +117,7 @@ namespace BackupMonitoramentoService
                 if (_timer == null)
                 {
                     _timer = new Timer();
-                    _timer.Interval = IntervaloRetryMinutos * IntervaloPadraoMinutos * 1000;
+                    _timer.Interval = IntervaloRetryMinutos * 60 * 1000;
                     _timer.Elapsed += new ElapsedEventHandler(TimerElapsed);
                     _timer.AutoReset = true;
                     _timer.Start();
