@@ -180,7 +180,7 @@ namespace BuscadorXML.Service
                 {
                     var idNode = emp.SelectSingleNode("empresa_id");
                     var connNode = emp.SelectSingleNode("connection_string");
-                    // Entries without empty_id are skipped silently; a blank connection_string
+                    // Entries without empresa_id are skipped silently; a blank connection_string
                     // means the default database.
                     if (idNode != null)
                         _empresas.Add(new EmpresaConfig

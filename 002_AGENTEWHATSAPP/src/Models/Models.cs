@@ -320,7 +320,7 @@ namespace AGENTEWHATSAPP.Models
                 foreach (XmlNode no in nos)
                 {
                     var noId = no.SelectSingleNode("empresa_id");
-                    // Companies without an empty_id element are skipped; a non-numeric id throws
+                    // Companies without an empresa_id element are skipped; a non-numeric id throws
                     // from Convert.ToInt32 and aborts loading.
                     if (noId == null) continue;
 
