@@ -37,13 +37,13 @@ namespace DAO
 		/// </summary>
 		public void GarantirEstrutura()
 		{
-			using (SqlCommand αCommandDB = _connection.CreateCommand())
+			using (SqlCommand command = _connection.CreateCommand())
 			{
-				αCommandDB.CommandType = CommandType.Text;
+				command.CommandType = CommandType.Text;
 				// Guarded by OBJECT_ID, so it can run on every start and only creates the table
 				// and index on the first run. An existing table is never altered, so new columns
 				// need their own migration.
-				αCommandDB.CommandText =
+				command.CommandText =
 "IF OBJECT_ID('dbo.conciliacao_regra','U') IS NULL " +
  "BEGIN " +
  "  CREATE TABLE dbo.conciliacao_regra( " +
@@ -61,7 +61,7 @@ namespace DAO
  "  ) ON [PRIMARY]; " +
  "  CREATE NONCLUSTERED INDEX IX_conciliacao_regra_empresa ON dbo.conciliacao_regra(empresa_id, ativo); " +
  "END";
-				αCommandDB.ExecuteNonQuery();
+				command.ExecuteNonQuery();
 			}
 		}
 
@@ -70,40 +70,40 @@ namespace DAO
 		/// </summary>
 		public ConciliacaoRegra InserirRegistro(ConciliacaoRegra model, SqlTransaction tran = null)
 		{
-			using (SqlCommand αCommandDB = _connection.CreateCommand())
+			using (SqlCommand command = _connection.CreateCommand())
 			{
-				αCommandDB.CommandType = CommandType.Text;
+				command.CommandType = CommandType.Text;
 				// SCOPE_IDENTITY returns the id made by this statement only, not one made by a
 				// trigger, and it fills the output @id read back below.
-				αCommandDB.CommandText = 
+				command.CommandText = 
 "INSERT INTO conciliacao_regra" +
 "(empresa_id, padrao, plano_conta_id, centro_custo_id, " +
 "   centro_receita_id, tipo, ativo, data_cadastro, usuario_cadastro_id) " +
 " VALUES(@empresa_id, @padrao, @plano_conta_id, @centro_custo_id, " +
 "   @centro_receita_id, @tipo, @ativo, @data_cadastro, @usuario_cadastro_id) " +
 " SET @id = SCOPE_IDENTITY()";
-αCommandDB.Parameters.Add("@empresa_id", SqlDbType.Int).Value = model.empresa_id;
-αCommandDB.Parameters.Add("@padrao", SqlDbType.VarChar).Value = model.padrao ?? "";
-αCommandDB.Parameters.Add("@plano_conta_id", SqlDbType.Int).Value = model.plano_conta_id;
-αCommandDB.Parameters.Add("@centro_custo_id", SqlDbType.Int).Value = model.centro_custo_id;
-αCommandDB.Parameters.Add("@centro_receita_id", SqlDbType.Int).Value = model.centro_receita_id;
+command.Parameters.Add("@empresa_id", SqlDbType.Int).Value = model.empresa_id;
+command.Parameters.Add("@padrao", SqlDbType.VarChar).Value = model.padrao ?? "";
+command.Parameters.Add("@plano_conta_id", SqlDbType.Int).Value = model.plano_conta_id;
+command.Parameters.Add("@centro_custo_id", SqlDbType.Int).Value = model.centro_custo_id;
+command.Parameters.Add("@centro_receita_id", SqlDbType.Int).Value = model.centro_receita_id;
 // Empty or null tipo and ativo fall back to the same 'A' and 'S' the table defaults use, so rows
 // from code and rows from the database default match.
-αCommandDB.Parameters.Add("@tipo", SqlDbType.VarChar).Value = string.IsNullOrEmpty(model.tipo) ? "A" : model.tipo;
-αCommandDB.Parameters.Add("@ativo", SqlDbType.VarChar).Value = string.IsNullOrEmpty(model.ativo) ? "S" : model.ativo;
-αCommandDB.Parameters.Add("@data_cadastro", SqlDbType.DateTime).Value = model.data_cadastro ?? (object)DBNull.Value;
-αCommandDB.Parameters.Add("@usuario_cadastro_id", SqlDbType.Int).Value = model.usuario_cadastro_id;
+command.Parameters.Add("@tipo", SqlDbType.VarChar).Value = string.IsNullOrEmpty(model.tipo) ? "A" : model.tipo;
+command.Parameters.Add("@ativo", SqlDbType.VarChar).Value = string.IsNullOrEmpty(model.ativo) ? "S" : model.ativo;
+command.Parameters.Add("@data_cadastro", SqlDbType.DateTime).Value = model.data_cadastro ?? (object)DBNull.Value;
+command.Parameters.Add("@usuario_cadastro_id", SqlDbType.Int).Value = model.usuario_cadastro_id;
 				// AddWithValue with 0 gives an int output parameter, which matches the INT
 				// identity that is written to it.
-				αCommandDB.Parameters.AddWithValue("@id", 0).Direction = ParameterDirection.Output;
+				command.Parameters.AddWithValue("@id", 0).Direction = ParameterDirection.Output;
 				// The command must be given the caller's transaction when one is open on the
 				// connection, or SqlClient refuses to execute it.
 				if (tran != null)
 				{
-					αCommandDB.Transaction = tran;
+					command.Transaction = tran;
 				}
-				αCommandDB.ExecuteNonQuery();
-				model.conciliacao_regra_id = Convert.ToInt32(αCommandDB.Parameters["@id"].Value);
+				command.ExecuteNonQuery();
+				model.conciliacao_regra_id = Convert.ToInt32(command.Parameters["@id"].Value);
 			}
 			return model;
 		}
@@ -155,23 +155,23 @@ aSqlCommand.Parameters.Add("@tipo", SqlDbType.VarChar).Value = tipo ?? "A";
 		/// </summary>
 		public void AtualizarRegistro(ConciliacaoRegra model)
 		{
-			using (SqlCommand αCommandDB = _connection.CreateCommand())
+			using (SqlCommand command = _connection.CreateCommand())
 			{
-				αCommandDB.CommandType = CommandType.Text;
+				command.CommandType = CommandType.Text;
 				// empresa_id, padrao and tipo are not updated, so the key Localizar searches by
 				// stays the same and only the mapping changes.
-				αCommandDB.CommandText =
+				command.CommandText =
 "UPDATE conciliacao_regra SET plano_conta_id = @plano, centro_custo_id = @cc, " +
 "   centro_receita_id = @cr, ativo = @ativo, data_cadastro = @data, usuario_cadastro_id = @usu " +
 " WHERE conciliacao_regra_id = @id";
-αCommandDB.Parameters.Add("@plano", SqlDbType.Int).Value = model.plano_conta_id;
-αCommandDB.Parameters.Add("@cc", SqlDbType.Int).Value = model.centro_custo_id;
-αCommandDB.Parameters.Add("@cr", SqlDbType.Int).Value = model.centro_receita_id;
-αCommandDB.Parameters.Add("@ativo", SqlDbType.VarChar).Value = string.IsNullOrEmpty(model.ativo) ? "S" : model.ativo;
-αCommandDB.Parameters.Add("@data", SqlDbType.DateTime).Value = model.data_cadastro ?? (object)DBNull.Value;
-αCommandDB.Parameters.Add("@usu", SqlDbType.Int).Value = model.usuario_cadastro_id;
-αCommandDB.Parameters.Add("@id", SqlDbType.Int).Value = model.conciliacao_regra_id;
-				αCommandDB.ExecuteNonQuery();
+command.Parameters.Add("@plano", SqlDbType.Int).Value = model.plano_conta_id;
+command.Parameters.Add("@cc", SqlDbType.Int).Value = model.centro_custo_id;
+command.Parameters.Add("@cr", SqlDbType.Int).Value = model.centro_receita_id;
+command.Parameters.Add("@ativo", SqlDbType.VarChar).Value = string.IsNullOrEmpty(model.ativo) ? "S" : model.ativo;
+command.Parameters.Add("@data", SqlDbType.DateTime).Value = model.data_cadastro ?? (object)DBNull.Value;
+command.Parameters.Add("@usu", SqlDbType.Int).Value = model.usuario_cadastro_id;
+command.Parameters.Add("@id", SqlDbType.Int).Value = model.conciliacao_regra_id;
+				command.ExecuteNonQuery();
 			}
 		}
 

@@ -36,13 +36,13 @@ namespace DAO
 		/// </summary>
 		public void GarantirEstrutura()
 		{
-			using (SqlCommand αCommandDB = _connection.CreateCommand())
+			using (SqlCommand command = _connection.CreateCommand())
 			{
-				αCommandDB.CommandType = CommandType.Text;
+				command.CommandType = CommandType.Text;
 				// Created only when missing. The (conta_bancaria_id, hash) index supports the
 				// per-account hash lookups. It is not unique, so it does not stop duplicates by
 				// itself.
-				αCommandDB.CommandText =
+				command.CommandText =
 "IF OBJECT_ID('dbo.extrato_bancario','U') IS NULL " +
  "BEGIN " +
  "  CREATE TABLE dbo.extrato_bancario( " +
@@ -68,7 +68,7 @@ namespace DAO
  "  ) ON [PRIMARY]; " +
  "  CREATE NONCLUSTERED INDEX IX_extrato_bancario_conta_hash ON dbo.extrato_bancario(conta_bancaria_id, hash); " +
  "END";
-				αCommandDB.ExecuteNonQuery();
+				command.ExecuteNonQuery();
 			}
 		}
 
@@ -140,10 +140,10 @@ namespace DAO
 		/// </summary>
 		public ExtratoBancario InserirRegistro(ExtratoBancario model, SqlTransaction tran = null)
 		{
-			using (SqlCommand αCommandDB = _connection.CreateCommand())
+			using (SqlCommand command = _connection.CreateCommand())
 			{
-				αCommandDB.CommandType = CommandType.Text;
-				αCommandDB.CommandText = 
+				command.CommandType = CommandType.Text;
+				command.CommandText = 
 "INSERT INTO extrato_bancario" +
 "(empresa_id, conta_bancaria_id, fitid, data_movimento, valor, trntype, historico," +
 "   status, conta_movimentacao_id, conta_pagar_receber_id, pagamento_id, hash, arquivo_origem," +
@@ -152,35 +152,35 @@ namespace DAO
 "   @status, @conta_movimentacao_id, @conta_pagar_receber_id, @pagamento_id, @hash, @arquivo_origem," +
 "   @data_importacao, @usuario_importacao_id, @data_conciliacao, @usuario_conciliacao_id) " +
 " SET @id = SCOPE_IDENTITY()";
-αCommandDB.Parameters.Add("@empresa_id", SqlDbType.Int).Value = model.empresa_id;
-αCommandDB.Parameters.Add("@conta_bancaria_id", SqlDbType.Int).Value = model.conta_bancaria_id;
+command.Parameters.Add("@empresa_id", SqlDbType.Int).Value = model.empresa_id;
+command.Parameters.Add("@conta_bancaria_id", SqlDbType.Int).Value = model.conta_bancaria_id;
 // Null text is stored as NULL, but Ler returns it as "", so a value can read back different from
 // what was written.
-αCommandDB.Parameters.Add("@fitid", SqlDbType.VarChar).Value = (object)model.fitid ?? DBNull.Value;
-αCommandDB.Parameters.Add("@data_movimento", SqlDbType.DateTime).Value = model.data_movimento ?? (object)DBNull.Value;
-αCommandDB.Parameters.Add("@valor", SqlDbType.Decimal).Value = model.valor;
-αCommandDB.Parameters.Add("@trntype", SqlDbType.VarChar).Value = (object)model.trntype ?? DBNull.Value;
-αCommandDB.Parameters.Add("@historico", SqlDbType.VarChar).Value = (object)model.historico ?? DBNull.Value;
+command.Parameters.Add("@fitid", SqlDbType.VarChar).Value = (object)model.fitid ?? DBNull.Value;
+command.Parameters.Add("@data_movimento", SqlDbType.DateTime).Value = model.data_movimento ?? (object)DBNull.Value;
+command.Parameters.Add("@valor", SqlDbType.Decimal).Value = model.valor;
+command.Parameters.Add("@trntype", SqlDbType.VarChar).Value = (object)model.trntype ?? DBNull.Value;
+command.Parameters.Add("@historico", SqlDbType.VarChar).Value = (object)model.historico ?? DBNull.Value;
 // 'C' matches the column default, so rows inserted from code and by the default agree.
-αCommandDB.Parameters.Add("@status", SqlDbType.VarChar).Value = string.IsNullOrEmpty(model.status) ? "C" : model.status;
-αCommandDB.Parameters.Add("@conta_movimentacao_id", SqlDbType.Int).Value = model.conta_movimentacao_id;
-αCommandDB.Parameters.Add("@conta_pagar_receber_id", SqlDbType.Int).Value = model.conta_pagar_receber_id;
-αCommandDB.Parameters.Add("@pagamento_id", SqlDbType.Int).Value = model.pagamento_id;
+command.Parameters.Add("@status", SqlDbType.VarChar).Value = string.IsNullOrEmpty(model.status) ? "C" : model.status;
+command.Parameters.Add("@conta_movimentacao_id", SqlDbType.Int).Value = model.conta_movimentacao_id;
+command.Parameters.Add("@conta_pagar_receber_id", SqlDbType.Int).Value = model.conta_pagar_receber_id;
+command.Parameters.Add("@pagamento_id", SqlDbType.Int).Value = model.pagamento_id;
 // An empty hash is stored when none is given. Such a row never matches a hash from GerarHash and
 // is not caught as a duplicate.
-αCommandDB.Parameters.Add("@hash", SqlDbType.VarChar).Value = model.hash ?? "";
-αCommandDB.Parameters.Add("@arquivo_origem", SqlDbType.VarChar).Value = (object)model.arquivo_origem ?? DBNull.Value;
-αCommandDB.Parameters.Add("@data_importacao", SqlDbType.DateTime).Value = model.data_importacao ?? (object)DBNull.Value;
-αCommandDB.Parameters.Add("@usuario_importacao_id", SqlDbType.Int).Value = model.usuario_importacao_id;
-αCommandDB.Parameters.Add("@data_conciliacao", SqlDbType.DateTime).Value = model.data_conciliacao ?? (object)DBNull.Value;
-αCommandDB.Parameters.Add("@usuario_conciliacao_id", SqlDbType.Int).Value = model.usuario_conciliacao_id;
-				αCommandDB.Parameters.AddWithValue("@id", 0).Direction = ParameterDirection.Output;
+command.Parameters.Add("@hash", SqlDbType.VarChar).Value = model.hash ?? "";
+command.Parameters.Add("@arquivo_origem", SqlDbType.VarChar).Value = (object)model.arquivo_origem ?? DBNull.Value;
+command.Parameters.Add("@data_importacao", SqlDbType.DateTime).Value = model.data_importacao ?? (object)DBNull.Value;
+command.Parameters.Add("@usuario_importacao_id", SqlDbType.Int).Value = model.usuario_importacao_id;
+command.Parameters.Add("@data_conciliacao", SqlDbType.DateTime).Value = model.data_conciliacao ?? (object)DBNull.Value;
+command.Parameters.Add("@usuario_conciliacao_id", SqlDbType.Int).Value = model.usuario_conciliacao_id;
+				command.Parameters.AddWithValue("@id", 0).Direction = ParameterDirection.Output;
 				if (tran != null)
 				{
-					αCommandDB.Transaction = tran;
+					command.Transaction = tran;
 				}
-				αCommandDB.ExecuteNonQuery();
-				model.extrato_bancario_id = Convert.ToInt32(αCommandDB.Parameters["@id"].Value);
+				command.ExecuteNonQuery();
+				model.extrato_bancario_id = Convert.ToInt32(command.Parameters["@id"].Value);
 			}
 			return model;
 		}
