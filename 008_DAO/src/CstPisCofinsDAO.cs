@@ -186,7 +186,7 @@ namespace DAO
                             model.cst_piscofins_id = dr.GetInt32(0);
                             model.cod_cst = dr.GetString(1);
                             model.descricao_cst = dr.GetString(2);
-                            model.plano_conta_contabil_id = dr.IsDBNull(7) ? 0 : (int)dr.GetInt32(7);
+                            model.plano_conta_contabil_id = dr.IsDBNull(7) ? 0 : dr.GetInt32(7);
                         }
                     }
                 }
@@ -216,7 +216,7 @@ namespace DAO
                             model.cst_piscofins_id = dr.GetInt32(0);
                             model.cod_cst = dr.GetString(1);
                             model.descricao_cst = dr.GetString(2);
-                            model.plano_conta_contabil_id = dr.IsDBNull(7) ? 0 : (int)dr.GetInt32(7);
+                            model.plano_conta_contabil_id = dr.IsDBNull(7) ? 0 : dr.GetInt32(7);
                         }
                     }
                 }
@@ -264,8 +264,8 @@ namespace DAO
                             model.cst_piscofins_id = dr.GetInt32(0);
                             model.cod_cst = dr.GetString(1);
                             model.descricao_cst = dr.GetString(2);
-                            model.plano_conta_contabil_id = dr.IsDBNull(3) ? 0 : (int)dr.GetInt32(3);
-                            model.tipo_piscofins_id = dr.IsDBNull(4) ? 0 : (int)dr.GetInt32(4);
+                            model.plano_conta_contabil_id = dr.IsDBNull(3) ? 0 : dr.GetInt32(3);
+                            model.tipo_piscofins_id = dr.IsDBNull(4) ? 0 : dr.GetInt32(4);
                         }
                     }
                 }
@@ -322,7 +322,7 @@ namespace DAO
                             cst_piscofins_id = reader.GetInt32(0),
                             cod_cst = reader.GetString(1),
                             descricao_cst = reader.GetString(2),
-                            plano_conta_contabil_id = reader.IsDBNull(7) ? 0 : (int)reader.GetInt32(7)
+                            plano_conta_contabil_id = reader.IsDBNull(7) ? 0 : reader.GetInt32(7)
                         };
                     }
                 }

@@ -64,9 +64,9 @@ namespace DAO
                             observacao = reader.GetString(32),
                             status_nf_saida = reader.GetString(33),
                             data_cadastro = reader.IsDBNull(34) ? null : (DateTime?)reader.GetDateTime(34),
-                            usuario_cadastro_id = reader.IsDBNull(35) ? 0 : (Int32)reader.GetInt32(35),
+                            usuario_cadastro_id = reader.IsDBNull(35) ? 0 : reader.GetInt32(35),
                             data_ultima_alteracao = reader.IsDBNull(36) ? null : (DateTime?)reader.GetDateTime(36),
-                            usuario_alteracao_id = reader.IsDBNull(37) ? 0 : (Int32)reader.GetInt32(37),
+                            usuario_alteracao_id = reader.IsDBNull(37) ? 0 : reader.GetInt32(37),
 
                             status_sefaz = reader.GetInt32(39),
                             recibo_sefaz = reader.GetString(40),

@@ -1309,7 +1309,7 @@ namespace DAO
                             pessoaInformacao.nome_conjuge = reader.IsDBNull(55)? "" : reader.GetString(55);
                             pessoaInformacao.quantidade_filhos = reader.IsDBNull(56)? 0 : reader.GetInt32(56);
                             pessoaInformacao.foto = reader.IsDBNull(68) ? null : (Byte[])reader[68];
-                            pessoaInformacao.foto_caminho = reader.IsDBNull(69) ? null : (String)reader.GetString(69);
+                            pessoaInformacao.foto_caminho = reader.IsDBNull(69) ? null : reader.GetString(69);
 
                             retorno.InformacaoPessoa = pessoaInformacao;
 
@@ -1458,7 +1458,7 @@ namespace DAO
                             pessoaInformacao.nome_conjuge = reader.IsDBNull(55) ? "" : reader.GetString(55);
                             pessoaInformacao.quantidade_filhos = reader.IsDBNull(56) ? 0 : reader.GetInt32(56);
                             pessoaInformacao.foto = reader.IsDBNull(68) ? null : (Byte[])reader[68];
-                            pessoaInformacao.foto_caminho = reader.IsDBNull(69) ? null : (String)reader.GetString(69);
+                            pessoaInformacao.foto_caminho = reader.IsDBNull(69) ? null : reader.GetString(69);
                             retorno.InformacaoPessoa = pessoaInformacao;
 
                             PessoaVenda pessoaVenda = new PessoaVenda();
@@ -1607,7 +1607,7 @@ namespace DAO
                             pessoaInformacao.nome_conjuge = reader.IsDBNull(55) ? "" : reader.GetString(55);
                             pessoaInformacao.quantidade_filhos = reader.IsDBNull(56) ? 0 : reader.GetInt32(56);
                             pessoaInformacao.foto = reader.IsDBNull(68) ? null : (Byte[])reader[68];
-                            pessoaInformacao.foto_caminho = reader.IsDBNull(69) ? null : (String)reader.GetString(69);
+                            pessoaInformacao.foto_caminho = reader.IsDBNull(69) ? null : reader.GetString(69);
                             retorno.InformacaoPessoa = pessoaInformacao;
 
                             PessoaVenda pessoaVenda = new PessoaVenda();
@@ -2063,7 +2063,7 @@ namespace DAO
                                 pessoaInformacao.nome_conjuge = reader.IsDBNull(55) ? "" : reader.GetString(55);
                                 pessoaInformacao.quantidade_filhos = reader.IsDBNull(56) ? 0 : reader.GetInt32(56);
                                 pessoaInformacao.foto = reader.IsDBNull(68) ? null : (Byte[])reader[68];
-                                pessoaInformacao.foto_caminho = reader.IsDBNull(69) ? null : (String)reader.GetString(69);
+                                pessoaInformacao.foto_caminho = reader.IsDBNull(69) ? null : reader.GetString(69);
                                 pessoa.InformacaoPessoa = pessoaInformacao;
 
                                 PessoaVenda pessoaVenda = new PessoaVenda();

@@ -259,9 +259,9 @@ namespace DAO
                             ret.data_cadastro = (reader.IsDBNull(9)) ? null : (DateTime?)reader.GetDateTime(9);
                             ret.data_ultima_alteracao = (reader.IsDBNull(10)) ? null : (DateTime?)reader.GetDateTime(10);
                             ret.usuario_cadastro_id = reader.GetInt32(11);
-                            ret.usuario_alteracao_id = (!reader.IsDBNull(12)) ? (int)reader.GetInt32(12) : 0;
-                            ret.inativo = (!reader.IsDBNull(13)) ? (string)reader.GetString(13) : "N";
-                            ret.exibir_dre = (!reader.IsDBNull(14)) ? (string)reader.GetString(14) : "N";                           
+                            ret.usuario_alteracao_id = (!reader.IsDBNull(12)) ? reader.GetInt32(12) : 0;
+                            ret.inativo = (!reader.IsDBNull(13)) ? reader.GetString(13) : "N";
+                            ret.exibir_dre = (!reader.IsDBNull(14)) ? reader.GetString(14) : "N";                           
                         }
                     }
                 }
@@ -331,9 +331,9 @@ namespace DAO
                             data_cadastro = (reader.IsDBNull(9)) ? null : (DateTime?)reader.GetDateTime(9),
                             data_ultima_alteracao = (reader.IsDBNull(10)) ? null : (DateTime?)reader.GetDateTime(10),
                             usuario_cadastro_id = reader.GetInt32(11),
-                            usuario_alteracao_id = (!reader.IsDBNull(12)) ? (int)reader.GetInt32(12) : 0,
-                            inativo = (!reader.IsDBNull(13)) ? (string)reader.GetString(13) : "N",
-                            exibir_dre = (!reader.IsDBNull(14)) ? (string)reader.GetString(14) : "N"
+                            usuario_alteracao_id = (!reader.IsDBNull(12)) ? reader.GetInt32(12) : 0,
+                            inativo = (!reader.IsDBNull(13)) ? reader.GetString(13) : "N",
+                            exibir_dre = (!reader.IsDBNull(14)) ? reader.GetString(14) : "N"
                         };
 
                         yield return b;

@@ -169,10 +169,10 @@ namespace DAO
                                 medicamento.unidade_medida_id = (reader.IsDBNull(123) == false) ? reader.GetInt32(123) : 0;
                                 medicamento.principio_ativo = (reader.IsDBNull(124) == false) ? reader.GetString(124) : "";
                                 medicamento.substancia_id = (reader.IsDBNull(125) == false) ? reader.GetInt32(125) : 0;
-                                medicamento.qte_emb = (reader.IsDBNull(126) == false) ? (int)reader.GetInt32(126) : 0;
+                                medicamento.qte_emb = (reader.IsDBNull(126) == false) ? reader.GetInt32(126) : 0;
                                 medicamento.valor_comprimido = (reader.IsDBNull(127) == false) ? reader.GetDecimal(127) : 0;
                                 medicamento.farmacia_popular = (reader.IsDBNull(128) == false) ? reader.GetString(128) : "";
-                                medicamento.uso_medicamento = (reader.IsDBNull(129) == false) ? (int)reader.GetInt32(129) : 0;
+                                medicamento.uso_medicamento = (reader.IsDBNull(129) == false) ? reader.GetInt32(129) : 0;
 
                                 objeto.ProdutoMedicamento = medicamento;
 
