@@ -136,11 +136,11 @@ namespace UTEIS
                         statusDAO.GravarUltimaSincronizacao(idTerminal, UteisEmpresa.IdEmpresa, horaServidor);
 
                         // purga periódica dos pendentes da fila (>7 dias)
-                        if ((DateTime.Now - _ultimaPurgaFila).TotalHours >= 6)
+                        if ((DateTime.Now - _ultimaPurgaFila).TotalHours >= HorasEntrePurgas)
                         {
                             try
                             {
-                                new SincronizacaoPendenteDAO(cnCarga).Purgar(7);
+                                new SincronizacaoPendenteDAO(cnCarga).Purgar(DiasRetencaoFilaSync);
                                 _ultimaPurgaFila = DateTime.Now;
                             }
                             catch (Exception exPurga) { UteisForms.ArquivoLog(LogsLocalDbErros, "PurgarFilaSincronizacao " + exPurga.Message.ToString()); }
