@@ -77,12 +77,13 @@ namespace AGENTEWHATSAPP.Services
                 return GerarProdutoValidadePdf(comando, empresaId, conn);
             }
 
+            if (comando.consulta == "ruptura" && (comando.parametros.formato ?? "") == "pdf")
+            {
+                return GerarRupturaPdf(empresaId, conn);
+            }
+
             if (ConsultaSemPeriodo(comando.consulta))
             {
-                if (comando.consulta == "ruptura" && (comando.parametros.formato ?? "") == "pdf")
-                {
-                    return GerarRupturaPdf(empresaId, conn);
-                }
                 return RespostaAgente.DeTexto(ExecutarTexto(comando, empresaId, conn));
             }
 
@@ -151,11 +152,6 @@ namespace AGENTEWHATSAPP.Services
             if (comando.consulta == "fluxo_caixa" && (comando.parametros.formato ?? "") == "pdf")
             {
                 return GerarFluxoCaixaPdf(empresaId, conn, di, df);
-            }
-
-            if (comando.consulta == "ruptura" && (comando.parametros.formato ?? "") == "pdf")
-            {
-                return GerarRupturaPdf(empresaId, conn);
             }
 
             if ((comando.consulta == "mais_vendidos" || comando.consulta == "mais_comprados")
