@@ -9,8 +9,8 @@ namespace UTEIS
     public partial class UteisLocalDB
     {
         /// <summary>
-        /// Loyalty-card rows are selected by the local invoice id and inserted unchanged.
-        /// idNFsaidaServidor is not applied to them.
+        /// Loyalty-card rows are selected by the local invoice id and inserted with the server
+        /// invoice id idNFsaidaServidor.
         /// </summary>
         public static bool EnviarPessoaCartaoFidelidade(int idNFsaida, int idNFsaidaServidor)
         {
@@ -35,6 +35,8 @@ namespace UTEIS
                     // number.
                     foreach (var obj in rmPessoaCartaoFidelidadeDAO.TodosRegistros(" WHERE a.nf_saida_id  = " + idNFsaida.ToString()))
                     {
+                        obj.nf_saida_id = idNFsaidaServidor;
+
                         if (!TabPessoaCartaoFidelidade(obj))
                         {
                             resultado = false;

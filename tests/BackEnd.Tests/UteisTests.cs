@@ -207,8 +207,13 @@ namespace BackEnd.Tests
                         "VALUES (9001, 1, 1, 1, '65', '1', 9001, '', GETDATE(), DATEADD(MINUTE, -5, GETDATE()), 'F', 'N'), (9002, 1, 1, 1, '65', '1', 9002, '', GETDATE(), DATEADD(MINUTE, -5, GETDATE()), 'F', 'N'), " +
                         "(9003, 1, 1, 1, '65', '1', 9003, '', GETDATE(), DATEADD(MINUTE, -5, GETDATE()), 'F', 'S'); SET IDENTITY_INSERT nf_saida OFF; INSERT INTO nf_saida_xml (nf_saida_id, empresa_id) VALUES (9001, 1), (9002, 1), (9003, 1); " +
                         "INSERT INTO nf_saida_itens (nf_saida_id, produto_id, unidademedida_id, quantidade, preco_venda, cfop, local_estoque_id, consolida_estoque, quantidade_anterior) VALUES (9001, 511, 511, 2, 8, '5102', 1, 'N', 0), (9002, 512, 511, 3, 9, '5102', 1, 'N', 0), (9003, 511, 511, 1, 8, '5102', 1, 'N', 0)");
+                // sale 9001 carries a loyalty-card row, which must point at the server copy of the sale
+                TestDb.Executar(cn, "DELETE FROM pessoa_cartao_fidelidade WHERE quantidade_ponto = 17");
+                using (var local = Local())
+                    TestDb.Executar(local, "DELETE FROM pessoa_cartao_fidelidade WHERE nf_saida_id = 9001; INSERT INTO pessoa_cartao_fidelidade (pessoa_id, nf_saida_id, quantidade_ponto, terminal_id, sincronizado) VALUES (1, 9001, 17, 1, 'N')");
                 Servidor();
                 Assert.True(UteisLocalDB.EnviarVendasServidor());
+                Assert.Equal(1m, Escalar(cn, "SELECT COUNT(*) FROM pessoa_cartao_fidelidade P JOIN nf_saida N ON N.nf_saida_id = P.nf_saida_id WHERE N.numero_nota = 9001 AND P.quantidade_ponto = 17"));
                 Assert.Equal(2m, Escalar(cn, "SELECT COUNT(*) FROM nf_saida WHERE numero_nota IN (9001, 9002) AND modelo = '65'"));
                 Assert.Equal(8m, Escalar(cn, "SELECT quantidade FROM produto_estoque WHERE produto_id = 511 AND local_estoqueid = 1"));
                 Assert.Equal(7m, Escalar(cn, "SELECT quantidade FROM produto_estoque WHERE produto_id = 512 AND local_estoqueid = 1"));
