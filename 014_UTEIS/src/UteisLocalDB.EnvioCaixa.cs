@@ -700,11 +700,25 @@ namespace UTEIS
                         contador_cartao++;
                     }
 
-                    // The turns are marked by opening id. The payment methods are marked by
+                    // The turns are marked by opening id, or only the pending turn when one was
+                    // given, since only that turn was sent. The payment methods are marked by
                     // TurnoIDLocal, which holds only the last turn processed in the loop.
                     if (resultado)
                     {
-                        rmCaixaTurnosDAO_local.AtualizaSincronizacao(idCaixaAbertura, tran_local);
+                        if (idCaixaTurnoPendente > 0)
+                        {
+                            using (SqlCommand cmd = connLocal.CreateCommand())
+                            {
+                                cmd.Transaction = tran_local;
+                                cmd.CommandText = "UPDATE caixa_turnos SET sincronizado = 'S' WHERE caixa_turnos_id = @id";
+                                cmd.Parameters.AddWithValue("@id", idCaixaTurnoPendente);
+                                cmd.ExecuteNonQuery();
+                            }
+                        }
+                        else
+                        {
+                            rmCaixaTurnosDAO_local.AtualizaSincronizacao(idCaixaAbertura, tran_local);
+                        }
                         rmCaixaFormaPagamentoDAO_local.AtualizaSincronizacao(TurnoIDLocal, tran_local);
                     }
                 }

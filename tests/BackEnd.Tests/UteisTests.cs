@@ -239,6 +239,16 @@ namespace BackEnd.Tests
                 Assert.Equal(caixasServidor + 1, Escalar(cn, "SELECT COUNT(*) FROM caixa_abertura_fechamento"));
                 using (var local = Local())
                     Assert.Equal(0m, Escalar(local, "SELECT COUNT(*) FROM caixa_abertura_fechamento WHERE caixa_abertura_fechamento_id = 9001 AND sincronizado = 'N'"));
+                // resending one pending turn of a session flags only that turn; the session's other unsent turn stays pending
+                using (var local = Local())
+                    TestDb.Executar(local, "DELETE FROM caixa_turnos WHERE caixa_abertura_fechamento_id = 9002; DELETE FROM caixa_abertura_fechamento WHERE caixa_abertura_fechamento_id = 9002; DELETE FROM login WHERE login_id = 9001; " +
+                        "SET IDENTITY_INSERT login ON; INSERT INTO login (login_id, pessoa_id, nome_login) VALUES (9001, 9001, 'CAIXA'); SET IDENTITY_INSERT login OFF; SET IDENTITY_INSERT caixa_abertura_fechamento ON; " +
+                        "INSERT INTO caixa_abertura_fechamento (caixa_abertura_fechamento_id, empresa_id, terminal_id, data_movimento, data_fechamento, sincronizado) VALUES (9002, 1, 1, GETDATE(), GETDATE(), 'N'); SET IDENTITY_INSERT caixa_abertura_fechamento OFF; " +
+                        "SET IDENTITY_INSERT caixa_turnos ON; INSERT INTO caixa_turnos (caixa_turnos_id, caixa_abertura_fechamento_id, operador_id, turno, hora_abertura, sincronizado) VALUES (9001, 9002, 9001, 1, '08:00', 'N'), (9002, 9002, 9001, 2, '14:00', 'N'); SET IDENTITY_INSERT caixa_turnos OFF");
+                Servidor();
+                Assert.True(UteisLocalDB.EnviarFechamentoServidor(9001, 9002));
+                using (var local = Local())
+                    Assert.Equal(9002m, Escalar(local, "SELECT ISNULL(SUM(caixa_turnos_id), 0) FROM caixa_turnos WHERE caixa_abertura_fechamento_id = 9002 AND sincronizado = 'N'"));
                 // incremental: a queued change is applied and the terminal's pointer moves to its seq (the job then purges rows every terminal has)
                 Servidor();
                 TestDb.Executar(cn, "DELETE FROM terminal WHERE nome_estacao = '" + Environment.MachineName + "'; INSERT INTO terminal (nome_estacao, empresa_id) VALUES ('" + Environment.MachineName + "', 1); " +
