@@ -1005,9 +1005,8 @@ namespace UTEIS
 
             /// <summary>
             /// Builds one stock movement and hands it to rmUteisEstoque inside tran, not
-            /// tran_local. Failures are logged and shown in a message box, and are not rethrown. So
-            /// acertaEstoque keeps going with the next item, and its caller never sees that a
-            /// movement failed.
+            /// tran_local. Failures are logged, shown in a message box and rethrown, so
+            /// acertaEstoque stops and its caller sees that the movement failed.
             /// </summary>
             private static void atualizaEstoque(int idNota,
                                               int IdProduto, 
@@ -1056,6 +1055,7 @@ namespace UTEIS
                 }catch(Exception ex){
                     UteisForms.ArquivoLog(LogsLocalDbErros, "AceertaEstoque" + ex.Message.ToString());
                     MessageBox.Show(" Erro :: " + ex.Message);
+                    throw ex;
                 }
 
             }
