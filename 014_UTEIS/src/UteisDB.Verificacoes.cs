@@ -39,13 +39,13 @@ namespace UTEIS
             return i;
         }
 
-        // Função para contar ocorrências de uma string em uma lista
+        // Counts the "hostname - address" entries of the list whose hostname is the target
         static int CountOccurrences(List<string> list, string target)
         {
             int count = 0;
             foreach (string s in list)
             {
-                if (s.Equals(target, StringComparison.OrdinalIgnoreCase))
+                if (s.StartsWith(target + " - ", StringComparison.OrdinalIgnoreCase))
                 {
                     count++;
                 }
@@ -66,8 +66,8 @@ namespace UTEIS
                     {
                         if (!addr.Address.ToString().Equals("127.0.0.1"))
                         {
-                            // Each entry has the form "hostname - address", so the argument must
-                            // match that whole text, ignoring case, for it to be counted.
+                            // Each entry has the form "hostname - address". An entry is counted
+                            // when its hostname part matches the argument, ignoring case.
                             string nomeHost;
                             try
                             {
