@@ -227,7 +227,7 @@ namespace DAO
                 using (SqlCommand command = _connection.CreateCommand())
                 {
                     command.CommandType = CommandType.Text;
-                    command.CommandText = sSqlPadrao + " WHERE icms=@icms AND cod_cst=@Cst";
+                    command.CommandText = "SELECT aliquota_ecf_id FROM aliquota_ecf (NOLOCK) WHERE icms=@icms AND cod_cst=@Cst";
 
                     command.Parameters.Add("@icms", SqlDbType.Decimal).Value = AliquotaIcms;
                     command.Parameters.Add("@Cst", SqlDbType.NVarChar).Value = Cst;

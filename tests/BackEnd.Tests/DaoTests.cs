@@ -369,6 +369,8 @@ namespace BackEnd.Tests
                 en.AtualizarQuantidade(new Entrega { entrega_id = e.entrega_id, quantidade_entregue = 2.5m, data_ultima_alteracao = DateTime.Now }, null);
                 Assert.Equal(6.5m, Convert.ToDecimal(Um(cn, "SELECT quantidade_entregue FROM entrega WHERE entrega_id = " + e.entrega_id))); // its reads don't carry it
                 Crud(new RotaDAO(cn), Novo<Rota>(x => x.nome_rota = "CENTRO"), Novo<Rota>(x => x.nome_rota = "ZONA NORTE"), "rota_id", x => x.nome_rota = "CENTRO EXPANDIDO", x => x.nome_rota);
+                int ecf = Id(cn, "DELETE FROM aliquota_ecf WHERE icms = 13.75 AND cod_cst = '090'; INSERT INTO aliquota_ecf (cod_aliquota_ecf, nome_aliquota_ecf, icms, cod_cst) VALUES ('T13', 'TRIBUTADO 13,75', 13.75, '090')");
+                Assert.Equal(ecf, new RomaneioDAO(cn).RetornaIdEcf(13.75m, "090"));
             }
         }
 
