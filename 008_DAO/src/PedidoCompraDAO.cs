@@ -347,7 +347,10 @@ namespace DAO
                                           "  valor_seguro_digitado = @valor_seguro_digitado , " +
                                           "  valor_desconto_digitado = @valor_desconto_digitado , " +
                                           "  representante_id = @representante_id , " +
-                                          "  forma_pagamento_id = @forma_pagamento_id " +
+                                          "  forma_pagamento_id = @forma_pagamento_id , " +
+                                          "  data_ultima_alteracao = @DataUltimaAlteracao , " +
+                                          "  hora_ultima_alteracao = @HoraUltimaAlteracao , " +
+                                          "  usuario_alteracao_id = @UsuarioAlteracaoId " +
                                           "    WHERE pedido_compra_id = @pedido_compra_id";
                     
                     command.Parameters.Add("@representante_id", SqlDbType.Int).Value = model.IdRepresentante;
@@ -419,8 +422,8 @@ namespace DAO
                     command.Parameters.Add("@observacao", SqlDbType.NVarChar).Value = model.Observacao;
                     command.Parameters.Add("@status_pedido_compra", SqlDbType.NVarChar).Value = model.StatusPedidoCompra;
                     command.Parameters.Add("@usuario_cadastro_id", SqlDbType.Int).Value = model.IdUsuarioCadastro;
-                    command.Parameters.Add("@DataUltimaAlteracao", SqlDbType.DateTime).Value = model.DataUltimaAlteracao;
-                    command.Parameters.Add("@HoraUltimaAlteracao", SqlDbType.Time).Value = model.HoraUltimaAlteracao;
+                    command.Parameters.Add("@DataUltimaAlteracao", SqlDbType.DateTime).Value = (object)model.DataUltimaAlteracao ?? DBNull.Value;
+                    command.Parameters.Add("@HoraUltimaAlteracao", SqlDbType.Time).Value = (object)model.HoraUltimaAlteracao ?? DBNull.Value;
                     command.Parameters.Add("@UsuarioAlteracaoId", SqlDbType.Int).Value = model.IdUsuarioAlteracao;
                     command.Parameters.Add("@pedido_compra_id", SqlDbType.Int).Value = model.IdPedidoCompra;
 

@@ -348,6 +348,14 @@ namespace BackEnd.Tests
                     "nf_entrada_itens_id", x => x.quantidade = 24, x => x.quantidade, null, null);
                 Assert.Single(it.TodosRegistros(n.nf_entrada_id));
                 Crud(new PedidoCompraDAO(cn), Novo<PedidoCompra>(x => { x.IdFornecedor = forn; x.IdEmpresa = 1; }), Novo<PedidoCompra>(x => { x.IdFornecedor = forn; x.IdEmpresa = 1; }), "IdPedidoCompra", x => x.Observacao = "URGENTE", x => x.Observacao, null, null); // its list carries no ids
+                var pc = new PedidoCompraDAO(cn);
+                PedidoCompra pedido = pc.InserirRegistro(Novo<PedidoCompra>(x => { x.IdFornecedor = forn; x.IdEmpresa = 1; }), null);
+                pedido.DataUltimaAlteracao = new DateTime(2026, 3, 2); pedido.HoraUltimaAlteracao = new TimeSpan(15, 45, 0); pedido.IdUsuarioAlteracao = 7;
+                pc.AtualizarRegistro(pedido, null);
+                PedidoCompra alterado = pc.LocalizarRegistro(pedido.IdPedidoCompra);
+                Assert.Equal(new DateTime(2026, 3, 2), alterado.DataUltimaAlteracao); Assert.Equal(new TimeSpan(15, 45, 0), alterado.HoraUltimaAlteracao); Assert.Equal(7, alterado.IdUsuarioAlteracao);
+                pedido.HoraUltimaAlteracao = null; pc.AtualizarRegistro(pedido, null); // a screen that leaves the time empty
+                Assert.Null(pc.LocalizarRegistro(pedido.IdPedidoCompra).HoraUltimaAlteracao);
             }
         }
 
