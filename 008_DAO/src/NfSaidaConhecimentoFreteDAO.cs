@@ -244,7 +244,7 @@ namespace DAO
         public NfSaidaConhecimentoFrete LocalizarChave (params object[] Keys) {
             string sSql = "SELECT n.chave_cte , p.nome_pessoa  FROM nf_saida_conhecimento_frete  N(NOLOCK)" +
                 "  INNER JOIN pessoa P (NOLOCK)ON(P.pessoa_id = N.remetente_id)" +
-                "   WHERE N.nCT = @nCT ";
+                "   WHERE N.nCT = @nCT AND N.serie = @serie AND N.empresa_id = @empresa_id ";
             NfSaidaConhecimentoFrete nfSaidaConhecimentoFrete = null;
             try
             {
@@ -253,6 +253,8 @@ namespace DAO
                     command.CommandType = CommandType.Text;
                     command.CommandText = sSql;
                     command.Parameters.Add("@nCT", SqlDbType.Int).Value = Keys[0];
+                    command.Parameters.Add("@serie", SqlDbType.NVarChar).Value = Keys[1];
+                    command.Parameters.Add("@empresa_id", SqlDbType.Int).Value = Keys[2];
                     using (SqlDataReader sqlDataReader = command.ExecuteReader())
                     {
                         if (sqlDataReader.HasRows)

@@ -315,6 +315,10 @@ namespace BackEnd.Tests
                     "nf_saida_conhecimento_frete_id", x => x.vTPrest = 420.5m, x => x.vTPrest);
                 Crud(new ConhecimentoFreteDAO(cn), Novo<ConhecimentoFrete>(x => { x.NumeroNota = 55; x.Cfop = "1353"; x.IdNfEntrada = 9001; }), Novo<ConhecimentoFrete>(x => { x.NumeroNota = 56; x.Cfop = "2353"; x.IdNfEntrada = 9002; }),
                     "IdConhecimentoFrete", x => x.ValorNf = 99.9m, x => x.ValorNf, k => new ConhecimentoFreteDAO(cn).LocalizarRegistroConhecimentoFrete(k), null); // deleted by nf_entrada_id
+                int rem = NovaPessoa(cn, "REMETENTE CTE");
+                TestDb.Executar(cn, "DELETE FROM nf_saida_conhecimento_frete WHERE nCT = 7301; INSERT INTO nf_saida_conhecimento_frete (empresa_id, serie, modelo, nCT, remetente_id, chave_cte) " +
+                    "VALUES (1, '1', '57', 7301, " + rem + ", 'CTE-EMPRESA1'), (2, '2', '57', 7301, " + rem + ", 'CTE-SERIE2'), (2, '1', '57', 7301, " + rem + ", 'CTE-EMPRESA2')");
+                Assert.Equal("CTE-EMPRESA2", new NfSaidaConhecimentoFreteDAO(cn).LocalizarChave(7301, "1", 2).chave_cte); // the same number in another company and series
             }
         }
 
