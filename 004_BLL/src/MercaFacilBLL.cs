@@ -382,9 +382,9 @@ namespace BLL
                         Prd.Department = Prod.nome_secao;
                         Prd.Group = Prod.nome_grupo;
                         Prd.Price = Prod.preco_venda2;
-                        // Active starts as false and becomes true only for inactive rows. The
+                        // Active starts as true and becomes false only for inactive rows. The
                         // field values are passed to the platform unchanged.
-                        Prd.Active = false;
+                        Prd.Active = true;
                         // Cost is taken from preco_venda3, which the DAO fills for this query.
                         Prd.Cost = Prod.preco_venda3;
                         Prd.Family = "";
@@ -399,7 +399,7 @@ namespace BLL
 
                         if (Prod.inativo == "S")
                         {
-                            Prd.Active = true;
+                            Prd.Active = false;
                         }
 
                         Lista.Add(Prd);

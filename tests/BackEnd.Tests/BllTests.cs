@@ -155,6 +155,12 @@ namespace BackEnd.Tests
                 var op = new MercaFacilBLL().ListaOperadoresPDV(1, true).Single(o => o.Name == "MARIA");
                 Assert.Equal(p.ToString(), op.Id);
                 Assert.Equal("52998224725", op.DocumentNo);
+
+                // An active product is listed for the PDV as active.
+                int prod = NovoProduto(cn, "SABAO MF", 3);
+                TestDb.Executar(cn, "INSERT INTO grupo (nome_grupo) VALUES ('LIMPEZA'); INSERT INTO secao (nome_secao) VALUES ('MERCEARIA'); " +
+                    "UPDATE produto SET grupo_id = (SELECT MAX(grupo_id) FROM grupo), secao_id = (SELECT MAX(secao_id) FROM secao) WHERE produto_id = " + prod);
+                Assert.True(new MercaFacilBLL().ListaProdutosPDV(1, false).Single(x => x.Sku == prod.ToString()).Active);
             }
         }
 
