@@ -627,12 +627,12 @@ namespace BLL
         public List<Pagamento> ListaVendasPagamentosPDV(int IdNota)
         {
             List<Pagamento> Lista = null;
-            // The amount is net of change. Card data is joined by receipt, not by payment line, so
-            // a receipt with several card sales can repeat payment rows.
+            // The amount is net of change. Card data is joined by receipt and payment method, one row
+            // per card brand and NSU, so instalment rows do not repeat the payment.
             string consult_sql = @" select  np.forma_pagamento_id, fp.nome_forma_pagamento, (np.valor - np.troco) as valor , v.bandeira_cartao_id, b.nome_bandeira, v.nsu 
  from  nf_saida_pagamentos np(nolock) 
  inner join forma_pagamento fp(nolock) on(np.forma_pagamento_id = fp.forma_pagamento_id) 
- left join venda_cartao v(nolock) on(np.nf_saida_id = v.nf_saida_id) 
+ left join (select distinct nf_saida_id, forma_pagamento_id, bandeira_cartao_id, nsu from venda_cartao (nolock)) v on(np.nf_saida_id = v.nf_saida_id and np.forma_pagamento_id = v.forma_pagamento_id) 
  left join bandeira_cartao b(nolock) on(v.bandeira_cartao_id = b.bandeira_cartao_id) 
  where np.nf_saida_id = " + IdNota;
 

@@ -161,6 +161,16 @@ namespace BackEnd.Tests
                 TestDb.Executar(cn, "INSERT INTO grupo (nome_grupo) VALUES ('LIMPEZA'); INSERT INTO secao (nome_secao) VALUES ('MERCEARIA'); " +
                     "UPDATE produto SET grupo_id = (SELECT MAX(grupo_id) FROM grupo), secao_id = (SELECT MAX(secao_id) FROM secao) WHERE produto_id = " + prod);
                 Assert.True(new MercaFacilBLL().ListaProdutosPDV(1, false).Single(x => x.Sku == prod.ToString()).Active);
+
+                // A receipt paid 20 in cash (30 less 10 change) and 50 by credit card in two instalments: one payment each, card data on the card only.
+                int nf = Num(cn, "INSERT INTO nf_saida (empresa_id) VALUES (1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+                int din = Num(cn, "INSERT INTO forma_pagamento (nome_forma_pagamento) VALUES ('DINHEIRO MF'); SELECT CAST(SCOPE_IDENTITY() AS int)");
+                int cre = Num(cn, "INSERT INTO forma_pagamento (nome_forma_pagamento) VALUES ('CREDITO MF'); SELECT CAST(SCOPE_IDENTITY() AS int)");
+                int band = Num(cn, "INSERT INTO bandeira_cartao (nome_bandeira) VALUES ('VISA MF'); SELECT CAST(SCOPE_IDENTITY() AS int)");
+                TestDb.Executar(cn, "INSERT INTO nf_saida_pagamentos (nf_saida_id, forma_pagamento_id, valor, troco) VALUES (" + nf + ", " + din + ", 30, 10), (" + nf + ", " + cre + ", 50, 0); " +
+                    "INSERT INTO venda_cartao (nf_saida_id, forma_pagamento_id, bandeira_cartao_id, nsu, valor_parcela, valor_venda) VALUES (" + nf + ", " + cre + ", " + band + ", '123456', 25, 50), (" + nf + ", " + cre + ", " + band + ", '123456', 25, 50)");
+                var pg = new MercaFacilBLL().ListaVendasPagamentosPDV(nf).OrderBy(x => x.PaymentForm).Select(x => (x.PaymentForm, x.Amount, x.AuthorizerId));
+                Assert.Equal(new[] { ("cash", 20m, ""), ("credit", 50m, band.ToString()) }, pg);
             }
         }
 
