@@ -570,7 +570,7 @@ namespace BLL
         {
             List<ProdutoCupom> Lista = null;
 
-            string consult_sql = @"select p.produto_id , p.ean_principal , p.nome_produto, ni.quantidade, ni.preco_venda, ni.valor_total, ni.valor_desconto, s.nome_secao,   g.nome_grupo, u.sigla_saida from nf_saida_itens ni (nolock)
+            string consult_sql = @"select p.produto_id , p.ean_principal , p.nome_produto, ni.quantidade, ni.preco_venda, ni.valor_total, ni.valor_desconto, g.nome_grupo,   s.nome_secao, u.sigla_saida from nf_saida_itens ni (nolock)
   inner join produto p (nolock) on (ni.produto_id = p.produto_id) 
   inner join unidade_medida u (nolock) on (ni.unidademedida_id = u.unidade_medida_id) 
   inner join grupo g (nolock) on (p.grupo_id = g.grupo_id) 

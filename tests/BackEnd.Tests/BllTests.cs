@@ -171,6 +171,9 @@ namespace BackEnd.Tests
                     "INSERT INTO venda_cartao (nf_saida_id, forma_pagamento_id, bandeira_cartao_id, nsu, valor_parcela, valor_venda) VALUES (" + nf + ", " + cre + ", " + band + ", '123456', 25, 50), (" + nf + ", " + cre + ", " + band + ", '123456', 25, 50)");
                 var pg = new MercaFacilBLL().ListaVendasPagamentosPDV(nf).OrderBy(x => x.PaymentForm).Select(x => (x.PaymentForm, x.Amount, x.AuthorizerId));
                 Assert.Equal(new[] { ("cash", 20m, ""), ("credit", 50m, band.ToString()) }, pg);
+                TestDb.Executar(cn, "INSERT INTO nf_saida_itens (nf_saida_id, produto_id, unidademedida_id, quantidade, preco_venda, valor_total) VALUES (" + nf + ", " + prod + ", 1, 1, 3, 3)");
+                var item = new MercaFacilBLL().ListaVendasItensPDV(nf).Single();
+                Assert.Equal(("MERCEARIA", "LIMPEZA"), (item.Department, item.Group));
             }
         }
 
