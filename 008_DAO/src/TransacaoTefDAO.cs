@@ -678,8 +678,7 @@ namespace DAO
 
 
         /// <summary>
-        /// Despite the parameter name, _id is compared with terminal_id. Every row of that terminal
-        /// is marked 'S', including rows added after the caller last read them.
+        /// Marks the row with this transacao_tef_id as 'S'.
         /// </summary>
         public void AtualizaSincronizacao(int _id , SqlTransaction Tran)
         {
@@ -696,7 +695,7 @@ namespace DAO
 
                         " UPDATE transacao_tef" +
                         "  SET sincronizado = 'S'" +
-                        "   WHERE terminal_id = @id";
+                        "   WHERE transacao_tef_id = @id";
 
                     command.Parameters.Add("@id", SqlDbType.Int).Value = _id;
 

@@ -1,6 +1,7 @@
 using DAO;
 using DB;
 using System;
+using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Text;
 
@@ -168,7 +169,7 @@ namespace UTEIS
         }
         /// <summary>
         /// Sends all local card-terminal transactions for this terminal, not just those of one
-        /// invoice. On full success, they are flagged by terminal id.
+        /// invoice. On full success, the rows sent are flagged by their ids.
         /// </summary>
         public static bool EnviarTransacaoTef()
         {
@@ -189,8 +190,10 @@ namespace UTEIS
                     int contador_cartao = 0;
 
                     nrTabela++;
+                    List<int> enviados = new List<int>();
                     foreach (var obj in rmTransacaoTefDAO.TodosRegistrosLOCALDB(POJOS.ConfigFrenteCaixa.IdTerminal))
                     {
+                        enviados.Add(obj.IdTransacaoTef);
                         if (!TabTransacaoTef(obj))
                         {
                             resultado = false;
@@ -202,7 +205,8 @@ namespace UTEIS
 
                     if (resultado)
                     {
-                        rmTransacaoTef_local.AtualizaSincronizacao(POJOS.ConfigFrenteCaixa.IdTerminal, tran_local);
+                        foreach (int idLocal in enviados)
+                            rmTransacaoTef_local.AtualizaSincronizacao(idLocal, tran_local);
                     }
                 }
                 conexao.Close();
