@@ -157,7 +157,7 @@ namespace DAO
             return model;
         }
 
-        public void AtualizaSincronizacao(SqlTransaction Tran)
+        public void AtualizaSincronizacao(int _id, SqlTransaction Tran)
         {
             try
             {
@@ -167,7 +167,8 @@ namespace DAO
                     comm.CommandText =
                         " UPDATE auditoria " +
                         "   SET sincronizado = 'S' " +
-                        "  WHERE sincronizado = 'N'";
+                        "  WHERE auditoria_id = @id";
+                    comm.Parameters.Add("@id", SqlDbType.Int).Value = _id;
 
                     if (Tran != null)
                     {

@@ -362,8 +362,8 @@ namespace UTEIS
             }
         }
         /// <summary>
-        /// Sends every audit record still flagged 'N', whatever its invoice or turn. The flag
-        /// update runs on the local connection inside tran_local.
+        /// Sends every audit record still flagged 'N', whatever its invoice or turn. The records
+        /// sent are flagged by their ids, on the local connection inside tran_local.
         /// </summary>
         public static bool EnviarAuditoria()
         {
@@ -384,8 +384,10 @@ namespace UTEIS
                     int contador_cartao = 0;
 
                     nrTabela++;
+                    List<int> enviados = new List<int>();
                     foreach (var obj in rmAuditoriaDAO.TodosRegistros(" WHERE sincronizado = 'N'"))
                     {
+                        enviados.Add(obj.auditoria_id);
                         if (!TabAutoria(obj))
                         {
                             resultado = false;
@@ -398,7 +400,8 @@ namespace UTEIS
                     if (resultado)
                     {
                         rmAuditoriaDAO_local = new DAO.AuditoriaDAO(connLocal);
-                        rmAuditoriaDAO_local.AtualizaSincronizacao(tran_local);
+                        foreach (int idLocal in enviados)
+                            rmAuditoriaDAO_local.AtualizaSincronizacao(idLocal, tran_local);
                     }
                 }
                 conexao.Close();
