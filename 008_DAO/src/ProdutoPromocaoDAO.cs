@@ -27,7 +27,7 @@ namespace DAO
                 "   FROM produtos_promocao PP (NOLOCK) " +
                 "      INNER JOIN promocao (NOLOCK)  P ON (p.promocao_id = pp.promocao_id) " +
                 "  INNER JOIN produto (NOLOCK)  PR ON (PR.produto_id = pp.produto_id) " +
-                " INNER JOIN produto_custo (NOLOCK)  PC ON (PC.produto_id = pp.produto_id)";
+                " INNER JOIN produto_custo (NOLOCK)  PC ON (PC.produto_id = pp.produto_id AND PC.empresa_id = P.empresa_id)";
 
         public ProdutoPromocaoDAO(SqlConnection connection)
         {

@@ -202,6 +202,11 @@ namespace BackEnd.Tests
         {
             using (var cn = Abrir())
             {
+                int filial = NovoProduto(cn, "MANTEIGA", "7891000100110", 9.9m); // cost rows in two companies, promotion of company 2
+                TestDb.Executar(cn, "INSERT INTO produto_custo (produto_id, empresa_id, preco_venda) VALUES (" + filial + ", 2, 10.5)");
+                new ProdutoPromocaoDAO(cn).InserirRegistro(Novo<ProdutoPromocao>(x => { x.IdPromocao = Id(cn, "INSERT INTO promocao (nome_promocao, empresa_id) VALUES ('FILIAL 2', 2)"); x.IdProduto = filial; x.Preco = 8m; }), null);
+                Assert.Equal(10.5m, new ProdutoPromocaoDAO(cn).TodosRegistros(" WHERE PP.produto_id = " + filial).Single().Preco_Normal);
+                Assert.Equal(10.5m, new ProdutoPromocaoDAO(cn).LocalizarRegistro(Convert.ToInt32(Um(cn, "SELECT MAX(produtos_promocao_id) FROM produtos_promocao WHERE produto_id = " + filial)), null).Preco_Normal);
                 var promo = new PromocaoDAO(cn);
                 Promocao p = Crud(promo, Novo<Promocao>(x => { x.nome_promocao = "SEMANA"; x.empresa_id = 1; x.tipo_promocao = 1; }), Novo<Promocao>(x => { x.nome_promocao = "FIM DE MES"; x.empresa_id = 1; }),
                     "promocao_id", x => x.nome_promocao = "SEMANA DO CAFE", x => x.nome_promocao);
