@@ -294,7 +294,7 @@ namespace DAO
                             Troco = !reader.IsDBNull(4) ? reader.GetDecimal(4) : 0,
                             nf_saida_id = reader.GetInt32(5),                          
                             Cartao = reader.GetString(7),
-                            caixa_turnos_id = !reader.IsDBNull(8) ? reader.GetInt32(8) : 0
+                            caixa_turnos_id = 0 // a pre-sale payment has no cash turn; column 8 is percentual_desconto
 
                         };
                     }

@@ -373,6 +373,10 @@ namespace BackEnd.Tests
         {
             using (var cn = Abrir())
             {
+                int fpPv = Id(cn, "INSERT INTO forma_pagamento (nome_forma_pagamento, destino) VALUES ('DINHEIRO PV', '1')");
+                int pag = Id(cn, "INSERT INTO pre_venda_pagamentos (valor, troco, forma_pagamento_id, cartao, pre_venda_id, percentual_desconto) VALUES (20, 0, " + fpPv + ", '', 0, 5)");
+                NfSaidaPagamento pgTab = new PreVendaPagamentoDAO(cn).TodosRegistros_Tabela(" WHERE E.pre_venda_pagamentos_id = " + pag).Single(); // a pre-sale payment has no cash turn
+                Assert.Equal(20m, pgTab.valor); Assert.Equal(0, pgTab.caixa_turnos_id);
                 int prod = NovoProduto(cn, "OLEO 900ML", "7891000400406", 7.5m);
                 int pv = Id(cn, "INSERT INTO pre_venda (pessoa_id, empresa_id, data_emissao) VALUES (1, 1, GETDATE())");
                 var it = new PreVendaItemDAO(cn);
