@@ -71,8 +71,7 @@ namespace DAO
                                           "UPDATE pre_venda_pagamentos  " +
                                           "SET  valor = @valor,  " +
                                             "     troco = @troco,    "+
-                                          "     forma_pagamento_id = @forma_pagamento_id  ," +
-                                          "                    pre_venda_pagamentos_id = @pre_venda_pagamentos_id " +
+                                          "     forma_pagamento_id = @forma_pagamento_id  " +
                                           "                  WHERE pre_venda_pagamentos_id = @pre_venda_pagamentos_id";
 
                     command.Parameters.Add("@pre_venda_pagamentos_id", SqlDbType.Int).Value = model.pre_venda_pagamentos_id;
