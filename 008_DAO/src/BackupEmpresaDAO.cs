@@ -196,6 +196,9 @@ SELECT *
                             registro.CompactarZip = leitor.GetBoolean(8);
                             registro.DiasRetencao = leitor.GetInt32(9);
                             registro.Ativo = leitor.GetBoolean(10);
+                            registro.intervalo_retry_ms = leitor.IsDBNull(12) ? 0 : leitor.GetInt32(12);
+                            registro.IntervaloMinutos = leitor.IsDBNull(13) ? 0 : leitor.GetInt32(13);
+                            registro.tentativa_updload = leitor.IsDBNull(14) ? 0 : leitor.GetInt32(14);
                         }
                     }
 
@@ -237,7 +240,10 @@ SELECT *
                             PastaRede = reader.IsDBNull(7) ? "" : reader.GetString(7),
                             CompactarZip = reader.GetBoolean(8),
                             DiasRetencao = reader.GetInt32(9),
-                            Ativo = reader.GetBoolean(10)
+                            Ativo = reader.GetBoolean(10),
+                            intervalo_retry_ms = reader.IsDBNull(12) ? 0 : reader.GetInt32(12),
+                            IntervaloMinutos = reader.IsDBNull(13) ? 0 : reader.GetInt32(13),
+                            tentativa_updload = reader.IsDBNull(14) ? 0 : reader.GetInt32(14)
                         };
                     }
                 }

@@ -587,6 +587,7 @@ namespace BackEnd.Tests
                 Assert.Equal("erp_a", a.NomeBanco); Assert.True(a.Ativo);
                 a.DiasRetencao = 15; be.AtualizarRegistro(a);
                 Assert.Equal(15, be.LocalizarRegistro(ids[0]).DiasRetencao);
+                Assert.Equal(60, be.LocalizarRegistro(ids[0]).IntervaloMinutos); // the update keeps the interval the row was found with
                 Assert.True(be.ExcluirRegistro(be.LocalizarRegistro(ids[1])));
                 Assert.Null(be.LocalizarRegistro(ids[1]));
                 var cb = new ConfigBackupDAO(cn);
