@@ -31,7 +31,7 @@ namespace DAO
                                     "   , FP.nome_forma_pagamento " +
                                     "   , CB.numero_conta" +
                                     "  FROM conta_movimentacao CM (NOLOCK)" +
-                                    "	 INNER JOIN forma_pagamento (NOLOCK) FP ON (FP.forma_pagamento_ID = CM.forma_pagamento_id)" +
+                                    "	 LEFT JOIN forma_pagamento (NOLOCK) FP ON (FP.forma_pagamento_ID = CM.forma_pagamento_id)" +
                                     " INNER JOIN conta_bancaria CB (NOLOCK)" +
                                     " ON (CB.conta_bancaria_id = CM.conta_bancaria_id) ";
 
@@ -678,7 +678,7 @@ namespace DAO
                             data_competencia= (reader.IsDBNull(15) == true) ? (DateTime?)null : reader.GetDateTime(15),
                             conta_movimentacao_transferencia_id= reader.GetInt32(16),
                             empresa_id=reader.GetInt32(17),
-                            nome_forma_pagamento=reader.GetString(18),
+                            nome_forma_pagamento=(!reader.IsDBNull(18)) ? reader.GetString(18) : "",
                             numero_conta=reader.GetString(19)
                         };
                     }
@@ -769,7 +769,7 @@ namespace DAO
                     {
                         yield return new ContaMovimentacaoFormaPagamento
                         {
-                            FormaPagamento = reader.GetString(18),
+                            FormaPagamento = (!reader.IsDBNull(18)) ? reader.GetString(18) : "",
                             NomeContaBancaria=reader.GetString(19),
                             DataLancamento = (reader.IsDBNull(6) == true) ? (DateTime?)null : reader.GetDateTime(6),
                             ValorDebito = reader.GetDecimal(7),

@@ -409,6 +409,11 @@ namespace BackEnd.Tests
                     Novo<ContaPagarReceber>(x => { x.tipo = "R"; x.pessoa_id = cli; x.emitente_id = cli; x.empresa_id = 1; x.valor = 50m; }),
                     "conta_pagar_receber_id", x => x.valor = 120.5m, x => x.valor, k => dao.LocalizarRegistro((int)k, null), " WHERE CP.pessoa_id = " + cli);
                 Assert.Equal(new DateTime(2026, 12, 20), c.data_vencimento);
+                int cb = Id(cn, "INSERT INTO conta_bancaria (numero_conta, agencia, empresa_id) VALUES ('12345', '0001', 1)");
+                var mov = new ContaMovimentacaoDAO(cn);
+                ContaMovimentacao m = mov.InserirRegistro(Novo<ContaMovimentacao>(x => { x.conta_bancaria_id = cb; x.empresa_id = 1; x.valor_credito = 80m; x.forma_pagamento_id = 0; }), null); // a bank entry with no payment method
+                Assert.Equal(80m, mov.LocalizarRegistro(m.conta_movimentacao_id).valor_credito);
+                Assert.Equal("12345", mov.TodosRegistros(" WHERE CM.conta_bancaria_id = " + cb).Single().numero_conta);
             }
         }
 
