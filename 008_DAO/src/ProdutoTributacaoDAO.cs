@@ -64,9 +64,8 @@ namespace DAO
 
         /// <summary>
         /// Inserts one tax row and writes the new identity back into model.produto_tributacao_id,
-        /// then returns the same model. Columns not named in the INSERT (cst_icms_saida,
-        /// reducao_base_calculo, status_sincronizacao, data_hora_sicronizacao) get whatever the
-        /// table gives them by default.
+        /// then returns the same model. Columns not named in the INSERT (status_sincronizacao,
+        /// data_hora_sicronizacao) get whatever the table gives them by default.
         /// </summary>
         public POJOS.ProdutoTributacao InserirRegistro(POJOS.ProdutoTributacao model, SqlTransaction Tran)
         {
@@ -94,6 +93,8 @@ namespace DAO
                                             "   aliq_icms_saida,  " +
                                             "   fcp,  " +
                                             "   cfop_saida, " +
+                                            "   cst_icms_saida, " +
+                                            "   reducao_base_calculo, " +
                                             "  cbenef, " +
                                             "  motivo_desoneracao, " +
                                             "  cod_ajuste_cbenef,  " +
@@ -119,6 +120,8 @@ namespace DAO
                                             "    @aliq_icms_saida,  " +
                                             "   @fcp,  " +
                                             "   @cfop_saida, " +
+                                            "   @cst_icms_saida, " +
+                                            "   @reducao_base_calculo, " +
                                             "  @cbenef, " +
                                             "  @motivo_desoneracao, " +
                                             "  @cod_ajuste_cbenef,  " +
@@ -163,6 +166,8 @@ namespace DAO
                     command.Parameters.Add("@aliq_icms_saida", System.Data.SqlDbType.Decimal).Value = model.aliq_icms_saida;
                     command.Parameters.Add("@fcp", System.Data.SqlDbType.Decimal).Value = model.fcp;
                     command.Parameters.Add("@cfop_saida", System.Data.SqlDbType.NVarChar).Value = model.cfop_saida;
+                    command.Parameters.Add("@cst_icms_saida", System.Data.SqlDbType.NVarChar).Value = model.cst_icms_saida;
+                    command.Parameters.Add("@reducao_base_calculo", System.Data.SqlDbType.Decimal).Value = model.reducao_base_calculo;
 
                     // The transaction is set without a null check. When Tran is given, it must
                     // belong to _connection, or the command throws before it runs.
