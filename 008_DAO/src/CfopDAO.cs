@@ -273,7 +273,7 @@ namespace DAO
             using (SqlCommand command = _connection.CreateCommand())
             {
                 command.CommandType = CommandType.Text;
-                command.CommandText = sql;
+                command.CommandText = sql + cWHERE;
 
                 using (SqlDataReader reader = command.ExecuteReader())
                 {

@@ -232,6 +232,11 @@ namespace BackEnd.Tests
                 Crud(new TipoPisCofinsDAO(cn), Novo<TipoPisCofins>(x => { x.nome_tipo = "TRIBUTADO"; x.cst_entrada = cst; x.cst_saida = cst; x.aliq_pis = 1.65m; }), Novo<TipoPisCofins>(x => { x.nome_tipo = "MONOFASICO"; x.cst_entrada = cst; x.cst_saida = cst; }),
                     "tipo_piscofins_id", x => x.aliq_cofins = 7.6m, x => x.aliq_cofins, null, " WHERE T.cst_entrada = " + cst);
                 Crud(new IbptDAO(cn), Novo<Ibpt>(x => { x.codigo = "09012100"; x.nacionalfederal = 13.45m; }), Novo<Ibpt>(x => x.codigo = "17019900"), "ibpt_id", x => x.estadual = 18m, x => x.estadual);
+                var cf = new CfopDAO(cn);
+                int nat = Id(cn, "INSERT INTO natureza_operacao (nome_natureza) VALUES ('DEVOLUCAO')");
+                cf.InserirRegistro(Novo<Cfop>(x => { x.cfop = "5202"; x.nome_cfop = "DEVOLUCAO"; x.natureza_operacao_id = nat; }), null);
+                cf.InserirRegistro(Novo<Cfop>(x => { x.cfop = "5411"; x.nome_cfop = "DEVOLUCAO ST"; x.natureza_operacao_id = nat; }), null);
+                Assert.Equal("DEVOLUCAO", cf.Relatorio(" WHERE C.cfop = '5202'").Single().NomeNatureza); // the report keeps to its filter
                 var pt = new ProdutoTributacaoDAO(cn);
                 ProdutoTributacao trib = pt.InserirRegistro(Novo<ProdutoTributacao>(x => { x.produto_id = NovoProduto(cn, "TINTA", "7891000100110", 30m); x.cst_icms_saida = "20"; x.reducao_base_calculo = 33.33m; }), null);
                 ProdutoTributacao tribLida = pt.LocalizarRegistro(trib.produto_tributacao_id);
