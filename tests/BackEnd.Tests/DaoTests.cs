@@ -687,6 +687,14 @@ namespace BackEnd.Tests
                 Assert.Equal("MIGRADO", dao.LocalizarRegistro(id).nome_grupo);
                 Grupo novo = dao.InserirRegistro(Novo<Grupo>(g => { g.nome_grupo = "NOVO"; g.empresa_id = 1; }), null);
                 Assert.True(novo.grupo_id > id);
+                int banco = Convert.ToInt32(Um(cn, "SELECT ISNULL(MAX(banco_id), 0) + 100 FROM banco"));
+                try
+                {
+                    ConexaoSql.DesativarAutoIncrementoPM = true;
+                    new BancoDAO(cn).InserirRegistro(Novo<Banco>(x => { x.banco_id = banco; x.codbanco = "237"; x.nome_banco = "MIGRADO"; }), null);
+                }
+                finally { ConexaoSql.DesativarAutoIncrementoPM = false; }
+                Assert.Equal("MIGRADO", new BancoDAO(cn).LocalizarRegistro(banco).nome_banco);
             }
         }
 
