@@ -68,7 +68,7 @@ VALUES
                     cmd.Parameters.Add("@pasta_rede", SqlDbType.VarChar).Value = (object)model.PastaRede ?? DBNull.Value;
                     cmd.Parameters.Add("@compactar_zip", SqlDbType.Bit).Value = model.CompactarZip;
                     cmd.Parameters.Add("@dias_retencao", SqlDbType.Int).Value = model.DiasRetencao;
-                    cmd.Parameters.Add("@empresa_id", SqlDbType.Int).Value = 0;
+                    cmd.Parameters.Add("@empresa_id", SqlDbType.Int).Value = model.EmpresaId;
                     cmd.Parameters.Add("@ativo", SqlDbType.Bit).Value = model.Ativo;
 
                     cmd.Parameters.Add("@intervalo_retry_ms", SqlDbType.Int).Value = model.intervalo_retry_ms;

@@ -595,10 +595,11 @@ namespace BackEnd.Tests
             using (var cn = Abrir())
             {
                 var be = new BackupEmpresaDAO(cn);
-                be.InserirRegistro(Novo<BackupEmpresa>(x => { x.NomeBanco = "erp_a"; x.Ativo = true; x.IntervaloMinutos = 60; })); be.InserirRegistro(Novo<BackupEmpresa>(x => x.NomeBanco = "erp_b"));
+                be.InserirRegistro(Novo<BackupEmpresa>(x => { x.NomeBanco = "erp_a"; x.Ativo = true; x.IntervaloMinutos = 60; x.EmpresaId = 2; })); be.InserirRegistro(Novo<BackupEmpresa>(x => x.NomeBanco = "erp_b"));
                 int[] ids = be.TodosRegistros(" WHERE nome_banco LIKE 'erp_%' ORDER BY nome_banco").Select(x => x.backup_empresa_id).ToArray();
                 BackupEmpresa a = be.LocalizarRegistro(ids[0]);
                 Assert.Equal("erp_a", a.NomeBanco); Assert.True(a.Ativo);
+                Assert.Equal(2, Convert.ToInt32(Um(cn, "SELECT empresa_id FROM backup_empresa WHERE backup_empresa_id = " + ids[0]))); // the model's company is stored
                 a.DiasRetencao = 15; be.AtualizarRegistro(a);
                 Assert.Equal(15, be.LocalizarRegistro(ids[0]).DiasRetencao);
                 Assert.Equal(60, be.LocalizarRegistro(ids[0]).IntervaloMinutos); // the update keeps the interval the row was found with

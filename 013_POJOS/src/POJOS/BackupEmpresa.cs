@@ -10,6 +10,7 @@ namespace POJOS
         public string Cnpj { get; set; }
         public bool CompactarZip { get; set; }
         public int DiasRetencao { get; set; }
+        public int EmpresaId { get; set; }
         public int IntervaloMinutos { get; set; }
         public string NomeBanco { get; set; }
         public string PastaLocal { get; set; }
