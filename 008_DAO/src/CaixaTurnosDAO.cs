@@ -69,7 +69,7 @@ namespace DAO
                 {
                     command.CommandType = System.Data.CommandType.Text;
 
-                    command.CommandText = " UPDATE caixa_turnos  SET sincronizado = 'S'   WHERE caixa_abertura_fechamento_id = @id";
+                    command.CommandText = " UPDATE caixa_turnos  SET sincronizado = 'S'   WHERE caixa_turnos_id = @id";
 
 
                     command.Parameters.Add("@id", SqlDbType.Int).Value = _id;

@@ -661,6 +661,7 @@ namespace UTEIS
                         Filtro = "  WHERE SINCRONIZADO = 'N' AND T.caixa_abertura_fechamento_id = " + idCaixaAbertura.ToString();
                     }
 
+                    List<int> enviados = new List<int>();
                     foreach (var obj in rmCaixaTurnosDAO.TodosRegistros(Filtro))
                     {
                         obj.IdCaixaAberturaFechamento = idCaixaAberturaServidor;
@@ -669,6 +670,7 @@ namespace UTEIS
                         // IdCaixaTurnos is read again as the server id, which is what the child
                         // rows are pointed at.
                         TurnoIDLocal = obj.IdCaixaTurnos;
+                        enviados.Add(TurnoIDLocal);
 
                         if (!TabCaixaTurnos(obj))
                         {
@@ -707,25 +709,12 @@ namespace UTEIS
                         contador_cartao++;
                     }
 
-                    // The turns are marked by opening id, or only the pending turn when one was
-                    // given, since only that turn was sent. The payment methods are marked by
+                    // The turns sent are marked by their local ids. The payment methods are marked by
                     // TurnoIDLocal, which holds only the last turn processed in the loop.
                     if (resultado)
                     {
-                        if (idCaixaTurnoPendente > 0)
-                        {
-                            using (SqlCommand cmd = connLocal.CreateCommand())
-                            {
-                                cmd.Transaction = tran_local;
-                                cmd.CommandText = "UPDATE caixa_turnos SET sincronizado = 'S' WHERE caixa_turnos_id = @id";
-                                cmd.Parameters.AddWithValue("@id", idCaixaTurnoPendente);
-                                cmd.ExecuteNonQuery();
-                            }
-                        }
-                        else
-                        {
-                            rmCaixaTurnosDAO_local.AtualizaSincronizacao(idCaixaAbertura, tran_local);
-                        }
+                        foreach (int idLocal in enviados)
+                            rmCaixaTurnosDAO_local.AtualizaSincronizacao(idLocal, tran_local);
                         rmCaixaFormaPagamentoDAO_local.AtualizaSincronizacao(TurnoIDLocal, tran_local);
                     }
                 }
